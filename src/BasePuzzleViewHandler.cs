@@ -1,0 +1,34 @@
+using CommonLib;
+using UnityEngine;
+
+public class BasePuzzleViewHandler : BaseGameViewHandler
+{
+    public BasePuzzleViewHandler() : base()
+    {
+
+    }
+
+    /// <summary>
+    /// In landscape the board is aligned horizontally with the top background, so topBG must be set
+    /// before this runs.
+    /// </summary>
+    public override void CreateBoardView()
+    {
+        base.CreateBoardView();
+        if (GlobalData.Instance.IsLandscape)
+        {
+            ViewUtils.SetPosition(Board.Instance.transform, topBG.localPosition.x, 90F);
+        }
+        else
+        {
+            ViewUtils.SetYPos(Board.Instance.transform, GameConstants.TOP_END - 410);
+        }
+    }
+
+    /// <summary>
+    /// Puzzle screens have no move-notation strip, so the base creation is skipped.
+    /// </summary>
+    public override void CreateNotationsView()
+    {
+    }
+}

@@ -1,0 +1,21 @@
+namespace Messages
+{
+    /// <summary>
+    /// Passes 1100017. This class name differs from its file name.
+    /// </summary>
+    public class AppUpgrade : BaseMessage
+    {
+        public AppUpgrade() : base(-1, 1, string.Empty, 1100017)
+        {
+        }
+        public string newVersion{get;set;}
+        public string header{get;set;}
+        public string message{get;set;}
+        public string buttonText{get;set;}
+        /// <summary>
+        /// When true, the app should not be usable until it is updated.
+        /// </summary>
+        public bool forcedUpdate{get;set;}
+        public string appURL{get;set;}
+    }
+}

@@ -1,0 +1,16 @@
+using System.Collections.Generic;
+
+namespace Messages
+{
+    public class AvailableTimeSlotResponse : BaseMessage
+    {
+        /// <summary>
+        /// Echoes currentRound so a late reply can be matched to its round.
+        /// </summary>
+        public AvailableTimeSlotResponse() : base(-1, 1, string.Empty, 1600018)
+        {
+        }
+        public List<TimeSlot> timeSlotList {get;set;}
+        public int currentRound {get;set;}
+    }
+}

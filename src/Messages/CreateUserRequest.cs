@@ -1,0 +1,13 @@
+namespace Messages
+{
+    public class CreateUserRequest : BaseMessage
+    {
+        /// <summary>
+        /// Sends the full SinglePlayerProfile for the new user.
+        /// </summary>
+        public CreateUserRequest() : base(-1, 1, string.Empty, 1100045)
+        {
+        }
+        public SinglePlayerProfile playerProfile {get;set;}
+    }
+}

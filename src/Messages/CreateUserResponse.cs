@@ -1,0 +1,13 @@
+namespace Messages
+{
+    public class CreateUserResponse : BaseMessage
+    {
+        /// <summary>
+        /// Returns the created profile, presumably including server-assigned values.
+        /// </summary>
+        public CreateUserResponse() : base(-1, 1, string.Empty, 1100046)
+        {
+        }
+        public SinglePlayerProfile playerProfile {get;set;}
+    }
+}

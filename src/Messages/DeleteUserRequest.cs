@@ -1,0 +1,13 @@
+namespace Messages
+{
+    public class DeleteUserRequest : BaseMessage
+    {
+        /// <summary>
+        /// Targets a user by id.
+        /// </summary>
+        public DeleteUserRequest() : base(-1, 1, string.Empty, 1100047)
+        {
+        }
+        public long userId{get;set;}
+    }
+}

@@ -1,0 +1,14 @@
+namespace Messages
+{
+    public class DeleteUserResponse : BaseMessage
+    {
+        /// <summary>
+        /// Echoes userId so the reply can be matched when several deletes are in flight.
+        /// </summary>
+        public DeleteUserResponse() : base(-1, 1, string.Empty, 1100048)
+        {
+        }
+        public long userId{get;set;}
+        public bool success{get;set;}
+    }
+}

@@ -1,0 +1,15 @@
+using UnityEngine;
+
+namespace Messages
+{
+    public class EndDiscussionResponse : BaseMessage
+    {
+        /// <summary>
+        /// Echoes puzzleId so the client can match the reply to the discussion it closed.
+        /// </summary>
+        public EndDiscussionResponse() : base(-1, 1, string.Empty, 1300025)
+        {
+        }
+        public long puzzleId {get;set;}
+    }
+}

@@ -1,0 +1,13 @@
+namespace Messages
+{
+    public class FetchUserResponse : BaseMessage
+    {
+        /// <summary>
+        /// Reply to FetchUserDetailsRequest (1100041).
+        /// </summary>
+        public FetchUserResponse() : base(-1, 1, string.Empty, 1100042)
+        {
+        }
+        public SinglePlayerProfile playerProfile{get;set;}
+    }
+}

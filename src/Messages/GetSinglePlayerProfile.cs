@@ -1,0 +1,13 @@
+namespace Messages
+{
+    public class GetSinglePlayerProfile : BaseMessage
+    {
+        /// <summary>
+        /// Asks for one player's full profile by id.
+        /// </summary>
+        public GetSinglePlayerProfile() : base(-1, 1, string.Empty, 1100039)
+        {
+        }
+        public long selectedPlayerId {get;set;}
+    }
+}

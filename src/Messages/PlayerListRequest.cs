@@ -1,0 +1,13 @@
+namespace Messages
+{
+    public class PlayerListRequest : BaseMessage
+    {
+        /// <summary>
+        /// Lists players of one institution.
+        /// </summary>
+        public PlayerListRequest() : base(-1, 1, string.Empty, 1100043)
+        {
+        }
+        public int institutionId{get;set;}
+    }
+}

@@ -1,0 +1,16 @@
+using System.Collections.Generic;
+
+namespace Messages
+{
+    public class PlayerListResponse : BaseMessage
+    {
+        /// <summary>
+        /// Echoes institutionId with the matching list.
+        /// </summary>
+        public PlayerListResponse() : base(-1, 1, string.Empty, 1100044)
+        {
+        }
+        public int institutionId{get;set;}
+        public List<BasicPlayerProfile> playerList {get;set;}
+    }
+}

@@ -1,0 +1,13 @@
+namespace Messages
+{
+    public class PlayerStatisticsRequest : BaseMessage
+    {
+        /// <summary>
+        /// Asks for one player's statistics.
+        /// </summary>
+        public PlayerStatisticsRequest() : base(-1, 1, string.Empty, 1100028)
+        {
+        }
+        public long selectedPlayerId {get;set;}
+    }
+}

@@ -1,0 +1,16 @@
+using System.Collections.Generic;
+
+namespace Messages
+{
+    public class PrizeCategory : BaseMessage
+    {
+        /// <summary>
+        /// A named group of prizes, one PrizeItem per position.
+        /// </summary>
+        public PrizeCategory() : base(-1, 1, string.Empty, 1600015)
+        {
+        }
+        public string name {get;set;}
+        public List<PrizeItem> prizeList {get;set;}
+    }
+}

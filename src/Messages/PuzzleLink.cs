@@ -1,0 +1,29 @@
+using System.Collections.Generic;
+
+namespace Messages
+{
+    public class PuzzleLink : BaseMessage
+    {
+        /// <summary>
+        /// Wraps a Puzzle with this player's progress on it. Puzzle itself uses 1300001, so nesting
+        /// keeps both numbers distinct.
+        /// </summary>
+        public PuzzleLink() : base(-1, 1, string.Empty, 1300003)
+        {
+        }
+        public Puzzle puzzle { get;set;}
+        public int status { get; set;}
+        /// <summary>
+        /// Kept apart from puzzle so a link can carry solutions without changing the shared Puzzle
+        /// shape.
+        /// </summary>
+        public List<PuzzleVariation> actualSolutions {get;set;}
+        /// <summary>
+        /// The three times are plain longs with no unit stated here. Keep them in the same unit as
+        /// the server sends.
+        /// </summary>
+        public long timeElapsed {get; set;}
+        public long expiryTime {get;set;}
+        public long completedTime { get;set;}
+    }
+}

@@ -1,0 +1,13 @@
+namespace Messages
+{
+    public class RegKey : BaseMessage
+    {
+        /// <summary>
+        /// Carries a single registration key string.
+        /// </summary>
+        public RegKey() : base(-1, 1, string.Empty, 1100010)
+        {
+        }
+        public string regKey{get;set;}
+    }
+}

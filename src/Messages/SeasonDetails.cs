@@ -1,0 +1,15 @@
+namespace Messages
+{
+    public class SeasonDetails : BaseMessage
+    {
+        /// <summary>
+        /// The season's id, end time and name.
+        /// </summary>
+        public SeasonDetails() : base(-1, 1, string.Empty, 1100023)
+        {
+        }
+        public long seasonId {get;set;}
+        public long seasonEndTime {get;set;}
+        public string seasonName{get; set;}
+    }
+}

@@ -1,0 +1,19 @@
+using System.Collections.Generic;
+
+namespace Messages
+{
+    public class SeasonEndResponse : BaseMessage
+    {
+        /// <summary>
+        /// Passes 1100054. This class name differs from its file name.
+        /// </summary>
+        public SeasonEndResponse() : base(-1, 1, string.Empty, 1100054)
+        {
+        }
+        public long seasonId {get;set;}
+        /// <summary>
+        /// Season-end standings as LobbyPlayer entries.
+        /// </summary>
+        public List<LobbyPlayer> playerList {get; set;}
+    }
+}

@@ -1,0 +1,14 @@
+namespace Messages
+{
+    public class SocialRegistrationConfirmResponse : BaseMessage
+    {
+        /// <summary>
+        /// Returns the completed SocialLogin data.
+        /// </summary>
+        public SocialRegistrationConfirmResponse() : base(-1, 1, string.Empty, 1100052)
+        {
+        }
+
+        public SocialLogin loginData {get;set;}
+    }
+}

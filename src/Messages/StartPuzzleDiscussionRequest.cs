@@ -1,0 +1,15 @@
+using UnityEngine;
+
+namespace Messages
+{
+    public class StartPuzzleDiscussionRequest : BaseMessage
+    {
+        /// <summary>
+        /// Counterpart of EndDiscussionRequest (1300024). Both are keyed only by puzzleId.
+        /// </summary>
+        public StartPuzzleDiscussionRequest() : base(-1, 1, string.Empty, 1300023)
+        {
+        }
+        public long puzzleId {get;set;}
+    }
+}

@@ -1,0 +1,12 @@
+namespace Messages
+{
+    public class StoreRequest : BaseMessage
+    {
+        /// <summary>
+        /// A request with no fields, answered by StoreResponse (1100036).
+        /// </summary>
+        public StoreRequest() : base(-1, 1, string.Empty, 1100035)
+        {
+        }
+    }
+}

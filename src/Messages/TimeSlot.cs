@@ -1,0 +1,17 @@
+namespace Messages
+{
+    public class TimeSlot : BaseMessage
+    {
+        /// <summary>
+        /// The slot shape used by pairing lists and time-slot requests.
+        /// </summary>
+        public TimeSlot() : base(-1, 1, string.Empty, 1600008)
+        {
+        }
+        /// <summary>
+        /// slotID, not slotName, is what TimeSlotChangeRequest sends back.
+        /// </summary>
+        public int slotID {get;set;}
+        public string slotName {get;set;}
+    }
+}

@@ -1,0 +1,14 @@
+namespace Messages
+{
+    public class TournamentLeaderboardRequest : BaseMessage
+    {
+        /// <summary>
+        /// Asks for standings after a given round.
+        /// </summary>
+        public TournamentLeaderboardRequest() : base(-1, 1, string.Empty, 1600012)
+        {
+        }
+        public long tID {get;set;}
+        public int roundNumber {get;set;}
+    }
+}

@@ -1,0 +1,13 @@
+namespace Messages
+{
+    public class TournamentLobbyRequest : BaseMessage
+    {
+        /// <summary>
+        /// Opens one tournament's lobby by its tID.
+        /// </summary>
+        public TournamentLobbyRequest() : base(-1, 1, string.Empty, 1600005)
+        {
+        }
+        public long tID {get;set;}
+    }
+}

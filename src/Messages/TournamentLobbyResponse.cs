@@ -1,0 +1,13 @@
+namespace Messages
+{
+    public class TournamentLobbyResponse : BaseMessage
+    {
+        /// <summary>
+        /// Returns the full TournamentItem for the lobby screen.
+        /// </summary>
+        public TournamentLobbyResponse() : base(-1, 1, string.Empty, 1600006)
+        {
+        }
+        public TournamentItem tournamentItem {get;set;}
+    }
+}

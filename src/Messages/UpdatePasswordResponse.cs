@@ -1,0 +1,13 @@
+namespace Messages
+{
+    public class UpdatePasswordResponse : BaseMessage
+    {
+        /// <summary>
+        /// Only success or failure is returned.
+        /// </summary>
+        public UpdatePasswordResponse() : base(-1, 1, string.Empty, 1100009)
+        {
+        }
+        public bool success {get;set;}
+    }
+}

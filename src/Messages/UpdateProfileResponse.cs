@@ -1,0 +1,13 @@
+namespace Messages
+{
+    public class UpdateProfileResponse : BaseMessage
+    {
+        /// <summary>
+        /// Status codes are not defined here.
+        /// </summary>
+        public UpdateProfileResponse() : base(-1, 1, string.Empty, 1100026)
+        {
+        }
+        public int status{get;set;}
+    }
+}

@@ -1,0 +1,13 @@
+namespace Messages
+{
+    public class UserPreferences : BaseMessage
+    {
+        /// <summary>
+        /// A single notification on or off flag.
+        /// </summary>
+        public UserPreferences() : base(-1, 1, string.Empty, 1100018)
+        {
+        }
+        public bool notification {get;set;}
+    }
+}

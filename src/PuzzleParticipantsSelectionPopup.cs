@@ -1,0 +1,150 @@
+using Messages;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+using CommonLib;
+using System;
+using CommonLib.CommonUtils;
+
+/// <summary>
+/// Lists chat groups first, then players, as selectable rows; rows are reused between calls and
+/// selections are toggled.
+/// </summary>
+public class PuzzleParticipantsSelectionPopup : BasePopup
+{
+    [SerializeField]
+    private Transform groupHolder;
+
+    private GenericCallbackWithData selectionCallback = null;
+    private List<GroupSelectionRow> groupsList = new List<GroupSelectionRow>();
+    private List<GroupSelectionRow> selectedGroupList = new List<GroupSelectionRow>();
+
+    public void SetData(GenericCallbackWithData selectionCallback)
+    {
+        this.selectionCallback = selectionCallback;
+        List<ChatGroup> groups = SQLiteConnection.Instance.GetChatGroupList(false, GlobalData.Instance.CurrentInstitutionID, -1);
+        List<BasePlayer> playerDataList = new List<BasePlayer>();
+        // Inside an academy the players are the default group's members; otherwise they are the
+        // stored profiles, friends and students both included.
+        if (GlobalData.Instance.CurrentInstitutionID > 0)
+        {
+            ChatGroup defaultGroup = SQLiteConnection.Instance.GetDefaultChatGroup();
+            int membersCount = defaultGroup.membersList.Count;
+            for (int i = 0; i < membersCount; i++)
+            {
+                playerDataList.Add((BasePlayer)defaultGroup.membersList[i]);
+            }
+        }
+        else
+        {
+            playerDataList = SQLiteConnection.Instance.GetUserProfilesList(GlobalData.Instance.CurrentInstitutionID, true, true);
+        }
+        refreshPlayers(groups, playerDataList);
+    }
+    /// <summary>
+    /// Row i shows group i while i is below the group count, then players in order. Existing rows
+    /// are refilled first, extra rows are created, and surplus rows are hidden.
+    /// </summary>
+    private void refreshPlayers(List<ChatGroup> groupDataList, List<BasePlayer> playerDataList)
+    {
+        int groupsCount = groupDataList.Count;
+        int playerCount = playerDataList.Count;
+        int totalRowCount = groupsCount + playerCount;
+        int currentCount = groupsList.Count;
+
+        int groupCount = 0;
+        int count = 0;
+
+        for (; groupCount < currentCount && groupCount < totalRowCount; groupCount++)
+        {
+            if (groupCount < groupsCount)
+            {
+                groupsList[groupCount].SetData(groupDataList[groupCount], onRowSelection);
+            }
+            else
+            {
+                groupsList[groupCount].SetData(playerDataList[count++], onRowSelection);
+            }
+        }
+
+        int remainingDataCount = totalRowCount - currentCount;
+
+        if (remainingDataCount > 0)
+        {
+            List<GroupSelectionRow> playerRows = PrefabHandler.Instance.getPrefabList<GroupSelectionRow>(remainingDataCount, groupHolder);
+            groupCount = currentCount;
+            for (; groupCount < totalRowCount; groupCount++)
+            {
+                // New rows are indexed from zero, so the offset is subtracted from the overall
+                // position.
+                GroupSelectionRow item = playerRows[groupCount - currentCount];
+                item.transform.SetParent(groupHolder, false);
+
+                if (groupCount < groupsCount)
+                {
+                    item.SetData(groupDataList[groupCount], onRowSelection);
+                }
+                else
+                {
+                    item.SetData(playerDataList[count++], onRowSelection);
+                }
+                groupsList.Add(item);
+            }
+        }
+        else
+        {
+            groupCount = totalRowCount;
+            // Hidden rows stay in the list for reuse, but refilling does not make them visible
+            // again.
+            for (; groupCount < currentCount; groupCount++)
+            {
+                groupsList[groupCount].gameObject.SetActive(false);
+            }
+        }
+    }
+
+    /// <summary>
+    /// The callback passes the row itself, so membership in the selected list decides select or
+    /// unselect.
+    /// </summary>
+    private void onRowSelection(System.Object selectedPlayer)
+    {
+        GroupSelectionRow groupSelectionRow = (GroupSelectionRow)selectedPlayer;
+        if (selectedGroupList.Contains(groupSelectionRow))
+        {
+            groupSelectionRow.UnselectGroup();
+            selectedGroupList.Remove(groupSelectionRow);
+        }
+        else
+        {
+            groupSelectionRow.SelectGroup();
+            selectedGroupList.Add(groupSelectionRow);
+        }
+    }
+
+    public override void hidePopup(bool hardClose = false)
+    {
+        base.hidePopup(hardClose);
+    }
+
+    /// <summary>
+    /// Sends the selected rows, not their data, to the callback, and refuses an empty choice.
+    /// </summary>
+    public void OnPostPuzzleClick()
+    {
+        if (selectedGroupList.Count == 0)
+        {
+            InformationPopup ePopup = PrefabHandler.Instance.getSingleTonPrefabs<InformationPopup>(PopupLayer.Instance.Layer2);
+            ePopup.SetMessage("Error", "Please select at least one group or friend.", "Okay");
+            ePopup.showPopup();
+        }
+        else
+        {
+            if (selectionCallback != null)
+            {
+                selectionCallback(selectedGroupList);
+            }
+            hidePopup();
+        }
+    }
+}

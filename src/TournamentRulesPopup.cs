@@ -1,0 +1,10 @@
+using CommonLib;
+using Messages;
+using UnityEngine;
+
+/// <summary>
+/// No behaviour of its own beyond BasePopup.
+/// </summary>
+public class TournamentRulesPopup : BasePopup
+{
+}
