@@ -30,6 +30,18 @@ public class BaseController : MonoBehaviour {
     /* event data */
     protected System.Collections.Generic.Dictionary<string, object> sceneLoadData;
 
+    /// <summary>
+    /// Scene indexes of the controllers, as passed to Scene0Controller.SwitchScene.
+    /// </summary>
+    public enum ControllerType
+    {
+        LobbyController = 3,
+        ChatController = 4,
+        GameController = 5,
+        PuzzleController = 5,
+        TournamentController = 6
+    }
+
 	protected static BaseController instance;
 	public static BaseController Instance
 	{
@@ -96,7 +108,7 @@ public class BaseController : MonoBehaviour {
 	public void GameStartMessage(Messages.GameStart gameStart){
 		Dictionary<string, object> sceneData = new Dictionary <string,object> ();
 		sceneData.Add("GameStart", gameStart);
-		Scene0Controller.SwitchScene((int)GameController.ControllerType.GameController, sceneData);
+		Scene0Controller.SwitchScene((int)GameTableController.ControllerType.GameController, sceneData);
 	}
 
 	public void ShowCreateChatGroupPopup()
@@ -159,7 +171,7 @@ public class BaseController : MonoBehaviour {
 	public void ShowCreatePuzzle(){
         Dictionary<string, object> sceneData = new Dictionary <string,object>();
 		sceneData.Add("CreatePuzzle", true);
-        Scene0Controller.SwitchScene((int)PuzzleController.ControllerType.PuzzleController, sceneData);
+        Scene0Controller.SwitchScene((int)GameTableController.ControllerType.PuzzleController, sceneData);
 	}
 
     public void ShowPuzzlePopup(MessageDataConstants.PuzzleListType preselectTab, GameObject clickSource)
@@ -383,7 +395,7 @@ public class BaseController : MonoBehaviour {
     {
         Dictionary<string, object> loadData = new Dictionary<string,object>();
 		loadData.Add("DiscussPuzzle", discussPuzzle);
-        Scene0Controller.SwitchScene((int)PuzzleController.ControllerType.PuzzleController, loadData);
+        Scene0Controller.SwitchScene((int)GameTableController.ControllerType.PuzzleController, loadData);
     }
 
     public void ShowUpdatePasswordPopup(bool isMandatory)
@@ -893,7 +905,7 @@ public class BaseController : MonoBehaviour {
     {
         Dictionary<string, object> sceneData = new Dictionary<string, object>();
 		sceneData.Add("CurrentTournament",lobbyResponse.tournamentItem);
-        Scene0Controller.SwitchScene((int)TournamentController.ControllerType.TournamentController, sceneData);
+        Scene0Controller.SwitchScene((int)TournamentLobbyController.ControllerType.TournamentController, sceneData);
     }
 
     public void OnTournamentResultResponse(TournamentResultResponse tournamentResult)

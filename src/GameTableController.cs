@@ -387,7 +387,7 @@ public class GameTableController : BaseController
 		MessageHandler.Instance.SendMessage(msg);
 	}
 
-	public void OnSendGameChat(String message, long chatTeamID)
+	public void OnSendGameChat(String message, long chatTeamID = -1)
 	{
 		gameViewHandler.OnSendGameChat(message, chatTeamID);
 	}

@@ -31,6 +31,11 @@ public class GlobalData {
     private bool isLandscape;
     private bool hasCamera;
 
+    public enum ScenesIndex
+    {
+        MAIN_MENU_SCENE = 3
+    }
+
     private GlobalData() {
     }
 

@@ -86,7 +86,7 @@ public class ImageHandler : MonoBehaviour {
 	/// Writes the PNG to a temporary file, uploads it privately, and deletes the file when the
 	/// upload callback runs. Returns the S3 key.
 	/// </summary>
-	public string UploadImage(Texture2D picToUpload, long id, bool isGroup) {
+	public string UploadImage(Texture2D picToUpload, long id, bool isGroup = false) {
 
 		string fileName = getFileName (id, isGroup);
 		string localFileName = saveTemporaryFileLocally(picToUpload.EncodeToPNG(), fileName);
@@ -132,7 +132,7 @@ public class ImageHandler : MonoBehaviour {
 		}
 	}
 
-	public void DownloadProfilePic(long playerID, long fbID, int profilePicType, Image destination, bool isBigProfile, 
+	public void DownloadProfilePic(long playerID, long fbID, int profilePicType, Image destination, bool isBigProfile = true, 
 		bool storeMyImage = true) {
 
 		// The in-memory copy short-circuits every request for the local player.
@@ -227,7 +227,7 @@ public class ImageHandler : MonoBehaviour {
 	/// <summary>
 	/// Clears the server copy only; on-disk cached copies of that image are left in place.
 	/// </summary>
-	public void DeleteImage(long id, bool isGroup) {
+	public void DeleteImage(long id, bool isGroup = false) {
 
 		string fileName = getFileName (id, isGroup);
 

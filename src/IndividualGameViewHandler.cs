@@ -235,7 +235,7 @@ public class IndividualGameViewHandler : BaseGameViewHandler
         if (gameChat.chatType == (int)MessageDataConstants.GameChatTypes.Public)
         {
             GameChattingPanel gameChattingPanel = PrefabHandler.Instance.getSingleTonPrefabs<GameChattingPanel>(null, true);
-            gameChattingPanel.AddChat(gameChat, showPopup: true);
+            gameChattingPanel.AddChat(gameChat, scrollDown: true);
         }
     }
 

@@ -16,6 +16,13 @@ using CommonLib;
 class PopupUtils
 {
 	/// <summary>
+	/// Slide places for BasePopup.SlidePopup: MOVE_LEFT slides in from the right, MOVE_RIGHT from
+	/// the left.
+	/// </summary>
+	public const int MOVE_LEFT = 2;
+	public const int MOVE_RIGHT = 1;
+
+	/// <summary>
 	/// Singleton tracking open popups in the order they were opened; the last entry is treated as
 	/// topmost.
 	/// </summary>

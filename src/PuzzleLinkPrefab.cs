@@ -35,7 +35,7 @@ public class PuzzleLinkPrefab : MonoBehaviour {
     private PuzzleLink puzzleLinkMessage;
     private bool isAnimating = false;
 
-    public void SetPuzzleLink(PuzzleLink puzzleLinkMessage, bool animateShrink) {
+    public void SetPuzzleLink(PuzzleLink puzzleLinkMessage, bool animateShrink = false) {
         this.puzzleLinkMessage = puzzleLinkMessage;
         panelSize = GetComponent<RectTransform>().sizeDelta;
         var isAcademyPuzzle = puzzleLinkMessage.puzzle.institutionId > 0;
@@ -138,7 +138,7 @@ public class PuzzleLinkPrefab : MonoBehaviour {
         get { return puzzleLinkMessage != null ? puzzleLinkMessage.puzzle.puzzleId : 0; }
     }
 
-    public void ShrinkMe(bool animate) {
+    public void ShrinkMe(bool animate = false) {
         if (animate) {
             isAnimating = true;
             // While animating, Update makes the layout size follow the inner scale down to zero.

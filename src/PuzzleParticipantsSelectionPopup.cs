@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using CommonLib;
 using System;
-using CommonLib.CommonUtils;
+using static CommonLib.CommonUtils;
 
 /// <summary>
 /// Lists chat groups first, then players, as selectable rows; rows are reused between calls and

@@ -48,7 +48,7 @@ public class TournamentInfoView : MonoBehaviour
         registerButton.SetActive(false);
     }
 
-    public void SetData(TournamentItem tournamentItem, bool isGameEnd)
+    public void SetData(TournamentItem tournamentItem, bool isGameEnd = false)
     {
         tournamentName.text = tournamentItem.name;
         startAndEndDate.text = Utilities.ConvertJavaDateToReadableDate(tournamentItem.startDate) + " - " + Utilities.ConvertJavaDateToReadableDate(tournamentItem.endDate);

@@ -3,7 +3,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using DG.Tweening;
 
-public class ViewUtils 
+public static class ViewUtils 
 {
     private static bool applicationInPause = false;
     public static bool ApplicationInPause
@@ -27,7 +27,7 @@ public class ViewUtils
     }
 
     //sets the Y position of Transform. Takes Transform and an float for Y position as parameters
-    public static void SetYPos(Transform transform, float yPos)
+    public static void SetYPos(this Transform transform, float yPos)
     {
         Vector2 newPosition = transform.localPosition;
         newPosition.y = yPos;
@@ -35,7 +35,7 @@ public class ViewUtils
     }
 
     //sets the X and Y position of Transform. Takes Transform, x and y positions as parameters 
-    public static void SetPosition(Transform transform, float xPos, float yPos)
+    public static void SetPosition(this Transform transform, float xPos, float yPos)
     {
         Vector2 newPosition = transform.localPosition;
         newPosition.x = xPos;
@@ -44,7 +44,7 @@ public class ViewUtils
     }
 
     //sets position of Transform. Takes Transform and a Vector2 for position as parameters
-    public static void SetPosition(Transform transform, Vector2 position)
+    public static void SetPosition(this Transform transform, Vector2 position)
     {
         // Assigning a Vector2 to localPosition sets local z to 0, so every position setter here
         // drops z.

@@ -139,12 +139,18 @@ namespace Messages
             PlayWithFriends = 1,
             PlayWithCoach = 2,
             PlayOpenChallenge = 3,
-            PlayWithAI = 4
+            PlayWithAI = 4,
+            OneVsOne = 1,
+            TeamVsTeam = 2,
+            OneVsTeam = 3,
+            TeamVsOne = 4,
+            FriendZone = 5
         }
         public enum GameVariation
         {
             Normal = 1,
-            Chess960 = 2
+            Chess960 = 2,
+            Regular = 1
         }
         /// <summary>
         /// Member names do not follow numeric order. The newer durations start at 10, and the
@@ -168,7 +174,12 @@ namespace Messages
 			Duration1Min_5Sec = 14,
 			Duration2Min_5Sec = 15,
 			Duration3Min_5Sec = 16,
-			Duration5Min_10Sec = 17
+			Duration5Min_10Sec = 17,
+            Bullet = 1,
+            Blitz = 2,
+            Rapid = 3,
+            Classic = 4,
+            DailyChess = 5
 		}
         public enum GameStartMode
         {
@@ -614,6 +625,165 @@ namespace Messages
             name, 
             roundNo, 
             tableNo
+        }
+
+        public const int CHAT_TYPE_TEXT_MESSAGE = 1;
+        public const int CHAT_TYPE_GAME_LINK = 9;
+        public const int CHAT_TYPE_ANALYSIS_LINK = 10;
+        public const int CHAT_TYPE_EMOTICON = 11;
+        /// <summary>
+        /// Institution 0 is the global (no academy) one.
+        /// </summary>
+        public const int CHAT_INSTITUTION_ID_GENERAL = 0;
+        public const int PUZZLE_SOLUTION_TYPE_FOR_RESULT = 2;
+        /// <summary>
+        /// Daily chess is played as a challenge: the creator does not wait in the search popup.
+        /// </summary>
+        public const int GAME_SUBVARIATION_CHALLENGE = 5;
+        public const int GAME_TYPE_3BY3 = 6;
+        public const int GAMELINK_STATUS_OPPONENTS_SEARCHING = 1;
+        public const int GAMELINK_STATUS_GAME_INPROGRESS = 4;
+
+        public enum PuzzleListType
+        {
+            MyPuzzles = 1,
+            PuzzleRequests = 2
+        }
+        public enum WarsListType
+        {
+            MyRunningWars = 1,
+            OtherRunningWars = 2,
+            WarRequests = 3,
+            MyWarsHistory = 4
+        }
+        /// <summary>
+        /// userType 1 or less is a member; anything above is a coach or an admin.
+        /// </summary>
+        public enum UserType
+        {
+            NormalUser = 1,
+            Coach = 2,
+            Admin = 3
+        }
+        /// <summary>
+        /// Menu item codes of ABFeatures.menuList, 1-based.
+        /// </summary>
+        public enum MenuList
+        {
+            Profile = 1,
+            GoPremium = 2,
+            MyWars = 3,
+            Leaderboard = 4,
+            Statistics = 5,
+            Academies = 6,
+            Members = 7,
+            Friends = 8,
+            Tutorial = 9,
+            Settings = 10,
+            AppInfo = 11,
+            Support = 12,
+            Logout = 13
+        }
+        /// <summary>
+        /// Ordered: a status below Discussion is open or being solved.
+        /// </summary>
+        public enum PuzzleStatus
+        {
+            Open = 1,
+            Solving = 2,
+            Solved = 3,
+            Discussion = 4,
+            Completed = 5
+        }
+        public enum SingleChatType
+        {
+            SimpleChat = 1,
+            GroupCreated = 2,
+            UserAdd = 3,
+            UserLeft = 4,
+            UserRemove = 5,
+            ChangeGroupName = 6,
+            ChangeGroupIcon = 7,
+            GameLinkDataChange = 8,
+            GameLink = 9
+        }
+        public enum GameChatType
+        {
+            Suggestion = 1,
+            Draw = 2,
+            Resign = 3,
+            Available = 4,
+            OnVacation = 5,
+            SimpleChat = 6,
+            MoveDisplay = 7,
+            DrawAccept = 8
+        }
+        public enum GameChatTypes
+        {
+            Public = 6
+        }
+        public enum PuzzleChatType
+        {
+            SimpleChat = 1,
+            Variation = 2
+        }
+        public enum WinType
+        {
+            Timeout = 1,
+            Agreed = 2,
+            Resign = 3,
+            Checkmate = 4,
+            Stalemate = 5,
+            InsufficientPiece = 6,
+            ThreefoldRepetition = 7
+        }
+        /// <summary>
+        /// GameEnd.winState: 1 is a decisive result, 2 a draw.
+        /// </summary>
+        public enum GameResults
+        {
+            Draw = 2
+        }
+        /// <summary>
+        /// Below 3 the link waits for players, 3 and 4 are running, 5 is completed, and 6 or more
+        /// hides the card.
+        /// </summary>
+        public enum GameLinkStatus
+        {
+            Open = 1,
+            Registering = 2,
+            GameStarted = 3,
+            RegClosed = 4,
+            Completed = 5,
+            Declined = 6
+        }
+        public enum PairingLinkStatus
+        {
+            NotStarted = 1,
+            Running = 2,
+            Draw = 3,
+            TeamAWon = 4
+        }
+        public enum UpdateProfileResponse
+        {
+            Success = 1,
+            EmailExists = 2,
+            MobileNumberExists = 3,
+            InvalidDOB = 4
+        }
+        /// <summary>
+        /// A puzzle link above Requested has been taken up.
+        /// </summary>
+        public enum GameRequestStatus
+        {
+            Requested = 1
+        }
+        /// <summary>
+        /// Outside BasePopup's four slide places, so the popup appears at its centre.
+        /// </summary>
+        public enum AppearingDirection
+        {
+            CenterAppear = 4
         }
     }
 }

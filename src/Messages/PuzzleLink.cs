@@ -5,6 +5,13 @@ namespace Messages
     public class PuzzleLink : BaseMessage
     {
         /// <summary>
+        /// REQUEST is a puzzle sent to this player and not yet taken up, the Open status.
+        /// </summary>
+        public enum PuzzleStatus
+        {
+            REQUEST = 1
+        }
+        /// <summary>
         /// Wraps a Puzzle with this player's progress on it. Puzzle itself uses 1300001, so nesting
         /// keeps both numbers distinct.
         /// </summary>

@@ -1,0 +1,7 @@
+/// <summary>
+/// Game link statuses, as MessageDataConstants.GameLinkStatus.
+/// </summary>
+public enum GameStatus
+{
+    Completed = 5
+}
