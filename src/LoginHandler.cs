@@ -128,7 +128,7 @@ public class LoginHandler
 		playerInfo.fbID = loginResponse.fbID;
 		if (playerInfo.loginType != PlayerInfo.LoginType.FB)
 		{
-			//MUT
+			playerInfo.loginType = PlayerInfo.LoginType.Custom;
 		}
 		GlobalData.Instance.SessionID = loginResponse.sessionId;
 		GlobalData.Instance.CurrentInstitution = loginResponse.currentInstitution;

@@ -142,12 +142,12 @@ public class SocketConnection : MonoBehaviour
 	public void OnConnectionLost()
 	{
 		dropSocket();
+		reconnectTime = DateTime.UtcNow.AddSeconds(RECONNECT_DELAY);
 		if (!isDisconnectionShown)
 		{
 			isDisconnectionShown = true;
 			DisconnectionView.Show();
 		}
-		reconnectTime = DateTime.UtcNow.AddSeconds(RECONNECT_DELAY);
 	}
 
 	private void openSocket()

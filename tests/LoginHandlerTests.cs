@@ -27,6 +27,8 @@ public class LoginHandlerTests : IDisposable
 
 	public void Dispose()
 	{
+		// Leaves no login running or logged-in player behind for the next tests.
+		LoginHandler.Instance.LogoutUser(null);
 		EngineLoop.Reset();
 		SQLiteConnection.Instance.CloseConnection();
 		server.Stop();

@@ -153,7 +153,7 @@ namespace UnityEngine
 
         public int GetSiblingIndex()
         {
-            return ReferenceEquals(parentTransform, null) ? 0 : parentTransform.children.IndexOf(this);
+            return ReferenceEquals(parentTransform, null) ? 0 : parentTransform.children.FindIndex(t => ReferenceEquals(t, this));
         }
 
         public void SetSiblingIndex(int index)
@@ -161,7 +161,7 @@ namespace UnityEngine
             if (ReferenceEquals(parentTransform, null))
                 return;
             List<Transform> list = parentTransform.children;
-            list.Remove(this);
+            list.RemoveAll(t => ReferenceEquals(t, this));
             list.Insert(Math.Max(0, Math.Min(index, list.Count)), this);
         }
 
@@ -200,7 +200,7 @@ namespace UnityEngine
         internal void SetParentRaw(Transform newParent)
         {
             if (!ReferenceEquals(parentTransform, null))
-                parentTransform.children.Remove(this);
+                parentTransform.children.RemoveAll(t => ReferenceEquals(t, this));
             parentTransform = newParent;
             if (!ReferenceEquals(newParent, null))
                 newParent.children.Add(this);

@@ -153,7 +153,7 @@ namespace UnityEngine
             MethodInfo m = MessageTable.For(mb.GetType()).methods[message];
             if (m == null)
                 return;
-            object result = Guard(() => m.Invoke(mb, m.GetParameters().Length == 0 ? null : args));
+            object result = Guard(() => m.Invoke(mb, args.Length == 0 ? null : args));
             if (result is IEnumerator routine && message == MessageTable.StartIndex)
                 Coroutines.Start(mb, routine);
         }
@@ -381,9 +381,9 @@ namespace UnityEngine
                 if (c is MonoBehaviour mb)
                 {
                     RunDestroyMessages(mb);
-                    behaviours.Remove(mb);
+                    behaviours.RemoveAll(b => ReferenceEquals(b, mb));
                 }
-                c.gameObject?.components.Remove(c);
+                c.owner?.components.RemoveAll(x => ReferenceEquals(x, c));
                 c.destroyed = true;
             }
             else

@@ -3,6 +3,7 @@
 // FindObjectOfType lookups; also the SerializeField attribute.
 using System;
 using System.Collections.Generic;
+using System.Threading;
 
 namespace UnityEngine
 {
@@ -15,11 +16,9 @@ namespace UnityEngine
     {
         private static int nextInstanceId = 1;
 
-        internal readonly int instanceId = nextInstanceId++;
+        internal readonly int instanceId = Interlocked.Increment(ref nextInstanceId);
         internal string name = "";
         internal bool destroyed;
-
-        internal bool IsAlive => !destroyed;
 
         public static bool operator ==(Object a, Object b)
         {
@@ -58,7 +57,7 @@ namespace UnityEngine
             return name + " (" + GetType().Name + ")";
         }
 
-        /// <summary>Clones the original's GameObject subtree (or the asset) and returns the matching clone.</summary>
+        /// <summary>Clones the GameObject subtree of original (a GameObject or a component) and returns the clone matching original.</summary>
         public static Object Instantiate(Object original)
         {
             if (ReferenceEquals(original, null) || original.destroyed)

@@ -83,10 +83,11 @@ namespace UnityEngine
             Write(LogKind.Error, message);
         }
 
-        /// <summary>Writes to the console if unityLogger.logEnabled; errors and exceptions to stderr.</summary>
+        /// <summary>Writes to the console if unityLogger.logEnabled (exceptions caught by the engine
+        /// are always written, so a faulty component is seen); errors and exceptions to stderr.</summary>
         internal static void Write(LogKind kind, object message)
         {
-            if (!logger.logEnabled)
+            if (!logger.logEnabled && kind != LogKind.Exception)
                 return;
             string text = message == null ? "Null" : message.ToString();
             switch (kind)

@@ -354,9 +354,11 @@ namespace DG.Tweening
 
     public static class TweenExtensions
     {
+        /// <summary>Stops the tween; a tween already killed, or null, is ignored.</summary>
         public static void Kill(this Tween t, bool complete = false)
         {
-            TweenManager.Kill(t, complete);
+            if (t != null)
+                TweenManager.Kill(t, complete);
         }
     }
 

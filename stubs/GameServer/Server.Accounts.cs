@@ -34,6 +34,7 @@ namespace GameServer
             On<ValidateSession>((s, m) => Send(s, m));
             On<LoginRequest>(OnLoginRequest);
             On<SocialLogin>(OnSocialLogin);
+            On<SocialRegistrationConfirmResponse>(OnSocialRegistrationConfirmed);
             On<UpdatePasswordRequest>(OnUpdatePassword);
             On<AvailableGameTypesRequest>((s, m) => Send(s, GameTypes));
             On<UserPreferences>((s, m) => { User u = UserOf(s); if (u != null) u.Notification = m.notification; });
@@ -95,18 +96,24 @@ namespace GameServer
             if (m.fbId == 0) { LoginFailed(s, LoginStatus.InvalidInputFormat); return; }
             User u = Users.Values.FirstOrDefault(x => x.FbId == m.fbId);
             if (u != null) { LoginSucceeded(s, u, m.loginInstitutionID, false); return; }
+            // Unknown account: ask the client to confirm a new registration.
+            pendingSocial[m.fbId] = m;
+            Send(s, new SocialRegistrationConfirm { email = m.email, mobile = m.mobile });
+        }
 
-            if (!pendingSocial.ContainsKey(m.fbId))
-            {
-                // Unknown account: ask the client to confirm a new registration.
-                pendingSocial[m.fbId] = m;
-                Send(s, new SocialRegistrationConfirm { email = m.email, mobile = m.mobile });
-                return;
-            }
+        /// <summary>The confirmation (LoginHandler.OnSocialRegistration sends the SocialLogin back in
+        /// loginData): creates the user with loginType FB.</summary>
+        private void OnSocialRegistrationConfirmed(Session s, SocialRegistrationConfirmResponse r)
+        {
+            SocialLogin m = r.loginData;
+            if (m == null || m.fbId == 0) { LoginFailed(s, LoginStatus.InvalidInputFormat); return; }
+            SocialLogin pending;
+            if (pendingSocial.TryGetValue(m.fbId, out pending)) pendingSocial.Remove(m.fbId);
+            User u = Users.Values.FirstOrDefault(x => x.FbId == m.fbId);
+            if (u != null) { LoginSucceeded(s, u, m.loginInstitutionID, false); return; }
 
-            // A second SocialLogin for a pending fbId is the confirmation.
-            pendingSocial.Remove(m.fbId);
-            string email = NormEmail(m.email), mobile = NormMobile(m.mobile);
+            string email = NormEmail(m.email ?? (pending == null ? null : pending.email));
+            string mobile = NormMobile(m.mobile ?? (pending == null ? null : pending.mobile));
             if ((email != null && FindUser(email) != null) || (mobile != null && FindUser(mobile) != null))
             {
                 LoginFailed(s, LoginStatus.EmailIdAlreadyUsed);
