@@ -34,4 +34,24 @@ public class AccountJobTests
 			Assert.Equal(1451, CommonLib.PlayerInfo.Instance.playerId);
 		}
 	}
+
+	[Fact]
+	public void J7_ASecondLoginElsewhereReturnsTheFirstClientToTheLoginScene() => Isolated.Run(typeof(AccountJobTests), nameof(secondLoginElsewhere));
+
+	private static void secondLoginElsewhere()
+	{
+		using (Client client = new Client())
+		{
+			client.InScene((int)SceneNames.LoginScene);
+			LoginView view = Client.Find<LoginView>();
+			Client.Field<UnityEngine.UI.InputField>(view, "emailOrMobile").text = "blake@lakeside.test";
+			Client.Field<UnityEngine.UI.InputField>(view, "password").text = "blake123";
+			view.LoginClicked();
+			client.InScene((int)BaseController.ControllerType.LobbyController);
+			using (new Peer(client.Server, "blake@lakeside.test", "blake123"))
+			{
+				client.InScene((int)SceneNames.LoginScene);
+			}
+		}
+	}
 }
