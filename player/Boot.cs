@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using Messages;
 using UnityEngine;
 
@@ -37,6 +38,9 @@ public static class Boot
 
 		// Scene0Controller's object is kept for the whole run, so the services live on it.
 		Transform scene0 = EngineLoop.Build(typeof(Scene0Controller)).transform;
+		// Unity sizes the full-screen panel from the display: a phone screen of the game's size.
+		RectTransform panel = (RectTransform)typeof(Scene0Controller).GetField("panel", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Scene0Controller.Instance);
+		panel.sizeDelta = new Vector2(GameConstants.TOTAL_SCREEN_WIDTH, GameConstants.TOTAL_SCREEN_HEIGHT);
 		foreach (Type type in SCENE0_SERVICES)
 		{
 			EngineLoop.Build(type, scene0);
