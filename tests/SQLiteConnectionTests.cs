@@ -19,6 +19,9 @@ public class SQLiteConnectionTests : IDisposable
 	private const long DEFAULT_GROUP = 1;
 
 	private readonly List<string> folders = new List<string>();
+	private readonly string previousDataPath = Application.persistentDataPath;
+	private readonly long previousPlayerId = PlayerInfo.Instance.playerId;
+	private readonly Institution previousInstitution = GlobalData.Instance.CurrentInstitution;
 
 	public SQLiteConnectionTests()
 	{
@@ -30,6 +33,10 @@ public class SQLiteConnectionTests : IDisposable
 	public void Dispose()
 	{
 		SQLiteConnection.Instance.CloseConnection();
+		// The engine state is static: the next tests find it as it was.
+		Application.persistentDataPath = previousDataPath;
+		PlayerInfo.Instance.playerId = previousPlayerId;
+		GlobalData.Instance.CurrentInstitution = previousInstitution;
 		foreach (string folder in folders)
 		{
 			Directory.Delete(folder, true);
