@@ -59,13 +59,11 @@ class Utilities {
                 errorMessage = "ErrorPlease enter a valid Email Address";
             }
         } else if (Regex.Match(loginId, @"^(\+)?[0-9\-]*$").Success) {
-            // Length is checked before stripping "+" and "-", so "+12-34-5678" passes this check
-            // with only nine digits.
+            loginId = loginId.Replace("-", string.Empty);
+            loginId = loginId.Replace("+", string.Empty);
             if (loginId.Length < 10) {
                 errorMessage = "ErrorPlease enter a valid Mobile Number";
             } else {
-                loginId = loginId.Replace("-", string.Empty);
-                loginId = loginId.Replace("+", string.Empty);
                 // Keeps the last ten digits, dropping any country code, e.g. "+919876543210"
                 // becomes "9876543210".
                 loginId = loginId.Substring(loginId.Length - 10);
