@@ -223,7 +223,7 @@ public class ChatController : BaseController
             {
                 ChangeScreenToChatPanel(chatGroup);
             }
-            else if (PrefabHandler.Instance.HasInstantiatedPrefab<CreateGroupPopup>())
+            else if (PrefabHandler.Instance.HasInstantiatedPrefab<CreateGroupPopup>() && PrefabHandler.Instance.getSingleTonPrefabs<CreateGroupPopup>().IsOpen)
             {
                 CreateGroupPopup popup1 = PrefabHandler.Instance.getSingleTonPrefabs<CreateGroupPopup>();
                 popup1.hidePopup();

@@ -202,7 +202,7 @@ public class LobbyController : BaseController
 				}
 			}
 		}
-		else if(PrefabHandler.Instance.HasInstantiatedPrefab<CreateGroupPopup>())
+		else if(PrefabHandler.Instance.HasInstantiatedPrefab<CreateGroupPopup>() && PrefabHandler.Instance.getSingleTonPrefabs<CreateGroupPopup>().IsOpen)
 		{
 			CreateGroupPopup createGroupPopup = PrefabHandler.Instance.getSingleTonPrefabs<CreateGroupPopup>(null, true);
 			createGroupPopup.hidePopup();
