@@ -69,6 +69,8 @@ namespace UnityEngine
         private static readonly Dictionary<Type, FieldInfo[]> serializedFields = new Dictionary<Type, FieldInfo[]>();
         private static readonly Dictionary<Type, FieldInfo[]> engineFields = new Dictionary<Type, FieldInfo[]>();
         private static readonly Dictionary<string, Type> typesByName = new Dictionary<string, Type>();
+        /// <summary>Objects the prefab files keep hidden, whose state the code reads before it sets it.</summary>
+        private static readonly HashSet<string> hiddenInPrefab = new HashSet<string> { "TimeSlotView.selected" };
 
         internal static Type FindComponentType(string className)
         {
@@ -177,6 +179,8 @@ namespace UnityEngine
                 if (f.GetValue(c) != null)
                     continue;
                 object value = Placeholder(f.FieldType, f.Name, c.gameObject, depth);
+                if (value is GameObject g && hiddenInPrefab.Contains(c.GetType().Name + "." + f.Name))
+                    g.activeSelfFlag = false;
                 if (value != null)
                     f.SetValue(c, value);
             }
