@@ -187,14 +187,14 @@ public class PuzzleLinkPrefab : MonoBehaviour {
         // This relies on status values below Discussion being the open and solving states.
         if (puzzleLinkMessage.status < (int)MessageDataConstants.PuzzleStatus.Discussion) {
             if (puzzleLinkMessage.puzzle.owner.playerId == PlayerInfo.Instance.playerId) {
-                // The owner has to confirm before a discussion starts; cancel only hides the
-                // popup.
+                // The owner has to confirm before a discussion starts.
                 var popup = PrefabHandler.Instance.getSingleTonPrefabs<ConfirmationPopup>(PopupLayer.Instance.Layer2, true);
                 popup.SetMessage("Confirm?", "Others' non submitted variations may be deleted.\nDo you want to Continue?");
                 popup.SetCallback(() => {
                     var message = new StartPuzzleDiscussionRequest();
                     message.puzzleId = puzzleLinkMessage.puzzle.puzzleId;
                     MessageHandler.Instance.SendMessage(message);
+                    popup.hidePopup();
                 }, popup.hidePopup);
                 popup.showPopup();
             } else {

@@ -1,0 +1,291 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using GameServer;
+using Messages;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>
+/// The puzzle jobs, J27-J32, from the start to what the screen shows, then the rules they rest on.
+/// </summary>
+public class PuzzleJobTests
+{
+	private static void logIn(Client client, string email, string password)
+	{
+		client.InScene((int)SceneNames.LoginScene);
+		LoginView view = Client.Find<LoginView>();
+		Client.Field<UnityEngine.UI.InputField>(view, "emailOrMobile").text = email;
+		Client.Field<UnityEngine.UI.InputField>(view, "password").text = password;
+		view.LoginClicked();
+		client.InScene((int)BaseController.ControllerType.LobbyController);
+	}
+
+	private static Square square(string name)
+	{
+		return Board.Instance.SquaresList.First(s => s.SquareName == name);
+	}
+
+	/// <summary>
+	/// Drags a piece of the creator's palette onto a square, as the pointer events do.
+	/// </summary>
+	private static void place(string piece, string at)
+	{
+		SinglePawn pawn = UnityEngine.Object.FindObjectsOfType<SinglePawn>().First(p => p.PuzzlePawn && p.MySquare == null && p.PawnName == piece);
+		Input.mousePosition = pawn.transform.position;
+		pawn.MouseDown();
+		Input.mousePosition = square(at).transform.position;
+		pawn.MouseDrag();
+		pawn.MouseDrag();
+		pawn.MouseUp();
+	}
+
+	private static void move(string from, string to)
+	{
+		square(from).CurrentPawn.MouseDown();
+		square(to).PointerClick();
+	}
+
+	private static PuzzleVariation variation(string moveNames, string moveNotations)
+	{
+		return new PuzzleVariation { moveNames = moveNames, moveNotations = moveNotations, variationName = "V-1" };
+	}
+
+	/// <summary>
+	/// White to play and mate in one, with the solution Qg7#, for the given players.
+	/// </summary>
+	private static PostPuzzle mateInOne(params long[] players)
+	{
+		return new PostPuzzle
+		{
+			puzzle = new Puzzle { fen = "6k1/Q7/6K1/8/8/8/8/8 w - - 0 1", isWhiteToPlay = true, difficulty = 2, result = 2, moveCount = 1, institutionId = 1 },
+			solutions = new List<PuzzleVariation> { variation("a7g7", "Qg7#") },
+			selectedGroupIds = new List<long>(),
+			selectedPlayerIds = players.ToList()
+		};
+	}
+
+	/// <summary>
+	/// Alex posts the puzzle to Blake through his own connection and, if asked, starts its discussion.
+	/// </summary>
+	private static long postAsAlex(Server server, bool discuss)
+	{
+		using (Peer alex = new Peer(server, "alex@lakeside.test", "alex123"))
+		{
+			alex.Send(mateInOne(1451));
+			long id = alex.Wait<PostPuzzleResponse>().puzzleLink.puzzle.puzzleId;
+			if (discuss)
+			{
+				alex.Send(new StartPuzzleDiscussionRequest { puzzleId = id });
+				alex.Wait<PuzzleLink>(l => l.status == 4);
+			}
+			return id;
+		}
+	}
+
+	private static string text(object owner, string field)
+	{
+		return Client.Field<Text>(owner, field).text;
+	}
+
+	/// <summary>
+	/// The only card the puzzle popup shows.
+	/// </summary>
+	private static PuzzleLinkPrefab card()
+	{
+		return UnityEngine.Object.FindObjectsOfType<PuzzleLinkPrefab>().Single();
+	}
+
+	private static void openPuzzles(Client client)
+	{
+		Client.Find<PlayerButtons>().OnClickPuzzles();
+		client.Frames(5);
+	}
+
+	private static void inPuzzlePopup(Client client)
+	{
+		client.Until(() => client.Scene == 3 && Client.Popup<PuzzlePopup>() != null, "the puzzle popup");
+		client.Frames(5);
+	}
+
+	private static void onBoard(Client client)
+	{
+		client.InScene(5);
+		client.Until(() => Board.Instance != null && Board.Instance.SquaresList != null, "the board");
+		client.Frames(5);
+	}
+
+	[Fact]
+	public void J29_CreateAndPostAPuzzleReturnsTheOwnerToMyPuzzles() => Isolated.Run(typeof(PuzzleJobTests), nameof(createAndPost));
+
+	private static void createAndPost()
+	{
+		using (Client client = new Client())
+		using (Peer blake = new Peer(client.Server, "blake@lakeside.test", "blake123"))
+		{
+			logIn(client, "alex@lakeside.test", "alex123");
+			openPuzzles(client);
+			Client.Popup<PuzzlePopup>().OnCreatePuzzleClick();
+			onBoard(client);
+			place("K", "g6");
+			place("Q", "a7");
+			place("k", "g8");
+			PuzzleCreator creator = Client.Find<PuzzleCreator>();
+			Client.Field<SnapScroller>(creator, "moveNumber").SelectValue("1 Move");
+			Client.Field<SnapScroller>(creator, "difficulty").SelectValue("Easy");
+			client.Frames(40);
+			foreach (string name in new[] { "whomToPlay", "result", "moveNumber", "difficulty" })
+			{
+				Client.Field<SnapScroller>(creator, name).OnValueChange(Vector2.zero);
+			}
+			Assert.Equal("White to Play and Mate in 1 Move with Easy Difficulty.", text(creator, "puzzleStatement"));
+			creator.OnUploadSolution();
+			move("a7", "g7");
+			Client.Find<PuzzleSolver>().OnSubmitClick();
+			PuzzleParticipantsSelectionPopup popup = Client.Popup<PuzzleParticipantsSelectionPopup>();
+			UnityEngine.Object.FindObjectsOfType<GroupSelectionRow>().First(r => r.Player != null && r.Player.playerId == 1451).OnRowClick();
+			popup.OnPostPuzzleClick();
+			inPuzzlePopup(client);
+			Assert.Equal("Start Discussion", text(card(), "solveButtonText"));
+			PuzzleLink link = blake.Wait<PuzzleLink>();
+			Assert.Equal("6k1/Q7/6K1/8/8/8/8/8 w - - 0 1", link.puzzle.fen);
+			Assert.Equal("Alex", link.puzzle.owner.name);
+		}
+	}
+
+	[Fact]
+	public void J27_TheSolverSeesTheRequestInThePuzzlePopup() => Isolated.Run(typeof(PuzzleJobTests), nameof(seeTheRequest));
+
+	private static void seeTheRequest()
+	{
+		using (Client client = new Client())
+		{
+			postAsAlex(client.Server, false);
+			logIn(client, "blake@lakeside.test", "blake123");
+			Assert.Equal("1", text(Client.Find<PlayerButtons>(), "puzzleNotifText"));
+			openPuzzles(client);
+			Client.Popup<PuzzlePopup>().SelectedPuzzleRequests();
+			PuzzleLinkPrefab request = card();
+			Assert.Equal(new[] { "Easy", "White to Play", "and Mate", "in 1 Moves", "Solve" },
+				new[] { "difficultyText", "toPlayText", "result1Text", "movesText", "solveButtonText" }.Select(f => text(request, f)));
+		}
+	}
+
+	[Fact]
+	public void J28_SolveSaveComeBackAndSubmit() => Isolated.Run(typeof(PuzzleJobTests), nameof(solve));
+
+	private static void solve()
+	{
+		using (Client client = new Client())
+		{
+			postAsAlex(client.Server, false);
+			logIn(client, "blake@lakeside.test", "blake123");
+			openPuzzles(client);
+			card().OnButtonClick();
+			onBoard(client);
+			move("a7", "b8");
+			Client.Find<PuzzleVariationPanel>().OnSaveClick();
+			client.Until(() => client.Server.SentMessages().Any(m => m.Message is PuzzleVariationSubmitResponse), "the save");
+			BaseController.Instance.OnBackButtonClicked();
+			inPuzzlePopup(client);
+			Assert.Equal("Continue", text(card(), "solveButtonText"));
+			card().OnButtonClick();
+			onBoard(client);
+			Assert.Equal("V-1", Client.Find<PuzzleVariationPanel>().VariationName);
+			Client.Find<PuzzleSolver>().OnSubmitClick();
+			client.Until(() => Client.Popup<InformationPopup>() != null, "the answer");
+			Assert.Equal("Success", Client.Field<string>(Client.Popup<InformationPopup>(), "headerText"));
+			Client.Popup<InformationPopup>().OnButtonClick();
+			inPuzzlePopup(client);
+			Assert.Equal("Solved", text(card(), "solveButtonText"));
+		}
+	}
+
+	[Fact]
+	public void J30_TheOwnerStartsTheDiscussion() => Isolated.Run(typeof(PuzzleJobTests), nameof(startDiscussion));
+
+	private static void startDiscussion()
+	{
+		using (Client client = new Client())
+		using (Peer blake = new Peer(client.Server, "blake@lakeside.test", "blake123"))
+		{
+			postAsAlex(client.Server, false);
+			logIn(client, "alex@lakeside.test", "alex123");
+			openPuzzles(client);
+			card().OnButtonClick();
+			Client.Popup<ConfirmationPopup>().OnYesClick();
+			client.Until(() => text(card(), "solveButtonText") == "Discuss", "the discussion");
+			client.Until(() => Client.Popup<ConfirmationPopup>() == null, "the confirmation to close");
+			blake.Wait<PuzzleLink>(l => l.status == (int)MessageDataConstants.PuzzleStatus.Discussion);
+		}
+	}
+
+	[Fact]
+	public void J31_BothDiscussTheSubmittedVariationsChatAndShare() => Isolated.Run(typeof(PuzzleJobTests), nameof(discuss));
+
+	private static void discuss()
+	{
+		using (Client client = new Client())
+		using (Peer alex = new Peer(client.Server, "alex@lakeside.test", "alex123"))
+		{
+			alex.Send(mateInOne(1451));
+			long id = alex.Wait<PostPuzzleResponse>().puzzleLink.puzzle.puzzleId;
+			using (Peer blake = new Peer(client.Server, "blake@lakeside.test", "blake123"))
+			{
+				blake.Send(new PuzzleVariationSubmitRequest { puzzleId = id, submitType = 2, solutions = new List<PuzzleVariation> { variation("a7b8", "Qb8#") } });
+				blake.Wait<PuzzleVariationSubmitResponse>();
+			}
+			alex.Send(new StartPuzzleDiscussionRequest { puzzleId = id });
+			alex.Wait<PuzzleLink>(l => l.status == 4);
+			logIn(client, "blake@lakeside.test", "blake123");
+			openPuzzles(client);
+			card().OnButtonClick();
+			onBoard(client);
+			MoveSuggestion[] submitted = UnityEngine.Object.FindObjectsOfType<MoveSuggestion>();
+			Assert.Equal(new[] { "1. Qg7#", "1. Qb8#" }, submitted.Select(s => text(s, "whiteMoves").Trim()));
+			submitted[1].ShowInfo();
+			Assert.Equal("Blake", text(UnityEngine.Object.FindObjectsOfType<PlayerViewGame>().Single(), "playerName"));
+
+			Client.Field<UnityEngine.UI.InputField>(Client.Find<TextEnter>(), "chatInput").text = "Nice one";
+			Client.Find<TextEnter>().OnSendButtonClick();
+			alex.Send(new SendPuzzleChat { puzzleId = id, chatMessage = "Thanks" });
+			client.Until(() => UnityEngine.Object.FindObjectsOfType<ChatText>().Length == 2, "the chats");
+			alex.Wait<PuzzleChat>(c => c.chatMessage == "Nice one");
+
+			move("a7", "a8");
+			Client.Find<MoveRecorder>().OnPostClick();
+			client.Until(() => UnityEngine.Object.FindObjectsOfType<MoveSuggestion>().Length == 3, "the shared variation");
+			Assert.Equal("Blake", text(UnityEngine.Object.FindObjectsOfType<MoveSuggestion>()[2], "senderName"));
+			Assert.Equal("a7a8", alex.Wait<PuzzleChat>(c => c.variation != null).variation.moveNames);
+
+			alex.Send(new EndDiscussionRequest { puzzleId = id });
+			client.Until(() => Client.Popup<InformationPopup>() != null, "the end");
+			Assert.Equal("End of Discussion", Client.Field<string>(Client.Popup<InformationPopup>(), "headerText"));
+			Client.Popup<InformationPopup>().OnButtonClick();
+			inPuzzlePopup(client);
+		}
+	}
+
+	[Fact]
+	public void J32_TheOwnerEndsTheDiscussionAndBothReturn() => Isolated.Run(typeof(PuzzleJobTests), nameof(endDiscussion));
+
+	private static void endDiscussion()
+	{
+		using (Client client = new Client())
+		using (Peer blake = new Peer(client.Server, "blake@lakeside.test", "blake123"))
+		{
+			postAsAlex(client.Server, true);
+			logIn(client, "alex@lakeside.test", "alex123");
+			openPuzzles(client);
+			card().OnButtonClick();
+			onBoard(client);
+			Client.Find<GameMenuButton>().OnGameMenuClick();
+			Client.Popup<GameMenuPopup>().OnEndDiscussion();
+			Client.Popup<ConfirmationPopup>().OnYesClick();
+			inPuzzlePopup(client);
+			Assert.Empty(UnityEngine.Object.FindObjectsOfType<PuzzleLinkPrefab>());
+			blake.Wait<EndDiscussionResponse>();
+		}
+	}
+}
