@@ -25,7 +25,9 @@ public class DiscussPuzzleViewHandler : TeamGameViewHandler
     {
         base.CreateOtherPeripherals();
         // sceneLoadData must contain "DiscussPuzzle" before peripherals and the board are created.
+        // The question is kept here already, since the chat list can arrive before the board is ready.
         puzzleResponse = (DiscussPuzzleResponse)sceneLoadData["DiscussPuzzle"];
+        puzzleQuestion = puzzleResponse.puzzleLink.puzzle;
         TeamGameChat.Instance.UpdatePuzzleSolutions(puzzleResponse.submittedVariations,  puzzleResponse.puzzleLink.puzzle.isWhiteToPlay);
     }
 

@@ -16,8 +16,8 @@ public class PuzzleJobTests
 	{
 		client.InScene((int)SceneNames.LoginScene);
 		LoginView view = Client.Find<LoginView>();
-		Client.Field<UnityEngine.UI.InputField>(view, "emailOrMobile").text = email;
-		Client.Field<UnityEngine.UI.InputField>(view, "password").text = password;
+		Client.Field<InputField>(view, "emailOrMobile").text = email;
+		Client.Field<InputField>(view, "password").text = password;
 		view.LoginClicked();
 		client.InScene((int)BaseController.ControllerType.LobbyController);
 	}
@@ -41,9 +41,16 @@ public class PuzzleJobTests
 		pawn.MouseUp();
 	}
 
+	/// <summary>
+	/// Taps the piece, again if that only cleared an earlier selection, then the target square.
+	/// </summary>
 	private static void move(string from, string to)
 	{
 		square(from).CurrentPawn.MouseDown();
+		if (!square(to).IsHighlighted)
+		{
+			square(from).CurrentPawn.MouseDown();
+		}
 		square(to).PointerClick();
 	}
 
@@ -109,6 +116,41 @@ public class PuzzleJobTests
 		client.Frames(5);
 	}
 
+	private static void createAsAlex(Client client)
+	{
+		logIn(client, "alex@lakeside.test", "alex123");
+		openPuzzles(client);
+		Client.Popup<PuzzlePopup>().OnCreatePuzzleClick();
+		onBoard(client);
+	}
+
+	/// <summary>
+	/// Picks the move count and the difficulty, then lets each picker report its centred item, as
+	/// its scroll view does once it stops.
+	/// </summary>
+	private static void choose(Client client, string moves)
+	{
+		PuzzleCreator creator = Client.Find<PuzzleCreator>();
+		Client.Field<SnapScroller>(creator, "moveNumber").SelectValue(moves);
+		Client.Field<SnapScroller>(creator, "difficulty").SelectValue("Easy");
+		client.Frames(40);
+		foreach (string name in new[] { "whomToPlay", "result", "moveNumber", "difficulty" })
+		{
+			Client.Field<SnapScroller>(creator, name).OnValueChange(Vector2.zero);
+		}
+	}
+
+	private static void postTo(Func<GroupSelectionRow, bool> participant)
+	{
+		UnityEngine.Object.FindObjectsOfType<GroupSelectionRow>().First(participant).OnRowClick();
+		Client.Popup<PuzzleParticipantsSelectionPopup>().OnPostPuzzleClick();
+	}
+
+	private static string header(BasePopup popup)
+	{
+		return Client.Field<string>(popup, "headerText");
+	}
+
 	private static void onBoard(Client client)
 	{
 		client.InScene(5);
@@ -124,28 +166,20 @@ public class PuzzleJobTests
 		using (Client client = new Client())
 		using (Peer blake = new Peer(client.Server, "blake@lakeside.test", "blake123"))
 		{
-			logIn(client, "alex@lakeside.test", "alex123");
-			openPuzzles(client);
-			Client.Popup<PuzzlePopup>().OnCreatePuzzleClick();
-			onBoard(client);
+			createAsAlex(client);
 			place("K", "g6");
 			place("Q", "a7");
-			place("k", "g8");
 			PuzzleCreator creator = Client.Find<PuzzleCreator>();
-			Client.Field<SnapScroller>(creator, "moveNumber").SelectValue("1 Move");
-			Client.Field<SnapScroller>(creator, "difficulty").SelectValue("Easy");
-			client.Frames(40);
-			foreach (string name in new[] { "whomToPlay", "result", "moveNumber", "difficulty" })
-			{
-				Client.Field<SnapScroller>(creator, name).OnValueChange(Vector2.zero);
-			}
+			creator.OnUploadSolution();
+			Assert.Equal("A Puzzle should contain\na Black King", text(Client.Popup<InformationPopup>(), "messageText"));
+			Client.Popup<InformationPopup>().OnButtonClick();
+			place("k", "g8");
+			choose(client, "1 Move");
 			Assert.Equal("White to Play and Mate in 1 Move with Easy Difficulty.", text(creator, "puzzleStatement"));
 			creator.OnUploadSolution();
 			move("a7", "g7");
 			Client.Find<PuzzleSolver>().OnSubmitClick();
-			PuzzleParticipantsSelectionPopup popup = Client.Popup<PuzzleParticipantsSelectionPopup>();
-			UnityEngine.Object.FindObjectsOfType<GroupSelectionRow>().First(r => r.Player != null && r.Player.playerId == 1451).OnRowClick();
-			popup.OnPostPuzzleClick();
+			postTo(r => r.ChatGroup != null && r.ChatGroup.groupName == "Lakeside Academy");
 			inPuzzlePopup(client);
 			Assert.Equal("Start Discussion", text(card(), "solveButtonText"));
 			PuzzleLink link = blake.Wait<PuzzleLink>();
@@ -195,7 +229,7 @@ public class PuzzleJobTests
 			Assert.Equal("V-1", Client.Find<PuzzleVariationPanel>().VariationName);
 			Client.Find<PuzzleSolver>().OnSubmitClick();
 			client.Until(() => Client.Popup<InformationPopup>() != null, "the answer");
-			Assert.Equal("Success", Client.Field<string>(Client.Popup<InformationPopup>(), "headerText"));
+			Assert.Equal("Success", header(Client.Popup<InformationPopup>()));
 			Client.Popup<InformationPopup>().OnButtonClick();
 			inPuzzlePopup(client);
 			Assert.Equal("Solved", text(card(), "solveButtonText"));
@@ -238,6 +272,8 @@ public class PuzzleJobTests
 			}
 			alex.Send(new StartPuzzleDiscussionRequest { puzzleId = id });
 			alex.Wait<PuzzleLink>(l => l.status == 4);
+			alex.Send(new SendPuzzleChat { puzzleId = id, chatMessage = "Welcome" });
+			alex.Wait<PuzzleChat>();
 			logIn(client, "blake@lakeside.test", "blake123");
 			openPuzzles(client);
 			card().OnButtonClick();
@@ -247,10 +283,10 @@ public class PuzzleJobTests
 			submitted[1].ShowInfo();
 			Assert.Equal("Blake", text(UnityEngine.Object.FindObjectsOfType<PlayerViewGame>().Single(), "playerName"));
 
-			Client.Field<UnityEngine.UI.InputField>(Client.Find<TextEnter>(), "chatInput").text = "Nice one";
+			Client.Field<InputField>(Client.Find<TextEnter>(), "chatInput").text = "Nice one";
 			Client.Find<TextEnter>().OnSendButtonClick();
 			alex.Send(new SendPuzzleChat { puzzleId = id, chatMessage = "Thanks" });
-			client.Until(() => UnityEngine.Object.FindObjectsOfType<ChatText>().Length == 2, "the chats");
+			client.Until(() => UnityEngine.Object.FindObjectsOfType<ChatText>().Length == 3, "the chats");
 			alex.Wait<PuzzleChat>(c => c.chatMessage == "Nice one");
 
 			move("a7", "a8");
@@ -261,7 +297,7 @@ public class PuzzleJobTests
 
 			alex.Send(new EndDiscussionRequest { puzzleId = id });
 			client.Until(() => Client.Popup<InformationPopup>() != null, "the end");
-			Assert.Equal("End of Discussion", Client.Field<string>(Client.Popup<InformationPopup>(), "headerText"));
+			Assert.Equal("End of Discussion", header(Client.Popup<InformationPopup>()));
 			Client.Popup<InformationPopup>().OnButtonClick();
 			inPuzzlePopup(client);
 		}
@@ -286,6 +322,97 @@ public class PuzzleJobTests
 			inPuzzlePopup(client);
 			Assert.Empty(UnityEngine.Object.FindObjectsOfType<PuzzleLinkPrefab>());
 			blake.Wait<EndDiscussionResponse>();
+		}
+	}
+
+	[Fact]
+	public void PuzzlePositionChecks() => Isolated.Run(typeof(PuzzleJobTests), nameof(positionChecks));
+
+	private static void positionChecks()
+	{
+		using (Client client = new Client())
+		{
+			createAsAlex(client);
+			foreach ((string placement, string error) in new[]
+			{
+				("KK5k/8/8/8/8/8/8/8", "A Puzzle should contain\nonly One White King"),
+				("k2P4/8/8/8/8/8/8/7K", "Pawns cannot be placed in 8th Rank"),
+				("k7/8/8/8/8/PPPPPPPP/P7/7K", "White has more than 8 pawns"),
+				("k7/8/8/8/QQ6/PPPPPPPP/8/7K", "White has more Queens than possible"),
+				("k7/8/8/8/8/8/8/6NK", "Insufficient pieces to end the game"),
+				("7k/8/8/8/8/1q6/8/K7", "White cannot move any pawn"),
+				("Q6k/8/8/8/8/8/8/K7", "Black King is already under attack"),
+				("6k1/Q7/6K1/8/8/8/8/8", ""),
+			})
+			{
+				Board.Instance.setupBoard(new[] { placement, "w" });
+				Assert.Equal(error, Board.Instance.GetPuzzleError(new[] { placement, "w", "-", "-", "0", "1", "-", "-" }));
+			}
+		}
+	}
+
+	[Fact]
+	public void ASolutionsVariationsAndTheirNotation() => Isolated.Run(typeof(PuzzleJobTests), nameof(solutionVariations));
+
+	private static void solutionVariations()
+	{
+		using (Client client = new Client())
+		{
+			createAsAlex(client);
+			place("K", "g6");
+			place("Q", "a7");
+			place("k", "g8");
+			choose(client, "2 Moves");
+			Client.Find<PuzzleCreator>().OnUploadSolution();
+			foreach (string[] line in new[] { new[] { "a7g7" }, new[] { "a7g7" }, new[] { "a7f7", "g8h8", "f7g7" }, new[] { "a7a6" }, new[] { "a7f7", "g8h8" } })
+			{
+				foreach (string m in line)
+				{
+					move(m.Substring(0, 2), m.Substring(2));
+				}
+				PuzzleSolver.Instance.CurrentVariation.OnSaveClick();
+			}
+			foreach (string error in new[] { "A solution should end with Checkmate", "A solution should end with White's move." })
+			{
+				Client.Find<PuzzleSolver>().OnSubmitClick();
+				InformationPopup invalid = Client.Popup<InformationPopup>();
+				Assert.Equal(error, text(invalid, "messageText"));
+				invalid.OnButtonClick();
+				client.Frames(30);
+				PuzzleVariationPanel wrong = UnityEngine.Object.FindObjectsOfType<PuzzleVariationPanel>().First(p => "Invalid '" + p.VariationName + "'" == header(invalid));
+				wrong.OnRemoveClick();
+				Client.Popup<ConfirmationPopup>().OnYesClick();
+				client.Frames(30);
+			}
+			Client.Find<PuzzleSolver>().OnSubmitClick();
+			postTo(r => r.Player != null && r.Player.playerId == 1451);
+			client.Until(() => client.Server.ReceivedMessages().Any(m => m.Message is PostPuzzle), "the post");
+			PostPuzzle posted = (PostPuzzle)client.Server.ReceivedMessages().First(m => m.Message is PostPuzzle).Message;
+			Assert.Equal(new[] { "V-1 a7g7 Qg7#", "V-3 a7f7 g8h8 f7g7 Qf7+ Kh8 Qg7#" }, posted.solutions.Select(v => v.variationName + " " + v.moveNames + " " + v.moveNotations));
+		}
+	}
+
+	[Fact]
+	public void ALinksStatusMovesWithTime() => Isolated.Run(typeof(PuzzleJobTests), nameof(statusWithTime));
+
+	private static void statusWithTime()
+	{
+		using (Client client = new Client())
+		{
+			client.Server.PuzzleExpiryMs = 10000;
+			long solving = postAsAlex(client.Server, false);
+			postAsAlex(client.Server, false);
+			using (Peer blake = new Peer(client.Server, "blake@lakeside.test", "blake123"))
+			{
+				blake.Send(new SolvePuzzleRequest { puzzleId = solving });
+				blake.Wait<SolvePuzzleResponse>();
+			}
+			logIn(client, "blake@lakeside.test", "blake123");
+			openPuzzles(client);
+			Func<string[]> buttons = () => UnityEngine.Object.FindObjectsOfType<PuzzleLinkPrefab>().OrderBy(c => c.PuzzleID).Select(c => text(c, "solveButtonText")).ToArray();
+			Assert.Equal(new[] { "Continue", "Solve" }, buttons());
+			client.Until(() => buttons().Length == 1, "the expiry");
+			Assert.Equal(new[] { "Discuss" }, buttons());
 		}
 	}
 }
