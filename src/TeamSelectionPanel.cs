@@ -96,8 +96,9 @@ public class TeamSelectionPanel : MonoBehaviour
 			}
 			break;
 		case PanelListType.OtherAcademyList:
-			// The list for this type arrives later through OnAllInstitutionsResponse;
-			// isFromSetData stays true until then.
+			// The list for this type is asked for here and arrives through
+			// OnAllInstitutionsResponse; isFromSetData stays true until then.
+			MessageHandler.Instance.SendMessage(new AllInstitutionRequest());
 			return;
 		}
 		if(myProfileGroup != null)

@@ -1,0 +1,536 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using GameServer;
+using Messages;
+using UnityEngine.UI;
+using Xunit;
+using ListType = Messages.MessageDataConstants.WarsListType;
+using WarBoard = GameServer.Board;
+
+/// <summary>
+/// The lobby's war jobs, J10-J17, from the lobby to the screen they end on; the second user is a Peer.
+/// </summary>
+public class WarJobTests
+{
+	private const long LAKESIDE_GROUP = 6;
+
+	private static Client lobby(string email, string password, Server server = null)
+	{
+		Client client = new Client(server);
+		client.InScene((int)SceneNames.LoginScene);
+		LoginView view = Client.Find<LoginView>();
+		Client.Field<InputField>(view, "emailOrMobile").text = email;
+		Client.Field<InputField>(view, "password").text = password;
+		view.LoginClicked();
+		client.InScene((int)BaseController.ControllerType.LobbyController);
+		return client;
+	}
+
+	private static readonly HashSet<long> templates = new HashSet<long>();
+
+	private static void until(Func<bool> condition, string what)
+	{
+		DateTime deadline = DateTime.Now.AddSeconds(20);
+		while (!condition())
+		{
+			if (DateTime.Now > deadline)
+			{
+				throw new TimeoutException("Timed out waiting for " + what);
+			}
+			System.Threading.Thread.Sleep(5);
+		}
+	}
+
+	/// <summary>
+	/// A peer's live war of that type in the Lakeside group, white for the creator.
+	/// </summary>
+	private static War peerWar(Server server, Peer creator, int gameType = 1)
+	{
+		int before = server.AllWars().Count;
+		NewGameCreationRequest request = new NewGameCreationRequest();
+		request.gameTemplate = new GameTemplate { gameType = gameType, gameVariation = 1, gameSubVariation = 2, duration = 600000 };
+		request.colorPreference = 1;
+		creator.Send(request);
+		BroadCastNewGameRequest broadcast = new BroadCastNewGameRequest();
+		broadcast.templateId = creator.Wait<NewGameCreationResponse>(r => templates.Add(r.templateId)).templateId;
+		broadcast.groupIds = new List<long> { LAKESIDE_GROUP };
+		creator.Send(broadcast);
+		until(() => server.AllWars().Count > before, "the war");
+		return server.AllWars().Last();
+	}
+
+	private static void join(Server server, Peer joiner, War war)
+	{
+		AcceptGame accept = new AcceptGame();
+		accept.gameLinkId = war.Id;
+		joiner.Send(accept);
+		until(() => server.AllWars().First(w => w.Id == war.Id).IsPlayer(joiner.PlayerId), "the join");
+	}
+
+	private static WarZonePopup warZone(ListType tab)
+	{
+		BaseController.Instance.ShowWarZonePopup(tab, null);
+		return Client.Popup<WarZonePopup>();
+	}
+
+	private static List<GameLinkPrefab> cards(WarZonePopup popup, string panel)
+	{
+		WarsScrollPanel list = Client.Field<WarsScrollPanel>(popup, panel);
+		return Client.Field<List<GameLinkPrefab>>(list, "warList").Where(c => c.gameObject.activeSelf).ToList();
+	}
+
+	private static List<long> ids(WarZonePopup popup, string panel)
+	{
+		return cards(popup, panel).Select(c => c.GameLinkID).ToList();
+	}
+
+	private static GroupSelectionRow row(TeamSelectionPanel panel, string name)
+	{
+		return Client.Field<List<GroupSelectionRow>>(panel, "groupRowList")
+			.First(r => r.gameObject.activeSelf && name == (r.ChatGroup != null ? r.ChatGroup.groupName : r.Player.name));
+	}
+
+	/// <summary>
+	/// Clicks a row of the opponents popup and waits for the popup to close on it.
+	/// </summary>
+	private static void pick(Client client, TeamSelectionPanel panel, string name)
+	{
+		row(panel, name).OnRowClick();
+		client.Until(() => Client.Popup<OpponentsSelectionPopup>() == null, "the choice");
+	}
+
+	private static OpponentsSelectionPanel openCreateWar(Client client)
+	{
+		BaseController.Instance.ShowCreateWarPopup();
+		client.Until(() => Client.Popup<OpponentsSelectionPopup>() != null, "the opponents popup");
+		return Client.Find<OpponentsSelectionPanel>();
+	}
+
+	private static void scroll(Client client, SnapScroller scroller, string value)
+	{
+		scroller.SelectValue(value);
+		client.Frames(40);
+		scroller.OnValueChange(UnityEngine.Vector2.zero);
+	}
+
+	/// <summary>
+	/// The create-war popup with a coach's list opponent and live 10 min + 10 s.
+	/// </summary>
+	private static CreateWarPopUp createOneVsOne(Client client, string opponent)
+	{
+		OpponentsSelectionPanel panel = openCreateWar(client);
+		panel.FightACoachClicked();
+		pick(client, Client.Field<TeamSelectionPanel>(panel, "fightACoachPanel"), opponent);
+		TimeSelectionPanel time = Client.Find<TimeSelectionPanel>();
+		scroll(client, Client.Field<SnapScroller>(time, "timeTypeScroller"), "Live Chess");
+		scroll(client, Client.Field<SnapScroller>(time, "liveChessScroller"), "10 mins | 10 sec");
+		return Client.Popup<CreateWarPopUp>();
+	}
+
+	/// <summary>
+	/// Waits for the game table and the start sequence on it.
+	/// </summary>
+	private static void table(Client client)
+	{
+		client.InScene((int)BaseController.ControllerType.GameController);
+		client.Until(() => GlobalData.Instance.GetStoredSocketMessage<PlayerList>() != null, "the players");
+		client.Frames(10);
+	}
+
+	private static string text(object owner, string field)
+	{
+		return Client.Field<Text>(owner, field).text;
+	}
+
+	private static string clock(string timer)
+	{
+		object countdown = Client.Field<object>(Client.Field<Timer>(Board.Instance, timer), "timerText");
+		return text(countdown, "countDownText");
+	}
+
+	private static List<string> playerNames()
+	{
+		return UnityEngine.Object.FindObjectsOfType<PlayerViewGame>().Where(v => v.gameObject.activeInHierarchy).Select(v => text(v, "playerName")).OrderBy(n => n).ToList();
+	}
+
+	[Fact]
+	public void J10_TheWarZoneTabsListMyRunningRequestedWatchableAndFinishedWars() => Isolated.Run(typeof(WarJobTests), nameof(warZoneTabs));
+
+	private static void warZoneTabs()
+	{
+		Server server = Client.StartServer();
+		using (Peer alex = new Peer(server, "alex@lakeside.test", "alex123"))
+		using (Peer casey = new Peer(server, "casey@lakeside.test", "casey123"))
+		{
+			War running, finished;
+			using (Peer blake = new Peer(server, "blake@lakeside.test", "blake123"))
+			{
+				running = peerWar(server, casey);
+				join(server, blake, running);
+				finished = peerWar(server, alex);
+				join(server, blake, finished);
+			}
+			using (Client client = lobby("blake@lakeside.test", "blake123", server))
+			{
+				War watchable = peerWar(server, alex);
+				join(server, casey, watchable);
+				War requested = peerWar(server, casey);
+				WarBoard board = server.BoardOfWar(finished.Id);
+				board.WinState = 2;
+				server.CloseWar(board);
+				client.Until(() => SQLiteConnection.Instance.GetCompletedGames().Count == 1 && SQLiteConnection.Instance.GetGameRequests().Count == 1
+					&& SQLiteConnection.Instance.GetRunningWars().Count == 1, "the links");
+
+				WarZonePopup popup = warZone(ListType.MyRunningWars);
+				client.Until(() => ids(popup, "myWarsList").Count > 0, "my wars");
+				Assert.Equal(new[] { running.Id }, ids(popup, "myWarsList"));
+				Assert.Equal(new[] { requested.Id }, ids(warZone(ListType.WarRequests), "warRequestsList"));
+				Assert.Equal(new[] { watchable.Id }, ids(warZone(ListType.OtherRunningWars), "watchWarsList"));
+				warZone(ListType.MyWarsHistory);
+				Assert.Equal(new[] { finished.Id }, ids(popup, "completedWarsList"));
+			}
+		}
+		server.Stop();
+	}
+
+	[Fact]
+	public void J11_ALiveOneVsOneAsWhiteOpensTheSearchAndInvitesTheOpponent() => Isolated.Run(typeof(WarJobTests), nameof(oneVsOneWar));
+
+	private static void oneVsOneWar()
+	{
+		using (Client client = lobby("blake@lakeside.test", "blake123"))
+		using (Peer casey = new Peer(client.Server, "casey@lakeside.test", "casey123"))
+		{
+			CreateWarPopUp popup = createOneVsOne(client, "Casey");
+			OtherOptionsPanel options = Client.Find<OtherOptionsPanel>();
+			options.ClickedOnColorHider();
+			Assert.Equal("You cannot choose your own color with a Rated Game.", text(Client.Popup<InformationPopup>(), "messageText"));
+			Client.Popup<InformationPopup>().OnButtonClick();
+			Client.Field<OnOffSwitch>(options, "ratingOnOffSwitch").OnSelectSwitch();
+			Client.Field<Toggle>(options, "whiteColor").isOn = true;
+			options.WhiteSelected();
+			popup.OnPlayButtonClicked();
+
+			client.Until(() => Client.Popup<OpponentsSearchPopup>() != null, "the search popup");
+			War war = client.Server.AllWars().Single();
+			Assert.Equal(new object[] { 1, 1, 600000L, 10000L, false }, new object[] { war.ColorPreference, war.Template.gameType, war.Template.duration, war.Template.incrementTime, war.IsRated });
+			SingleChat invitation = casey.Wait<SingleChat>();
+			Assert.Equal(war.Id, invitation.gameLink.gameLinkId);
+			Assert.Equal("Blake", invitation.chatOwner.name);
+		}
+	}
+
+	[Fact]
+	public void J11_ADailyTeamWarShowsWarCreatedAndItsRequestInTheWarZone() => Isolated.Run(typeof(WarJobTests), nameof(teamWar));
+
+	private static void teamWar()
+	{
+		using (Client client = lobby("blake@lakeside.test", "blake123"))
+		using (Peer alex = new Peer(client.Server, "alex@lakeside.test", "alex123"))
+		{
+			OpponentsSelectionPanel panel = openCreateWar(client);
+			pick(client, Client.Field<TeamSelectionPanel>(Client.Field<TeamOpponentSelectionPanel>(panel, "fightInAGroupPanel"), "teamSelectionPanel"), "Lakeside Academy");
+			Client.Find<OpponentsSelectionRow>().OnLeftPanelClick();
+			pick(client, Client.Field<TeamSelectionPanel>(Client.Popup<OpponentsSelectionPopup>(), "myTeamSelectionPanel"), "Lakeside Academy");
+			Client.Popup<CreateWarPopUp>().OnPlayButtonClicked();
+
+			client.Until(() => Client.Popup<ConfirmationPopup>() != null, "War Created");
+			Assert.Equal("You can check the status either in", text(Client.Popup<ConfirmationPopup>(), "messageText"));
+			Assert.Equal((int)MessageDataConstants.GameType.TeamVsTeam, alex.Wait<SingleChat>().gameLink.gameTemplate.gameType);
+			Client.Popup<ConfirmationPopup>().OnYesClick();
+			Assert.Equal(new[] { client.Server.AllWars().Single().Id }, ids(Client.Popup<WarZonePopup>(), "warRequestsList"));
+		}
+	}
+
+	[Fact]
+	public void J11_AWarAgainstTheComputerStartsAtOnce() => Isolated.Run(typeof(WarJobTests), nameof(computerWar));
+
+	private static void computerWar()
+	{
+		using (Client client = lobby("blake@lakeside.test", "blake123"))
+		{
+			OpponentsSelectionPanel panel = openCreateWar(client);
+			panel.FightAComputerClicked();
+			pick(client, Client.Field<TeamSelectionPanel>(panel, "fightAComputerPanel"), "Level - 3");
+			Client.Popup<CreateWarPopUp>().OnPlayButtonClicked();
+
+			table(client);
+			Assert.Equal("3", text(Client.Find<ComputerViewGame>(), "playerName"));
+			Assert.Equal(new[] { "Blake" }, playerNames());
+			Assert.Equal(clock("whiteTimer"), clock("blackTimer"));
+			Assert.NotEqual(string.Empty, clock("whiteTimer"));
+		}
+	}
+
+	[Fact]
+	public void J11b_ChallengingAnotherAcademyListsTheAcademiesAndInvitesItsMembers() => Isolated.Run(typeof(WarJobTests), nameof(challengeAcademy));
+
+	private static void challengeAcademy()
+	{
+		using (Client client = lobby("blake@lakeside.test", "blake123"))
+		using (Peer dana = new Peer(client.Server, "dana@riverside.test", "dana123"))
+		{
+			OpponentsSelectionPanel panel = openCreateWar(client);
+			panel.ChallengeAcademyClicked();
+			TeamSelectionPanel academies = Client.Field<TeamSelectionPanel>(Client.Field<TeamOpponentSelectionPanel>(panel, "challengeAcademyPanel"), "teamSelectionPanel");
+			client.Until(() => Client.Field<List<GroupSelectionRow>>(academies, "groupRowList").Any(r => r.gameObject.activeSelf), "the academies");
+			Assert.Equal(new[] { "Riverside Academy" }, Client.Field<List<GroupSelectionRow>>(academies, "groupRowList").Where(r => r.gameObject.activeSelf).Select(r => r.ChatGroup.groupName));
+			pick(client, academies, "Riverside Academy");
+			Assert.Equal("Riverside Academy", text(Client.Find<OpponentsSelectionRow>(), "rightText"));
+			Client.Popup<CreateWarPopUp>().OnPlayButtonClicked();
+
+			SingleChat invitation = null;
+			client.Until(() => (invitation = dana.Find<SingleChat>()) != null, "Dana's invitation");
+			Assert.Equal(7, invitation.groupId);
+			Assert.Equal((int)MessageDataConstants.GameType.OneVsTeam, invitation.gameLink.gameTemplate.gameType);
+		}
+	}
+
+	[Fact]
+	public void J12_JoiningFromTheWarZoneBeginsTheWarForBothPlayers() => Isolated.Run(typeof(WarJobTests), nameof(joinWar));
+
+	private static void joinWar()
+	{
+		using (Client client = lobby("blake@lakeside.test", "blake123"))
+		using (Peer casey = new Peer(client.Server, "casey@lakeside.test", "casey123"))
+		{
+			War war = peerWar(client.Server, casey);
+			client.Until(() => SQLiteConnection.Instance.GetGameRequestCount() == 1, "the invitation");
+			GameLinkPrefab card = cards(warZone(ListType.WarRequests), "warRequestsList").Single();
+			Client.Field<PlayerJoinPanel>(card, "rightPlayerPanel").OnJoinClick();
+
+			table(client);
+			Assert.Equal(new[] { "Blake", "Casey" }, playerNames());
+			Assert.Equal("00:10:00", clock("blackTimer"));
+			Assert.StartsWith("rnbqkbnr/pppppppp/8/8/8/8/PPPPPPPP/RNBQKBNR", Board.Instance.GetCurrentBoardSetup());
+			long boardId = casey.Wait<GameStart>().boardId;
+			Assert.Equal(war.BoardId, boardId);
+			PlayerJoin rejoin = new PlayerJoin();
+			rejoin.boardId = boardId;
+			casey.Send(rejoin);
+			client.Until(() => client.Server.SentMessages().Count(t => t.PlayerId == casey.PlayerId && t.MessageId == MessageIDConstants.GAMECHATLIST) == 2, "Casey's sequence");
+		}
+	}
+
+	[Fact]
+	public void J13_CancellingMyRequestClosesTheSearchAndTheLink() => Isolated.Run(typeof(WarJobTests), nameof(cancelRequest));
+
+	private static void cancelRequest()
+	{
+		using (Client client = lobby("blake@lakeside.test", "blake123"))
+		using (Peer casey = new Peer(client.Server, "casey@lakeside.test", "casey123"))
+		{
+			createOneVsOne(client, "Casey").OnPlayButtonClicked();
+			client.Until(() => Client.Popup<OpponentsSearchPopup>() != null, "the search popup");
+			Client.Popup<OpponentsSearchPopup>().OnCancelButton();
+			Client.Popup<ConfirmationPopup>().OnYesClick();
+
+			client.Until(() => Client.Popup<OpponentsSearchPopup>() == null, "the search popup to close");
+			client.Until(() => casey.Find<SingleChat>(c => c.gameLink.linkStatus == (int)MessageDataConstants.GameLinkStatus.Declined) != null, "the closed link");
+		}
+	}
+
+	[Fact]
+	public void J14_WithdrawingAfterJoiningFreesTheSeat() => Isolated.Run(typeof(WarJobTests), nameof(withdraw));
+
+	private static void withdraw()
+	{
+		using (Client client = lobby("blake@lakeside.test", "blake123"))
+		using (Peer casey = new Peer(client.Server, "casey@lakeside.test", "casey123"))
+		{
+			War war = peerWar(client.Server, casey, (int)MessageDataConstants.GameType.OneVsTeam);
+			client.Until(() => SQLiteConnection.Instance.GetGameRequestCount() == 1, "the invitation");
+			Client.Field<PlayerJoinPanel>(cards(warZone(ListType.WarRequests), "warRequestsList").Single(), "rightPlayerPanel").OnJoinClick();
+			client.Until(() => Client.Popup<OpponentsSearchPopup>() != null, "the search popup");
+			Assert.True(Client.Field<Button>(Client.Popup<OpponentsSearchPopup>(), "withdrawButton").gameObject.activeSelf);
+
+			Client.Popup<OpponentsSearchPopup>().OnWithdrawButton();
+			Client.Popup<ConfirmationPopup>().OnYesClick();
+			client.Until(() => Client.Popup<OpponentsSearchPopup>() == null, "the search popup to close");
+			War after = client.Server.AllWars().Single();
+			Assert.Empty(after.TeamB);
+			Assert.Equal((int)MessageDataConstants.GameLinkStatus.Open, after.Status);
+		}
+	}
+
+	[Fact]
+	public void J15_PlayReentersARunningWarWithItsMoves() => Isolated.Run(typeof(WarJobTests), nameof(reenter));
+
+	private static void reenter()
+	{
+		Server server = Client.StartServer();
+		using (Peer casey = new Peer(server, "casey@lakeside.test", "casey123"))
+		{
+			War war;
+			using (Peer blake = new Peer(server, "blake@lakeside.test", "blake123"))
+			{
+				war = peerWar(server, casey);
+				join(server, blake, war);
+			}
+			lock (server.Sync)
+			{
+				server.BoardOfWar(war.Id).Moves = "e2e4 e7e5";
+			}
+			using (Client client = lobby("blake@lakeside.test", "blake123", server))
+			{
+				WarZonePopup popup = warZone(ListType.MyRunningWars);
+				client.Until(() => cards(popup, "myWarsList").Count == 1, "my running war");
+				cards(popup, "myWarsList")[0].OnPlayClick();
+
+				table(client);
+				Assert.StartsWith("rnbqkbnr/pppp1ppp/8/4p3/4P3/8/PPPP1PPP/RNBQKBNR", Board.Instance.GetCurrentBoardSetup());
+				Assert.Equal(new[] { "Blake", "Casey" }, playerNames());
+			}
+		}
+		server.Stop();
+	}
+
+	[Fact]
+	public void J16_AThirdUserWatchesARunningWarAndLeavesIt() => Isolated.Run(typeof(WarJobTests), nameof(watch));
+
+	private static void watch()
+	{
+		using (Client client = lobby("blake@lakeside.test", "blake123"))
+		using (Peer alex = new Peer(client.Server, "alex@lakeside.test", "alex123"))
+		using (Peer casey = new Peer(client.Server, "casey@lakeside.test", "casey123"))
+		{
+			War war = peerWar(client.Server, alex);
+			join(client.Server, casey, war);
+			WarBoard board = client.Server.BoardOfWar(war.Id);
+			lock (client.Server.Sync)
+			{
+				board.Moves = "e2e4";
+			}
+			client.Until(() => SQLiteConnection.Instance.GetRunningWars().Count == 1, "the running war");
+			cards(warZone(ListType.OtherRunningWars), "watchWarsList").Single().OnWatchClick();
+
+			table(client);
+			Assert.True(GameTableController.Instance.IsSpectator);
+			Assert.StartsWith("rnbqkbnr/pppppppp/8/8/4P3/8/PPPP1PPP/RNBQKBNR", Board.Instance.GetCurrentBoardSetup());
+			Assert.Contains(1451L, board.Spectators);
+
+			GameTableController.Instance.OnExitClick();
+			client.InScene((int)BaseController.ControllerType.LobbyController);
+			Assert.Empty(board.Spectators);
+		}
+	}
+
+	[Fact]
+	public void J17_AFinishedWarIsReplayedWithItsResult() => Isolated.Run(typeof(WarJobTests), nameof(review));
+
+	private static void review()
+	{
+		Server server = Client.StartServer();
+		using (Peer alex = new Peer(server, "alex@lakeside.test", "alex123"))
+		{
+			War war;
+			using (Peer blake = new Peer(server, "blake@lakeside.test", "blake123"))
+			{
+				war = peerWar(server, alex);
+				join(server, blake, war);
+			}
+			using (Client client = lobby("blake@lakeside.test", "blake123", server))
+			{
+				WarBoard board = server.BoardOfWar(war.Id);
+				lock (server.Sync)
+				{
+					board.Moves = "e2e4 e7e5";
+					board.WinState = 1;
+					board.WinType = (int)MessageDataConstants.WinType.Resign;
+					board.WinnerTeamId = board.BlackTeamId;
+				}
+				server.CloseWar(board);
+				client.Until(() => SQLiteConnection.Instance.GetCompletedGames().Count == 1, "the finished war");
+				cards(warZone(ListType.MyWarsHistory), "completedWarsList").Single().OnCompletedGameClick();
+
+				client.InScene((int)BaseController.ControllerType.GameController);
+				client.Until(() => Client.Popup<WinnerPopup>() != null, "the result");
+				Assert.StartsWith("rnbqkbnr/pppp1ppp/8/4p3/4P3/8/PPPP1PPP/RNBQKBNR", Board.Instance.GetCurrentBoardSetup());
+			}
+		}
+		server.Stop();
+	}
+
+	[Fact]
+	public void CheckLiveGameRequests_ReopensTheSearchForMyPendingRequestAfterARestart() => Isolated.Run(typeof(WarJobTests), nameof(restart));
+
+	private static void restart()
+	{
+		Server server = Client.StartServer();
+		string folder;
+		using (Client client = lobby("blake@lakeside.test", "blake123", server))
+		{
+			folder = client.DataFolder;
+			createOneVsOne(client, "Casey").OnPlayButtonClicked();
+			client.Until(() => Client.Popup<OpponentsSearchPopup>() != null, "the search popup");
+		}
+		using (Client client = new Client(server, folder))
+		{
+			client.Until(() => server.SentMessages().Count(m => m.MessageId == MessageIDConstants.LOGINRESPONSE) == 2, "the saved user's login");
+			client.Until(() => Client.Popup<OpponentsSearchPopup>() != null, "the search popup");
+			OpponentsSearchPopup popup = Client.Popup<OpponentsSearchPopup>();
+			Assert.True(Client.Field<Button>(popup, "cancelButton").gameObject.activeSelf);
+		}
+		server.Stop();
+	}
+
+	private static long sentTime = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+
+	private static T link<T>(long id, int status, long[] teamA, long[] teamB, int institutionId = 0) where T : BaseGameLink, new()
+	{
+		T link = new T();
+		link.gameLinkId = id;
+		link.linkStatus = status;
+		link.institutionId = institutionId;
+		link.teamAPlayers = teamA.Select(p => (BasePlayer)new PlayerGameLobby { playerId = p, name = "p" + p }).ToList();
+		link.teamBPlayers = teamB.Select(p => (BasePlayer)new PlayerGameLobby { playerId = p, name = "p" + p }).ToList();
+		link.gameTemplate = new ChatGameTemplate { gameType = 1, gameVariation = 1, gameSubVariation = 2, duration = 600000 };
+		return link;
+	}
+
+	private static void chat(long id, int status, long[] teamA, long[] teamB, int institutionId = 0)
+	{
+		SingleChat chat = new SingleChat();
+		chat.chatId = id;
+		chat.groupId = LAKESIDE_GROUP;
+		chat.chatType = MessageDataConstants.CHAT_TYPE_GAME_LINK;
+		chat.chatOwner = new PlayerChat { playerId = teamA[0] };
+		chat.gameLink = link<ChatGameLink>(id, status, teamA, teamB, institutionId);
+		chat.sentTime = ++sentTime;
+		BaseController.Instance.OnSingleChat(chat);
+	}
+
+	[Fact]
+	public void WarZoneTabs_FollowTheLinksLatestStatusMembershipSeatsAndAcademy() => Isolated.Run(typeof(WarJobTests), nameof(tabRules));
+
+	private static void tabRules()
+	{
+		using (Client client = lobby("blake@lakeside.test", "blake123"))
+		{
+			long me = 1451, alex = 1450, casey = 1452;
+			chat(1, 1, new[] { casey }, new long[0]);
+			chat(2, 1, new[] { casey }, new long[0]);
+			chat(2, 6, new[] { casey }, new long[0]);
+			chat(3, 2, new[] { alex }, new[] { casey });
+			chat(4, 4, new[] { alex }, new[] { casey });
+			chat(5, 4, new[] { me }, new[] { casey });
+			chat(6, 5, new[] { me }, new[] { casey });
+			chat(7, 5, new[] { alex }, new[] { casey });
+			chat(8, 1, new[] { casey }, new long[0], 2);
+			client.Frames(5);
+
+			WarZonePopup popup = warZone(ListType.MyRunningWars);
+			client.Until(() => client.Server.SentMessages().Any(m => m.MessageId == MessageIDConstants.MYWARSRESPONSE), "the server's list");
+			client.Frames(10);
+			MyWarsResponse wars = new MyWarsResponse();
+			wars.warsList = new List<GameLink> { link<GameLink>(5, 4, new[] { me }, new[] { casey }), link<GameLink>(9, 3, new[] { casey }, new[] { me }),
+				link<GameLink>(1, 1, new[] { me }, new long[0]), link<GameLink>(6, 5, new[] { me }, new[] { casey }), link<GameLink>(4, 4, new[] { alex }, new[] { casey }) };
+			BaseController.Instance.ReceivedMyWarsResponse(wars);
+			Assert.Equal(new long[] { 5, 9 }, ids(popup, "myWarsList").OrderBy(i => i));
+			Assert.Equal(new long[] { 1 }, ids(warZone(ListType.WarRequests), "warRequestsList"));
+			Assert.Equal(new long[] { 4 }, ids(warZone(ListType.OtherRunningWars), "watchWarsList"));
+			Assert.Equal(new long[] { 6 }, ids(warZone(ListType.MyWarsHistory), "completedWarsList"));
+		}
+	}
+}
