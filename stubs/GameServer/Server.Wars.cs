@@ -225,7 +225,7 @@ namespace GameServer
                 return;
             }
             bool full = w.TeamA.Count == w.TeamASize && w.TeamB.Count == w.TeamBSize;
-            if (full) StartWar(w, s.PlayerId);
+            if (full) StartWar(w, true);
             else
             {
                 SendToPlayers(w.TeamA.Concat(w.TeamB), ToAcceptGameResponse(w));
@@ -292,7 +292,7 @@ namespace GameServer
 
         /// <summary>Both teams are full (or the opponent is the computer): the board is made, the link
         /// closes its registration, and each player gets the start sequence.</summary>
-        private void StartWar(War w, long joinerId = 0)
+        private void StartWar(War w, bool byJoin = false)
         {
             // Team A (the creator's) plays white unless the creator asked for black.
             bool aWhite = w.ColorPreference != 2;
@@ -306,7 +306,7 @@ namespace GameServer
             Boards[b.Id] = b;
             w.BoardId = b.Id;
             w.Status = (int)LinkStatus.RegClosed;
-            if (joinerId != 0) SendToPlayers(w.TeamA.Concat(w.TeamB), ToAcceptGameResponse(w));
+            if (byJoin) SendToPlayers(w.TeamA.Concat(w.TeamB), ToAcceptGameResponse(w));
             SendLinkChats(w);
             foreach (long p in b.WhitePlayers.Concat(b.BlackPlayers)) b.SendStartTo(p);
         }
