@@ -135,15 +135,14 @@ public class CreateWarPopUp : BasePopup {
 
     private void makeGameCreationRequest() {
         // The game counts as in-school only if the first one or two groups all belong to the
-        // current institution; otherwise institutionId is 0. Another academy's group (a challenge)
-        // is not stored here, so it counts as outside.
+        // current institution; otherwise institutionId is 0.
         bool inSchool = false;
         if (broadcastGameRequest.groupIds != null && broadcastGameRequest.groupIds.Count > 0) {
             ChatGroup group = SQLiteConnection.Instance.GetChatGroup(broadcastGameRequest.groupIds[0]);
-            inSchool = (group != null && group.institutionId == GlobalData.Instance.CurrentInstitutionID);
+            inSchool = (group.institutionId == GlobalData.Instance.CurrentInstitutionID);
             if (broadcastGameRequest.groupIds.Count > 1) {
                 ChatGroup group2 = SQLiteConnection.Instance.GetChatGroup(broadcastGameRequest.groupIds[1]);
-                inSchool = inSchool && (group2 != null && group2.institutionId == GlobalData.Instance.CurrentInstitutionID);
+                inSchool = inSchool && (group2.institutionId == GlobalData.Instance.CurrentInstitutionID);
             }
         }
         if (inSchool) {

@@ -147,13 +147,18 @@ namespace GameServer
             On<WatchWar>(OnWatchWar);
             On<UnwatchWar>((s, m) => { Board b; if (Boards.TryGetValue(m.boardId, out b)) b.Spectators.Remove(s.PlayerId); });
             On<CompletedGameInfoRequest>(OnCompletedGameInfo);
-            On<AllInstitutionRequest>((s, m) => Send(s, new AllInstitutionResponse
+            On<AllInstitutionRequest>((s, m) =>
             {
-                institutionList = Academies.Values.Select(a => new Institution
+                // The academies' default groups first, so the client knows a challenged academy's group.
+                Send(s, new ChatGroupList { chatGroupList = Academies.Values.Select(a => ToChatGroup(Groups[a.DefaultGroupId])).ToList() });
+                Send(s, new AllInstitutionResponse
                 {
-                    institutionId = a.InstitutionId, institutionName = a.InstitutionName, institutionImageURL = a.InstitutionImageURL, defaultGroupId = a.DefaultGroupId
-                }).ToList()
-            }));
+                    institutionList = Academies.Values.Select(a => new Institution
+                    {
+                        institutionId = a.InstitutionId, institutionName = a.InstitutionName, institutionImageURL = a.InstitutionImageURL, defaultGroupId = a.DefaultGroupId
+                    }).ToList()
+                });
+            });
         }
 
         private void OnMyWars(Session s, MyWarsRequest m)
