@@ -1,0 +1,546 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using CommonLib;
+using GameServer;
+using Messages;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>
+/// The profile jobs, J50-J56, from the lobby to what the screen shows; then the rules they rest on.
+/// </summary>
+public class ProfileJobTests
+{
+	// ---- steps shared by the tests ----
+
+	private static Client logIn(string email, string password, Server server = null)
+	{
+		Client client = new Client(server);
+		client.InScene((int)SceneNames.LoginScene);
+		LoginView view = Client.Find<LoginView>();
+		Client.Field<InputField>(view, "emailOrMobile").text = email;
+		Client.Field<InputField>(view, "password").text = password;
+		view.LoginClicked();
+		client.InScene((int)BaseController.ControllerType.LobbyController);
+		return client;
+	}
+
+	/// <summary>Closes the app and starts it again on the same data folder; the saved login leads to the lobby.</summary>
+	private static Client restart(Client client)
+	{
+		client.Dispose();
+		Client again = new Client(client.Server, client.DataFolder);
+		again.InScene((int)BaseController.ControllerType.LobbyController);
+		return again;
+	}
+
+	private static MenuPopUp menu(Client client)
+	{
+		BaseController.Instance.ShowMenuPopUp();
+		client.Frames(2);
+		return Client.Popup<MenuPopUp>();
+	}
+
+	private static T open<T>(Client client) where T : BasePopup
+	{
+		client.Until(() => Client.Popup<T>() != null, typeof(T).Name);
+		return Client.Popup<T>();
+	}
+
+	/// <summary>Closes a popup and waits for its animation, so it can open again.</summary>
+	private static void close(Client client, BasePopup popup)
+	{
+		if (popup is InformationPopup)
+		{
+			((InformationPopup)popup).OnButtonClick();
+		}
+		else
+		{
+			popup.hidePopup();
+		}
+		client.Until(() => !popup.IsOpen, "closing " + popup.GetType().Name);
+	}
+
+	private static string text(object owner, string field)
+	{
+		return Client.Field<Text>(owner, field).text;
+	}
+
+	private static InputField input(object owner, string field)
+	{
+		return Client.Field<InputField>(owner, field);
+	}
+
+	private static string header(BasePopup popup)
+	{
+		return Client.Field<string>(popup, "headerText");
+	}
+
+	private static void shows(Client client, string message)
+	{
+		client.Until(() => Client.Popup<InformationPopup>() != null && text(Client.Popup<InformationPopup>(), "messageText") == message, "the message: " + message);
+	}
+
+	/// <summary>Sets a serialized reference as the prefab does.</summary>
+	private static void wire(object owner, string field, object value)
+	{
+		owner.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(owner, value);
+	}
+
+	private static Texture2D texture(Image image)
+	{
+		return Client.Field<Texture2D>(image.sprite, "texture");
+	}
+
+	/// <summary>Opens my profile's editor; its gender labels are the prefab's.</summary>
+	private static EditProfile editMyProfile(Client client)
+	{
+		menu(client).OnProfileClick();
+		open<ProfileViewPopUp>(client).OnImageClick();
+		EditProfile edit = open<EditProfile>(client);
+		Client.Field<Text>(edit, "maleText").text = "Male";
+		Client.Field<Text>(edit, "femaleText").text = "Female";
+		Client.Field<Toggle>(edit, "maleButton").isOn = true;
+		edit.OnMaleSelected();
+		return edit;
+	}
+
+	/// <summary>Writes a PNG, red on the left half and blue on the right.</summary>
+	private static string writePng(string file, int width, int height)
+	{
+		byte[] rgba = new byte[width * height * 4];
+		for (int i = 0; i < rgba.Length; i += 4)
+		{
+			rgba[i + ((i / 4) % width < width / 2 ? 0 : 2)] = 255;
+			rgba[i + 3] = 255;
+		}
+		Directory.CreateDirectory(Path.GetDirectoryName(file));
+		using (FileStream stream = File.Create(file))
+		{
+			new StbImageWriteSharp.ImageWriter().WritePng(rgba, width, height, StbImageWriteSharp.ColorComponents.RedGreenBlueAlpha, stream);
+		}
+		return file;
+	}
+
+	/// <summary>Runs the body with an S3 folder of its own and a 200x160 picture for the file browser.</summary>
+	private static void withPictures(Action<string> body)
+	{
+		string folder = Path.Combine(Path.GetTempPath(), "pictures-" + Path.GetRandomFileName());
+		Environment.SetEnvironmentVariable("S3_FOLDER", Path.Combine(folder, "s3"));
+		Environment.SetEnvironmentVariable("SFB_OPEN_FILE", writePng(Path.Combine(folder, "picture.png"), 200, 160));
+		try
+		{
+			body(Path.Combine(folder, "s3"));
+		}
+		finally
+		{
+			Environment.SetEnvironmentVariable("SFB_OPEN_FILE", null);
+			Environment.SetEnvironmentVariable("S3_FOLDER", null);
+		}
+	}
+
+	/// <summary>Changes the picture from the file the browser answers with, dragged 40 right in a 100x100 frame.</summary>
+	private static UploadImagePopUp pickPicture(Client client, EditProfile edit)
+	{
+		edit.onProfileImageClicked();
+		UploadImagePopUp upload = open<UploadImagePopUp>(client);
+		ImageCropper cropper = PrefabHandler.Instance.getSingleTonPrefabs<ImageCropper>(PopupLayer.Instance.Layer2);
+		wire(cropper, "actualImageTransform", Client.Field<Image>(cropper, "actualImage").rectTransform);
+		Client.Field<RectTransform>(cropper, "cropHolderTransform").sizeDelta = new Vector2(100, 100);
+		upload.onGalleryUploadClicked();
+		Assert.Same(cropper, open<ImageCropper>(client));
+		Input.mousePosition = new Vector3(0, 0);
+		cropper.MouseDown();
+		Input.mousePosition = new Vector3(40, 0);
+		cropper.MouseDrag();
+		cropper.MouseUp();
+		cropper.OnCropClick();
+		return upload;
+	}
+
+	private static UserLinkPrefab row(string name)
+	{
+		return Array.Find(UnityEngine.Object.FindObjectsOfType<UserLinkPrefab>(), link => link.gameObject.activeInHierarchy && text(link, "username") == name);
+	}
+
+	private static SinglePlayerProfilePopup openMember(Client client, string name)
+	{
+		row(name).OnProfileEditClick();
+		SinglePlayerProfilePopup popup = PrefabHandler.Instance.getSingleTonPrefabs<SinglePlayerProfilePopup>();
+		client.Until(() => popup.IsOpen && input(popup, "firstName").text == name, name + "'s profile");
+		return popup;
+	}
+
+	/// <summary>Fills what the popup requires of a member with no date of birth or gender yet.</summary>
+	private static void fillBirthAndGender(SinglePlayerProfilePopup popup)
+	{
+		Client.Field<Text>(popup, "maleText").text = "Male";
+		input(popup, "DOBday").text = "5";
+		input(popup, "DOBmonth").text = "Mar";
+		input(popup, "DOByear").text = "2010";
+		Client.Field<Toggle>(popup, "maleButton").isOn = true;
+		popup.OnMaleSelected(true);
+	}
+
+	/// <summary>The ranks shown, as "rank. name (rating)" in rank order.</summary>
+	private static string ranking()
+	{
+		RankRow[] rows = Array.FindAll(UnityEngine.Object.FindObjectsOfType<RankRow>(), row => row.gameObject.activeInHierarchy);
+		Array.Sort(rows, (a, b) => int.Parse(text(a, "rankText").TrimEnd('.')).CompareTo(int.Parse(text(b, "rankText").TrimEnd('.'))));
+		return string.Join(" ", Array.ConvertAll(rows, row => text(row, "rankText") + " " + text(row, "nameText") + " " + text(row, "ratingText")));
+	}
+
+	private static string buttonText(LeaderboardPopup board, string button)
+	{
+		return Client.Field<Button>(board, button).GetComponentInChildren<Text>().text;
+	}
+
+	/// <summary>Scrolls the open picker to the item and confirms it.</summary>
+	private static void pick(Client client, string item)
+	{
+		RangeSelectionPopup popup = open<RangeSelectionPopup>(client);
+		SnapScroller scroller = Client.Field<SnapScroller>(popup, "rangeScroller");
+		scroller.SelectValue(item);
+		client.Frames(40);
+		scroller.OnValueChange(Vector2.zero);
+		popup.OnOkayClick();
+		client.Until(() => !popup.IsOpen, "the choice made");
+	}
+
+	private static Settings openSettings(Client client)
+	{
+		// The switch prefab's knob sits at +30 (on) or -30 (off).
+		OnOffSwitch prefab = ((GameObject)PrefabHandler.Instance.getLoadedPrefabResource<OnOffSwitch>()).GetComponent<OnOffSwitch>();
+		Client.Field<GameObject>(prefab, "onoffhider").transform.localPosition = new Vector3(30, 0, 0);
+		menu(client).OnSettingsClick();
+		Settings settings = open<Settings>(client);
+		client.Frames(2);
+		return settings;
+	}
+
+	private static bool isOn(Settings settings, string name)
+	{
+		return Client.Field<GameObject>(Client.Field<OnOffSwitch>(settings, name), "onoffhider").transform.localPosition.x > 0;
+	}
+
+	private static int age(DateTime dob)
+	{
+		return (int)((DateTime.Now - dob).TotalDays / 365);
+	}
+
+	// ---- the jobs ----
+
+	[Fact]
+	public void J50_ViewMyProfileAndAnotherPlayers() => Isolated.Run(typeof(ProfileJobTests), nameof(viewProfiles));
+
+	private static void viewProfiles()
+	{
+		using (Client client = logIn("alex@lakeside.test", "alex123"))
+		{
+			menu(client).OnProfileClick();
+			ProfileViewPopUp view = open<ProfileViewPopUp>(client);
+			Assert.Equal(new[] { "Alex", "FIDE : 1850", "Lakeside, India" }, new[] { header(view), text(view, "fideRating"), text(view, "userAddress") });
+			Assert.True(Client.Field<GameObject>(view, "editImage").activeSelf);
+			close(client, view);
+
+			menu(client).OnLeaderboardClick();
+			open<LeaderboardPopup>(client);
+			Array.Find(UnityEngine.Object.FindObjectsOfType<RankRow>(), rankRow => text(rankRow, "nameText") == "Blake").OnViewProfile();
+			client.Until(() => view.IsOpen && header(view) == "Blake", "Blake's profile");
+			Assert.Equal("Age :  " + age(new DateTime(2008, 9, 12)) + " yrs", text(view, "userAge"));
+			Assert.True(Client.Field<GameObject>(view, "otherUserSpecific").activeSelf);
+			Assert.False(Client.Field<GameObject>(view, "editImage").activeSelf);
+			List<StatisticsTable> tables = Client.Field<List<StatisticsTable>>(view, "statisticsTableList");
+			Assert.Equal(new[] { "All Time", "0", "Blitz (1350)" }, new[] { text(tables[0], "tableName"), text(tables[0], "totalPlayed"), text(tables[2], "tableName") });
+		}
+	}
+
+	[Fact]
+	public void J51_EditMyProfileAndChangeThePicture() => Isolated.Run(typeof(ProfileJobTests), nameof(editMyProfileAndPicture));
+
+	private static void editMyProfileAndPicture()
+	{
+		withPictures(s3 =>
+		{
+			using (Client client = logIn("alex@lakeside.test", "alex123"))
+			{
+				EditProfile edit = editMyProfile(client);
+				input(edit, "email").text = "blake@lakeside.test";
+				edit.onUpdate();
+				shows(client, "Email Address already exists");
+				close(client, Client.Popup<InformationPopup>());
+
+				input(edit, "email").text = "alex@lakeside.test";
+				input(edit, "place").text = "Harbour Town";
+				Assert.False(Client.Field<GameObject>(pickPicture(client, edit), "takePictureButton").activeSelf);
+				Texture2D cropped = texture(Client.Field<Image>(edit, "profileImage"));
+				edit.onUpdate();
+				client.Until(() => Client.Popup<EditProfile>() == null && Client.Popup<UploadImagePopUp>() == null, "the saved profile");
+				ProfileViewPopUp view = Client.Popup<ProfileViewPopUp>();
+				Assert.Equal("Harbour Town, India", text(view, "userAddress"));
+				Assert.Same(cropped, texture(Client.Field<Image>(view, "profilePicture")));
+				string key = Path.Combine(s3, "ProfilePics", "Uploaded", "1450.png");
+				StbImageSharp.ImageResult uploaded = StbImageSharp.ImageResult.FromMemory(File.ReadAllBytes(key), StbImageSharp.ColorComponents.RedGreenBlueAlpha);
+				Assert.Equal(new[] { 100, 100 }, new[] { uploaded.Width, uploaded.Height });
+				Assert.Equal(new byte[] { 255, 0, 0, 255 }, new[] { uploaded.Data[89 * 4], uploaded.Data[89 * 4 + 2], uploaded.Data[90 * 4], uploaded.Data[90 * 4 + 2] });
+
+				view.OnImageClick();
+				open<EditProfile>(client).onProfileImageClicked();
+				open<UploadImagePopUp>(client).onDeleteImageClicked();
+				Assert.False(File.Exists(key));
+				Assert.Same(CommonSprites.Instance.SingleProfilePicBig, Client.Field<Image>(edit, "profileImage").sprite);
+			}
+		});
+	}
+
+	[Fact]
+	public void J52_ACoachListsEditsAddsAndRemovesMembers() => Isolated.Run(typeof(ProfileJobTests), nameof(coachManagesMembers));
+
+	private static void coachManagesMembers()
+	{
+		using (Client client = logIn("alex@lakeside.test", "alex123"))
+		{
+			menu(client).OnMembersClick();
+			UserListPopup list = open<UserListPopup>(client);
+			Assert.Equal("casey@lakeside.test", text(row("Casey"), "email"));
+			Assert.Null(row("Alex"));
+
+			SinglePlayerProfilePopup member = openMember(client, "Blake");
+			fillBirthAndGender(member);
+			input(member, "firstName").text = "Blake Reed";
+			member.OnUpdate();
+			client.Until(() => row("Blake Reed") != null && !member.IsOpen, "the edited row");
+			Assert.Equal("2010-03-5 00:00:00.0", client.Server.GetUser(1451).Dob);
+
+			list.OnAddUsers();
+			FetchUserDetailsPopup fetch = open<FetchUserDetailsPopup>(client);
+			input(fetch, "inputField").text = "casey@lakeside.test";
+			fetch.OnFetchClick();
+			shows(client, "User 'casey@lakeside.test' is already a member of 'Lakeside Academy'");
+			close(client, Client.Popup<InformationPopup>());
+			input(fetch, "inputField").text = "dana@riverside.test";
+			fetch.OnFetchClick();
+			AddMemberPopup add = open<AddMemberPopup>(client);
+			fillBirthAndGender(add);
+			add.OnAddMember();
+			shows(client, "User 'Dana' has been added successfully to 'Lakeside Academy'.");
+			Assert.NotNull(row("Dana"));
+			Assert.Contains(client.Server.GetUser(1453).Academies, membership => membership.InstitutionId == 1);
+
+			openMember(client, "Casey").OnRemoveMember();
+			open<ConfirmationPopup>(client).OnYesClick();
+			client.Until(() => row("Casey") == null, "Casey's row removed");
+			Assert.DoesNotContain(client.Server.GetUser(1452).Academies, membership => membership.InstitutionId == 1);
+		}
+	}
+
+	[Fact]
+	public void J53_TheAcademyLeaderboard() => Isolated.Run(typeof(ProfileJobTests), nameof(academyLeaderboard));
+
+	private static void academyLeaderboard()
+	{
+		using (Client client = logIn("alex@lakeside.test", "alex123"))
+		{
+			menu(client).OnLeaderboardClick();
+			LeaderboardPopup board = open<LeaderboardPopup>(client);
+			Assert.Equal("1. Blake (1480) 2. Alex (1450) 3. Casey (1400)", ranking());
+			Assert.Equal(new[] { "Lakeside Academy", "Current Season", "Bullet" }, new[] { buttonText(board, "groupButton"), buttonText(board, "durationButton"), buttonText(board, "formatButton") });
+			Assert.True(Client.Field<MonoBehaviour>(board, "seasonEndsText").gameObject.activeSelf);
+		}
+	}
+
+	[Fact]
+	public void J54_SeasonEndResultsShowWhenTheSeasonChanges() => Isolated.Run(typeof(ProfileJobTests), nameof(seasonEndResults));
+
+	private static void seasonEndResults()
+	{
+		Server server = Client.StartServer();
+		try
+		{
+			Client client = logIn("casey@lakeside.test", "casey123", server);
+			server.StartNextSeason();
+			using (client = restart(client))
+			{
+				LeaderboardPopup board = open<LeaderboardPopup>(client);
+				Assert.Equal(new[] { "Season Details", "Previous Season" }, new[] { header(board), buttonText(board, "durationButton") });
+				Assert.Equal("1. Blake (1480) 2. Alex (1450) 3. Casey (1400)", ranking());
+				Assert.Equal(2, LocalStorageUtils.getLongValue("SeasonID"));
+			}
+		}
+		finally
+		{
+			server.Stop();
+		}
+	}
+
+	[Fact]
+	public void J55_ContactSupport() => Isolated.Run(typeof(ProfileJobTests), nameof(contactSupport));
+
+	private static void contactSupport()
+	{
+		using (Client client = logIn("blake@lakeside.test", "blake123"))
+		{
+			menu(client).OnSupportClick();
+			SupportPopup support = open<SupportPopup>(client);
+			Assert.Equal("blake@lakeside.test", input(support, "email").text);
+			input(support, "mobile").text = "98765 00002";
+			input(support, "subject").text = "Clock";
+			input(support, "description").text = "My clock stopped.";
+			support.OnSendClick();
+			shows(client, "Your support request has been submitted successfully.\nWe will get back to you within 24hrs.");
+			client.Until(() => client.Server.SupportRequests().Count == 1, "the request at the server");
+			GameServer.SupportRequest request = client.Server.SupportRequests()[0];
+			Assert.Equal(new[] { "1451", "9876500002", "Clock", "My clock stopped." }, new[] { request.PlayerID, request.Mobile, request.Subject, request.Message });
+		}
+	}
+
+	[Fact]
+	public void J56_SettingsAreKeptAcrossARestart() => Isolated.Run(typeof(ProfileJobTests), nameof(settingsKept));
+
+	private static void settingsKept()
+	{
+		Server server = Client.StartServer();
+		try
+		{
+			Client client = logIn("blake@lakeside.test", "blake123", server);
+			Settings settings = openSettings(client);
+			Assert.True(isOn(settings, "soundonoff") && isOn(settings, "vibrationonoff") && isOn(settings, "notificationonoff"));
+			settings.SoundClicked();
+			settings.VibrationClicked();
+			settings.NotificationClicked();
+			client.Until(() => !server.GetUser(1451).Notification, "the notification switch at the server");
+			using (client = restart(client))
+			{
+				settings = openSettings(client);
+				Assert.False(isOn(settings, "soundonoff") || isOn(settings, "vibrationonoff") || isOn(settings, "notificationonoff"));
+				Assert.False(Client.Field<bool>(AudioObject.Instance, "playSound"));
+			}
+		}
+		finally
+		{
+			server.Stop();
+		}
+	}
+
+	// ---- the rules the jobs rest on ----
+
+	[Fact]
+	public void DatesOfBirthAreCheckedBeforeTheProfileIsSent() => Isolated.Run(typeof(ProfileJobTests), nameof(datesOfBirthChecked));
+
+	private static void datesOfBirthChecked()
+	{
+		using (Client client = logIn("casey@lakeside.test", "casey123"))
+		{
+			EditProfile edit = editMyProfile(client);
+			edit.onUpdate();
+			shows(client, "Date of Birth cannot be left empty");
+			string[][] refused = { new[] { "5", "Mar", (DateTime.Now.Year - 2).ToString() }, new[] { "31", "Apr", "2001" }, new[] { "29", "Feb", "2001" }, new[] { "30", "Feb", "2000" } };
+			foreach (string[] date in refused)
+			{
+				input(edit, "DOBday").text = date[0];
+				input(edit, "DOBmonth").text = date[1];
+				input(edit, "DOByear").text = date[2];
+				Client.Field<Text>(Client.Popup<InformationPopup>(), "messageText").text = string.Empty;
+				edit.onUpdate();
+				shows(client, "Please enter a valid Date of Birth");
+			}
+			Assert.DoesNotContain(client.Server.ReceivedMessages(), message => message.MessageId == new UpdateProfile().messageId);
+
+			input(edit, "DOBday").text = "29";
+			edit.onUpdate();
+			client.Until(() => Client.Popup<EditProfile>() == null, "the saved profile");
+			Assert.Equal("2000-02-29 00:00:00.0", client.Server.GetUser(1452).Dob);
+			Assert.Equal("Age :  " + age(new DateTime(2000, 2, 29)) + " yrs", text(Client.Popup<ProfileViewPopUp>(), "userAge"));
+		}
+	}
+
+	[Fact]
+	public void AMemberMayChangeThePictureOnceAWeek() => Isolated.Run(typeof(ProfileJobTests), nameof(pictureOnceAWeek));
+
+	private static void pictureOnceAWeek()
+	{
+		withPictures(s3 =>
+		{
+			using (Client client = logIn("blake@lakeside.test", "blake123"))
+			{
+				EditProfile edit = editMyProfile(client);
+				pickPicture(client, edit);
+				edit.onUpdate();
+				shows(client, "Your photo will be validated and will be visible to all within 24hrs.");
+				client.Until(() => Client.Popup<EditProfile>() == null && Client.Popup<UploadImagePopUp>() == null, "the saved profile");
+				close(client, Client.Popup<InformationPopup>());
+				Client.Popup<ProfileViewPopUp>().OnImageClick();
+				open<EditProfile>(client).onProfileImageClicked();
+				shows(client, "You cannot change your photo for 7 days.\nContact your Coach or write us at support@academyapp.example for more information.");
+				Client.Popup<InformationPopup>().OnButtonClick();
+				Assert.Equal("I want to change my photo", input(open<SupportPopup>(client), "subject").text);
+
+				LocalStorageUtils.storeLocally("PhotoChangeTime", DateTime.Now.AddDays(-7).AddMinutes(-1).Ticks);
+				edit.onProfileImageClicked();
+				open<UploadImagePopUp>(client);
+			}
+		});
+	}
+
+	[Fact]
+	public void PicturesAreFetchedByTypeAndOthersAreCached() => Isolated.Run(typeof(ProfileJobTests), nameof(picturesByTypeAndCached));
+
+	private static int shownWidth(Client client, long playerId)
+	{
+		BaseController.Instance.SendViewProfileRequest(playerId);
+		ProfileViewPopUp view = open<ProfileViewPopUp>(client);
+		client.Until(() => Client.Field<ProfileInfoResponse>(view, "profileResponse").selectedPlayerId == playerId, "the profile of " + playerId);
+		int width = texture(Client.Field<Image>(view, "profilePicture")).width;
+		close(client, view);
+		return width;
+	}
+
+	private static void picturesByTypeAndCached()
+	{
+		withPictures(s3 =>
+		{
+			using (Client client = logIn("alex@lakeside.test", "alex123"))
+			{
+				client.Server.GetUser(1450).ProfilePicType = client.Server.GetUser(1452).ProfilePicType = (int)PlayerInfo.ProfilePicType.UPLOADED_IMAGE;
+				client.Server.GetUser(1453).ProfilePicType = 4;
+				writePng(Path.Combine(s3, "ProfilePics", "Uploaded", "1450.png"), 10, 10);
+				writePng(Path.Combine(s3, "ProfilePics", "Validated", "1450.png"), 6, 6);
+				writePng(Path.Combine(s3, "ProfilePics", "Uploaded", "1452.png"), 12, 12);
+				string validated = writePng(Path.Combine(s3, "ProfilePics", "Validated", "1452.png"), 8, 8);
+				writePng(Path.Combine(s3, "Avatars", "4.png"), 4, 4);
+
+				Assert.Equal(new[] { 10, 8, 4 }, new[] { shownWidth(client, 1450), shownWidth(client, 1452), shownWidth(client, 1453) });
+				File.Delete(validated);
+				Assert.Equal(8, shownWidth(client, 1452));
+			}
+		});
+	}
+
+	[Fact]
+	public void TheLeaderboardRanksByEachFilter() => Isolated.Run(typeof(ProfileJobTests), nameof(leaderboardFilters));
+
+	private static void leaderboardFilters()
+	{
+		using (Client client = logIn("alex@lakeside.test", "alex123"))
+		{
+			ChatGroup juniors = new ChatGroup { groupId = 9001, institutionId = 1, groupName = "Juniors", adminList = new List<long> { 1450 } };
+			juniors.membersList = new List<PlayerChat> { new PlayerChat { playerId = 1450, name = "Alex" }, new PlayerChat { playerId = 1452, name = "Casey" } };
+			SocketMessageParser.Instance.messageReceiver(new ChatGroupList { chatGroupList = new List<ChatGroup> { juniors } }.toJSON());
+			menu(client).OnLeaderboardClick();
+			LeaderboardPopup board = open<LeaderboardPopup>(client);
+
+			board.OnFormatButtonClick();
+			pick(client, "Blitz");
+			Assert.Equal("1. Casey (1410) 2. Alex (1400) 3. Blake (1350)", ranking());
+			board.OnDurationButtonClick();
+			pick(client, "All Time");
+			Assert.Equal("1. Alex (1580) 2. Blake (1390) 3. Casey (1300)", ranking());
+			Assert.False(Client.Field<MonoBehaviour>(board, "seasonEndsText").gameObject.activeSelf);
+			board.OnGroupButtonClick();
+			pick(client, "Juniors");
+			Assert.Equal("1. Alex (1580) 2. Casey (1300)", ranking());
+		}
+	}
+}
