@@ -320,14 +320,16 @@ public class ProfileJobTests
 			fetch.OnFetchClick();
 			shows(client, "User 'casey@lakeside.test' is already a member of 'Lakeside Academy'");
 			close(client, Client.Popup<InformationPopup>());
-			input(fetch, "inputField").text = "dana@riverside.test";
+			input(fetch, "inputField").text = "erin@lakeside.test";
 			fetch.OnFetchClick();
 			AddMemberPopup add = open<AddMemberPopup>(client);
+			Assert.Equal("erin@lakeside.test", input(add, "email").text);
+			input(add, "firstName").text = "Erin";
 			fillBirthAndGender(add);
 			add.OnAddMember();
-			shows(client, "User 'Dana' has been added successfully to 'Lakeside Academy'.");
-			Assert.NotNull(row("Dana"));
-			Assert.Contains(client.Server.GetUser(1453).Academies, membership => membership.InstitutionId == 1);
+			shows(client, "User 'Erin' has been added successfully to 'Lakeside Academy'.");
+			Assert.NotNull(row("Erin"));
+			Assert.Contains(client.Server.FindUser("erin@lakeside.test").Academies, membership => membership.InstitutionId == 1);
 
 			openMember(client, "Casey").OnRemoveMember();
 			open<ConfirmationPopup>(client).OnYesClick();
