@@ -16,7 +16,7 @@ namespace UnityEngine
         /// <summary>True once Application.Quit() has been called.</summary>
         public static bool QuitRequested { get; internal set; }
 
-        /// <summary>Runs one frame: scene loads, Start, Update, coroutines, LateUpdate, tweens,
+        /// <summary>Runs one frame: scene loads, Start, Update, coroutines, Start, LateUpdate, tweens,
         /// next-frame work (video), then the destroys queued during the frame.</summary>
         public static void RunFrame(float deltaTime)
         {
@@ -25,6 +25,8 @@ namespace UnityEngine
             Lifecycle.RunStarts();
             Lifecycle.Broadcast(MessageTable.UpdateIndex);
             Coroutines.Step();
+            // Behaviours created during Update start before the frame's LateUpdate.
+            Lifecycle.RunStarts();
             Lifecycle.Broadcast(MessageTable.LateUpdateIndex);
             TweenManager.Update(deltaTime);
             Lifecycle.RunLaterActions();
