@@ -134,7 +134,7 @@ public class ChatController : BaseController
         }
 
         // select first chat group for landscape by default
-        if (GlobalData.Instance.IsLandscape)
+        if (GlobalData.Instance.IsLandscape && !loadData.ContainsKey("ChatGroupID"))
         {
             academyGroupListWindow.SelectFirstChatGroup();
         }

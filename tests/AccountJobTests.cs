@@ -19,12 +19,10 @@ public class AccountJobTests
 	{
 		using (Client client = new Client())
 		{
-			logIn(client, "blake@lakeside.test", "blake123");
-			client.InScene(LOBBY);
+			client.LogIn("blake@lakeside.test", "blake123");
 			Assert.Equal(1451, CommonLib.PlayerInfo.Instance.playerId);
 			LoginHandler.Instance.LogoutUser(null);
-			logIn(client, "+91 98765-00003", "casey123");
-			client.InScene(LOBBY);
+			client.LogIn("+91 98765-00003", "casey123");
 			Assert.Equal(1452, CommonLib.PlayerInfo.Instance.playerId);
 		}
 	}
@@ -36,11 +34,11 @@ public class AccountJobTests
 	{
 		using (Client client = new Client())
 		{
-			logIn(client, "blake@lakeside.test", "wrong123");
+			client.LogIn("blake@lakeside.test", "wrong123", false);
 			okay(client, shows<InformationPopup>(client, "Login Error", "Incorrect Password."));
-			logIn(client, "blake@lakeside.test", "");
+			client.LogIn("blake@lakeside.test", "", false);
 			okay(client, shows<InformationPopup>(client, "Login Error", "Please enter a proper password."));
-			logIn(client, "nobody@lakeside.test", "blake123");
+			client.LogIn("nobody@lakeside.test", "blake123", false);
 			okay(client, shows<InformationPopup>(client, "Login Error", "Email Address does not exist"));
 			register(client, "blake@lakeside.test", "blake123");
 			okay(client, shows<InformationPopup>(client, "Registration Error", "Email Address already exists"));
@@ -119,7 +117,7 @@ public class AccountJobTests
 			view.SubmitClicked();
 			okay(client, shows<InformationPopup>(client, "Success", "A temporary password has been sent to\n'blake@lakeside.test'\nPlease check the 'Spam' folder if you do not see it in the mail box."));
 
-			logIn(client, "blake@lakeside.test", client.Server.TemporaryPasswordOf("blake@lakeside.test"));
+			client.LogIn("blake@lakeside.test", client.Server.TemporaryPasswordOf("blake@lakeside.test"), false);
 			changePassword(client, "blake456");
 			okay(client, shows<InformationPopup>(client, "Success", "Password changed successfully !!"));
 			client.InScene(LOBBY);
@@ -134,8 +132,7 @@ public class AccountJobTests
 	{
 		using (Client client = new Client())
 		{
-			logIn(client, "blake@lakeside.test", "blake123");
-			client.InScene(LOBBY);
+			client.LogIn("blake@lakeside.test", "blake123");
 			BaseController.Instance.ShowUpdatePasswordPopup(false);
 			changePassword(client, "blake456");
 			okay(client, shows<InformationPopup>(client, "Success", "Password changed successfully !!"));
@@ -158,8 +155,7 @@ public class AccountJobTests
 	{
 		using (Client client = new Client())
 		{
-			logIn(client, "blake@lakeside.test", "blake123");
-			client.InScene(LOBBY);
+			client.LogIn("blake@lakeside.test", "blake123");
 			BaseController.Instance.ShowSettingsPopUp();
 			client.Frames(5);
 			Client.Popup<Settings>().OnLogoutClick();
@@ -177,8 +173,7 @@ public class AccountJobTests
 	{
 		using (Client client = new Client())
 		{
-			logIn(client, "blake@lakeside.test", "blake123");
-			client.InScene(LOBBY);
+			client.LogIn("blake@lakeside.test", "blake123");
 			using (new Peer(client.Server, "blake@lakeside.test", "blake123"))
 			{
 				client.InScene(LOGIN);
@@ -194,8 +189,7 @@ public class AccountJobTests
 	{
 		using (Client client = new Client())
 		{
-			logIn(client, "blake@lakeside.test", "blake123");
-			client.InScene(LOBBY);
+			client.LogIn("blake@lakeside.test", "blake123");
 			BaseController.Instance.ShowMenuPopUp();
 			client.Frames(5);
 			Client.Popup<MenuPopUp>().OnLogoutClick();
@@ -211,8 +205,7 @@ public class AccountJobTests
 	{
 		using (Client client = new Client())
 		{
-			logIn(client, "alex@lakeside.test", "alex123");
-			client.InScene(LOBBY);
+			client.LogIn("alex@lakeside.test", "alex123");
 			Assert.Equal(1, GlobalData.Instance.CurrentInstitutionID);
 			BaseController.Instance.ShowMenuPopUp();
 			client.Frames(5);
@@ -247,15 +240,6 @@ public class AccountJobTests
 		Assert.True(validatePassword("p@ss#1"));
 		Assert.False(validatePassword("abc12"));
 		Assert.False(validatePassword("abc 123"));
-	}
-
-	private static void logIn(Client client, string id, string password)
-	{
-		client.InScene(LOGIN);
-		LoginView view = Client.Find<LoginView>();
-		Client.Field<InputField>(view, "emailOrMobile").text = id;
-		Client.Field<InputField>(view, "password").text = password;
-		view.LoginClicked();
 	}
 
 	private static void register(Client client, string id, string password)

@@ -3,6 +3,7 @@ using System.Linq;
 using Messages;
 using UnityEngine.UI;
 using Xunit;
+using static Client;
 
 /// <summary>
 /// The chat jobs, J33-J42: the client (Alex, a coach of Lakeside Academy, group 6) and a Peer.
@@ -22,8 +23,8 @@ public class ChatJobTests
 		{
 			inLakesideChat(client, blake);
 			ChatGroupRow row = rowOf(LAKESIDE_GROUP);
-			Assert.Equal("Lakeside Academy", text(row, "groupNameText"));
-			Assert.Equal("Blake: hello", text(row, "lastChatText"));
+			Assert.Equal("Lakeside Academy", TextOf(row, "groupNameText"));
+			Assert.Equal("Blake: hello", TextOf(row, "lastChatText"));
 		}
 	}
 
@@ -41,15 +42,15 @@ public class ChatJobTests
 			dana.Wait<SingleChat>(c => c.message == "second");
 			blake.Send(new SendChat { groupId = LAKESIDE_GROUP, message = "hello" });
 			blake.Wait<SingleChat>();
-			logIn(client, "alex@lakeside.test", "alex123");
+			client.LogIn("alex@lakeside.test", "alex123");
 			toChats(client);
 			// Landscape opens the latest group; the other waits unread.
 			ChatGroupRow row = rowOf(RIVERSIDE_GROUP);
-			Assert.Equal("2", text(row, "totalUnredMessagesText"));
+			Assert.Equal("2", TextOf(row, "totalUnredMessagesText"));
 			row.OnChatGroupClick();
 			client.Frames(5);
 			Assert.Equal(new[] { "first", "second" }, shown<OpponentsChatView>());
-			Assert.Equal("", text(row, "totalUnredMessagesText"));
+			Assert.Equal("", TextOf(row, "totalUnredMessagesText"));
 			Assert.Equal(0, SQLiteConnection.Instance.GetUnreadChatCount(0));
 		}
 	}
@@ -62,9 +63,9 @@ public class ChatJobTests
 		using (Client client = new Client())
 		using (Peer blake = new Peer(client.Server, "blake@lakeside.test", "blake123"))
 		{
-			logIn(client, "alex@lakeside.test", "alex123");
+			client.LogIn("alex@lakeside.test", "alex123");
 			blake.Send(new SendChat { groupId = LAKESIDE_GROUP, message = "hi Alex" });
-			client.Until(() => text(Client.Find<PlayerButtons>(), "chatNotifText") == "1", "the lobby's chat badge");
+			client.Until(() => TextOf(Client.Find<PlayerButtons>(), "chatNotifText") == "1", "the lobby's chat badge");
 			toChats(client);
 			Assert.Equal(new[] { "hi Alex" }, shown<OpponentsChatView>());
 
@@ -77,12 +78,25 @@ public class ChatJobTests
 
 			blake.Send(new SendChat { groupId = LAKESIDE_GROUP, message = "again" });
 			client.Until(() => shown<OpponentsChatView>().Length == 2, "Blake's reply");
-			Assert.Equal("Blake: again", text(rowOf(LAKESIDE_GROUP), "lastChatText"));
+			Assert.Equal("Blake: again", TextOf(rowOf(LAKESIDE_GROUP), "lastChatText"));
+
+			// A one-to-one chat Blake starts: its group is unknown to Alex until fetched. A new row's
+			// selection mark starts hidden, as in the prefab.
+			Client.Field<UnityEngine.GameObject>(((UnityEngine.GameObject)PrefabHandler.Instance.getLoadedPrefabResource<ChatGroupRow>()).GetComponent<ChatGroupRow>(), "selectedImage").SetActive(false);
+			blake.Send(new InitiateSingleChat { recepientId = 1450 });
+			ChatGroup single = blake.Wait<ChatGroup>(g => g.isSingleUser);
+			blake.Send(new SendChat { groupId = single.groupId, message = "just us" });
+			client.Until(() => rows().Any(r => r.GroupID == single.groupId), "the one-to-one row");
+			Assert.Equal("Blake", TextOf(rowOf(single.groupId), "groupNameText"));
+			rowOf(single.groupId).OnChatGroupClick();
+			client.Frames(5);
+			Assert.Equal(new[] { "just us" }, shown<OpponentsChatView>());
+			Assert.NotNull(blake.Find<SingleChat>(c => c.groupId == single.groupId));
 		}
 	}
 
 	[Fact]
-	public void J36_AMembersMenuAsksTheServerForAOneToOneChat() => Isolated.Run(typeof(ChatJobTests), nameof(startOneToOne));
+	public void J36_AMembersMenuOrAProfileInTheLobbyOpensAOneToOneChat() => Isolated.Run(typeof(ChatJobTests), nameof(startOneToOne));
 
 	private static void startOneToOne()
 	{
@@ -91,12 +105,19 @@ public class ChatJobTests
 		{
 			inLakesideChat(client, blake);
 			memberMenu(client, "Blake").OnMessageUser();
-			client.Until(() => client.Server.ReceivedMessages().Any(m => m.MessageId == MessageIDConstants.INITIATESINGLECHAT), "InitiateSingleChat");
-			// The answer, a one-to-one ChatGroup, is the wars area's (Server.Wars.cs).
-			string json = client.Server.ReceivedMessages().Single(m => m.MessageId == MessageIDConstants.INITIATESINGLECHAT).Json;
-			InitiateSingleChat request = Newtonsoft.Json.JsonConvert.DeserializeObject<InitiateSingleChat>(json);
-			Assert.Equal(1451, request.recepientId);
-			Assert.Equal(0, request.institutionId);
+			oneToOneWith(client, "Blake");
+			client.Until(() => Client.Popup<ChatUserMenuPopup>() == null, "the menu closed");
+			Assert.Equal("Blake", TextOf(rowOf(ChatController.Instance.CurrentChatGroup.groupId), "groupNameText"));
+			InitiateSingleChat request = (InitiateSingleChat)client.Server.ReceivedMessages().Single(m => m.MessageId == MessageIDConstants.INITIATESINGLECHAT).Message;
+			Assert.Equal(new long[] { 1451, 0 }, new long[] { request.recepientId, request.institutionId });
+
+			ChatController.Instance.TakeUserToLobby();
+			client.InScene((int)BaseController.ControllerType.LobbyController);
+			BaseController.Instance.SendViewProfileRequest(1452);
+			client.Until(() => Client.Popup<ProfileViewPopUp>() != null, "Casey's profile");
+			Client.Popup<ProfileViewPopUp>().onClickChatIcon();
+			client.InScene((int)BaseController.ControllerType.ChatController);
+			oneToOneWith(client, "Casey");
 		}
 	}
 
@@ -107,16 +128,16 @@ public class ChatJobTests
 	{
 		using (Client client = new Client())
 		{
-			logIn(client, "alex@lakeside.test", "alex123");
+			client.LogIn("alex@lakeside.test", "alex123");
 			toChats(client, false);
 			newGroup(client, "Club");
-			Assert.Equal("Group name should be at least 5 letters in length.", text(Client.Popup<InformationPopup>(), "messageText"));
+			Assert.Equal("Group name should be at least 5 letters in length.", TextOf(Client.Popup<InformationPopup>(), "messageText"));
 			Assert.DoesNotContain(client.Server.ReceivedMessages(), m => m.MessageId == MessageIDConstants.CREATEGROUP);
 
 			newGroup(client, "Chess Club");
 			client.Until(() => shown<GroupInfoMessageView>().Length == 1, "the group-created line");
 			Assert.Equal("Alex created the group 'Chess Club'", shown<GroupInfoMessageView>()[0]);
-			Assert.Equal("Chess Club", text(Client.Field<ChatHeaderSingleChat>(ChatController.Instance, "chatHeaderSingleChat"), "groupNameText"));
+			Assert.Equal("Chess Club", TextOf(Client.Field<ChatHeaderSingleChat>(ChatController.Instance, "chatHeaderSingleChat"), "groupNameText"));
 			Assert.NotNull(Client.Popup<AddParticipantsPopup>());
 		}
 	}
@@ -145,14 +166,14 @@ public class ChatJobTests
 		{
 			ChatGroup group = groupWithBlake(client, blake);
 			ChatUserMenuPopup menu = memberMenu(client, "Blake");
-			Assert.Equal("Make Group Admin", text(menu, "adminHandlerText"));
+			Assert.Equal("Make Group Admin", TextOf(menu, "adminHandlerText"));
 			menu.OnAdminHandler();
 			Client.Popup<ConfirmationPopup>().OnYesClick();
 			client.Until(() => Client.Field<Text>(memberRow("Blake"), "adminText").gameObject.activeSelf, "Blake shown as admin");
 			Assert.NotNull(blake.Find<ChatGroup>(g => g.groupId == group.groupId && g.adminList.Contains(1451)));
 
 			menu = memberMenu(client, "Blake");
-			Assert.Equal("Demote from Admin", text(menu, "adminHandlerText"));
+			Assert.Equal("Demote from Admin", TextOf(menu, "adminHandlerText"));
 			menu.OnAdminHandler();
 			Client.Popup<ConfirmationPopup>().OnYesClick();
 			client.Until(() => !Client.Field<Text>(memberRow("Blake"), "adminText").gameObject.activeSelf, "Blake no longer admin");
@@ -200,7 +221,7 @@ public class ChatJobTests
 	}
 
 	[Fact]
-	public void J42_GroupInfoListsTheMembersWithMeLast() => Isolated.Run(typeof(ChatJobTests), nameof(groupInfoScreen));
+	public void J42_GroupInfoListsTheMembersWithMeLastAndAOneToOneChatsThePartnersProfile() => Isolated.Run(typeof(ChatJobTests), nameof(groupInfoScreen));
 
 	private static void groupInfoScreen()
 	{
@@ -209,11 +230,17 @@ public class ChatJobTests
 		{
 			inLakesideChat(client, blake);
 			ChatGroupInfoView view = groupInfo(client);
-			Assert.Equal("Lakeside Academy", text(Client.Field<ChatHeaderGroupInfo>(ChatController.Instance, "chatHeaderGroupInfo"), "groupNameText"));
+			Assert.Equal("Lakeside Academy", TextOf(Client.Field<ChatHeaderGroupInfo>(ChatController.Instance, "chatHeaderGroupInfo"), "groupNameText"));
 			Assert.Equal(new[] { "Blake", "Casey", "You" }, memberNames());
 			// The academy's default group can be neither added to nor left.
-			Assert.Equal("(3 Participants)", text(view, "addParticipantsText"));
+			Assert.Equal("(3 Participants)", TextOf(view, "addParticipantsText"));
 			Assert.False(Client.Field<UnityEngine.GameObject>(view, "exitGroupButton").activeSelf);
+
+			memberMenu(client, "Blake").OnMessageUser();
+			oneToOneWith(client, "Blake");
+			Client.Field<ChatHeaderSingleChat>(ChatController.Instance, "chatHeaderSingleChat").OnGroupInfoClicked();
+			client.Until(() => HeaderOf(Client.Popup<ProfileViewPopUp>()) == "Blake", "Blake's profile");
+			Assert.Equal(ChatController.CurrentScreenStates.ChatPanel, ChatController.Instance.CurrentScreen);
 		}
 	}
 
@@ -224,7 +251,7 @@ public class ChatJobTests
 	{
 		using (Client client = new Client())
 		{
-			logIn(client, "eli@nowhere.test", "eli123");
+			client.LogIn("eli@nowhere.test", "eli123");
 			Client.Find<PlayerButtons>().OnClickChat();
 			client.Frames(5);
 			Assert.Equal("No Friends", Client.Field<string>(Client.Popup<InformationPopup>(), "headerText"));
@@ -239,7 +266,7 @@ public class ChatJobTests
 	{
 		using (Client client = new Client())
 		{
-			logIn(client, "blake@lakeside.test", "blake123");
+			client.LogIn("blake@lakeside.test", "blake123");
 			push(chat(1, RIVERSIDE_GROUP, MessageDataConstants.SingleChatType.SimpleChat));
 			push(chat(2, RIVERSIDE_GROUP, MessageDataConstants.SingleChatType.SimpleChat));
 			push(chat(3, LAKESIDE_GROUP, MessageDataConstants.SingleChatType.SimpleChat));
@@ -265,16 +292,6 @@ public class ChatJobTests
 			chatOwner = new PlayerChat { playerId = 1453, name = "Dana" } };
 	}
 
-	private static void logIn(Client client, string email, string password)
-	{
-		client.InScene((int)SceneNames.LoginScene);
-		LoginView view = Client.Find<LoginView>();
-		Client.Field<InputField>(view, "emailOrMobile").text = email;
-		Client.Field<InputField>(view, "password").text = password;
-		view.LoginClicked();
-		client.InScene((int)BaseController.ControllerType.LobbyController);
-	}
-
 	/// <summary>
 	/// From the lobby to the chat scene, once the lobby's badge shows a chat if one is expected.
 	/// </summary>
@@ -292,7 +309,7 @@ public class ChatJobTests
 	{
 		blake.Send(new SendChat { groupId = LAKESIDE_GROUP, message = "hello" });
 		blake.Wait<SingleChat>();
-		logIn(client, "alex@lakeside.test", "alex123");
+		client.LogIn("alex@lakeside.test", "alex123");
 		toChats(client);
 	}
 
@@ -328,7 +345,7 @@ public class ChatJobTests
 	/// </summary>
 	private static ChatGroup groupWithBlake(Client client, Peer blake)
 	{
-		logIn(client, "alex@lakeside.test", "alex123");
+		client.LogIn("alex@lakeside.test", "alex123");
 		toChats(client, false);
 		newGroup(client, "Chess Club");
 		client.Until(() => Client.Popup<AddParticipantsPopup>() != null, "the add participants popup");
@@ -350,14 +367,14 @@ public class ChatJobTests
 	private static ChatGroupMemberInfo memberRow(string name)
 	{
 		ChatGroupInfoView view = Client.Field<ChatGroupInfoView>(ChatController.Instance, "chatGroupInfoView");
-		return Client.Field<List<ChatGroupMemberInfo>>(view, "memberInfoList").Single(m => m.gameObject.activeSelf && text(m, "memberName") == name);
+		return Client.Field<List<ChatGroupMemberInfo>>(view, "memberInfoList").Single(m => m.gameObject.activeSelf && TextOf(m, "memberName") == name);
 	}
 
 	private static string[] memberNames()
 	{
 		ChatGroupInfoView view = Client.Field<ChatGroupInfoView>(ChatController.Instance, "chatGroupInfoView");
 		return Client.Field<List<ChatGroupMemberInfo>>(view, "memberInfoList").Where(m => m.gameObject.activeSelf)
-			.OrderBy(m => m.transform.GetSiblingIndex()).Select(m => text(m, "memberName")).ToArray();
+			.OrderBy(m => m.transform.GetSiblingIndex()).Select(m => TextOf(m, "memberName")).ToArray();
 	}
 
 	/// <summary>
@@ -371,6 +388,16 @@ public class ChatJobTests
 		return Client.Popup<ChatUserMenuPopup>();
 	}
 
+	/// <summary>
+	/// Waits for the open chat to be the one-to-one chat with that member, shown under their name.
+	/// </summary>
+	private static void oneToOneWith(Client client, string name)
+	{
+		client.Until(() => ChatController.Instance.CurrentChatGroup != null && ChatController.Instance.CurrentChatGroup.isSingleUser, "the one-to-one chat");
+		Assert.Equal(name, TextOf(Client.Field<ChatHeaderSingleChat>(ChatController.Instance, "chatHeaderSingleChat"), "groupNameText"));
+		Assert.Equal(ChatController.CurrentScreenStates.ChatPanel, ChatController.Instance.CurrentScreen);
+	}
+
 	private static List<ChatGroupRow> rows()
 	{
 		ChatGroupListWindow window = Client.Field<ChatGroupListWindow>(ChatController.Instance, "academyGroupListWindow");
@@ -382,11 +409,6 @@ public class ChatJobTests
 		return rows().Single(r => r.GroupID == groupId);
 	}
 
-	private static string text(object owner, string field)
-	{
-		return Client.Field<Text>(owner, field).text;
-	}
-
 	/// <summary>
 	/// The messages of the chat bubbles of that kind shown in the open chat, top to bottom.
 	/// </summary>
@@ -395,6 +417,6 @@ public class ChatJobTests
 		SingleChatListWindow window = Client.Field<SingleChatListWindow>(ChatController.Instance, "chatListWindow");
 		string list = typeof(T) == typeof(MyChatView) ? "myChatList" : typeof(T) == typeof(OpponentsChatView) ? "opponentsChatList" : "groupInfoList";
 		return Client.Field<System.Collections.IList>(window, list).Cast<T>()
-			.Where(v => v.gameObject.activeSelf).OrderBy(v => v.transform.GetSiblingIndex()).Select(v => text(v, "messageText")).ToArray();
+			.Where(v => v.gameObject.activeSelf).OrderBy(v => v.transform.GetSiblingIndex()).Select(v => TextOf(v, "messageText")).ToArray();
 	}
 }

@@ -7,6 +7,7 @@ using Messages;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Client;
 
 /// <summary>
 /// The profile jobs, J50-J56, from the lobby to what the screen shows; then the rules they rest on.
@@ -17,14 +18,7 @@ public class ProfileJobTests
 
 	private static Client logIn(string email, string password, Server server = null)
 	{
-		Client client = new Client(server);
-		client.InScene((int)SceneNames.LoginScene);
-		LoginView view = Client.Find<LoginView>();
-		Client.Field<InputField>(view, "emailOrMobile").text = email;
-		Client.Field<InputField>(view, "password").text = password;
-		view.LoginClicked();
-		client.InScene((int)BaseController.ControllerType.LobbyController);
-		return client;
+		return new Client(server).LogIn(email, password);
 	}
 
 	/// <summary>Closes the app and starts it again on the same data folder; the saved login leads to the lobby.</summary>
@@ -63,24 +57,14 @@ public class ProfileJobTests
 		client.Until(() => !popup.IsOpen, "closing " + popup.GetType().Name);
 	}
 
-	private static string text(object owner, string field)
-	{
-		return Client.Field<Text>(owner, field).text;
-	}
-
 	private static InputField input(object owner, string field)
 	{
 		return Client.Field<InputField>(owner, field);
 	}
 
-	private static string header(BasePopup popup)
-	{
-		return Client.Field<string>(popup, "headerText");
-	}
-
 	private static void shows(Client client, string message)
 	{
-		client.Until(() => Client.Popup<InformationPopup>() != null && text(Client.Popup<InformationPopup>(), "messageText") == message, "the message: " + message);
+		client.Until(() => Client.Popup<InformationPopup>() != null && TextOf(Client.Popup<InformationPopup>(), "messageText") == message, "the message: " + message);
 	}
 
 	/// <summary>Sets a serialized reference as the prefab does.</summary>
@@ -162,7 +146,7 @@ public class ProfileJobTests
 
 	private static UserLinkPrefab row(string name)
 	{
-		return Array.Find(UnityEngine.Object.FindObjectsOfType<UserLinkPrefab>(), link => link.gameObject.activeInHierarchy && text(link, "username") == name);
+		return Array.Find(UnityEngine.Object.FindObjectsOfType<UserLinkPrefab>(), link => link.gameObject.activeInHierarchy && TextOf(link, "username") == name);
 	}
 
 	private static SinglePlayerProfilePopup openMember(Client client, string name)
@@ -188,8 +172,8 @@ public class ProfileJobTests
 	private static string ranking()
 	{
 		RankRow[] rows = Array.FindAll(UnityEngine.Object.FindObjectsOfType<RankRow>(), row => row.gameObject.activeInHierarchy);
-		Array.Sort(rows, (a, b) => int.Parse(text(a, "rankText").TrimEnd('.')).CompareTo(int.Parse(text(b, "rankText").TrimEnd('.'))));
-		return string.Join(" ", Array.ConvertAll(rows, row => text(row, "rankText") + " " + text(row, "nameText") + " " + text(row, "ratingText")));
+		Array.Sort(rows, (a, b) => int.Parse(TextOf(a, "rankText").TrimEnd('.')).CompareTo(int.Parse(TextOf(b, "rankText").TrimEnd('.'))));
+		return string.Join(" ", Array.ConvertAll(rows, row => TextOf(row, "rankText") + " " + TextOf(row, "nameText") + " " + TextOf(row, "ratingText")));
 	}
 
 	private static string buttonText(LeaderboardPopup board, string button)
@@ -225,6 +209,26 @@ public class ProfileJobTests
 		return Client.Field<GameObject>(Client.Field<OnOffSwitch>(settings, name), "onoffhider").transform.localPosition.x > 0;
 	}
 
+	/// <summary>A Blitz war of Casey (white) and Blake (black), won by Blake.</summary>
+	private static void finishedBlitz(Server server)
+	{
+		using (Peer casey = new Peer(server, "casey@lakeside.test", "casey123"))
+		using (Peer blake = new Peer(server, "blake@lakeside.test", "blake123"))
+		{
+			casey.Send(new NewGameCreationRequest { gameTemplate = new GameTemplate { gameType = 1, gameVariation = 1, gameSubVariation = 2, duration = 600000 }, colorPreference = 1 });
+			casey.Send(new BroadCastNewGameRequest { templateId = casey.Wait<NewGameCreationResponse>().templateId, groupIds = new List<long> { 6 } });
+			blake.Send(new AcceptGame { gameLinkId = blake.Wait<SingleChat>().gameLink.gameLinkId });
+			blake.Wait<GameStart>();
+		}
+		GameServer.Board board = server.BoardOfWar(server.AllWars()[0].Id);
+		lock (server.Sync)
+		{
+			board.WinState = 1;
+			board.WinnerTeamId = board.BlackTeamId;
+		}
+		server.CloseWar(board);
+	}
+
 	private static int age(DateTime dob)
 	{
 		return (int)((DateTime.Now - dob).TotalDays / 365);
@@ -239,21 +243,23 @@ public class ProfileJobTests
 	{
 		using (Client client = logIn("alex@lakeside.test", "alex123"))
 		{
+			finishedBlitz(client.Server);
 			menu(client).OnProfileClick();
 			ProfileViewPopUp view = open<ProfileViewPopUp>(client);
-			Assert.Equal(new[] { "Alex", "FIDE : 1850", "Lakeside, India" }, new[] { header(view), text(view, "fideRating"), text(view, "userAddress") });
+			Assert.Equal(new[] { "Alex", "FIDE : 1850", "Lakeside, India" }, new[] { HeaderOf(view), TextOf(view, "fideRating"), TextOf(view, "userAddress") });
 			Assert.True(Client.Field<GameObject>(view, "editImage").activeSelf);
 			close(client, view);
 
 			menu(client).OnLeaderboardClick();
 			open<LeaderboardPopup>(client);
-			Array.Find(UnityEngine.Object.FindObjectsOfType<RankRow>(), rankRow => text(rankRow, "nameText") == "Blake").OnViewProfile();
-			client.Until(() => view.IsOpen && header(view) == "Blake", "Blake's profile");
-			Assert.Equal("Age :  " + age(new DateTime(2008, 9, 12)) + " yrs", text(view, "userAge"));
+			Array.Find(UnityEngine.Object.FindObjectsOfType<RankRow>(), rankRow => TextOf(rankRow, "nameText") == "Blake").OnViewProfile();
+			client.Until(() => view.IsOpen && HeaderOf(view) == "Blake", "Blake's profile");
+			Assert.Equal("Age :  " + age(new DateTime(2008, 9, 12)) + " yrs", TextOf(view, "userAge"));
 			Assert.True(Client.Field<GameObject>(view, "otherUserSpecific").activeSelf);
 			Assert.False(Client.Field<GameObject>(view, "editImage").activeSelf);
 			List<StatisticsTable> tables = Client.Field<List<StatisticsTable>>(view, "statisticsTableList");
-			Assert.Equal(new[] { "All Time", "0", "Blitz (1350)" }, new[] { text(tables[0], "tableName"), text(tables[0], "totalPlayed"), text(tables[2], "tableName") });
+			Assert.Equal(new[] { "All Time", "1", "Blitz (1350)", "1", "1", "0" },
+				new[] { TextOf(tables[0], "tableName"), TextOf(tables[0], "totalPlayed"), TextOf(tables[2], "tableName"), TextOf(tables[2], "blackWin"), TextOf(tables[2], "totalWin"), TextOf(tables[1], "totalPlayed") });
 		}
 	}
 
@@ -279,7 +285,7 @@ public class ProfileJobTests
 				edit.onUpdate();
 				client.Until(() => Client.Popup<EditProfile>() == null && Client.Popup<UploadImagePopUp>() == null, "the saved profile");
 				ProfileViewPopUp view = Client.Popup<ProfileViewPopUp>();
-				Assert.Equal("Harbour Town, India", text(view, "userAddress"));
+				Assert.Equal("Harbour Town, India", TextOf(view, "userAddress"));
 				Assert.Same(cropped, texture(Client.Field<Image>(view, "profilePicture")));
 				string key = Path.Combine(s3, "ProfilePics", "Uploaded", "1450.png");
 				StbImageSharp.ImageResult uploaded = StbImageSharp.ImageResult.FromMemory(File.ReadAllBytes(key), StbImageSharp.ColorComponents.RedGreenBlueAlpha);
@@ -304,7 +310,7 @@ public class ProfileJobTests
 		{
 			menu(client).OnMembersClick();
 			UserListPopup list = open<UserListPopup>(client);
-			Assert.Equal("casey@lakeside.test", text(row("Casey"), "email"));
+			Assert.Equal("casey@lakeside.test", TextOf(row("Casey"), "email"));
 			Assert.Null(row("Alex"));
 
 			SinglePlayerProfilePopup member = openMember(client, "Blake");
@@ -366,7 +372,7 @@ public class ProfileJobTests
 			using (client = restart(client))
 			{
 				LeaderboardPopup board = open<LeaderboardPopup>(client);
-				Assert.Equal(new[] { "Season Details", "Previous Season" }, new[] { header(board), buttonText(board, "durationButton") });
+				Assert.Equal(new[] { "Season Details", "Previous Season" }, new[] { HeaderOf(board), buttonText(board, "durationButton") });
 				Assert.Equal("1. Blake (1480) 2. Alex (1450) 3. Casey (1400)", ranking());
 				Assert.Equal(2, LocalStorageUtils.getLongValue("SeasonID"));
 			}
@@ -454,7 +460,7 @@ public class ProfileJobTests
 			edit.onUpdate();
 			client.Until(() => Client.Popup<EditProfile>() == null, "the saved profile");
 			Assert.Equal("2000-02-29 00:00:00.0", client.Server.GetUser(1452).Dob);
-			Assert.Equal("Age :  " + age(new DateTime(2000, 2, 29)) + " yrs", text(Client.Popup<ProfileViewPopUp>(), "userAge"));
+			Assert.Equal("Age :  " + age(new DateTime(2000, 2, 29)) + " yrs", TextOf(Client.Popup<ProfileViewPopUp>(), "userAge"));
 		}
 	}
 

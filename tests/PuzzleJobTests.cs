@@ -6,22 +6,13 @@ using Messages;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Client;
 
 /// <summary>
 /// The puzzle jobs, J27-J32, from the start to what the screen shows, then the rules they rest on.
 /// </summary>
 public class PuzzleJobTests
 {
-	private static void logIn(Client client, string email, string password)
-	{
-		client.InScene((int)SceneNames.LoginScene);
-		LoginView view = Client.Find<LoginView>();
-		Client.Field<InputField>(view, "emailOrMobile").text = email;
-		Client.Field<InputField>(view, "password").text = password;
-		view.LoginClicked();
-		client.InScene((int)BaseController.ControllerType.LobbyController);
-	}
-
 	private static Square square(string name)
 	{
 		return Board.Instance.SquaresList.First(s => s.SquareName == name);
@@ -91,11 +82,6 @@ public class PuzzleJobTests
 		}
 	}
 
-	private static string text(object owner, string field)
-	{
-		return Client.Field<Text>(owner, field).text;
-	}
-
 	/// <summary>
 	/// The only card the puzzle popup shows.
 	/// </summary>
@@ -118,7 +104,7 @@ public class PuzzleJobTests
 
 	private static void createAsAlex(Client client)
 	{
-		logIn(client, "alex@lakeside.test", "alex123");
+		client.LogIn("alex@lakeside.test", "alex123");
 		openPuzzles(client);
 		Client.Popup<PuzzlePopup>().OnCreatePuzzleClick();
 		onBoard(client);
@@ -146,11 +132,6 @@ public class PuzzleJobTests
 		Client.Popup<PuzzleParticipantsSelectionPopup>().OnPostPuzzleClick();
 	}
 
-	private static string header(BasePopup popup)
-	{
-		return Client.Field<string>(popup, "headerText");
-	}
-
 	private static void onBoard(Client client)
 	{
 		client.InScene(5);
@@ -171,17 +152,17 @@ public class PuzzleJobTests
 			place("Q", "a7");
 			PuzzleCreator creator = Client.Find<PuzzleCreator>();
 			creator.OnUploadSolution();
-			Assert.Equal("A Puzzle should contain\na Black King", text(Client.Popup<InformationPopup>(), "messageText"));
+			Assert.Equal("A Puzzle should contain\na Black King", TextOf(Client.Popup<InformationPopup>(), "messageText"));
 			Client.Popup<InformationPopup>().OnButtonClick();
 			place("k", "g8");
 			choose(client, "1 Move");
-			Assert.Equal("White to Play and Mate in 1 Move with Easy Difficulty.", text(creator, "puzzleStatement"));
+			Assert.Equal("White to Play and Mate in 1 Move with Easy Difficulty.", TextOf(creator, "puzzleStatement"));
 			creator.OnUploadSolution();
 			move("a7", "g7");
 			Client.Find<PuzzleSolver>().OnSubmitClick();
 			postTo(r => r.ChatGroup != null && r.ChatGroup.groupName == "Lakeside Academy");
 			inPuzzlePopup(client);
-			Assert.Equal("Start Discussion", text(card(), "solveButtonText"));
+			Assert.Equal("Start Discussion", TextOf(card(), "solveButtonText"));
 			PuzzleLink link = blake.Wait<PuzzleLink>();
 			Assert.Equal("6k1/Q7/6K1/8/8/8/8/8 w - - 0 1", link.puzzle.fen);
 			Assert.Equal("Alex", link.puzzle.owner.name);
@@ -196,13 +177,13 @@ public class PuzzleJobTests
 		using (Client client = new Client())
 		{
 			postAsAlex(client.Server, false);
-			logIn(client, "blake@lakeside.test", "blake123");
-			Assert.Equal("1", text(Client.Find<PlayerButtons>(), "puzzleNotifText"));
+			client.LogIn("blake@lakeside.test", "blake123");
+			Assert.Equal("1", TextOf(Client.Find<PlayerButtons>(), "puzzleNotifText"));
 			openPuzzles(client);
 			Client.Popup<PuzzlePopup>().SelectedPuzzleRequests();
 			PuzzleLinkPrefab request = card();
 			Assert.Equal(new[] { "Easy", "White to Play", "and Mate", "in 1 Moves", "Solve" },
-				new[] { "difficultyText", "toPlayText", "result1Text", "movesText", "solveButtonText" }.Select(f => text(request, f)));
+				new[] { "difficultyText", "toPlayText", "result1Text", "movesText", "solveButtonText" }.Select(f => TextOf(request, f)));
 		}
 	}
 
@@ -214,7 +195,7 @@ public class PuzzleJobTests
 		using (Client client = new Client())
 		{
 			postAsAlex(client.Server, false);
-			logIn(client, "blake@lakeside.test", "blake123");
+			client.LogIn("blake@lakeside.test", "blake123");
 			openPuzzles(client);
 			card().OnButtonClick();
 			onBoard(client);
@@ -223,16 +204,16 @@ public class PuzzleJobTests
 			client.Until(() => client.Server.SentMessages().Any(m => m.Message is PuzzleVariationSubmitResponse), "the save");
 			BaseController.Instance.OnBackButtonClicked();
 			inPuzzlePopup(client);
-			Assert.Equal("Continue", text(card(), "solveButtonText"));
+			Assert.Equal("Continue", TextOf(card(), "solveButtonText"));
 			card().OnButtonClick();
 			onBoard(client);
 			Assert.Equal("V-1", Client.Find<PuzzleVariationPanel>().VariationName);
 			Client.Find<PuzzleSolver>().OnSubmitClick();
 			client.Until(() => Client.Popup<InformationPopup>() != null, "the answer");
-			Assert.Equal("Success", header(Client.Popup<InformationPopup>()));
+			Assert.Equal("Success", HeaderOf(Client.Popup<InformationPopup>()));
 			Client.Popup<InformationPopup>().OnButtonClick();
 			inPuzzlePopup(client);
-			Assert.Equal("Solved", text(card(), "solveButtonText"));
+			Assert.Equal("Solved", TextOf(card(), "solveButtonText"));
 		}
 	}
 
@@ -245,11 +226,11 @@ public class PuzzleJobTests
 		using (Peer blake = new Peer(client.Server, "blake@lakeside.test", "blake123"))
 		{
 			postAsAlex(client.Server, false);
-			logIn(client, "alex@lakeside.test", "alex123");
+			client.LogIn("alex@lakeside.test", "alex123");
 			openPuzzles(client);
 			card().OnButtonClick();
 			Client.Popup<ConfirmationPopup>().OnYesClick();
-			client.Until(() => text(card(), "solveButtonText") == "Discuss", "the discussion");
+			client.Until(() => TextOf(card(), "solveButtonText") == "Discuss", "the discussion");
 			client.Until(() => Client.Popup<ConfirmationPopup>() == null, "the confirmation to close");
 			blake.Wait<PuzzleLink>(l => l.status == (int)MessageDataConstants.PuzzleStatus.Discussion);
 		}
@@ -274,14 +255,14 @@ public class PuzzleJobTests
 			alex.Wait<PuzzleLink>(l => l.status == 4);
 			alex.Send(new SendPuzzleChat { puzzleId = id, chatMessage = "Welcome" });
 			alex.Wait<PuzzleChat>();
-			logIn(client, "blake@lakeside.test", "blake123");
+			client.LogIn("blake@lakeside.test", "blake123");
 			openPuzzles(client);
 			card().OnButtonClick();
 			onBoard(client);
 			MoveSuggestion[] submitted = UnityEngine.Object.FindObjectsOfType<MoveSuggestion>();
-			Assert.Equal(new[] { "1. Qg7#", "1. Qb8#" }, submitted.Select(s => text(s, "whiteMoves").Trim()));
+			Assert.Equal(new[] { "1. Qg7#", "1. Qb8#" }, submitted.Select(s => TextOf(s, "whiteMoves").Trim()));
 			submitted[1].ShowInfo();
-			Assert.Equal("Blake", text(UnityEngine.Object.FindObjectsOfType<PlayerViewGame>().Single(), "playerName"));
+			Assert.Equal("Blake", TextOf(UnityEngine.Object.FindObjectsOfType<PlayerViewGame>().Single(), "playerName"));
 
 			Client.Field<InputField>(Client.Find<TextEnter>(), "chatInput").text = "Nice one";
 			Client.Find<TextEnter>().OnSendButtonClick();
@@ -292,12 +273,12 @@ public class PuzzleJobTests
 			move("a7", "a8");
 			Client.Find<MoveRecorder>().OnPostClick();
 			client.Until(() => UnityEngine.Object.FindObjectsOfType<MoveSuggestion>().Length == 3, "the shared variation");
-			Assert.Equal("Blake", text(UnityEngine.Object.FindObjectsOfType<MoveSuggestion>()[2], "senderName"));
+			Assert.Equal("Blake", TextOf(UnityEngine.Object.FindObjectsOfType<MoveSuggestion>()[2], "senderName"));
 			Assert.Equal("a7a8", alex.Wait<PuzzleChat>(c => c.variation != null).variation.moveNames);
 
 			alex.Send(new EndDiscussionRequest { puzzleId = id });
 			client.Until(() => Client.Popup<InformationPopup>() != null, "the end");
-			Assert.Equal("End of Discussion", header(Client.Popup<InformationPopup>()));
+			Assert.Equal("End of Discussion", HeaderOf(Client.Popup<InformationPopup>()));
 			Client.Popup<InformationPopup>().OnButtonClick();
 			inPuzzlePopup(client);
 		}
@@ -312,7 +293,7 @@ public class PuzzleJobTests
 		using (Peer blake = new Peer(client.Server, "blake@lakeside.test", "blake123"))
 		{
 			postAsAlex(client.Server, true);
-			logIn(client, "alex@lakeside.test", "alex123");
+			client.LogIn("alex@lakeside.test", "alex123");
 			openPuzzles(client);
 			card().OnButtonClick();
 			onBoard(client);
@@ -376,10 +357,10 @@ public class PuzzleJobTests
 			{
 				Client.Find<PuzzleSolver>().OnSubmitClick();
 				InformationPopup invalid = Client.Popup<InformationPopup>();
-				Assert.Equal(error, text(invalid, "messageText"));
+				Assert.Equal(error, TextOf(invalid, "messageText"));
 				invalid.OnButtonClick();
 				client.Frames(30);
-				PuzzleVariationPanel wrong = UnityEngine.Object.FindObjectsOfType<PuzzleVariationPanel>().First(p => "Invalid '" + p.VariationName + "'" == header(invalid));
+				PuzzleVariationPanel wrong = UnityEngine.Object.FindObjectsOfType<PuzzleVariationPanel>().First(p => "Invalid '" + p.VariationName + "'" == HeaderOf(invalid));
 				wrong.OnRemoveClick();
 				Client.Popup<ConfirmationPopup>().OnYesClick();
 				client.Frames(30);
@@ -407,9 +388,9 @@ public class PuzzleJobTests
 				blake.Send(new SolvePuzzleRequest { puzzleId = solving });
 				blake.Wait<SolvePuzzleResponse>();
 			}
-			logIn(client, "blake@lakeside.test", "blake123");
+			client.LogIn("blake@lakeside.test", "blake123");
 			openPuzzles(client);
-			Func<string[]> buttons = () => UnityEngine.Object.FindObjectsOfType<PuzzleLinkPrefab>().OrderBy(c => c.PuzzleID).Select(c => text(c, "solveButtonText")).ToArray();
+			Func<string[]> buttons = () => UnityEngine.Object.FindObjectsOfType<PuzzleLinkPrefab>().OrderBy(c => c.PuzzleID).Select(c => TextOf(c, "solveButtonText")).ToArray();
 			Assert.Equal(new[] { "Continue", "Solve" }, buttons());
 			client.Until(() => buttons().Length == 1, "the expiry");
 			Assert.Equal(new[] { "Discuss" }, buttons());

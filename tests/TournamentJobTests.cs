@@ -6,6 +6,7 @@ using GameServer;
 using Newtonsoft.Json.Linq;
 using UnityEngine.UI;
 using Xunit;
+using static Client;
 
 /// <summary>
 /// The tournament jobs, J43-J49 (J47 aside), from the lobby to what the screen shows.
@@ -34,12 +35,7 @@ public class TournamentJobTests
 		{
 			using (Client client = new Client(server))
 			{
-				client.InScene((int)SceneNames.LoginScene);
-				LoginView view = Client.Find<LoginView>();
-				Client.Field<InputField>(view, "emailOrMobile").text = user + (user == "dana" ? "@riverside.test" : "@lakeside.test");
-				Client.Field<InputField>(view, "password").text = user + "123";
-				view.LoginClicked();
-				client.InScene((int)BaseController.ControllerType.LobbyController);
+				client.LogIn(user + (user == "dana" ? "@riverside.test" : "@lakeside.test"), user + "123");
 				body(client);
 			}
 		}
@@ -55,16 +51,6 @@ public class TournamentJobTests
 		client.InScene((int)BaseController.ControllerType.TournamentController);
 	}
 
-	private static string header(BasePopup popup)
-	{
-		return popup == null ? null : Client.Field<string>(popup, "headerText");
-	}
-
-	private static string text(object owner, string field)
-	{
-		return Client.Field<Text>(owner, field).text;
-	}
-
 	[Fact]
 	public void J43_TheTournamentButtonOpensTheTournamentLobby() => Isolated.Run(typeof(TournamentJobTests), nameof(openTheTournamentLobby));
 
@@ -75,11 +61,11 @@ public class TournamentJobTests
 			Assert.True(Client.Field<Button>(Client.Find<PlayerButtons>(), "tournamentButton").gameObject.activeSelf);
 			openTournament(client);
 			TournamentInfoView info = Client.Find<TournamentInfoView>();
-			Assert.Equal("Lakeside Winter Open", text(info, "tournamentName"));
-			Assert.Equal("Dec 12 - Dec 20", text(info, "startAndEndDate"));
-			Assert.Equal("6 / 16", text(info, "playersJoined"));
-			Assert.Equal("2 / 3", text(info, "roundsInfo"));
-			Assert.Equal("Current Round : 2", text(info, "runningRound"));
+			Assert.Equal("Lakeside Winter Open", TextOf(info, "tournamentName"));
+			Assert.Equal("Dec 12 - Dec 20", TextOf(info, "startAndEndDate"));
+			Assert.Equal("6 / 16", TextOf(info, "playersJoined"));
+			Assert.Equal("2 / 3", TextOf(info, "roundsInfo"));
+			Assert.Equal("Current Round : 2", TextOf(info, "runningRound"));
 		});
 	}
 
@@ -92,7 +78,7 @@ public class TournamentJobTests
 		{
 			Client.Find<PlayerButtons>().OnClickTournament();
 			client.Until(() => Client.Popup<InformationPopup>() != null, "the information popup");
-			Assert.Equal("No Tournament", header(Client.Popup<InformationPopup>()));
+			Assert.Equal("No Tournament", HeaderOf(Client.Popup<InformationPopup>()));
 			Assert.Equal(3, client.Scene);
 		}, seed => seed["tournaments"] = new JArray());
 	}
@@ -107,13 +93,13 @@ public class TournamentJobTests
 			openTournament(client);
 			client.Until(() => Client.Find<PrizeInfoRow>() != null, "the prizes");
 			RankRow mine = Client.Field<RankRow>(Client.Find<TournamentLeaderboard>(), "myOtherRank");
-			Assert.Equal("2.|Blake|1", text(mine, "rankText") + "|" + text(mine, "nameText") + "|" + text(mine, "ratingText"));
+			Assert.Equal("2.|Blake|1", TextOf(mine, "rankText") + "|" + TextOf(mine, "nameText") + "|" + TextOf(mine, "ratingText"));
 			PairingLink table = Client.Field<PairingLink>(Client.Find<TournamentPairing>(), "pairingLink");
-			Assert.Equal("Table Number : 1", text(table, "tableNumberText"));
-			Assert.Equal("Sat 10:00 AM", text(table, "currentTimeSlotText"));
+			Assert.Equal("Table Number : 1", TextOf(table, "tableNumberText"));
+			Assert.Equal("Sat 10:00 AM", TextOf(table, "currentTimeSlotText"));
 			Assert.True(table.AmIPartOfGame);
 			PrizeInfoRow first = Client.Find<PrizeInfoRow>();
-			Assert.Equal("1|Rs. 3,000", text(first, "prizePosition") + "|" + text(first, "cashPrize"));
+			Assert.Equal("1|Rs. 3,000", TextOf(first, "prizePosition") + "|" + TextOf(first, "cashPrize"));
 		});
 	}
 
@@ -154,14 +140,14 @@ public class TournamentJobTests
 				table.OnTimeChangeClick();
 				client.Until(() => Client.Popup<TimeslotChangeRequestPopup>() != null, "the request popup");
 				Client.Popup<TimeslotChangeRequestPopup>().OnRequestTimeSelect();
-				Assert.Equal("Time Requested", header(Client.Popup<InformationPopup>()));
+				Assert.Equal("Time Requested", HeaderOf(Client.Popup<InformationPopup>()));
 				client.Until(() => alex.Find<Messages.TimeSlotChangeRequest>() != null, "the relayed request");
 				Messages.TimeSlotChangeRequest request = alex.Find<Messages.TimeSlotChangeRequest>();
 				Assert.Equal(2, request.slotID);
 				alex.Send(new Messages.TimeSlotChangeResponse { tID = request.tID, tableNumber = request.tableNumber, currentRound = request.currentRound, slotID = request.slotID, respondedPlayerID = alex.PlayerId, accept = true });
-				client.Until(() => header(Client.Popup<InformationPopup>()) == "Change Accepted", "the answer");
-				Assert.Equal("Your opponent has Accepted Your Request. Your new timeslot is\nSat 04:00 PM", text(Client.Popup<InformationPopup>(), "messageText"));
-				client.Until(() => text(table, "currentTimeSlotText") == "Sat 04:00 PM", "the moved pairing");
+				client.Until(() => HeaderOf(Client.Popup<InformationPopup>()) == "Change Accepted", "the answer");
+				Assert.Equal("Your opponent has Accepted Your Request. Your new timeslot is\nSat 04:00 PM", TextOf(Client.Popup<InformationPopup>(), "messageText"));
+				client.Until(() => TextOf(table, "currentTimeSlotText") == "Sat 04:00 PM", "the moved pairing");
 			}
 		});
 	}
@@ -179,11 +165,11 @@ public class TournamentJobTests
 				alex.Send(new Messages.TimeSlotChangeRequest { tID = 701, tableNumber = 1, currentRound = 2, slotID = 3, requestedPlayerID = alex.PlayerId });
 				client.Until(() => Client.Popup<TimeslotChangeResponsePopup>() != null, "the response popup");
 				TimeslotChangeResponsePopup popup = Client.Popup<TimeslotChangeResponsePopup>();
-				Assert.Equal("Sun 10:00 AM|Sat 10:00 AM", text(popup, "newTimeSlotText") + "|" + text(popup, "currentTimeSlotText"));
+				Assert.Equal("Sun 10:00 AM|Sat 10:00 AM", TextOf(popup, "newTimeSlotText") + "|" + TextOf(popup, "currentTimeSlotText"));
 				popup.OnAcceptTimeSlot();
 				client.Until(() => alex.Find<Messages.TimeSlotChangeResponse>() != null, "the relayed answer");
 				Assert.True(alex.Find<Messages.TimeSlotChangeResponse>().accept);
-				client.Until(() => text(table, "currentTimeSlotText") == "Sun 10:00 AM", "the moved pairing");
+				client.Until(() => TextOf(table, "currentTimeSlotText") == "Sun 10:00 AM", "the moved pairing");
 			}
 		});
 	}
@@ -204,7 +190,7 @@ public class TournamentJobTests
 			Client.Field<InputField>(form, "mobile").text = "9876500004";
 			Client.Field<InputField>(form, "description").text = "Please register me.";
 			form.OnSendClick();
-			Assert.Equal("Support Requested", header(Client.Popup<InformationPopup>()));
+			Assert.Equal("Support Requested", HeaderOf(Client.Popup<InformationPopup>()));
 			client.Until(() => client.Server.SupportRequests().Count == 1, "the support request");
 			Assert.Equal("Register for Online Tournament", client.Server.SupportRequests()[0].Subject);
 		});
@@ -219,9 +205,9 @@ public class TournamentJobTests
 		{
 			client.Until(() => Client.Popup<TournamentResultPopup>() != null, "the result popup");
 			TournamentCategoryWinners open = Client.Find<TournamentCategoryWinners>();
-			Assert.Equal("Open", text(open, "categoryName"));
+			Assert.Equal("Open", TextOf(open, "categoryName"));
 			TournamentWinnerRow second = Client.Field<TournamentWinnerRow>(open, "secondPrizeRow");
-			Assert.Equal("2|Rs. 2,000|Blake|Points : 1 / 3", text(second, "prizePosition") + "|" + text(second, "cashPrize") + "|" + text(second, "playerName") + "|" + text(second, "pointsGained"));
+			Assert.Equal("2|Rs. 2,000|Blake|Points : 1 / 3", TextOf(second, "prizePosition") + "|" + TextOf(second, "cashPrize") + "|" + TextOf(second, "playerName") + "|" + TextOf(second, "pointsGained"));
 		}, seed => seed["tournaments"][0]["finished"] = true);
 	}
 
@@ -249,8 +235,8 @@ public class TournamentJobTests
 			{
 				myTable(client);
 				alex.Send(new Messages.TimeSlotChangeResponse { tID = 701, tableNumber = 1, currentRound = 2, slotID = 2, respondedPlayerID = alex.PlayerId, accept = false });
-				client.Until(() => header(Client.Popup<InformationPopup>()) == "Change Rejected", "the answer");
-				Assert.Equal("Your opponent has Rejected Your Request. Your game starts at\nSat 10:00 AM", text(Client.Popup<InformationPopup>(), "messageText"));
+				client.Until(() => HeaderOf(Client.Popup<InformationPopup>()) == "Change Rejected", "the answer");
+				Assert.Equal("Your opponent has Rejected Your Request. Your game starts at\nSat 10:00 AM", TextOf(Client.Popup<InformationPopup>(), "messageText"));
 
 				alex.Send(new Messages.TimeSlotChangeRequest { tID = 701, tableNumber = 1, currentRound = 2, slotID = 3, requestedPlayerID = alex.PlayerId });
 				client.Until(() => Client.Popup<TimeslotChangeResponsePopup>() != null, "the response popup");
@@ -294,7 +280,7 @@ public class TournamentJobTests
 			});
 			string[] buttons = { "playButton", "watchButton", "completedGamesButton", "timeChangeButton" };
 			IEnumerable<string> shown = Client.Field<List<PairingLink>>(Client.Find<TournamentPairing>(), "pairingList")
-				.Select(link => string.Join(" ", buttons.Where(b => Client.Field<Button>(link, b).gameObject.activeSelf)) + text(link, "resultText"));
+				.Select(link => string.Join(" ", buttons.Where(b => Client.Field<Button>(link, b).gameObject.activeSelf)) + TextOf(link, "resultText"));
 			Assert.Equal(new[] { "timeChangeButton", "", "", "playButton", "watchButton", "completedGamesButton", "completedGamesButton1  -  0", "completedGamesButton0  -  1" }, shown);
 		});
 	}
@@ -310,7 +296,7 @@ public class TournamentJobTests
 			TournamentLeaderboard board = Client.Find<TournamentLeaderboard>();
 			client.Until(() => Client.Field<List<RankRow>>(board, "otherRankList").Count == 5, "the standings");
 			IEnumerable<string> others = Client.Field<List<RankRow>>(board, "otherRankList").OrderBy(row => row.transform.GetSiblingIndex())
-				.Select(row => text(row, "rankText") + text(row, "nameText") + " " + text(row, "ratingText"));
+				.Select(row => TextOf(row, "rankText") + TextOf(row, "nameText") + " " + TextOf(row, "ratingText"));
 			Assert.Equal(new[] { "1.Alex 1", "3.Riley 0.5", "4.Jordan 0.5", "5.Casey 0", "6.Morgan 0" }, others);
 			TournamentLobbyController.Instance.OnTournamentLeaderboardResponse(new Messages.TournamentLeaderboardResponse { playerList = new List<Messages.TournamentPlayer>() });
 			Assert.True(Client.Field<UnityEngine.GameObject>(board, "noUsersMessage").activeSelf);

@@ -5,6 +5,7 @@ using GameServer;
 using Messages;
 using UnityEngine.UI;
 using Xunit;
+using static Client;
 using ListType = Messages.MessageDataConstants.WarsListType;
 using WarBoard = GameServer.Board;
 
@@ -17,14 +18,7 @@ public class WarJobTests
 
 	private static Client lobby(string email, string password, Server server = null)
 	{
-		Client client = new Client(server);
-		client.InScene((int)SceneNames.LoginScene);
-		LoginView view = Client.Find<LoginView>();
-		Client.Field<InputField>(view, "emailOrMobile").text = email;
-		Client.Field<InputField>(view, "password").text = password;
-		view.LoginClicked();
-		client.InScene((int)BaseController.ControllerType.LobbyController);
-		return client;
+		return new Client(server).LogIn(email, password);
 	}
 
 	private static readonly HashSet<long> templates = new HashSet<long>();
@@ -138,20 +132,15 @@ public class WarJobTests
 		client.Frames(10);
 	}
 
-	private static string text(object owner, string field)
-	{
-		return Client.Field<Text>(owner, field).text;
-	}
-
 	private static string clock(string timer)
 	{
 		object countdown = Client.Field<object>(Client.Field<Timer>(Board.Instance, timer), "timerText");
-		return text(countdown, "countDownText");
+		return TextOf(countdown, "countDownText");
 	}
 
 	private static List<string> playerNames()
 	{
-		return UnityEngine.Object.FindObjectsOfType<PlayerViewGame>().Where(v => v.gameObject.activeInHierarchy).Select(v => text(v, "playerName")).OrderBy(n => n).ToList();
+		return UnityEngine.Object.FindObjectsOfType<PlayerViewGame>().Where(v => v.gameObject.activeInHierarchy).Select(v => TextOf(v, "playerName")).OrderBy(n => n).ToList();
 	}
 
 	[Fact]
@@ -205,7 +194,7 @@ public class WarJobTests
 			CreateWarPopUp popup = createOneVsOne(client, "Casey");
 			OtherOptionsPanel options = Client.Find<OtherOptionsPanel>();
 			options.ClickedOnColorHider();
-			Assert.Equal("You cannot choose your own color with a Rated Game.", text(Client.Popup<InformationPopup>(), "messageText"));
+			Assert.Equal("You cannot choose your own color with a Rated Game.", TextOf(Client.Popup<InformationPopup>(), "messageText"));
 			Client.Popup<InformationPopup>().OnButtonClick();
 			Client.Field<OnOffSwitch>(options, "ratingOnOffSwitch").OnSelectSwitch();
 			Client.Field<Toggle>(options, "whiteColor").isOn = true;
@@ -236,7 +225,7 @@ public class WarJobTests
 			Client.Popup<CreateWarPopUp>().OnPlayButtonClicked();
 
 			client.Until(() => Client.Popup<ConfirmationPopup>() != null, "War Created");
-			Assert.Equal("You can check the status either in", text(Client.Popup<ConfirmationPopup>(), "messageText"));
+			Assert.Equal("You can check the status either in", TextOf(Client.Popup<ConfirmationPopup>(), "messageText"));
 			Assert.Equal((int)MessageDataConstants.GameType.TeamVsTeam, alex.Wait<SingleChat>().gameLink.gameTemplate.gameType);
 			Client.Popup<ConfirmationPopup>().OnYesClick();
 			Assert.Equal(new[] { client.Server.AllWars().Single().Id }, ids(Client.Popup<WarZonePopup>(), "warRequestsList"));
@@ -256,7 +245,7 @@ public class WarJobTests
 			Client.Popup<CreateWarPopUp>().OnPlayButtonClicked();
 
 			table(client);
-			Assert.Equal("3", text(Client.Find<ComputerViewGame>(), "playerName"));
+			Assert.Equal("3", TextOf(Client.Find<ComputerViewGame>(), "playerName"));
 			Assert.Equal(new[] { "Blake" }, playerNames());
 			Assert.Equal(clock("whiteTimer"), clock("blackTimer"));
 			Assert.NotEqual(string.Empty, clock("whiteTimer"));
@@ -277,7 +266,7 @@ public class WarJobTests
 			client.Until(() => Client.Field<List<GroupSelectionRow>>(academies, "groupRowList").Any(r => r.gameObject.activeSelf), "the academies");
 			Assert.Equal(new[] { "Riverside Academy" }, Client.Field<List<GroupSelectionRow>>(academies, "groupRowList").Where(r => r.gameObject.activeSelf).Select(r => r.ChatGroup.groupName));
 			pick(client, academies, "Riverside Academy");
-			Assert.Equal("Riverside Academy", text(Client.Find<OpponentsSelectionRow>(), "rightText"));
+			Assert.Equal("Riverside Academy", TextOf(Client.Find<OpponentsSelectionRow>(), "rightText"));
 			Client.Popup<CreateWarPopUp>().OnPlayButtonClicked();
 
 			SingleChat invitation = null;

@@ -2,10 +2,9 @@
 // leaderboard and season end (jobs.md §1G, J50-J54). User preferences (J56) are kept by the
 // accounts part; support (J55) is its HTTP path.
 //
-// Statistics come from the user's finished wars. No finished-war record exists in the stand-in yet,
-// so every count is zero; the ratings are the ones seed.json "profiles" gives a user
-// ("allTimeRatingList", "currentSeasonRatingList", one per abFeatures.gameFormatList entry), zero
-// when it gives none.
+// Statistics come from the user's finished wars (the boards of Server.Wars.cs); the ratings are the
+// ones seed.json "profiles" gives a user ("allTimeRatingList", "currentSeasonRatingList", one per
+// abFeatures.gameFormatList entry), zero when it gives none.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -96,9 +95,25 @@ namespace GameServer
                 selectedPlayerId = u.Id, myProfile = ToMyProfile(u), allTimeRatingList = allTime, currentSeasonRatingList = season,
                 academyStatistics = allTime.Select((rating, i) => new GameFormatStatistics
                 {
-                    currentRating = season[i], highestRating = rating, winRatio = new WinRatioStatistics { gameFormat = i + 1 }
+                    currentRating = season[i], highestRating = rating, winRatio = WinRatio(u, i + 1)
                 }).ToList()
             });
+        }
+
+        /// <summary>Won (w), lost (l) and drawn (d) as white (w) and black (b) on the user's finished boards
+        /// of a game format: gameFormatList index + 1, the template's gameSubVariation.</summary>
+        private WinRatioStatistics WinRatio(User u, int gameFormat)
+        {
+            WinRatioStatistics r = new WinRatioStatistics { gameFormat = gameFormat };
+            foreach (Board b in Boards.Values.Where(x => x.Finished && x.Template.gameSubVariation == gameFormat && x.IsPlayer(u.Id)))
+            {
+                bool white = b.WhitePlayers.Contains(u.Id);
+                if (b.WinState == (int)MessageDataConstants.GameResults.Draw) { if (white) r.dw++; else r.db++; }
+                else if (b.WinnerTeamId == b.TeamOf(u.Id)) { if (white) r.ww++; else r.wb++; }
+                else if (white) r.lw++;
+                else r.lb++;
+            }
+            return r;
         }
 
         /// <summary>The user's own profile, or a member's edited by a coach (profile.playerId).</summary>
