@@ -216,6 +216,7 @@ public class PuzzleJobTests
 			postAsAlex(client.Server, false);
 			logIn(client, "blake@lakeside.test", "blake123");
 			openPuzzles(client);
+			Client.Popup<PuzzlePopup>().SelectedPuzzleRequests();
 			card().OnButtonClick();
 			onBoard(client);
 			move("a7", "b8");
@@ -410,9 +411,10 @@ public class PuzzleJobTests
 			logIn(client, "blake@lakeside.test", "blake123");
 			openPuzzles(client);
 			Func<string[]> buttons = () => UnityEngine.Object.FindObjectsOfType<PuzzleLinkPrefab>().OrderBy(c => c.PuzzleID).Select(c => text(c, "solveButtonText")).ToArray();
-			Assert.Equal(new[] { "Continue", "Solve" }, buttons());
-			client.Until(() => buttons().Length == 1, "the expiry");
-			Assert.Equal(new[] { "Discuss" }, buttons());
+			Assert.Equal(new[] { "Continue" }, buttons());
+			client.Until(() => buttons().SequenceEqual(new[] { "Discuss" }), "the expiry");
+			Client.Popup<PuzzlePopup>().SelectedPuzzleRequests();
+			client.Until(() => buttons().Length == 0, "the expired request");
 		}
 	}
 }

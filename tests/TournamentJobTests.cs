@@ -6,9 +6,10 @@ using GameServer;
 using Newtonsoft.Json.Linq;
 using UnityEngine.UI;
 using Xunit;
+using PairingStatus = Messages.MessageDataConstants.PairingLinkStatus;
 
 /// <summary>
-/// The tournament jobs, J43-J49 (J47 aside), from the lobby to what the screen shows.
+/// The tournament jobs, J43-J49, from the lobby to what the screen shows.
 /// </summary>
 public class TournamentJobTests
 {
@@ -315,6 +316,65 @@ public class TournamentJobTests
 			TournamentLobbyController.Instance.OnTournamentLeaderboardResponse(new Messages.TournamentLeaderboardResponse { playerList = new List<Messages.TournamentPlayer>() });
 			Assert.True(Client.Field<UnityEngine.GameObject>(board, "noUsersMessage").activeSelf);
 			Assert.DoesNotContain(Client.Field<List<RankRow>>(board, "otherRankList"), row => row.gameObject.activeSelf);
+		});
+	}
+
+	/// <summary>
+	/// Waits for the table's start sequence and returns its tournament info: name|round|table.
+	/// </summary>
+	private static string gameInfo(Client client)
+	{
+		client.InScene((int)BaseController.ControllerType.GameController);
+		client.Until(() => GlobalData.Instance.GetStoredSocketMessage<Messages.PlayerList>() != null, "the players");
+		TournamentGameInfoView info = Client.Find<TournamentGameInfoView>();
+		return text(info, "tournamentName") + "|" + text(info, "currentRound") + "|" + text(info, "tableNumber");
+	}
+
+	private static PairingLink tableLink(Client client, int table, PairingStatus status)
+	{
+		client.InScene((int)BaseController.ControllerType.TournamentController);
+		List<PairingLink> links = Client.Field<List<PairingLink>>(Client.Find<TournamentPairing>(), "pairingList");
+		client.Until(() => links.Any(l => l.PairingData?.tableNumber == table && l.PairingData.gameStatus == (int)status), "table " + table);
+		return links.First(l => l.PairingData?.tableNumber == table);
+	}
+
+	[Fact]
+	public void J47_ATablesGameIsWatchedReviewedAndPlayedFromItsPairing() => Isolated.Run(typeof(TournamentJobTests), nameof(tableGames));
+
+	private static void tableGames()
+	{
+		inLobby("blake", client =>
+		{
+			openTournament(client);
+			tableLink(client, 2, PairingStatus.Running).OnWatchClick();
+			Assert.Equal("Lakeside Winter Open|Current Round\n2|Table Number\n2", gameInfo(client));
+			Assert.True(GameTableController.Instance.IsSpectator);
+			GameServer.Board board = client.Server.BoardOfTable(701, 2);
+			lock (client.Server.Sync)
+			{
+				board.Moves = "e2e4 e7e5";
+				board.WinState = 1;
+				board.WinnerTeamId = board.WhiteTeamId;
+				board.Finished = true;
+			}
+			GameTableController.Instance.OnExitClick();
+
+			PairingLink review = tableLink(client, 2, PairingStatus.TeamAWon);
+			Assert.Equal("1  -  0", text(review, "resultText"));
+			review.OnCompletedGameClick();
+			client.InScene((int)BaseController.ControllerType.GameController);
+			client.Until(() => Client.Popup<WinnerPopup>() != null, "the result");
+			Assert.StartsWith("rnbqkbnr/pppp1ppp/8/4p3/4P3/8/PPPP1PPP/RNBQKBNR", Board.Instance.GetCurrentBoardSetup());
+			GameTableController.Instance.OnExitClick();
+			client.InScene((int)BaseController.ControllerType.LobbyController);
+
+			myTable(client).OnPlayClick();
+			Assert.Equal("Lakeside Winter Open|Current Round\n2|Table Number\n1", gameInfo(client));
+		}, seed =>
+		{
+			seed["tournaments"][0]["timeSlots"][0]["startsIn"] = 0;
+			seed["tournaments"][0]["players"][2]["points"] = 0.5;
+			seed["tournaments"][0]["players"][3]["playerId"] = 1453;
 		});
 	}
 }

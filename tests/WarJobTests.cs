@@ -185,9 +185,11 @@ public class WarJobTests
 				WarZonePopup popup = warZone(ListType.MyRunningWars);
 				client.Until(() => ids(popup, "myWarsList").Count > 0, "my wars");
 				Assert.Equal(new[] { running.Id }, ids(popup, "myWarsList"));
-				Assert.Equal(new[] { requested.Id }, ids(warZone(ListType.WarRequests), "warRequestsList"));
-				Assert.Equal(new[] { watchable.Id }, ids(warZone(ListType.OtherRunningWars), "watchWarsList"));
-				warZone(ListType.MyWarsHistory);
+				popup.SelectedWarRequest();
+				Assert.Equal(new[] { requested.Id }, ids(popup, "warRequestsList"));
+				popup.SelectedWatchWar();
+				Assert.Equal(new[] { watchable.Id }, ids(popup, "watchWarsList"));
+				popup.SelectedCompletedWar();
 				Assert.Equal(new[] { finished.Id }, ids(popup, "completedWarsList"));
 			}
 		}

@@ -70,7 +70,12 @@ namespace UnityEngine
         private static readonly Dictionary<Type, FieldInfo[]> engineFields = new Dictionary<Type, FieldInfo[]>();
         private static readonly Dictionary<string, Type> typesByName = new Dictionary<string, Type>();
         /// <summary>Objects the prefab files keep hidden, whose state the code reads before it sets it.</summary>
-        private static readonly HashSet<string> hiddenInPrefab = new HashSet<string> { "TimeSlotView.selected" };
+        private static readonly HashSet<string> hiddenInPrefab = new HashSet<string>
+        {
+            "TimeSlotView.selected", "WarZonePopup.myWarsSelectedImage", "WarZonePopup.warRequestSelectedImage",
+            "WarZonePopup.watchWarSelectedImage", "WarZonePopup.completedWarSelectedImage", "PuzzlePopup.myPuzzlesSelectedImage",
+            "PuzzlePopup.puzzleRequestsSelectedImage", "UserListPopup.membersSelectedImage", "UserListPopup.coachesSelectedImage"
+        };
 
         internal static Type FindComponentType(string className)
         {
@@ -179,7 +184,8 @@ namespace UnityEngine
                 if (f.GetValue(c) != null)
                     continue;
                 object value = Placeholder(f.FieldType, f.Name, c.gameObject, depth);
-                if (value is GameObject g && hiddenInPrefab.Contains(c.GetType().Name + "." + f.Name))
+                GameObject g = value as GameObject ?? (value as Component)?.gameObject;
+                if (g != null && hiddenInPrefab.Contains(c.GetType().Name + "." + f.Name))
                     g.activeSelfFlag = false;
                 if (value != null)
                     f.SetValue(c, value);

@@ -2,14 +2,17 @@
 // (jobs.md §1F, J43-J49). Tournaments come from seed.json "tournaments": rounds, time slots,
 // registered players with their points, prizes. The current round's pairing is made from the
 // players in standings order (1 v 2, 3 v 4 …; an odd one out has a bye) once the round has started;
-// before that the round has no pairing. A time-slot request is relayed to the other side of the
-// table and kept as the pairing's requested slot; the answer is relayed back and, when accepted,
-// moves the pairing to that slot. A finished tournament ("finished": true, its last round over)
+// before that the round has no pairing. When a table's slot time has come (seen at a listing) its
+// game gets a Board (Server.Wars.cs: team A white, the table's TournamentGameInfo in the start
+// sequence) that its players enter with Play and others watch; the table's status and result follow
+// the board. A time-slot request is relayed to the other side of the table and kept as the pairing's
+// requested slot; the answer is relayed back and, when accepted, moves the pairing to that slot. A finished tournament ("finished": true, its last round over)
 // is not listed; its result is pushed to its players after their login.
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using Messages;
+using PairingStatus = Messages.MessageDataConstants.PairingLinkStatus;
 
 namespace GameServer
 {
@@ -133,15 +136,34 @@ namespace GameServer
                 t.Pairings = Enumerable.Range(0, (order.Count + 1) / 2).Select(n => new PairingItem
                 {
                     tableNumber = n + 1, teamAPlayers = order.Skip(2 * n).Take(1).ToList(), teamBPlayers = order.Skip(2 * n + 1).Take(1).ToList(),
-                    selectedTimeSlot = ToTimeSlot(t.TimeSlots[0]), gameStatus = (int)MessageDataConstants.PairingLinkStatus.NotStarted
+                    selectedTimeSlot = ToTimeSlot(t.TimeSlots[0]), gameStatus = (int)PairingStatus.NotStarted
                 }).ToList();
             }
             foreach (PairingItem p in t.Pairings)
             {
                 p.gameStartsIn = MsLeft(t.TimeSlots.First(x => x.SlotID == p.selectedTimeSlot.slotID).StartsIn);
+                if (p.boardId == 0 && p.gameStartsIn == 0 && p.teamBPlayers.Count > 0) p.boardId = StartTable(t, p);
+                Board b;
+                if (Boards.TryGetValue(p.boardId, out b))
+                    p.gameStatus = (int)(!b.Finished ? PairingStatus.Running : b.WinState == (int)MessageDataConstants.GameResults.Draw ? PairingStatus.Draw
+                        : b.WinnerTeamId == b.WhiteTeamId ? PairingStatus.TeamAWon : PairingStatus.TeamAWon + 1);
                 r.pairingList.Add(p);
             }
             return r;
+        }
+
+        /// <summary>The table's board, its game about to begin; returns its id.</summary>
+        private long StartTable(Tournament t, PairingItem p)
+        {
+            Board b = new Board
+            {
+                Id = NewId(), Template = t.Item.template, Server = this, WhiteTeamId = NewId(), BlackTeamId = NewId(),
+                WhitePlayers = p.teamAPlayers.Select(x => x.playerId).ToList(), BlackPlayers = p.teamBPlayers.Select(x => x.playerId).ToList(),
+                WhiteTimeMs = t.Item.template.duration, BlackTimeMs = t.Item.template.duration, LastMoveUtc = DateTime.UtcNow,
+                TournamentInfo = new TournamentGameInfo { tID = t.Item.tID, name = t.Item.name, roundNo = t.Item.currentRound, tableNo = p.tableNumber }
+            };
+            Boards[b.Id] = b;
+            return b.Id;
         }
 
         private PairingItem PairingOf(long tID, int round, int table)
@@ -182,6 +204,17 @@ namespace GameServer
             foreach (PrizeItem p in t.Prizes.SelectMany(c => c.prizeList))
                 p.player = standings.FirstOrDefault(x => x.currentStanding == p.position);
             return new TournamentResultResponse { tID = t.Item.tID, tournamentInfo = ItemFor(t, u), prizeCategoryList = t.Prizes };
+        }
+
+        /// <summary>For the tests: the board of a table of the current round, or null. Change it under Sync.</summary>
+        public Board BoardOfTable(long tID, int tableNumber)
+        {
+            lock (Sync)
+            {
+                PairingItem p = PairingOf(tID, TournamentOf(tID)?.Item.currentRound ?? 0, tableNumber);
+                Board b;
+                return p != null && Boards.TryGetValue(p.boardId, out b) ? b : null;
+            }
         }
     }
 }

@@ -52,7 +52,7 @@ namespace GameServer
 
         public long Id { get; set; }
         public long LinkId { get; set; }
-        public GameTemplate Template { get; set; }
+        public BaseGameTemplate Template { get; set; }
         public string InitialFen { get; set; } = StartFen;
         public int ComputerLevel { get; set; }
         public long WhiteTeamId { get; set; }
@@ -74,6 +74,8 @@ namespace GameServer
         public int WinType { get; set; }
         public int WinnerTeamRating { get; set; }
         public int LoserTeamRating { get; set; }
+        /// <summary>A tournament table's board: sent after BoardSetup in the start sequence.</summary>
+        public TournamentGameInfo TournamentInfo { get; set; }
 
         internal Server Server;
 
@@ -93,8 +95,9 @@ namespace GameServer
         }
 
         /// <summary>The start sequence for one player or spectator, as HardcodedData.StartGame sends it:
-        /// GameStart, then 0.5 s later BoardSetup, PlayerList, CurrentBoardState with the moves so far
-        /// and GameChatList (the table's Board makes its squares in Start, a frame after the scene loads).</summary>
+        /// GameStart, then 0.5 s later BoardSetup, a tournament board's TournamentGameInfo, PlayerList,
+        /// CurrentBoardState with the moves so far and GameChatList (the table's Board makes its squares
+        /// in Start, a frame after the scene loads).</summary>
         internal void SendStartTo(long playerId)
         {
             bool black = BlackPlayers.Contains(playerId);
@@ -117,6 +120,7 @@ namespace GameServer
                 gameTime = Template.duration, incrementTime = Template.incrementTime, isMoveTimeConsidered = Template.isMoveTimeConsidered,
                 isMyColorWhite = !black, amIActive = player
             });
+            if (TournamentInfo != null) Server.SendToPlayer(playerId, TournamentInfo);
             Server.SendToPlayer(playerId, new PlayerList
             {
                 boardId = Id, whiteTeamId = WhiteTeamId, blackTeamId = BlackTeamId,
