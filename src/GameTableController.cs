@@ -349,6 +349,7 @@ public class GameTableController : BaseController
 				{
 					sendAvailabilityChangeMessage(2, 1296000);
 
+					selection.hidePopup();
 					CloseGameMenuPopup();
 				},
 
@@ -356,6 +357,7 @@ public class GameTableController : BaseController
 				{
 					sendAvailabilityChangeMessage(2, 604800);
 
+					selection.hidePopup();
 					CloseGameMenuPopup();
 				}
 			);

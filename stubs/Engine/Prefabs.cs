@@ -79,7 +79,7 @@ namespace UnityEngine
                 if (typesByName.TryGetValue(className, out Type cached))
                     return cached;
                 Type found = null;
-                foreach (Assembly asm in AppDomain.CurrentDomain.GetAssemblies())
+                foreach (Assembly asm in System.Runtime.Loader.AssemblyLoadContext.GetLoadContext(engineAssembly).Assemblies)
                 {
                     Type[] types;
                     try
