@@ -94,36 +94,39 @@ namespace GameServer
 
         /// <summary>The start sequence for one player or spectator, as HardcodedData.StartGame sends it:
         /// GameStart, then 0.5 s later BoardSetup, PlayerList, CurrentBoardState with the moves so far
-        /// and GameChatList (the table's Board makes its squares in Start, a frame after the scene loads).</summary>
+        /// and GameChatList (the table's Board makes its squares in Start, a frame after the scene loads),
+        /// to the connections that got the GameStart.</summary>
         internal void SendStartTo(long playerId)
         {
             bool black = BlackPlayers.Contains(playerId);
+            List<Session> to = Server.Sessions.Where(s => s.PlayerId == playerId).ToList();
             Server.SendToPlayer(playerId, new GameStart
             {
                 boardId = Id, gameType = Template.gameType, computerLevel = ComputerLevel, name = Template.name,
                 maxPlayersInMyTeam = Math.Max(1, (black ? BlackPlayers : WhitePlayers).Count)
             });
-            Server.After(500, () => sendSetupTo(playerId));
+            Server.After(500, () => sendSetupTo(playerId, to));
         }
 
-        private void sendSetupTo(long playerId)
+        private void sendSetupTo(long playerId, List<Session> to)
         {
+            Action<BaseMessage> send = m => { foreach (Session s in to.Where(Server.Sessions.Contains)) Server.Send(s, m); };
             bool black = BlackPlayers.Contains(playerId), player = IsPlayer(playerId);
             long team = TeamOf(playerId);
             long[] clocks = ClocksNow();
-            Server.SendToPlayer(playerId, new BoardSetup
+            send(new BoardSetup
             {
                 boardId = Id, initialFen = InitialFen, gameVariation = Template.gameVariation, gameSubVariation = Template.gameSubVariation,
                 gameTime = Template.duration, incrementTime = Template.incrementTime, isMoveTimeConsidered = Template.isMoveTimeConsidered,
                 isMyColorWhite = !black, amIActive = player
             });
-            Server.SendToPlayer(playerId, new PlayerList
+            send(new PlayerList
             {
                 boardId = Id, whiteTeamId = WhiteTeamId, blackTeamId = BlackTeamId,
                 whiteTeamPlayers = Server.ToPlayerGames(this, WhitePlayers), blackTeamPlayers = Server.ToPlayerGames(this, BlackPlayers)
             });
-            Server.SendToPlayer(playerId, new CurrentBoardState { boardId = Id, moveList = Moves, whiteTimeRemaining = clocks[0], blackTimeRemaining = clocks[1] });
-            Server.SendToPlayer(playerId, new GameChatList { boardId = Id, chatList = Chats.Where(c => c.teamId <= 0 || c.teamId == team).ToList() });
+            send(new CurrentBoardState { boardId = Id, moveList = Moves, whiteTimeRemaining = clocks[0], blackTimeRemaining = clocks[1] });
+            send(new GameChatList { boardId = Id, chatList = Chats.Where(c => c.teamId <= 0 || c.teamId == team).ToList() });
         }
     }
 
