@@ -2,7 +2,7 @@
 // A small HTTP/1.1 server on a TcpListener (127.0.0.1), reached through http_proxy, so a request
 // line may carry the absolute URL ("POST http://www.game-server.example:9090/admin-module/... HTTP/1.1")
 // or just the path. It dispatches on the URL path alone; the host is not looked at.
-// Parameters: the query string, plus the body as application/x-www-form-urlencoded or JSON.
+// Parameters: the query string, plus the body as application/x-www-form-urlencoded.
 // The answer is plain text. An area adds a path with OnHttp(path, handler) in its Setup.
 using System;
 using System.Collections.Generic;
@@ -12,7 +12,6 @@ using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading;
-using Newtonsoft.Json.Linq;
 
 namespace GameServer
 {
@@ -83,10 +82,6 @@ namespace GameServer
                 int colon = h.IndexOf(':');
                 if (colon > 0) headers[h.Substring(0, colon).Trim()] = h.Substring(colon + 1).Trim();
             }
-            string v;
-            if (headers.TryGetValue("Expect", out v) && v.Equals("100-continue", StringComparison.OrdinalIgnoreCase))
-                WriteAscii(output, "HTTP/1.1 100 Continue\r\n\r\n");
-
             byte[] body = ReadHttpBody(input, headers);
             string path, query;
             Uri absolute;
@@ -104,22 +99,7 @@ namespace GameServer
             path = path.Length > 1 ? path.TrimEnd('/') : path;
 
             Dictionary<string, string> args = ParseForm(query);
-            string text = Encoding.UTF8.GetString(body);
-            string contentType;
-            headers.TryGetValue("Content-Type", out contentType);
-            if ((contentType ?? "").Contains("json") || text.TrimStart().StartsWith("{"))
-            {
-                try
-                {
-                    foreach (JProperty p in JObject.Parse(text).Properties())
-                        args[p.Name] = p.Value.Type == JTokenType.Null ? "" : p.Value.ToString();
-                }
-                catch (Exception) { }
-            }
-            else
-            {
-                foreach (KeyValuePair<string, string> kv in ParseForm(text)) args[kv.Key] = kv.Value;
-            }
+            foreach (KeyValuePair<string, string> kv in ParseForm(Encoding.UTF8.GetString(body))) args[kv.Key] = kv.Value;
 
             int status = 200;
             string answer;
@@ -135,6 +115,7 @@ namespace GameServer
                 Write("http " + method + " " + target + " " + string.Join("&", args.Select(kv => kv.Key + "=" + kv.Value)) + " -> " + status + " " + answer);
             }
 
+            string v;
             bool close = (headers.TryGetValue("Connection", out v) || headers.TryGetValue("Proxy-Connection", out v))
                 ? v.Equals("close", StringComparison.OrdinalIgnoreCase)
                 : version == "HTTP/1.0";
@@ -150,35 +131,9 @@ namespace GameServer
         private static byte[] ReadHttpBody(Stream input, Dictionary<string, string> headers)
         {
             string v;
-            MemoryStream body = new MemoryStream();
-            if (headers.TryGetValue("Transfer-Encoding", out v) && v.Contains("chunked"))
-            {
-                while (true)
-                {
-                    string sizeLine = ReadHttpLine(input) ?? "0";
-                    int size = Convert.ToInt32(sizeLine.Split(';')[0].Trim(), 16);
-                    if (size == 0) { while (!string.IsNullOrEmpty(ReadHttpLine(input))) { } break; }
-                    CopyExactly(input, body, size);
-                    ReadHttpLine(input);
-                }
-            }
-            else if (headers.TryGetValue("Content-Length", out v))
-            {
-                CopyExactly(input, body, int.Parse(v));
-            }
-            return body.ToArray();
-        }
-
-        private static void CopyExactly(Stream from, Stream to, int count)
-        {
-            byte[] buffer = new byte[8192];
-            while (count > 0)
-            {
-                int n = from.Read(buffer, 0, Math.Min(buffer.Length, count));
-                if (n <= 0) throw new EndOfStreamException();
-                to.Write(buffer, 0, n);
-                count -= n;
-            }
+            byte[] body = new byte[headers.TryGetValue("Content-Length", out v) ? int.Parse(v) : 0];
+            input.ReadExactly(body, 0, body.Length);
+            return body;
         }
 
         private static string ReadHttpLine(Stream input)
