@@ -44,7 +44,7 @@ namespace GameServer
         {
             SingleChat chat = new SingleChat
             {
-                chatId = NewId(), groupId = g.GroupId, chatOwner = ToPlayerChat(owner), chatType = (int)type,
+                chatId = NewId(), groupId = g.GroupId, chatOwner = ToPlayer<PlayerChat>(owner), chatType = (int)type,
                 message = message, sentTime = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds()
             };
             g.Chats.Add(chat);

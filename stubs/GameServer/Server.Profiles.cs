@@ -212,10 +212,12 @@ namespace GameServer
 
         private List<LobbyPlayer> LobbyPlayers(int institutionId)
         {
-            return MembersOf(institutionId).Select(u => new LobbyPlayer
+            return MembersOf(institutionId).Select(u =>
             {
-                playerId = u.Id, name = u.Name, fbId = u.FbId, isCoach = u.IsCoach, profilePicType = u.ProfilePicType,
-                allTimeRatingList = Ratings(u.AllTimeRatingList), currentSeasonRatingList = Ratings(u.CurrentSeasonRatingList)
+                LobbyPlayer player = ToPlayer<LobbyPlayer>(u);
+                player.allTimeRatingList = Ratings(u.AllTimeRatingList);
+                player.currentSeasonRatingList = Ratings(u.CurrentSeasonRatingList);
+                return player;
             }).ToList();
         }
 

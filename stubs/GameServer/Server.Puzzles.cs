@@ -51,11 +51,6 @@ namespace GameServer
             }));
         }
 
-        private PlayerPuzzle ToPlayerPuzzle(User u)
-        {
-            return new PlayerPuzzle { playerId = u.Id, name = u.Name, fbId = u.FbId, isCoach = u.IsCoach, profilePicType = u.ProfilePicType };
-        }
-
         /// <summary>The player's link: their status, the time since posting and the time left (ms).</summary>
         private PuzzleLink LinkFor(PostedPuzzle p, long playerId)
         {
@@ -87,7 +82,7 @@ namespace GameServer
             {
                 Puzzle = new Puzzle
                 {
-                    puzzleId = NewId(), owner = ToPlayerPuzzle(u), institutionId = q.institutionId, difficulty = q.difficulty,
+                    puzzleId = NewId(), owner = ToPlayer<PlayerPuzzle>(u), institutionId = q.institutionId, difficulty = q.difficulty,
                     isWhiteToPlay = q.isWhiteToPlay, result = q.result, moveCount = q.moveCount, description = q.description, fen = q.fen
                 },
                 Solutions = m.solutions ?? new List<PuzzleVariation>(),
@@ -158,7 +153,7 @@ namespace GameServer
                     if (same == null)
                         submitted.Add(same = new SubmittedPuzzleVariation { variation = v, submittedPlayers = new List<PlayerPuzzle>() });
                     if (same.submittedPlayers.All(x => x.playerId != sent.Key) && Users.ContainsKey(sent.Key))
-                        same.submittedPlayers.Add(ToPlayerPuzzle(Users[sent.Key]));
+                        same.submittedPlayers.Add(ToPlayer<PlayerPuzzle>(Users[sent.Key]));
                 }
             }
             Send(s, new DiscussPuzzleResponse { puzzleLink = LinkFor(p, u.Id), submittedVariations = submitted });
@@ -173,7 +168,7 @@ namespace GameServer
             if (p == null) return;
             PuzzleChat chat = new PuzzleChat
             {
-                puzzleId = puzzleId, chatId = NewId(), chatType = (int)type, chatOwner = ToPlayerPuzzle(u),
+                puzzleId = puzzleId, chatId = NewId(), chatType = (int)type, chatOwner = ToPlayer<PlayerPuzzle>(u),
                 chatMessage = text, variation = variation, replyChatId = replyChatId
             };
             p.Chats.Add(chat);

@@ -354,7 +354,7 @@ namespace GameServer
                 SingleChat chat = new SingleChat
                 {
                     chatId = chatId, groupId = groupId, chatType = MessageDataConstants.CHAT_TYPE_GAME_LINK,
-                    chatOwner = creator == null ? null : ToPlayerChat(creator), gameLink = ToGameLink<ChatGameLink>(w),
+                    chatOwner = creator == null ? null : ToPlayer<PlayerChat>(creator), gameLink = ToGameLink<ChatGameLink>(w),
                     sentTime = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds()
                 };
                 SendToPlayers(Groups[groupId].Members.Concat(w.TeamA).Concat(w.TeamB).Append(w.CreatorId), chat);
@@ -386,8 +386,7 @@ namespace GameServer
         /// <summary>Players for the lobby; an empty side with a computer level is the computer.</summary>
         private List<PlayerGameLobby> ToLobbyPlayers(List<long> ids, int computerLevel)
         {
-            List<PlayerGameLobby> players = ids.Where(Users.ContainsKey).Select(id => Users[id])
-                .Select(u => new PlayerGameLobby { playerId = u.Id, name = u.Name, fbId = u.FbId, isCoach = u.IsCoach, profilePicType = u.ProfilePicType }).ToList();
+            List<PlayerGameLobby> players = ids.Where(Users.ContainsKey).Select(id => ToPlayer<PlayerGameLobby>(Users[id])).ToList();
             if (players.Count == 0 && computerLevel > 0) players.Add(new PlayerGameLobby { name = "Computer Level " + computerLevel });
             return players;
         }

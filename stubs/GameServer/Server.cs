@@ -206,9 +206,10 @@ namespace GameServer
             };
         }
 
-        internal PlayerChat ToPlayerChat(User u)
+        /// <summary>The user as any of the client's player records.</summary>
+        internal T ToPlayer<T>(User u) where T : BasePlayer, new()
         {
-            return new PlayerChat { playerId = u.Id, name = u.Name, fbId = u.FbId, isCoach = u.IsCoach, profilePicType = u.ProfilePicType };
+            return new T { playerId = u.Id, name = u.Name, fbId = u.FbId, isCoach = u.IsCoach, profilePicType = u.ProfilePicType };
         }
 
         internal ChatGroup ToChatGroup(Group g)
@@ -217,7 +218,7 @@ namespace GameServer
             {
                 groupId = g.GroupId, institutionId = g.InstitutionId, groupName = g.GroupName, isSingleUser = g.IsSingleUser,
                 groupImage = g.GroupImage, adminList = g.Admins.ToList(),
-                membersList = g.Members.Where(Users.ContainsKey).Select(id => ToPlayerChat(Users[id])).ToList()
+                membersList = g.Members.Where(Users.ContainsKey).Select(id => ToPlayer<PlayerChat>(Users[id])).ToList()
             };
         }
 
