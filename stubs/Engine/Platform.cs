@@ -52,7 +52,6 @@ namespace UnityEngine
     internal enum LogKind
     {
         Log,
-        Warning,
         Error,
         Exception,
     }
@@ -73,11 +72,6 @@ namespace UnityEngine
             Write(LogKind.Log, message);
         }
 
-        public static void LogWarning(object message)
-        {
-            Write(LogKind.Warning, message);
-        }
-
         public static void LogError(object message)
         {
             Write(LogKind.Error, message);
@@ -94,9 +88,6 @@ namespace UnityEngine
             {
                 case LogKind.Log:
                     Console.Out.WriteLine(text);
-                    break;
-                case LogKind.Warning:
-                    Console.Out.WriteLine("Warning: " + text);
                     break;
                 case LogKind.Error:
                     Console.Error.WriteLine("Error: " + text);
@@ -137,16 +128,6 @@ namespace UnityEngine
             return TryGet(key, 'i', out string v) ? int.Parse(v, CultureInfo.InvariantCulture) : defaultValue;
         }
 
-        public static void SetFloat(string key, float value)
-        {
-            Set(key, 'f', value.ToString("R", CultureInfo.InvariantCulture));
-        }
-
-        public static float GetFloat(string key, float defaultValue = 0f)
-        {
-            return TryGet(key, 'f', out string v) ? float.Parse(v, CultureInfo.InvariantCulture) : defaultValue;
-        }
-
         public static bool HasKey(string key)
         {
             lock (gate)
@@ -160,22 +141,6 @@ namespace UnityEngine
                 if (Store().Remove(key))
                     Write();
             }
-        }
-
-        public static void DeleteAll()
-        {
-            lock (gate)
-            {
-                Store().Clear();
-                Write();
-            }
-        }
-
-        /// <summary>Every change is already on disk.</summary>
-        public static void Save()
-        {
-            lock (gate)
-                Write();
         }
 
         private static void Set(string key, char type, string value)
