@@ -1,7 +1,7 @@
 // Stand-in for the Facebook SDK for Unity (namespace Facebook.Unity): a plain sign-in with the calls a
 // login class needs. There is no Facebook here: FB.LogInWithReadPermissions signs in as the user the
 // environment names (FB_USER_ID, FB_FIRST_NAME, FB_LAST_NAME, FB_EMAIL, read at each login); without
-// FB_USER_ID the login is cancelled. FB.API answers GET "/me?fields=..." from those values. Callbacks
+// FB_USER_ID the login is cancelled. FB.API answers "/me?fields=..." with those values. Callbacks
 // run synchronously; an exception thrown by one is logged (Debug.LogError), as Unity would.
 
 using System;
@@ -12,19 +12,11 @@ namespace Facebook.Unity
 {
     public delegate void FacebookDelegate<T>(T result);
 
-    public enum HttpMethod { GET, POST, DELETE }
+    public enum HttpMethod { GET }
 
-    public interface ILoginResult { bool Cancelled { get; } string Error { get; } AccessToken AccessToken { get; } }
+    public interface ILoginResult { bool Cancelled { get; } string Error { get; } }
 
     public interface IGraphResult { IDictionary<string, object> ResultDictionary { get; } string Error { get; } }
-
-    public class AccessToken
-    {
-        internal AccessToken(string tokenString, string userId) { TokenString = tokenString; UserId = userId; }
-        public static AccessToken CurrentAccessToken { get; internal set; }
-        public string UserId { get; private set; }
-        public string TokenString { get; private set; }
-    }
 
     public static class FB
     {
@@ -52,37 +44,20 @@ namespace Facebook.Unity
                     string value = Environment.GetEnvironmentVariable("FB_" + field.ToUpperInvariant());
                     if (!string.IsNullOrEmpty(value)) user[field] = value;
                 }
-                result.AccessToken = AccessToken.CurrentAccessToken = new AccessToken("standin-fb-token-" + id, id);
             }
             Answer(() => { if (callback != null) callback(result); });
         }
 
-        /// <summary>Answers GET "/me" with the fields asked for ("?fields=id,first_name,..."; id and name by default).</summary>
+        /// <summary>Answers the signed-in user's profile: the fields FBConnect asks "/me" for that are set.</summary>
         public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback)
         {
             var result = new Result();
-            string[] parts = (query ?? string.Empty).Split(new[] { '?' }, 2);
-            if (AccessToken.CurrentAccessToken == null || user == null)
+            if (user == null)
                 result.Error = "An active access token must be used to query information about the current user.";
-            else if (method != HttpMethod.GET || parts[0].Trim('/') != "me")
-                result.Error = "The stand-in only answers GET /me.";
             else
-            {
-                string fields = "id,name";
-                foreach (string pair in (parts.Length > 1 ? parts[1] : string.Empty).Split('&'))
-                    if (pair.StartsWith("fields=", StringComparison.Ordinal)) fields = Uri.UnescapeDataString(pair.Substring(7));
-                result.ResultDictionary = new Dictionary<string, object>();
-                foreach (string field in fields.Split(','))
-                {
-                    object value;
-                    if (field.Trim() == "name") result.ResultDictionary["name"] = (Field("first_name") + " " + Field("last_name")).Trim();
-                    else if (user.TryGetValue(field.Trim(), out value)) result.ResultDictionary[field.Trim()] = value;
-                }
-            }
+                result.ResultDictionary = new Dictionary<string, object>(user);
             Answer(() => { if (callback != null) callback(result); });
         }
-
-        private static string Field(string name) { object value; return user.TryGetValue(name, out value) ? (string)value : string.Empty; }
 
         private static void Answer(Action callback)
         {
@@ -94,7 +69,6 @@ namespace Facebook.Unity
         {
             public bool Cancelled { get; set; }
             public string Error { get; set; }
-            public AccessToken AccessToken { get; set; }
             public IDictionary<string, object> ResultDictionary { get; set; }
         }
     }
