@@ -7,7 +7,8 @@
 // (Application.persistentDataPath). Put, get and delete act on those files for real and call the
 // callback synchronously before returning; the real SDK calls back on Unity's main thread, so an
 // exception thrown by a callback is logged (Debug.LogError) and does not reach the caller, as in
-// Unity. Cognito credentials, regions, AWSConfigs and UnityInitializer only store what they get.
+// Unity. Cognito credentials, regions and UnityInitializer take what they get and keep nothing;
+// AWSConfigs only stores it.
 
 using System;
 using System.Collections.Generic;
@@ -21,33 +22,13 @@ namespace Amazon
 {
     public sealed class RegionEndpoint
     {
-        private static readonly Dictionary<string, RegionEndpoint> regions = new Dictionary<string, RegionEndpoint>();
-
-        private readonly string systemName;
-
-        private RegionEndpoint(string systemName)
+        private RegionEndpoint()
         {
-            this.systemName = systemName;
         }
 
         public static RegionEndpoint GetBySystemName(string systemName)
         {
-            string name = systemName ?? string.Empty;
-            lock (regions)
-            {
-                RegionEndpoint region;
-                if (!regions.TryGetValue(name, out region))
-                {
-                    region = new RegionEndpoint(name);
-                    regions[name] = region;
-                }
-                return region;
-            }
-        }
-
-        public override string ToString()
-        {
-            return systemName;
+            return new RegionEndpoint();
         }
     }
 
@@ -151,13 +132,8 @@ namespace Amazon.CognitoIdentity
 {
     public class CognitoAWSCredentials : AWSCredentials
     {
-        private readonly string identityPoolId;
-        private readonly RegionEndpoint region;
-
         public CognitoAWSCredentials(string identityPoolId, RegionEndpoint region)
         {
-            this.identityPoolId = identityPoolId;
-            this.region = region;
         }
     }
 }
@@ -166,18 +142,10 @@ namespace Amazon.S3
 {
     public sealed class S3CannedACL
     {
-        public static readonly S3CannedACL Private = new S3CannedACL("private");
+        public static readonly S3CannedACL Private = new S3CannedACL();
 
-        private readonly string value;
-
-        private S3CannedACL(string value)
+        private S3CannedACL()
         {
-            this.value = value;
-        }
-
-        public override string ToString()
-        {
-            return value;
         }
     }
 
@@ -195,13 +163,8 @@ namespace Amazon.S3
 
     public class AmazonS3Client : IAmazonS3
     {
-        private readonly AWSCredentials credentials;
-        private readonly RegionEndpoint region;
-
         public AmazonS3Client(AWSCredentials credentials, RegionEndpoint region)
         {
-            this.credentials = credentials;
-            this.region = region;
         }
 
         public void PutObjectAsync(PutObjectRequest request,
@@ -211,10 +174,6 @@ namespace Amazon.S3
             Exception error = null;
             try
             {
-                if (request == null)
-                {
-                    throw new ArgumentNullException("request");
-                }
                 string path = ObjectPath(request.BucketName, request.Key);
                 byte[] data = ReadBody(request);
                 Directory.CreateDirectory(Path.GetDirectoryName(path));
@@ -263,28 +222,16 @@ namespace Amazon.S3
             Exception error = null;
             try
             {
-                if (request == null)
-                {
-                    throw new ArgumentNullException("request");
-                }
-                if (request.Objects == null || request.Objects.Count == 0)
-                {
-                    throw new ArgumentException("DeleteObjectsRequest.Objects names no key.");
-                }
-                var paths = new List<string>();
+                var deleted = new List<DeletedObject>();
                 foreach (KeyVersion keyVersion in request.Objects)
                 {
-                    paths.Add(ObjectPath(request.BucketName, keyVersion == null ? null : keyVersion.Key));
-                }
-                var deleted = new List<DeletedObject>();
-                for (int i = 0; i < paths.Count; i++)
-                {
                     // Deleting a key that is not there succeeds, as in S3.
-                    if (File.Exists(paths[i]))
+                    string path = ObjectPath(request.BucketName, keyVersion.Key);
+                    if (File.Exists(path))
                     {
-                        File.Delete(paths[i]);
+                        File.Delete(path);
                     }
-                    deleted.Add(new DeletedObject { Key = request.Objects[i].Key });
+                    deleted.Add(new DeletedObject { Key = keyVersion.Key });
                 }
                 response = new DeleteObjectsResponse { HttpStatusCode = HttpStatusCode.OK, DeletedObjects = deleted };
             }
@@ -316,21 +263,13 @@ namespace Amazon.S3
 
         private static byte[] ReadBody(PutObjectRequest request)
         {
-            if (request.InputStream != null)
+            // The SDK closes the request's stream once it is sent.
+            using (Stream input = request.InputStream)
+            using (var buffer = new MemoryStream())
             {
-                // The SDK closes the request's stream once it is sent.
-                using (Stream input = request.InputStream)
-                using (var buffer = new MemoryStream())
-                {
-                    input.CopyTo(buffer);
-                    return buffer.ToArray();
-                }
+                input.CopyTo(buffer);
+                return buffer.ToArray();
             }
-            if (!string.IsNullOrEmpty(request.FilePath))
-            {
-                return File.ReadAllBytes(request.FilePath);
-            }
-            return new byte[0];
         }
 
         /// <summary>
@@ -343,19 +282,7 @@ namespace Amazon.S3
             {
                 throw new ArgumentException("The object key is empty.");
             }
-            string bucket = bucketName ?? string.Empty;
-            if (bucket.IndexOfAny(new[] { '/', '\\' }) >= 0 || bucket == "." || bucket == "..")
-            {
-                throw new ArgumentException("Invalid bucket name: " + bucket);
-            }
-            string bucketFolder = Path.GetFullPath(Path.Combine(Root(), bucket));
-            string path = Path.GetFullPath(Path.Combine(bucketFolder, key.TrimStart('/')));
-            string prefix = Path.TrimEndingDirectorySeparator(bucketFolder) + Path.DirectorySeparatorChar;
-            if (!path.StartsWith(prefix, StringComparison.Ordinal))
-            {
-                throw new ArgumentException("Key outside the bucket: " + key);
-            }
-            return path;
+            return Path.Combine(Root(), bucketName ?? string.Empty, key);
         }
 
         private static string Root()
@@ -365,13 +292,8 @@ namespace Amazon.S3
             {
                 return folder;
             }
-            string data = Application.persistentDataPath;
-            if (string.IsNullOrEmpty(data))
-            {
-                return Path.Combine(Directory.GetCurrentDirectory(), "s3");
-            }
-            data = Path.TrimEndingDirectorySeparator(Path.GetFullPath(data));
-            return Path.Combine(Path.GetDirectoryName(data) ?? data, "s3");
+            string data = Path.TrimEndingDirectorySeparator(Path.GetFullPath(Application.persistentDataPath));
+            return Path.Combine(Path.GetDirectoryName(data), "s3");
         }
     }
 }
@@ -385,8 +307,6 @@ namespace Amazon.S3.Model
         public string Key { get; set; }
 
         public Stream InputStream { get; set; }
-
-        public string FilePath { get; set; }
 
         public Amazon.S3.S3CannedACL CannedACL { get; set; }
     }
