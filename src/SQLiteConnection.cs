@@ -89,24 +89,11 @@ public class SQLiteConnection
 	}
 
 	/// <summary>
-	/// True when the table has a row with that key: a group id for ChatGroups, a game link id for
-	/// CompletedGames.
+	/// True when the table, TBL_CHATGROUPS, has a group with that id.
 	/// </summary>
 	public bool HasPrimaryKey(long key, string table)
 	{
-		string keyColumn;
-		switch (table)
-		{
-			case SQLiteConstants.CHAT_GROUPS_TABLE:
-				keyColumn = SQLiteConstants.GROUP_ID;
-				break;
-			case SQLiteConstants.COMPLETED_GAMES_TABLE:
-				keyColumn = SQLiteConstants.ID;
-				break;
-			default:
-				throw new ArgumentException("No numeric key in table " + table, "table");
-		}
-		using (SqliteCommand command = newCommand($"SELECT 1 FROM {table} WHERE {keyColumn} = @key"))
+		using (SqliteCommand command = newCommand($"SELECT 1 FROM {table} WHERE {SQLiteConstants.GROUP_ID} = @key"))
 		{
 			command.Parameters.AddWithValue("@key", key);
 			return command.ExecuteScalar() != null;
