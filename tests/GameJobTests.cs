@@ -5,6 +5,7 @@ using GameServer;
 using Messages;
 using UnityEngine.UI;
 using Xunit;
+using static Client;
 using WarBoard = GameServer.Board;
 
 /// <summary>
@@ -39,7 +40,7 @@ internal sealed class Table : IDisposable
 		broadcast.templateId = Peers[white[0]].Wait<NewGameCreationResponse>().templateId;
 		broadcast.groupIds = new List<long> { 6 };
 		Peers[white[0]].Send(broadcast);
-		until(() => Server.AllWars().Count == 1);
+		Peer.WaitFor(() => Server.AllWars().Count == 1, "the war");
 		long war = Server.AllWars()[0].Id;
 		foreach (string name in white.Skip(1).Concat(black))
 		{
@@ -47,9 +48,9 @@ internal sealed class Table : IDisposable
 			accept.gameLinkId = war;
 			accept.joinTeamA = white.Contains(name);
 			Peers[name].Send(accept);
-			until(() => Server.AllWars()[0].IsPlayer(Peers[name].PlayerId));
+			Peer.WaitFor(() => Server.AllWars()[0].IsPlayer(Peers[name].PlayerId), name + " joining");
 		}
-		until(() => Server.BoardOfWar(war) != null);
+		Peer.WaitFor(() => Server.BoardOfWar(war) != null, "the board");
 		Board = Server.BoardOfWar(war);
 		lock (Server.Sync)
 		{
@@ -58,35 +59,14 @@ internal sealed class Table : IDisposable
 		Peers[me].Dispose();
 		Peers.Remove(me);
 
-		Client = new Client(Server);
-		Client.InScene((int)SceneNames.LoginScene);
-		LoginView view = Client.Find<LoginView>();
-		Client.Field<InputField>(view, "emailOrMobile").text = email(me);
-		Client.Field<InputField>(view, "password").text = me.ToLower() + "123";
-		view.LoginClicked();
-		Client.InScene((int)BaseController.ControllerType.LobbyController);
+		Client = new Client(Server).LogIn(email(me), me.ToLower() + "123");
 		BaseController.Instance.SendPlayerJoin(Board.Id);
-		Client.InScene((int)BaseController.ControllerType.GameController);
-		Client.Until(() => GlobalData.Instance.GetStoredSocketMessage<PlayerList>() != null, "the players");
-		Client.Frames(10);
+		Client.AtTable();
 	}
 
 	public Peer this[string name]
 	{
 		get { return Peers[name]; }
-	}
-
-	private static void until(Func<bool> condition)
-	{
-		DateTime deadline = DateTime.Now.AddSeconds(20);
-		while (!condition())
-		{
-			if (DateTime.Now > deadline)
-			{
-				throw new TimeoutException("Timed out setting up the war");
-			}
-			System.Threading.Thread.Sleep(5);
-		}
 	}
 
 	/// <summary>
@@ -125,19 +105,9 @@ internal sealed class Table : IDisposable
 /// </summary>
 public class GameJobTests
 {
-	private static string text(object owner, string field)
-	{
-		return Client.Field<Text>(owner, field).text;
-	}
-
-	private static string clock(string timer)
-	{
-		return text(Client.Field<object>(Client.Field<Timer>(Board.Instance, timer), "timerText"), "countDownText");
-	}
-
 	private static List<string> notations()
 	{
-		return UnityEngine.Object.FindObjectsOfType<NotationText>().Where(n => n.gameObject.activeSelf).Select(n => text(n, "textView")).ToList();
+		return UnityEngine.Object.FindObjectsOfType<NotationText>().Where(n => n.gameObject.activeSelf).Select(n => TextOf(n, "textView")).ToList();
 	}
 
 	[Fact]
@@ -154,7 +124,7 @@ public class GameJobTests
 			Assert.Equal(new object[] { "c6b7", 600000L }, new object[] { mine.moveName, mine.blackTimeRemaining });
 			Assert.InRange(mine.whiteTimeRemaining, 1, 599999);
 			t.Client.Until(() => Board.Instance.GetCurrentBoardSetup() == "rnbqkb1r/pP2pppp/5n2/8/8/8/PPPP1PPP/RNBQKBNR", "the capture");
-			Assert.Equal(TimeSpan.FromMilliseconds(mine.whiteTimeRemaining).ToString(@"hh\:mm\:ss"), clock("whiteTimer"));
+			Assert.Equal(TimeSpan.FromMilliseconds(mine.whiteTimeRemaining).ToString(@"hh\:mm\:ss"), ClockOf("whiteTimer"));
 
 			t.Send("Casey", new MakeMoveRequest { teamId = t.Board.BlackTeamId, moveName = "b8d7" });
 			t.Client.Until(() => Board.Instance.GetCurrentBoardSetup() == "r1bqkb1r/pP1npppp/5n2/8/8/8/PPPP1PPP/RNBQKBNR", "Casey's move");
@@ -185,16 +155,16 @@ public class GameJobTests
 			Client.Find<MoveRecorder>().OnPostClick();
 			t.Client.Until(() => shown<MoveSuggestion>().Length == 1, "the suggestion");
 			MoveSuggestion card = shown<MoveSuggestion>()[0];
-			Assert.Equal(new[] { "Blake", "1. e4" }, new[] { text(card, "senderName"), text(card, "whiteMoves").Trim() });
+			Assert.Equal(new[] { "Blake", "1. e4" }, new[] { TextOf(card, "senderName"), TextOf(card, "whiteMoves").Trim() });
 			card.OnVoteClicked(true);
-			t.Client.Until(() => text(card, "voteCount") == "1/4", "Blake's vote");
+			t.Client.Until(() => TextOf(card, "voteCount") == "1/4", "Blake's vote");
 			foreach (string peer in new[] { "Alex", "Casey" })
 			{
 				t.Send(peer, new ChatVoteRequest { chatId = (int)card.ChatID, vote = true });
 			}
 			t.Client.Until(() => shown<MoveBreak>().Length == 1, "the move played");
-			Assert.Equal("1. e4", text(shown<MoveBreak>()[0], "moveName"));
-			Assert.Equal("3/4", text(card, "voteCount"));
+			Assert.Equal("1. e4", TextOf(shown<MoveBreak>()[0], "moveName"));
+			Assert.Equal("3/4", TextOf(card, "voteCount"));
 			Assert.StartsWith("rnbqkbnr/pppppppp/8/8/4P3/8/PPPP1PPP/RNBQKBNR", Board.Instance.GetCurrentBoardSetup());
 			Assert.Empty(shown<MoveRecorder>());
 			Assert.Equal("e2e4", t["Eli"].Wait<MakeMoveResponse>().moveName);
@@ -207,11 +177,6 @@ public class GameJobTests
 		return Client.Popup<GameMenuPopup>();
 	}
 
-	private static string header(BasePopup popup)
-	{
-		return Client.Field<string>(popup, "headerText");
-	}
-
 	/// <summary>
 	/// The result popup once it opens: its win type and my first player's rating text.
 	/// </summary>
@@ -219,7 +184,7 @@ public class GameJobTests
 	{
 		client.Until(() => Client.Popup<T>() != null, typeof(T).Name);
 		T popup = Client.Popup<T>();
-		return new[] { text(popup, "winTypeText"), text(Client.Field<List<BasePlayerView>>(popup, "winnerProfileList")[0], "ratingChangeText") };
+		return new[] { TextOf(popup, "winTypeText"), TextOf(Client.Field<List<BasePlayerView>>(popup, "winnerProfileList")[0], "ratingChangeText") };
 	}
 
 	[Fact]
@@ -230,18 +195,18 @@ public class GameJobTests
 		using (Table t = new Table("Blake", new[] { "Blake" }, new[] { "Casey" }))
 		{
 			menu().OnOfferDraw();
-			Assert.Equal("Draw", header(Client.Popup<ConfirmationPopup>()));
+			Assert.Equal("Draw", HeaderOf(Client.Popup<ConfirmationPopup>()));
 			Client.Popup<ConfirmationPopup>().OnYesClick();
 			t["Casey"].Wait<GameEndRequest>(r => r.requestType == 1);
 			t.Send("Casey", new GameEndResponse { acceptType = false });
 			t.Client.Until(() => Client.Popup<InformationPopup>() != null, "the decline");
-			Assert.Equal("Your opponent rejected the draw offer.", text(Client.Popup<InformationPopup>(), "messageText"));
+			Assert.Equal("Your opponent rejected the draw offer.", TextOf(Client.Popup<InformationPopup>(), "messageText"));
 			Client.Popup<InformationPopup>().OnButtonClick();
 			t.Client.Until(() => Client.Popup<ConfirmationPopup>() == null && Client.Popup<InformationPopup>() == null, "the popups to close");
 
 			t.Send("Casey", new GameEndRequest { requestType = 1 });
 			t.Client.Until(() => Client.Popup<ConfirmationPopup>() != null, "Casey's offer");
-			Assert.Equal("Your opponent is offering a Draw.\nWould you like to accept it?", text(Client.Popup<ConfirmationPopup>(), "messageText"));
+			Assert.Equal("Your opponent is offering a Draw.\nWould you like to accept it?", TextOf(Client.Popup<ConfirmationPopup>(), "messageText"));
 			Client.Popup<ConfirmationPopup>().OnYesClick();
 			Assert.Equal(new[] { "Draw by Agreement", "(0 + 0)" }, result<DrawPopup>(t.Client));
 			Assert.Equal(2, t["Casey"].Wait<GameEnd>().winState);
@@ -256,7 +221,7 @@ public class GameJobTests
 		using (Table t = new Table("Blake", new[] { "Blake" }, new[] { "Casey" }))
 		{
 			menu().OnResign();
-			Assert.Equal("Resign", header(Client.Popup<ConfirmationPopup>()));
+			Assert.Equal("Resign", HeaderOf(Client.Popup<ConfirmationPopup>()));
 			Client.Popup<ConfirmationPopup>().OnYesClick();
 			Assert.Equal(new[] { "Lost by Resignation", "(0 - 10)" }, result<LosePopup>(t.Client));
 			Assert.Equal(t.Board.BlackTeamId, t["Casey"].Wait<GameEnd>().winnerId);
@@ -295,7 +260,7 @@ public class GameJobTests
 		{
 			BaseController.Instance.ShowMenuPopUp();
 			Client.Popup<MenuPopUp>().OnLogoutClick();
-			Assert.Equal("Resign and go to Lobby.\nAre you sure?", text(Client.Popup<InformationPopup>(), "messageText"));
+			Assert.Equal("Resign and go to Lobby.\nAre you sure?", TextOf(Client.Popup<InformationPopup>(), "messageText"));
 			Client.Popup<InformationPopup>().OnButtonClick();
 			t.Client.InScene((int)BaseController.ControllerType.LobbyController);
 			Assert.Equal(t.Board.BlackTeamId, t["Casey"].Wait<GameEnd>().winnerId);
@@ -317,7 +282,7 @@ public class GameJobTests
 			BaseController.Instance.ShowMenuPopUp();
 			Client.Popup<MenuPopUp>().OnLogoutClick();
 			InformationPopup refusal = Client.Popup<InformationPopup>();
-			Assert.Equal(new[] { "You cannot leave the running game.", "Suggest Resignation" }, new[] { text(refusal, "messageText"), text(refusal, "buttonText") });
+			Assert.Equal(new[] { "You cannot leave the running game.", "Suggest Resignation" }, new[] { TextOf(refusal, "messageText"), TextOf(refusal, "buttonText") });
 			refusal.OnButtonClick();
 			t.Client.Until(() => shown<GameEndSuggestionPanel>().Length == 1, "the suggestion");
 			GameEndSuggestionPanel suggestion = shown<GameEndSuggestionPanel>()[0];
@@ -340,14 +305,14 @@ public class GameJobTests
 		using (Table t = teamTable())
 		{
 			menu().OnVacation();
-			Assert.Equal("Select your vacation duration", text(Client.Popup<ConfirmationPopup>(), "messageText"));
+			Assert.Equal("Select your vacation duration", TextOf(Client.Popup<ConfirmationPopup>(), "messageText"));
 			Client.Popup<ConfirmationPopup>().OnYesClick();
 			t.Client.Until(() => Client.Popup<ConfirmationPopup>() == null, "the choice to close");
 			menu().OnIAmBack();
 			t.Client.Until(() => shown<GameChatInfoPanel>().Length == 2, "the notes");
 			GameChatInfoPanel[] notes = shown<GameChatInfoPanel>();
 			Assert.Equal(new[] { "Blake On vacation for 15 days. True", "Blake I am back. False" },
-				notes.Select(n => text(n, "senderName") + " " + text(n, "message") + " " + Client.Field<UnityEngine.UI.Image>(n, "vacationIcon").enabled));
+				notes.Select(n => TextOf(n, "senderName") + " " + TextOf(n, "message") + " " + Client.Field<UnityEngine.UI.Image>(n, "vacationIcon").enabled));
 			Assert.Equal((int)MessageDataConstants.GameChatType.Available, t["Eli"].Wait<GameChat>(c => c.chatMessage == "I am back.").chatType);
 		}
 	}
@@ -366,7 +331,7 @@ public class GameJobTests
 				team.OnSendButtonClick();
 			}
 			t.Client.Until(() => shown<ChatText>().Length == 1, "the team chat");
-			Assert.Equal("Push the e-pawn", text(shown<ChatText>()[0], "message"));
+			Assert.Equal("Push the e-pawn", TextOf(shown<ChatText>()[0], "message"));
 			Assert.Equal(t.Board.WhiteTeamId, t["Dana"].Wait<GameChat>().teamId);
 
 			menu().OnChatWithOpponents();
@@ -376,9 +341,9 @@ public class GameJobTests
 			Client.Field<InputField>(opponents, "chatInput").text = "Good luck";
 			opponents.OnSendButtonClick();
 			panel.OnChatMenu();
-			UnityEngine.Object.FindObjectsOfType<PredefinedChatRow>().First(r => text(r, "predefinedChat") == "We will crush you").OnChatSelect();
+			UnityEngine.Object.FindObjectsOfType<PredefinedChatRow>().First(r => TextOf(r, "predefinedChat") == "We will crush you").OnChatSelect();
 			t.Send("Eli", new SendGameChat { teamId = -1, chatMessage = "Thanks" });
-			Func<UnityEngine.Component[], string[]> rows = views => views.Select(v => text(v, "messageText")).Where(m => m.Length > 0).ToArray();
+			Func<UnityEngine.Component[], string[]> rows = views => views.Select(v => TextOf(v, "messageText")).Where(m => m.Length > 0).ToArray();
 			t.Client.Until(() => rows(shown<MyChatView>()).Length == 2 && rows(shown<OpponentsChatView>()).Length == 1, "the chats");
 			Assert.Equal(new[] { "Good luck", "We will crush you" }, rows(shown<MyChatView>()));
 			Assert.Equal("Thanks", rows(shown<OpponentsChatView>())[0]);
@@ -395,10 +360,10 @@ public class GameJobTests
 		using (Table t = new Table("Blake", new[] { "Blake" }, new[] { "Casey" }))
 		{
 			UnityEngine.Vector2 a1 = Table.Square("a1").transform.localPosition;
-			float me = shown<PlayerViewGame>().First(v => text(v, "playerName") == "Blake").transform.localPosition.y;
+			float me = shown<PlayerViewGame>().First(v => TextOf(v, "playerName") == "Blake").transform.localPosition.y;
 			menu().OnFlipBoard();
 			Assert.Equal(new UnityEngine.Vector2() - a1, (UnityEngine.Vector2)Table.Square("a1").transform.localPosition);
-			Assert.True(shown<PlayerViewGame>().First(v => text(v, "playerName") == "Blake").transform.localPosition.y > me);
+			Assert.True(shown<PlayerViewGame>().First(v => TextOf(v, "playerName") == "Blake").transform.localPosition.y > me);
 			menu().OnFlipBoard();
 			Assert.Equal(a1, (UnityEngine.Vector2)Table.Square("a1").transform.localPosition);
 		}

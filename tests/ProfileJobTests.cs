@@ -16,11 +16,6 @@ public class ProfileJobTests
 {
 	// ---- steps shared by the tests ----
 
-	private static Client logIn(string email, string password, Server server = null)
-	{
-		return new Client(server).LogIn(email, password);
-	}
-
 	/// <summary>Closes the app and starts it again on the same data folder; the saved login leads to the lobby.</summary>
 	private static Client restart(Client client)
 	{
@@ -241,7 +236,7 @@ public class ProfileJobTests
 
 	private static void viewProfiles()
 	{
-		using (Client client = logIn("alex@lakeside.test", "alex123"))
+		using (Client client = new Client().LogIn("alex@lakeside.test", "alex123"))
 		{
 			finishedBlitz(client.Server);
 			menu(client).OnProfileClick();
@@ -270,7 +265,7 @@ public class ProfileJobTests
 	{
 		withPictures(s3 =>
 		{
-			using (Client client = logIn("alex@lakeside.test", "alex123"))
+			using (Client client = new Client().LogIn("alex@lakeside.test", "alex123"))
 			{
 				EditProfile edit = editMyProfile(client);
 				input(edit, "email").text = "blake@lakeside.test";
@@ -306,7 +301,7 @@ public class ProfileJobTests
 
 	private static void coachManagesMembers()
 	{
-		using (Client client = logIn("alex@lakeside.test", "alex123"))
+		using (Client client = new Client().LogIn("alex@lakeside.test", "alex123"))
 		{
 			menu(client).OnMembersClick();
 			UserListPopup list = open<UserListPopup>(client);
@@ -349,7 +344,7 @@ public class ProfileJobTests
 
 	private static void academyLeaderboard()
 	{
-		using (Client client = logIn("alex@lakeside.test", "alex123"))
+		using (Client client = new Client().LogIn("alex@lakeside.test", "alex123"))
 		{
 			menu(client).OnLeaderboardClick();
 			LeaderboardPopup board = open<LeaderboardPopup>(client);
@@ -367,7 +362,7 @@ public class ProfileJobTests
 		Server server = Client.StartServer();
 		try
 		{
-			Client client = logIn("casey@lakeside.test", "casey123", server);
+			Client client = new Client(server).LogIn("casey@lakeside.test", "casey123");
 			server.StartNextSeason();
 			using (client = restart(client))
 			{
@@ -388,7 +383,7 @@ public class ProfileJobTests
 
 	private static void contactSupport()
 	{
-		using (Client client = logIn("blake@lakeside.test", "blake123"))
+		using (Client client = new Client().LogIn("blake@lakeside.test", "blake123"))
 		{
 			menu(client).OnSupportClick();
 			SupportPopup support = open<SupportPopup>(client);
@@ -412,7 +407,7 @@ public class ProfileJobTests
 		Server server = Client.StartServer();
 		try
 		{
-			Client client = logIn("blake@lakeside.test", "blake123", server);
+			Client client = new Client(server).LogIn("blake@lakeside.test", "blake123");
 			Settings settings = openSettings(client);
 			Assert.True(isOn(settings, "soundonoff") && isOn(settings, "vibrationonoff") && isOn(settings, "notificationonoff"));
 			settings.SoundClicked();
@@ -439,7 +434,7 @@ public class ProfileJobTests
 
 	private static void datesOfBirthChecked()
 	{
-		using (Client client = logIn("casey@lakeside.test", "casey123"))
+		using (Client client = new Client().LogIn("casey@lakeside.test", "casey123"))
 		{
 			EditProfile edit = editMyProfile(client);
 			edit.onUpdate();
@@ -471,7 +466,7 @@ public class ProfileJobTests
 	{
 		withPictures(s3 =>
 		{
-			using (Client client = logIn("blake@lakeside.test", "blake123"))
+			using (Client client = new Client().LogIn("blake@lakeside.test", "blake123"))
 			{
 				EditProfile edit = editMyProfile(client);
 				pickPicture(client, edit);
@@ -509,7 +504,7 @@ public class ProfileJobTests
 	{
 		withPictures(s3 =>
 		{
-			using (Client client = logIn("alex@lakeside.test", "alex123"))
+			using (Client client = new Client().LogIn("alex@lakeside.test", "alex123"))
 			{
 				client.Server.GetUser(1450).ProfilePicType = client.Server.GetUser(1452).ProfilePicType = (int)PlayerInfo.ProfilePicType.UPLOADED_IMAGE;
 				client.Server.GetUser(1453).ProfilePicType = 4;
@@ -531,7 +526,7 @@ public class ProfileJobTests
 
 	private static void leaderboardFilters()
 	{
-		using (Client client = logIn("alex@lakeside.test", "alex123"))
+		using (Client client = new Client().LogIn("alex@lakeside.test", "alex123"))
 		{
 			ChatGroup juniors = new ChatGroup { groupId = 9001, institutionId = 1, groupName = "Juniors", adminList = new List<long> { 1450 } };
 			juniors.membersList = new List<PlayerChat> { new PlayerChat { playerId = 1450, name = "Alex" }, new PlayerChat { playerId = 1452, name = "Casey" } };

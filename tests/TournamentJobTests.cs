@@ -310,8 +310,7 @@ public class TournamentJobTests
 	/// </summary>
 	private static string gameInfo(Client client)
 	{
-		client.InScene((int)BaseController.ControllerType.GameController);
-		client.Until(() => GlobalData.Instance.GetStoredSocketMessage<Messages.PlayerList>() != null, "the players");
+		client.AtTable();
 		TournamentGameInfoView info = Client.Find<TournamentGameInfoView>();
 		return TextOf(info, "tournamentName") + "|" + TextOf(info, "currentRound") + "|" + TextOf(info, "tableNumber");
 	}

@@ -16,25 +16,7 @@ public class WarJobTests
 {
 	private const long LAKESIDE_GROUP = 6;
 
-	private static Client lobby(string email, string password, Server server = null)
-	{
-		return new Client(server).LogIn(email, password);
-	}
-
 	private static readonly HashSet<long> templates = new HashSet<long>();
-
-	private static void until(Func<bool> condition, string what)
-	{
-		DateTime deadline = DateTime.Now.AddSeconds(20);
-		while (!condition())
-		{
-			if (DateTime.Now > deadline)
-			{
-				throw new TimeoutException("Timed out waiting for " + what);
-			}
-			System.Threading.Thread.Sleep(5);
-		}
-	}
 
 	/// <summary>
 	/// A peer's live war of that type in the Lakeside group, white for the creator.
@@ -50,7 +32,7 @@ public class WarJobTests
 		broadcast.templateId = creator.Wait<NewGameCreationResponse>(r => templates.Add(r.templateId)).templateId;
 		broadcast.groupIds = new List<long> { LAKESIDE_GROUP };
 		creator.Send(broadcast);
-		until(() => server.AllWars().Count > before, "the war");
+		Peer.WaitFor(() => server.AllWars().Count > before, "the war");
 		return server.AllWars().Last();
 	}
 
@@ -59,7 +41,7 @@ public class WarJobTests
 		AcceptGame accept = new AcceptGame();
 		accept.gameLinkId = war.Id;
 		joiner.Send(accept);
-		until(() => server.AllWars().First(w => w.Id == war.Id).IsPlayer(joiner.PlayerId), "the join");
+		Peer.WaitFor(() => server.AllWars().First(w => w.Id == war.Id).IsPlayer(joiner.PlayerId), "the join");
 	}
 
 	private static WarZonePopup warZone(ListType tab)
@@ -122,22 +104,6 @@ public class WarJobTests
 		return Client.Popup<CreateWarPopUp>();
 	}
 
-	/// <summary>
-	/// Waits for the game table and the start sequence on it.
-	/// </summary>
-	private static void table(Client client)
-	{
-		client.InScene((int)BaseController.ControllerType.GameController);
-		client.Until(() => GlobalData.Instance.GetStoredSocketMessage<PlayerList>() != null, "the players");
-		client.Frames(10);
-	}
-
-	private static string clock(string timer)
-	{
-		object countdown = Client.Field<object>(Client.Field<Timer>(Board.Instance, timer), "timerText");
-		return TextOf(countdown, "countDownText");
-	}
-
 	private static List<string> playerNames()
 	{
 		return UnityEngine.Object.FindObjectsOfType<PlayerViewGame>().Where(v => v.gameObject.activeInHierarchy).Select(v => TextOf(v, "playerName")).OrderBy(n => n).ToList();
@@ -160,7 +126,7 @@ public class WarJobTests
 				finished = peerWar(server, alex);
 				join(server, blake, finished);
 			}
-			using (Client client = lobby("blake@lakeside.test", "blake123", server))
+			using (Client client = new Client(server).LogIn("blake@lakeside.test", "blake123"))
 			{
 				War watchable = peerWar(server, alex);
 				join(server, casey, watchable);
@@ -190,7 +156,7 @@ public class WarJobTests
 
 	private static void oneVsOneWar()
 	{
-		using (Client client = lobby("blake@lakeside.test", "blake123"))
+		using (Client client = new Client().LogIn("blake@lakeside.test", "blake123"))
 		using (Peer casey = new Peer(client.Server, "casey@lakeside.test", "casey123"))
 		{
 			CreateWarPopUp popup = createOneVsOne(client, "Casey");
@@ -217,7 +183,7 @@ public class WarJobTests
 
 	private static void teamWar()
 	{
-		using (Client client = lobby("blake@lakeside.test", "blake123"))
+		using (Client client = new Client().LogIn("blake@lakeside.test", "blake123"))
 		using (Peer alex = new Peer(client.Server, "alex@lakeside.test", "alex123"))
 		{
 			OpponentsSelectionPanel panel = openCreateWar(client);
@@ -239,18 +205,18 @@ public class WarJobTests
 
 	private static void computerWar()
 	{
-		using (Client client = lobby("blake@lakeside.test", "blake123"))
+		using (Client client = new Client().LogIn("blake@lakeside.test", "blake123"))
 		{
 			OpponentsSelectionPanel panel = openCreateWar(client);
 			panel.FightAComputerClicked();
 			pick(client, Client.Field<TeamSelectionPanel>(panel, "fightAComputerPanel"), "Level - 3");
 			Client.Popup<CreateWarPopUp>().OnPlayButtonClicked();
 
-			table(client);
+			client.AtTable();
 			Assert.Equal("3", TextOf(Client.Find<ComputerViewGame>(), "playerName"));
 			Assert.Equal(new[] { "Blake" }, playerNames());
-			Assert.Equal(clock("whiteTimer"), clock("blackTimer"));
-			Assert.NotEqual(string.Empty, clock("whiteTimer"));
+			Assert.Equal(ClockOf("whiteTimer"), ClockOf("blackTimer"));
+			Assert.NotEqual(string.Empty, ClockOf("whiteTimer"));
 		}
 	}
 
@@ -259,7 +225,7 @@ public class WarJobTests
 
 	private static void challengeAcademy()
 	{
-		using (Client client = lobby("blake@lakeside.test", "blake123"))
+		using (Client client = new Client().LogIn("blake@lakeside.test", "blake123"))
 		using (Peer dana = new Peer(client.Server, "dana@riverside.test", "dana123"))
 		{
 			OpponentsSelectionPanel panel = openCreateWar(client);
@@ -283,7 +249,7 @@ public class WarJobTests
 
 	private static void joinWar()
 	{
-		using (Client client = lobby("blake@lakeside.test", "blake123"))
+		using (Client client = new Client().LogIn("blake@lakeside.test", "blake123"))
 		using (Peer casey = new Peer(client.Server, "casey@lakeside.test", "casey123"))
 		{
 			War war = peerWar(client.Server, casey);
@@ -291,9 +257,9 @@ public class WarJobTests
 			GameLinkPrefab card = cards(warZone(ListType.WarRequests), "warRequestsList").Single();
 			Client.Field<PlayerJoinPanel>(card, "rightPlayerPanel").OnJoinClick();
 
-			table(client);
+			client.AtTable();
 			Assert.Equal(new[] { "Blake", "Casey" }, playerNames());
-			Assert.Equal("00:10:00", clock("blackTimer"));
+			Assert.Equal("00:10:00", ClockOf("blackTimer"));
 			Assert.StartsWith("rnbqkbnr/pppppppp/8/8/8/8/PPPPPPPP/RNBQKBNR", Board.Instance.GetCurrentBoardSetup());
 			long boardId = casey.Wait<GameStart>().boardId;
 			Assert.Equal(war.BoardId, boardId);
@@ -309,7 +275,7 @@ public class WarJobTests
 
 	private static void cancelRequest()
 	{
-		using (Client client = lobby("blake@lakeside.test", "blake123"))
+		using (Client client = new Client().LogIn("blake@lakeside.test", "blake123"))
 		using (Peer casey = new Peer(client.Server, "casey@lakeside.test", "casey123"))
 		{
 			createOneVsOne(client, "Casey").OnPlayButtonClicked();
@@ -327,7 +293,7 @@ public class WarJobTests
 
 	private static void withdraw()
 	{
-		using (Client client = lobby("blake@lakeside.test", "blake123"))
+		using (Client client = new Client().LogIn("blake@lakeside.test", "blake123"))
 		using (Peer casey = new Peer(client.Server, "casey@lakeside.test", "casey123"))
 		{
 			War war = peerWar(client.Server, casey, (int)MessageDataConstants.GameType.OneVsTeam);
@@ -363,13 +329,13 @@ public class WarJobTests
 			{
 				server.BoardOfWar(war.Id).Moves = "e2e4 e7e5";
 			}
-			using (Client client = lobby("blake@lakeside.test", "blake123", server))
+			using (Client client = new Client(server).LogIn("blake@lakeside.test", "blake123"))
 			{
 				WarZonePopup popup = warZone(ListType.MyRunningWars);
 				client.Until(() => cards(popup, "myWarsList").Count == 1, "my running war");
 				cards(popup, "myWarsList")[0].OnPlayClick();
 
-				table(client);
+				client.AtTable();
 				Assert.StartsWith("rnbqkbnr/pppp1ppp/8/4p3/4P3/8/PPPP1PPP/RNBQKBNR", Board.Instance.GetCurrentBoardSetup());
 				Assert.Equal(new[] { "Blake", "Casey" }, playerNames());
 			}
@@ -382,7 +348,7 @@ public class WarJobTests
 
 	private static void watch()
 	{
-		using (Client client = lobby("blake@lakeside.test", "blake123"))
+		using (Client client = new Client().LogIn("blake@lakeside.test", "blake123"))
 		using (Peer alex = new Peer(client.Server, "alex@lakeside.test", "alex123"))
 		using (Peer casey = new Peer(client.Server, "casey@lakeside.test", "casey123"))
 		{
@@ -396,7 +362,7 @@ public class WarJobTests
 			client.Until(() => SQLiteConnection.Instance.GetRunningWars().Count == 1, "the running war");
 			cards(warZone(ListType.OtherRunningWars), "watchWarsList").Single().OnWatchClick();
 
-			table(client);
+			client.AtTable();
 			Assert.True(GameTableController.Instance.IsSpectator);
 			Assert.StartsWith("rnbqkbnr/pppppppp/8/8/4P3/8/PPPP1PPP/RNBQKBNR", Board.Instance.GetCurrentBoardSetup());
 			Assert.Contains(1451L, board.Spectators);
@@ -421,7 +387,7 @@ public class WarJobTests
 				war = peerWar(server, alex);
 				join(server, blake, war);
 			}
-			using (Client client = lobby("blake@lakeside.test", "blake123", server))
+			using (Client client = new Client(server).LogIn("blake@lakeside.test", "blake123"))
 			{
 				WarBoard board = server.BoardOfWar(war.Id);
 				lock (server.Sync)
@@ -450,7 +416,7 @@ public class WarJobTests
 	{
 		Server server = Client.StartServer();
 		string folder;
-		using (Client client = lobby("blake@lakeside.test", "blake123", server))
+		using (Client client = new Client(server).LogIn("blake@lakeside.test", "blake123"))
 		{
 			folder = client.DataFolder;
 			createOneVsOne(client, "Casey").OnPlayButtonClicked();
@@ -497,7 +463,7 @@ public class WarJobTests
 
 	private static void tabRules()
 	{
-		using (Client client = lobby("blake@lakeside.test", "blake123"))
+		using (Client client = new Client().LogIn("blake@lakeside.test", "blake123"))
 		{
 			long me = 1451, alex = 1450, casey = 1452;
 			chat(1, 1, new[] { casey }, new long[0]);
