@@ -13,11 +13,6 @@ using static Client;
 /// </summary>
 public class PuzzleJobTests
 {
-	private static Square square(string name)
-	{
-		return Board.Instance.SquaresList.First(s => s.SquareName == name);
-	}
-
 	/// <summary>
 	/// Drags a piece of the creator's palette onto a square, as the pointer events do.
 	/// </summary>
@@ -26,7 +21,7 @@ public class PuzzleJobTests
 		SinglePawn pawn = UnityEngine.Object.FindObjectsOfType<SinglePawn>().First(p => p.PuzzlePawn && p.MySquare == null && p.PawnName == piece);
 		Input.mousePosition = pawn.transform.position;
 		pawn.MouseDown();
-		Input.mousePosition = square(at).transform.position;
+		Input.mousePosition = Table.Square(at).transform.position;
 		pawn.MouseDrag();
 		pawn.MouseDrag();
 		pawn.MouseUp();
@@ -37,12 +32,12 @@ public class PuzzleJobTests
 	/// </summary>
 	private static void move(string from, string to)
 	{
-		square(from).CurrentPawn.MouseDown();
-		if (!square(to).IsHighlighted)
+		Table.Square(from).CurrentPawn.MouseDown();
+		if (!Table.Square(to).IsHighlighted)
 		{
-			square(from).CurrentPawn.MouseDown();
+			Table.Square(from).CurrentPawn.MouseDown();
 		}
-		square(to).PointerClick();
+		Table.Square(to).PointerClick();
 	}
 
 	private static PuzzleVariation variation(string moveNames, string moveNotations)
