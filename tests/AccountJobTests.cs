@@ -274,7 +274,7 @@ public class AccountJobTests
 	/// </summary>
 	private static T shows<T>(Client client, string header, string message) where T : BasePopup
 	{
-		Func<T, bool> shown = p => p != null && Client.Field<string>(p, "headerText") == header && Client.Field<Text>(p, "messageText").text == message;
+		Func<T, bool> shown = p => p != null && Client.HeaderOf(p) == header && Client.TextOf(p, "messageText") == message;
 		client.Until(() => shown(Client.Popup<T>()), header + ": " + message);
 		client.Frames(5);
 		return Client.Popup<T>();

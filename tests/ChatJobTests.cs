@@ -254,7 +254,7 @@ public class ChatJobTests
 			client.LogIn("eli@nowhere.test", "eli123");
 			Client.Find<PlayerButtons>().OnClickChat();
 			client.Frames(5);
-			Assert.Equal("No Friends", Client.Field<string>(Client.Popup<InformationPopup>(), "headerText"));
+			Assert.Equal("No Friends", HeaderOf(Client.Popup<InformationPopup>()));
 			Assert.Equal((int)BaseController.ControllerType.LobbyController, client.Scene);
 		}
 	}
