@@ -29,7 +29,6 @@ public class SocketConnection : MonoBehaviour
 	// Raised each time a socket is dropped, so what its reader thread still queues is ignored.
 	private int generation;
 	private bool isWanted;
-	private bool isConnected;
 	private bool isDisconnectionShown;
 	private DateTime reconnectTime = DateTime.MaxValue;
 
@@ -45,7 +44,7 @@ public class SocketConnection : MonoBehaviour
 	{
 		get
 		{
-			return isConnected;
+			return stream != null;
 		}
 	}
 
@@ -69,7 +68,7 @@ public class SocketConnection : MonoBehaviour
 		{
 			action();
 		}
-		if (isConnected)
+		if (IsConnected)
 		{
 			HeartbeatHandler.Instance.Tick();
 		}
@@ -119,7 +118,7 @@ public class SocketConnection : MonoBehaviour
 	/// </summary>
 	public void Send(string data)
 	{
-		if (!isConnected)
+		if (!IsConnected)
 		{
 			Debug.Log("SocketConnection : not connected, dropped " + data);
 			return;
@@ -217,7 +216,6 @@ public class SocketConnection : MonoBehaviour
 			return;
 		}
 		stream = socketStream;
-		isConnected = true;
 		bool isReconnect = isDisconnectionShown;
 		HeartbeatHandler.Instance.OnConnect();
 		SocketMessageParser.Instance.OnSocketConnect();
@@ -249,7 +247,6 @@ public class SocketConnection : MonoBehaviour
 	private void dropSocket()
 	{
 		generation++;
-		isConnected = false;
 		stream = null;
 		if (client != null)
 		{
