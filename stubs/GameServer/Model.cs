@@ -22,8 +22,6 @@ namespace GameServer
         public string TemporaryPassword { get; set; }
         public int UserType { get; set; } = (int)MessageDataConstants.UserType.NormalUser;
         public long FbId { get; set; }
-        /// <summary>"Custom" or "FB" (PlayerInfo.LoginType names).</summary>
-        public string LoginType { get; set; } = "Custom";
         public int ProfilePicType { get; set; } = -1;
         public bool Notification { get; set; } = true;
         /// <summary>The academies the user belongs to, first one = default.</summary>
@@ -68,7 +66,6 @@ namespace GameServer
         public string SessionId { get; set; }
         /// <summary>The academy the player logged into on this connection.</summary>
         public int InstitutionId { get; set; }
-        public bool IsLoggedIn { get { return PlayerId > 0; } }
 
         internal TcpClient Client;
         internal Stream Stream;
@@ -100,11 +97,9 @@ namespace GameServer
     /// <summary>One message received or sent on the socket (heartbeats excluded).</summary>
     public class Traffic
     {
-        public int Connection { get; set; }
         /// <summary>The player bound to the connection at that moment (0 = none).</summary>
         public long PlayerId { get; set; }
         public int MessageId { get; set; }
-        public string Json { get; set; }
         /// <summary>The deserialised message (received: null for an id no area handles).</summary>
         public BaseMessage Message { get; set; }
     }

@@ -102,7 +102,7 @@ namespace GameServer
         }
 
         /// <summary>The confirmation (LoginHandler.OnSocialRegistration sends the SocialLogin back in
-        /// loginData): creates the user with loginType FB.</summary>
+        /// loginData): creates the user with that fbId.</summary>
         private void OnSocialRegistrationConfirmed(Session s, SocialRegistrationConfirmResponse r)
         {
             SocialLogin m = r.loginData;
@@ -122,7 +122,7 @@ namespace GameServer
             string name = ((m.firstName ?? "") + " " + (m.lastName ?? "")).Trim();
             User created = new User
             {
-                Id = NewId(), FbId = m.fbId, LoginType = "FB", Email = email, Mobile = mobile, ProfilePicType = 0,
+                Id = NewId(), FbId = m.fbId, Email = email, Mobile = mobile, ProfilePicType = 0,
                 Name = name.Length > 0 ? name : email != null ? email.Split('@')[0] : "Player " + m.fbId,
                 Academies = { new Membership { InstitutionId = DefaultAcademy(m.loginInstitutionID), JoinedDate = Now() } }
             };

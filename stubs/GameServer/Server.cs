@@ -235,7 +235,7 @@ namespace GameServer
                 s.SentCounts[m.messageId] = n + 1;
                 if (m.messageId != MessageIDConstants.HEARTBEAT)
                 {
-                    sent.Add(new Traffic { Connection = s.Id, PlayerId = s.PlayerId, MessageId = m.messageId, Json = json, Message = m });
+                    sent.Add(new Traffic { PlayerId = s.PlayerId, MessageId = m.messageId, Message = m });
                     Write("-> #" + s.Id + " p" + s.PlayerId + " " + m.messageId + " " + m.GetType().Name + " " + Short(json));
                 }
                 if (!s.Write(json)) Write("   (#" + s.Id + " is closed, not sent)");
@@ -254,11 +254,6 @@ namespace GameServer
         internal void SendToPlayers(IEnumerable<long> playerIds, BaseMessage m)
         {
             foreach (long id in playerIds.Distinct().ToList()) SendToPlayer(id, m);
-        }
-
-        internal bool IsOnline(long playerId)
-        {
-            lock (Sync) return Sessions.Any(s => s.PlayerId == playerId && playerId > 0);
         }
 
         /// <summary>How many messages with this id were sent to the connection so far.</summary>
@@ -342,7 +337,7 @@ namespace GameServer
                 }
                 if (id != MessageIDConstants.HEARTBEAT)
                 {
-                    received.Add(new Traffic { Connection = s.Id, PlayerId = s.PlayerId, MessageId = id, Json = line, Message = m });
+                    received.Add(new Traffic { PlayerId = s.PlayerId, MessageId = id, Message = m });
                     Write("<- #" + s.Id + " p" + s.PlayerId + " " + id + " " + (h == null ? "(no handler, ignored)" : h.Type.Name) + " " + Short(line));
                 }
                 if (h == null) return;
