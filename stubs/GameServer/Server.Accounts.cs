@@ -20,7 +20,6 @@ namespace GameServer
         /// <summary>From seed.json "availableGameTypes".</summary>
         internal AvailableGameTypesResponse GameTypes;
 
-        private readonly Dictionary<long, SocialLogin> pendingSocial = new Dictionary<long, SocialLogin>();
         private readonly List<SupportRequest> supportRequests = new List<SupportRequest>();
 
         partial void SetupAccounts()
@@ -97,7 +96,6 @@ namespace GameServer
             User u = Users.Values.FirstOrDefault(x => x.FbId == m.fbId);
             if (u != null) { LoginSucceeded(s, u, m.loginInstitutionID, false); return; }
             // Unknown account: ask the client to confirm a new registration.
-            pendingSocial[m.fbId] = m;
             Send(s, new SocialRegistrationConfirm { email = m.email, mobile = m.mobile });
         }
 
@@ -107,13 +105,10 @@ namespace GameServer
         {
             SocialLogin m = r.loginData;
             if (m == null || m.fbId == 0) { LoginFailed(s, LoginStatus.InvalidInputFormat); return; }
-            SocialLogin pending;
-            if (pendingSocial.TryGetValue(m.fbId, out pending)) pendingSocial.Remove(m.fbId);
             User u = Users.Values.FirstOrDefault(x => x.FbId == m.fbId);
             if (u != null) { LoginSucceeded(s, u, m.loginInstitutionID, false); return; }
 
-            string email = NormEmail(m.email ?? (pending == null ? null : pending.email));
-            string mobile = NormMobile(m.mobile ?? (pending == null ? null : pending.mobile));
+            string email = NormEmail(m.email), mobile = NormMobile(m.mobile);
             if ((email != null && FindUser(email) != null) || (mobile != null && FindUser(mobile) != null))
             {
                 LoginFailed(s, LoginStatus.EmailIdAlreadyUsed);
