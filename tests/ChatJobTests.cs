@@ -297,7 +297,7 @@ public class ChatJobTests
 	/// </summary>
 	private static void toChats(Client client, bool unread = true)
 	{
-		client.Until(() => !unread || Client.Field<Text>(Client.Find<PlayerButtons>(), "chatNotifText").text != "", "the lobby's chat badge");
+		client.Until(() => !unread || TextOf(Client.Find<PlayerButtons>(), "chatNotifText") != "", "the lobby's chat badge");
 		Client.Find<PlayerButtons>().OnClickChat();
 		client.InScene((int)BaseController.ControllerType.ChatController);
 	}
