@@ -28,9 +28,7 @@ public class TournamentJobTests
 		}
 		seedPath = Path.GetTempFileName();
 		File.WriteAllText(seedPath, changed.ToString());
-		Server server = new Server();
-		server.Log = null;
-		server.Start(0, 0, seedPath);
+		Server server = Client.StartServer(seedPath);
 		File.Delete(seedPath);
 		try
 		{
