@@ -31,27 +31,13 @@ internal sealed class Table : IDisposable
 		{
 			Peers[name] = new Peer(Server, email(name), name.ToLower() + "123");
 		}
-		NewGameCreationRequest request = new NewGameCreationRequest();
-		request.gameTemplate = new GameTemplate { gameType = gameType, gameVariation = 1, gameSubVariation = 2, duration = 600000 };
-		request.colorPreference = 1;
-		request.isRated = true;
-		Peers[white[0]].Send(request);
-		BroadCastNewGameRequest broadcast = new BroadCastNewGameRequest();
-		broadcast.templateId = Peers[white[0]].Wait<NewGameCreationResponse>().templateId;
-		broadcast.groupIds = new List<long> { 6 };
-		Peers[white[0]].Send(broadcast);
-		Peer.WaitFor(() => Server.AllWars().Count == 1, "the war");
-		long war = Server.AllWars()[0].Id;
+		War war = Peers[white[0]].CreateWar(gameType, true);
 		foreach (string name in white.Skip(1).Concat(black))
 		{
-			AcceptGame accept = new AcceptGame();
-			accept.gameLinkId = war;
-			accept.joinTeamA = white.Contains(name);
-			Peers[name].Send(accept);
-			Peer.WaitFor(() => Server.AllWars()[0].IsPlayer(Peers[name].PlayerId), name + " joining");
+			Peers[name].Join(war, white.Contains(name));
 		}
-		Peer.WaitFor(() => Server.BoardOfWar(war) != null, "the board");
-		Board = Server.BoardOfWar(war);
+		Peer.WaitFor(() => Server.BoardOfWar(war.Id) != null, "the board");
+		Board = Server.BoardOfWar(war.Id);
 		lock (Server.Sync)
 		{
 			Board.Moves = moves;

@@ -16,34 +16,6 @@ public class WarJobTests
 {
 	private const long LAKESIDE_GROUP = 6;
 
-	private static readonly HashSet<long> templates = new HashSet<long>();
-
-	/// <summary>
-	/// A peer's live war of that type in the Lakeside group, white for the creator.
-	/// </summary>
-	private static War peerWar(Server server, Peer creator, int gameType = 1)
-	{
-		int before = server.AllWars().Count;
-		NewGameCreationRequest request = new NewGameCreationRequest();
-		request.gameTemplate = new GameTemplate { gameType = gameType, gameVariation = 1, gameSubVariation = 2, duration = 600000 };
-		request.colorPreference = 1;
-		creator.Send(request);
-		BroadCastNewGameRequest broadcast = new BroadCastNewGameRequest();
-		broadcast.templateId = creator.Wait<NewGameCreationResponse>(r => templates.Add(r.templateId)).templateId;
-		broadcast.groupIds = new List<long> { LAKESIDE_GROUP };
-		creator.Send(broadcast);
-		Peer.WaitFor(() => server.AllWars().Count > before, "the war");
-		return server.AllWars().Last();
-	}
-
-	private static void join(Server server, Peer joiner, War war)
-	{
-		AcceptGame accept = new AcceptGame();
-		accept.gameLinkId = war.Id;
-		joiner.Send(accept);
-		Peer.WaitFor(() => server.AllWars().First(w => w.Id == war.Id).IsPlayer(joiner.PlayerId), "the join");
-	}
-
 	private static WarZonePopup warZone(ListType tab)
 	{
 		BaseController.Instance.ShowWarZonePopup(tab, null);
@@ -121,16 +93,16 @@ public class WarJobTests
 			War running, finished;
 			using (Peer blake = new Peer(server, "blake@lakeside.test", "blake123"))
 			{
-				running = peerWar(server, casey);
-				join(server, blake, running);
-				finished = peerWar(server, alex);
-				join(server, blake, finished);
+				running = casey.CreateWar();
+				blake.Join(running);
+				finished = alex.CreateWar();
+				blake.Join(finished);
 			}
 			using (Client client = new Client(server).LogIn("blake@lakeside.test", "blake123"))
 			{
-				War watchable = peerWar(server, alex);
-				join(server, casey, watchable);
-				War requested = peerWar(server, casey);
+				War watchable = alex.CreateWar();
+				casey.Join(watchable);
+				War requested = casey.CreateWar();
 				WarBoard board = server.BoardOfWar(finished.Id);
 				board.WinState = 2;
 				server.CloseWar(board);
@@ -252,7 +224,7 @@ public class WarJobTests
 		using (Client client = new Client().LogIn("blake@lakeside.test", "blake123"))
 		using (Peer casey = new Peer(client.Server, "casey@lakeside.test", "casey123"))
 		{
-			War war = peerWar(client.Server, casey);
+			War war = casey.CreateWar();
 			client.Until(() => SQLiteConnection.Instance.GetGameRequestCount() == 1, "the invitation");
 			GameLinkPrefab card = cards(warZone(ListType.WarRequests), "warRequestsList").Single();
 			Client.Field<PlayerJoinPanel>(card, "rightPlayerPanel").OnJoinClick();
@@ -296,7 +268,7 @@ public class WarJobTests
 		using (Client client = new Client().LogIn("blake@lakeside.test", "blake123"))
 		using (Peer casey = new Peer(client.Server, "casey@lakeside.test", "casey123"))
 		{
-			War war = peerWar(client.Server, casey, (int)MessageDataConstants.GameType.OneVsTeam);
+			War war = casey.CreateWar((int)MessageDataConstants.GameType.OneVsTeam);
 			client.Until(() => SQLiteConnection.Instance.GetGameRequestCount() == 1, "the invitation");
 			Client.Field<PlayerJoinPanel>(cards(warZone(ListType.WarRequests), "warRequestsList").Single(), "rightPlayerPanel").OnJoinClick();
 			client.Until(() => Client.Popup<OpponentsSearchPopup>() != null, "the search popup");
@@ -322,8 +294,8 @@ public class WarJobTests
 			War war;
 			using (Peer blake = new Peer(server, "blake@lakeside.test", "blake123"))
 			{
-				war = peerWar(server, casey);
-				join(server, blake, war);
+				war = casey.CreateWar();
+				blake.Join(war);
 			}
 			lock (server.Sync)
 			{
@@ -352,8 +324,8 @@ public class WarJobTests
 		using (Peer alex = new Peer(client.Server, "alex@lakeside.test", "alex123"))
 		using (Peer casey = new Peer(client.Server, "casey@lakeside.test", "casey123"))
 		{
-			War war = peerWar(client.Server, alex);
-			join(client.Server, casey, war);
+			War war = alex.CreateWar();
+			casey.Join(war);
 			WarBoard board = client.Server.BoardOfWar(war.Id);
 			lock (client.Server.Sync)
 			{
@@ -384,8 +356,8 @@ public class WarJobTests
 			War war;
 			using (Peer blake = new Peer(server, "blake@lakeside.test", "blake123"))
 			{
-				war = peerWar(server, alex);
-				join(server, blake, war);
+				war = alex.CreateWar();
+				blake.Join(war);
 			}
 			using (Client client = new Client(server).LogIn("blake@lakeside.test", "blake123"))
 			{
