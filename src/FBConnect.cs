@@ -41,7 +41,7 @@ public class FBConnect
 		{
 			if (result.Cancelled || !string.IsNullOrEmpty(result.Error))
 			{
-				signInFailed();
+				LoginHandler.Instance.showLogin(null, null);
 				return;
 			}
 			FB.API("/me?fields=id,first_name,last_name,email", HttpMethod.GET, onProfile);
@@ -55,7 +55,7 @@ public class FBConnect
 	{
 		if (!string.IsNullOrEmpty(result.Error))
 		{
-			signInFailed();
+			LoginHandler.Instance.showLogin(null, null);
 			return;
 		}
 		IDictionary<string, object> profile = result.ResultDictionary;
@@ -73,14 +73,5 @@ public class FBConnect
 	{
 		object value;
 		return profile.TryGetValue(name, out value) ? value + string.Empty : string.Empty;
-	}
-
-	private void signInFailed()
-	{
-		PopupLayer.Instance.HideBusyCursor();
-		if (GlobalData.Instance.CurrentSceneIndex != (int)SceneNames.LoginScene)
-		{
-			Scene0Controller.SwitchScene((short)SceneNames.LoginScene);
-		}
 	}
 }

@@ -268,7 +268,7 @@ public class LoginHandler
 	/// InformationPopup when the login scene is open, else handed to the login scene as the notice it
 	/// shows on load (a MultipleLogin under "MultipleLogin").
 	/// </summary>
-	private void showLogin(string header, string message)
+	public void showLogin(string header, string message)
 	{
 		isLoginRunning = false;
 		PopupLayer.Instance.HideBusyCursor();
