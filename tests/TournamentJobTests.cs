@@ -28,9 +28,7 @@ public class TournamentJobTests
 		}
 		seedPath = Path.GetTempFileName();
 		File.WriteAllText(seedPath, changed.ToString());
-		Server server = new Server();
-		server.Log = null;
-		server.Start(0, 0, seedPath);
+		Server server = Client.StartServer(seedPath);
 		File.Delete(seedPath);
 		try
 		{
@@ -310,8 +308,7 @@ public class TournamentJobTests
 	/// </summary>
 	private static string gameInfo(Client client)
 	{
-		client.InScene((int)BaseController.ControllerType.GameController);
-		client.Until(() => GlobalData.Instance.GetStoredSocketMessage<Messages.PlayerList>() != null, "the players");
+		client.AtTable();
 		TournamentGameInfoView info = Client.Find<TournamentGameInfoView>();
 		return TextOf(info, "tournamentName") + "|" + TextOf(info, "currentRound") + "|" + TextOf(info, "tableNumber");
 	}

@@ -20,7 +20,6 @@ namespace GameServer
         /// <summary>From seed.json "availableGameTypes".</summary>
         internal AvailableGameTypesResponse GameTypes;
 
-        private readonly Dictionary<long, SocialLogin> pendingSocial = new Dictionary<long, SocialLogin>();
         private readonly List<SupportRequest> supportRequests = new List<SupportRequest>();
 
         partial void SetupAccounts()
@@ -97,23 +96,19 @@ namespace GameServer
             User u = Users.Values.FirstOrDefault(x => x.FbId == m.fbId);
             if (u != null) { LoginSucceeded(s, u, m.loginInstitutionID, false); return; }
             // Unknown account: ask the client to confirm a new registration.
-            pendingSocial[m.fbId] = m;
             Send(s, new SocialRegistrationConfirm { email = m.email, mobile = m.mobile });
         }
 
         /// <summary>The confirmation (LoginHandler.OnSocialRegistration sends the SocialLogin back in
-        /// loginData): creates the user with loginType FB.</summary>
+        /// loginData): creates the user with that fbId.</summary>
         private void OnSocialRegistrationConfirmed(Session s, SocialRegistrationConfirmResponse r)
         {
             SocialLogin m = r.loginData;
             if (m == null || m.fbId == 0) { LoginFailed(s, LoginStatus.InvalidInputFormat); return; }
-            SocialLogin pending;
-            if (pendingSocial.TryGetValue(m.fbId, out pending)) pendingSocial.Remove(m.fbId);
             User u = Users.Values.FirstOrDefault(x => x.FbId == m.fbId);
             if (u != null) { LoginSucceeded(s, u, m.loginInstitutionID, false); return; }
 
-            string email = NormEmail(m.email ?? (pending == null ? null : pending.email));
-            string mobile = NormMobile(m.mobile ?? (pending == null ? null : pending.mobile));
+            string email = NormEmail(m.email), mobile = NormMobile(m.mobile);
             if ((email != null && FindUser(email) != null) || (mobile != null && FindUser(mobile) != null))
             {
                 LoginFailed(s, LoginStatus.EmailIdAlreadyUsed);
@@ -122,7 +117,7 @@ namespace GameServer
             string name = ((m.firstName ?? "") + " " + (m.lastName ?? "")).Trim();
             User created = new User
             {
-                Id = NewId(), FbId = m.fbId, LoginType = "FB", Email = email, Mobile = mobile, ProfilePicType = 0,
+                Id = NewId(), FbId = m.fbId, Email = email, Mobile = mobile, ProfilePicType = 0,
                 Name = name.Length > 0 ? name : email != null ? email.Split('@')[0] : "Player " + m.fbId,
                 Academies = { new Membership { InstitutionId = DefaultAcademy(m.loginInstitutionID), JoinedDate = Now() } }
             };

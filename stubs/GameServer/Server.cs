@@ -206,9 +206,10 @@ namespace GameServer
             };
         }
 
-        internal PlayerChat ToPlayerChat(User u)
+        /// <summary>The user as any of the client's player records.</summary>
+        internal T ToPlayer<T>(User u) where T : BasePlayer, new()
         {
-            return new PlayerChat { playerId = u.Id, name = u.Name, fbId = u.FbId, isCoach = u.IsCoach, profilePicType = u.ProfilePicType };
+            return new T { playerId = u.Id, name = u.Name, fbId = u.FbId, isCoach = u.IsCoach, profilePicType = u.ProfilePicType };
         }
 
         internal ChatGroup ToChatGroup(Group g)
@@ -217,7 +218,7 @@ namespace GameServer
             {
                 groupId = g.GroupId, institutionId = g.InstitutionId, groupName = g.GroupName, isSingleUser = g.IsSingleUser,
                 groupImage = g.GroupImage, adminList = g.Admins.ToList(),
-                membersList = g.Members.Where(Users.ContainsKey).Select(id => ToPlayerChat(Users[id])).ToList()
+                membersList = g.Members.Where(Users.ContainsKey).Select(id => ToPlayer<PlayerChat>(Users[id])).ToList()
             };
         }
 
@@ -234,7 +235,7 @@ namespace GameServer
                 s.SentCounts[m.messageId] = n + 1;
                 if (m.messageId != MessageIDConstants.HEARTBEAT)
                 {
-                    sent.Add(new Traffic { Connection = s.Id, PlayerId = s.PlayerId, MessageId = m.messageId, Json = json, Message = m });
+                    sent.Add(new Traffic { PlayerId = s.PlayerId, MessageId = m.messageId, Message = m });
                     Write("-> #" + s.Id + " p" + s.PlayerId + " " + m.messageId + " " + m.GetType().Name + " " + Short(json));
                 }
                 if (!s.Write(json)) Write("   (#" + s.Id + " is closed, not sent)");
@@ -253,11 +254,6 @@ namespace GameServer
         internal void SendToPlayers(IEnumerable<long> playerIds, BaseMessage m)
         {
             foreach (long id in playerIds.Distinct().ToList()) SendToPlayer(id, m);
-        }
-
-        internal bool IsOnline(long playerId)
-        {
-            lock (Sync) return Sessions.Any(s => s.PlayerId == playerId && playerId > 0);
         }
 
         /// <summary>How many messages with this id were sent to the connection so far.</summary>
@@ -341,7 +337,7 @@ namespace GameServer
                 }
                 if (id != MessageIDConstants.HEARTBEAT)
                 {
-                    received.Add(new Traffic { Connection = s.Id, PlayerId = s.PlayerId, MessageId = id, Json = line, Message = m });
+                    received.Add(new Traffic { PlayerId = s.PlayerId, MessageId = id, Message = m });
                     Write("<- #" + s.Id + " p" + s.PlayerId + " " + id + " " + (h == null ? "(no handler, ignored)" : h.Type.Name) + " " + Short(line));
                 }
                 if (h == null) return;
