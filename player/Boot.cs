@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using Messages;
@@ -18,6 +19,18 @@ public static class Boot
 	private static readonly Type[] SCENE0_KEPT = { typeof(SocketMessageParser), typeof(PopupLayer), typeof(UtilsLayer), typeof(CommonSprites) };
 	private static readonly Type[] SCENE0_SERVICES = { typeof(AudioObject), typeof(ImageHandler), typeof(DownloadManager), typeof(TrackingUtility), typeof(SocketConnection) };
 	private static readonly Type[] SCENE0_OVERLAYS = { typeof(Toast), typeof(DisconnectionView) };
+	/// <summary>
+	/// The controller that each scene of the scene table is built with.
+	/// </summary>
+	public static readonly Dictionary<int, Type> SCENES = new Dictionary<int, Type>
+	{
+		{ (int)SceneNames.SplashScene, typeof(SplashController) },
+		{ (int)SceneNames.LoginScene, typeof(LoginController) },
+		{ (int)BaseController.ControllerType.LobbyController, typeof(LobbyController) },
+		{ (int)BaseController.ControllerType.ChatController, typeof(ChatController) },
+		{ (int)BaseController.ControllerType.GameController, typeof(GameTableController) },
+		{ (int)BaseController.ControllerType.TournamentController, typeof(TournamentLobbyController) },
+	};
 
 	public static void Start(string launchQuery, string dataFolder)
 	{
@@ -29,12 +42,10 @@ public static class Boot
 			GlobalData.Instance.SetURLQuery(launchQuery);
 		}
 
-		registerScene((int)SceneNames.SplashScene, typeof(SplashController));
-		registerScene((int)SceneNames.LoginScene, typeof(LoginController));
-		registerScene((int)BaseController.ControllerType.LobbyController, typeof(LobbyController));
-		registerScene((int)BaseController.ControllerType.ChatController, typeof(ChatController));
-		registerScene((int)BaseController.ControllerType.GameController, typeof(GameTableController));
-		registerScene((int)BaseController.ControllerType.TournamentController, typeof(TournamentLobbyController));
+		foreach (KeyValuePair<int, Type> scene in SCENES)
+		{
+			EngineLoop.RegisterScene(scene.Key, () => EngineLoop.Build(scene.Value));
+		}
 
 		// Scene0Controller's object is kept for the whole run, so the services live on it.
 		Transform scene0 = EngineLoop.Build(typeof(Scene0Controller)).transform;
@@ -53,10 +64,5 @@ public static class Boot
 		{
 			EngineLoop.Build(type, UtilsLayer.Instance.transform);
 		}
-	}
-
-	private static void registerScene(int index, Type controller)
-	{
-		EngineLoop.RegisterScene(index, () => EngineLoop.Build(controller));
 	}
 }

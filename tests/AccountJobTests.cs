@@ -190,7 +190,7 @@ public class AccountJobTests
 		using (Client client = new Client())
 		{
 			client.LogIn("blake@lakeside.test", "blake123");
-			BaseController.Instance.ShowMenuPopUp();
+			Client.Find<MenuBar>().OnMenuClick();
 			client.Frames(5);
 			Client.Popup<MenuPopUp>().OnLogoutClick();
 			shows<ConfirmationPopup>(client, "Exit Game", "Are you sure?").OnYesClick();
@@ -207,7 +207,7 @@ public class AccountJobTests
 		{
 			client.LogIn("alex@lakeside.test", "alex123");
 			Assert.Equal(1, GlobalData.Instance.CurrentInstitutionID);
-			BaseController.Instance.ShowMenuPopUp();
+			Client.Find<MenuBar>().OnMenuClick();
 			client.Frames(5);
 			MenuPopUp menu = Client.Popup<MenuPopUp>();
 			Assert.True(Client.Field<GameObject>(menu, "academies").activeSelf);

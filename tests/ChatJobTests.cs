@@ -80,9 +80,7 @@ public class ChatJobTests
 			client.Until(() => shown<OpponentsChatView>().Length == 2, "Blake's reply");
 			Assert.Equal("Blake: again", TextOf(rowOf(LAKESIDE_GROUP), "lastChatText"));
 
-			// A one-to-one chat Blake starts: its group is unknown to Alex until fetched. A new row's
-			// selection mark starts hidden, as in the prefab.
-			Client.Field<UnityEngine.GameObject>(((UnityEngine.GameObject)PrefabHandler.Instance.getLoadedPrefabResource<ChatGroupRow>()).GetComponent<ChatGroupRow>(), "selectedImage").SetActive(false);
+			// A one-to-one chat Blake starts: its group is unknown to Alex until fetched.
 			blake.Send(new InitiateSingleChat { recepientId = 1450 });
 			ChatGroup single = blake.Wait<ChatGroup>(g => g.isSingleUser);
 			blake.Send(new SendChat { groupId = single.groupId, message = "just us" });
@@ -334,7 +332,6 @@ public class ChatJobTests
 		client.Frames(2);
 		CreateGroupPopup popup = Client.Popup<CreateGroupPopup>();
 		Client.Field<Text>(popup, "groupName").text = name;
-		Client.Field<Toggle>(popup, "academyButton").isOn = true;
 		popup.OnCreateClick();
 		client.Frames(2);
 	}

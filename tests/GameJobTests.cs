@@ -229,8 +229,7 @@ public class GameJobTests
 			Table.Move("e2", "e4");
 			Assert.Equal(new[] { "Won by Time", "(0 + 10)" }, result<WinnerPopup>(t.Client));
 			Assert.Equal((int)MessageDataConstants.WinType.Timeout, t["Casey"].Wait<GameEnd>().winType);
-			BaseController.Instance.ShowMenuPopUp();
-			Client.Popup<MenuPopUp>().OnLogoutClick();
+			Client.Popup<WinnerPopup>().OnToLobbyClick();
 			t.Client.InScene((int)BaseController.ControllerType.LobbyController);
 			t.Client.Until(() => Client.Popup<WarZonePopup>() != null, "the war zone");
 			Assert.Equal(MessageDataConstants.WarsListType.MyWarsHistory, Client.Field<MessageDataConstants.WarsListType>(Client.Popup<WarZonePopup>(), "currentTabType"));
@@ -244,8 +243,7 @@ public class GameJobTests
 	{
 		using (Table t = new Table("Blake", new[] { "Blake" }, new[] { "Casey" }))
 		{
-			BaseController.Instance.ShowMenuPopUp();
-			Client.Popup<MenuPopUp>().OnLogoutClick();
+			t.Client.BackToLobby();
 			Assert.Equal("Resign and go to Lobby.\nAre you sure?", TextOf(Client.Popup<InformationPopup>(), "messageText"));
 			Client.Popup<InformationPopup>().OnButtonClick();
 			t.Client.InScene((int)BaseController.ControllerType.LobbyController);
@@ -265,8 +263,7 @@ public class GameJobTests
 	{
 		using (Table t = teamTable())
 		{
-			BaseController.Instance.ShowMenuPopUp();
-			Client.Popup<MenuPopUp>().OnLogoutClick();
+			t.Client.BackToLobby();
 			InformationPopup refusal = Client.Popup<InformationPopup>();
 			Assert.Equal(new[] { "You cannot leave the running game.", "Suggest Resignation" }, new[] { TextOf(refusal, "messageText"), TextOf(refusal, "buttonText") });
 			refusal.OnButtonClick();
@@ -328,13 +325,13 @@ public class GameJobTests
 			opponents.OnSendButtonClick();
 			panel.OnChatMenu();
 			UnityEngine.Object.FindObjectsOfType<PredefinedChatRow>().First(r => TextOf(r, "predefinedChat") == "We will crush you").OnChatSelect();
+			t.Client.Until(() => t.Server.ReceivedMessages().Count(m => m.Message is SendGameChat && m.PlayerId == 1451) == 3, "my chats at the server");
 			t.Send("Eli", new SendGameChat { teamId = -1, chatMessage = "Thanks" });
 			Func<UnityEngine.Component[], string[]> rows = views => views.Select(v => TextOf(v, "messageText")).Where(m => m.Length > 0).ToArray();
 			t.Client.Until(() => rows(shown<MyChatView>()).Length == 2 && rows(shown<OpponentsChatView>()).Length == 1, "the chats");
 			Assert.Equal(new[] { "Good luck", "We will crush you" }, rows(shown<MyChatView>()));
 			Assert.Equal("Thanks", rows(shown<OpponentsChatView>())[0]);
 			Assert.Equal(new[] { "Good luck", "We will crush you", "Thanks" }, t.Server.SentMessages().Where(m => m.PlayerId == t["Eli"].PlayerId).Select(m => m.Message).OfType<GameChat>().Select(c => c.chatMessage));
-			Assert.Equal(3, t.Server.ReceivedMessages().Count(m => m.Message is SendGameChat && m.PlayerId == 1451));
 		}
 	}
 

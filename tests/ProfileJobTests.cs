@@ -27,7 +27,7 @@ public class ProfileJobTests
 
 	private static MenuPopUp menu(Client client)
 	{
-		BaseController.Instance.ShowMenuPopUp();
+		Client.Find<MenuBar>().OnMenuClick();
 		client.Frames(2);
 		return Client.Popup<MenuPopUp>();
 	}
@@ -62,25 +62,17 @@ public class ProfileJobTests
 		client.Until(() => Client.Popup<InformationPopup>() != null && TextOf(Client.Popup<InformationPopup>(), "messageText") == message, "the message: " + message);
 	}
 
-	/// <summary>Sets a serialized reference as the prefab does.</summary>
-	private static void wire(object owner, string field, object value)
-	{
-		owner.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(owner, value);
-	}
-
 	private static Texture2D texture(Image image)
 	{
 		return Client.Field<Texture2D>(image.sprite, "texture");
 	}
 
-	/// <summary>Opens my profile's editor; its gender labels are the prefab's.</summary>
+	/// <summary>Opens my profile's editor with male chosen.</summary>
 	private static EditProfile editMyProfile(Client client)
 	{
 		menu(client).OnProfileClick();
 		open<ProfileViewPopUp>(client).OnImageClick();
 		EditProfile edit = open<EditProfile>(client);
-		Client.Field<Text>(edit, "maleText").text = "Male";
-		Client.Field<Text>(edit, "femaleText").text = "Female";
 		Client.Field<Toggle>(edit, "maleButton").isOn = true;
 		edit.OnMaleSelected();
 		return edit;
@@ -126,8 +118,6 @@ public class ProfileJobTests
 		edit.onProfileImageClicked();
 		UploadImagePopUp upload = open<UploadImagePopUp>(client);
 		ImageCropper cropper = PrefabHandler.Instance.getSingleTonPrefabs<ImageCropper>(PopupLayer.Instance.Layer2);
-		wire(cropper, "actualImageTransform", Client.Field<Image>(cropper, "actualImage").rectTransform);
-		Client.Field<RectTransform>(cropper, "cropHolderTransform").sizeDelta = new Vector2(100, 100);
 		upload.onGalleryUploadClicked();
 		Assert.Same(cropper, open<ImageCropper>(client));
 		Input.mousePosition = new Vector3(0, 0);
@@ -155,7 +145,6 @@ public class ProfileJobTests
 	/// <summary>Fills what the popup requires of a member with no date of birth or gender yet.</summary>
 	private static void fillBirthAndGender(SinglePlayerProfilePopup popup)
 	{
-		Client.Field<Text>(popup, "maleText").text = "Male";
 		input(popup, "DOBday").text = "5";
 		input(popup, "DOBmonth").text = "Mar";
 		input(popup, "DOByear").text = "2010";
@@ -176,23 +165,17 @@ public class ProfileJobTests
 		return Client.Field<Button>(board, button).GetComponentInChildren<Text>().text;
 	}
 
-	/// <summary>Scrolls the open picker to the item and confirms it.</summary>
+	/// <summary>Taps the item of the open picker and confirms it.</summary>
 	private static void pick(Client client, string item)
 	{
 		RangeSelectionPopup popup = open<RangeSelectionPopup>(client);
-		SnapScroller scroller = Client.Field<SnapScroller>(popup, "rangeScroller");
-		scroller.SelectValue(item);
-		client.Frames(40);
-		scroller.OnValueChange(Vector2.zero);
+		client.Tap(Client.Field<SnapScroller>(popup, "rangeScroller"), item);
 		popup.OnOkayClick();
 		client.Until(() => !popup.IsOpen, "the choice made");
 	}
 
 	private static Settings openSettings(Client client)
 	{
-		// The switch prefab's knob sits at +30 (on) or -30 (off).
-		OnOffSwitch prefab = ((GameObject)PrefabHandler.Instance.getLoadedPrefabResource<OnOffSwitch>()).GetComponent<OnOffSwitch>();
-		Client.Field<GameObject>(prefab, "onoffhider").transform.localPosition = new Vector3(30, 0, 0);
 		menu(client).OnSettingsClick();
 		Settings settings = open<Settings>(client);
 		client.Frames(2);
@@ -313,7 +296,7 @@ public class ProfileJobTests
 			input(member, "firstName").text = "Blake Reed";
 			member.OnUpdate();
 			client.Until(() => row("Blake Reed") != null && !member.IsOpen, "the edited row");
-			Assert.Equal("2010-03-5 00:00:00.0", client.Server.GetUser(1451).Dob);
+			Assert.Equal(new[] { "2010-03-5 00:00:00.0", "Male" }, new[] { client.Server.GetUser(1451).Dob, client.Server.GetUser(1451).Gender });
 
 			list.OnAddUsers();
 			FetchUserDetailsPopup fetch = open<FetchUserDetailsPopup>(client);

@@ -106,19 +106,13 @@ public class PuzzleJobTests
 	}
 
 	/// <summary>
-	/// Picks the move count and the difficulty, then lets each picker report its centred item, as
-	/// its scroll view does once it stops.
+	/// Taps the move count and the difficulty.
 	/// </summary>
 	private static void choose(Client client, string moves)
 	{
 		PuzzleCreator creator = Client.Find<PuzzleCreator>();
-		Client.Field<SnapScroller>(creator, "moveNumber").SelectValue(moves);
-		Client.Field<SnapScroller>(creator, "difficulty").SelectValue("Easy");
-		client.Frames(40);
-		foreach (string name in new[] { "whomToPlay", "result", "moveNumber", "difficulty" })
-		{
-			Client.Field<SnapScroller>(creator, name).OnValueChange(Vector2.zero);
-		}
+		client.Tap(Client.Field<SnapScroller>(creator, "moveNumber"), moves);
+		client.Tap(Client.Field<SnapScroller>(creator, "difficulty"), "Easy");
 	}
 
 	private static void postTo(Func<GroupSelectionRow, bool> participant)
@@ -198,7 +192,7 @@ public class PuzzleJobTests
 			move("a7", "b8");
 			Client.Find<PuzzleVariationPanel>().OnSaveClick();
 			client.Until(() => client.Server.SentMessages().Any(m => m.Message is PuzzleVariationSubmitResponse), "the save");
-			BaseController.Instance.OnBackButtonClicked();
+			client.Back();
 			inPuzzlePopup(client);
 			Assert.Equal("Continue", TextOf(card(), "solveButtonText"));
 			card().OnButtonClick();

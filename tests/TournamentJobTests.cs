@@ -340,7 +340,7 @@ public class TournamentJobTests
 				board.WinnerTeamId = board.WhiteTeamId;
 				board.Finished = true;
 			}
-			GameTableController.Instance.OnExitClick();
+			client.BackToLobby();
 
 			PairingLink review = tableLink(client, 2, PairingStatus.TeamAWon);
 			Assert.Equal("1  -  0", TextOf(review, "resultText"));
@@ -348,7 +348,7 @@ public class TournamentJobTests
 			client.InScene((int)BaseController.ControllerType.GameController);
 			client.Until(() => Client.Popup<WinnerPopup>() != null, "the result");
 			Assert.StartsWith("rnbqkbnr/pppp1ppp/8/4p3/4P3/8/PPPP1PPP/RNBQKBNR", Board.Instance.GetCurrentBoardSetup());
-			GameTableController.Instance.OnExitClick();
+			Client.Popup<WinnerPopup>().OnToLobbyClick();
 			client.InScene((int)BaseController.ControllerType.LobbyController);
 
 			myTable(client).OnPlayClick();

@@ -55,13 +55,6 @@ public class WarJobTests
 		return Client.Find<OpponentsSelectionPanel>();
 	}
 
-	private static void scroll(Client client, SnapScroller scroller, string value)
-	{
-		scroller.SelectValue(value);
-		client.Frames(40);
-		scroller.OnValueChange(UnityEngine.Vector2.zero);
-	}
-
 	/// <summary>
 	/// The create-war popup with a coach's list opponent and live 10 min + 10 s.
 	/// </summary>
@@ -71,8 +64,8 @@ public class WarJobTests
 		panel.FightACoachClicked();
 		pick(client, Client.Field<TeamSelectionPanel>(panel, "fightACoachPanel"), opponent);
 		TimeSelectionPanel time = Client.Find<TimeSelectionPanel>();
-		scroll(client, Client.Field<SnapScroller>(time, "timeTypeScroller"), "Live Chess");
-		scroll(client, Client.Field<SnapScroller>(time, "liveChessScroller"), "10 mins | 10 sec");
+		client.Tap(Client.Field<SnapScroller>(time, "timeTypeScroller"), "Live Chess");
+		client.Tap(Client.Field<SnapScroller>(time, "liveChessScroller"), "10 mins | 10 sec");
 		return Client.Popup<CreateWarPopUp>();
 	}
 
@@ -162,6 +155,7 @@ public class WarJobTests
 			pick(client, Client.Field<TeamSelectionPanel>(Client.Field<TeamOpponentSelectionPanel>(panel, "fightInAGroupPanel"), "teamSelectionPanel"), "Lakeside Academy");
 			Client.Find<OpponentsSelectionRow>().OnLeftPanelClick();
 			pick(client, Client.Field<TeamSelectionPanel>(Client.Popup<OpponentsSelectionPopup>(), "myTeamSelectionPanel"), "Lakeside Academy");
+			client.Tap(Client.Field<SnapScroller>(Client.Find<TimeSelectionPanel>(), "timeTypeScroller"), "Daily Chess");
 			Client.Popup<CreateWarPopUp>().OnPlayButtonClicked();
 
 			client.Until(() => Client.Popup<ConfirmationPopup>() != null, "War Created");
@@ -169,6 +163,25 @@ public class WarJobTests
 			Assert.Equal((int)MessageDataConstants.GameType.TeamVsTeam, alex.Wait<SingleChat>().gameLink.gameTemplate.gameType);
 			Client.Popup<ConfirmationPopup>().OnYesClick();
 			Assert.Equal(new[] { client.Server.AllWars().Single().Id }, ids(Client.Popup<WarZonePopup>(), "warRequestsList"));
+		}
+	}
+
+	[Fact]
+	public void J11_TheGroupTabsSwitchMakesAOneVsOneForAnyMemberOfTheGroup() => Isolated.Run(typeof(WarJobTests), nameof(oneOfAGroup));
+
+	private static void oneOfAGroup()
+	{
+		using (Client client = new Client().LogIn("blake@lakeside.test", "blake123"))
+		using (Peer alex = new Peer(client.Server, "alex@lakeside.test", "alex123"))
+		{
+			TeamOpponentSelectionPanel group = Client.Field<TeamOpponentSelectionPanel>(openCreateWar(client), "fightInAGroupPanel");
+			group.OnSwitchSelect();
+			pick(client, Client.Field<TeamSelectionPanel>(group, "teamSelectionPanel"), "Lakeside Academy");
+			Client.Popup<CreateWarPopUp>().OnPlayButtonClicked();
+
+			SingleChat invitation = null;
+			client.Until(() => (invitation = alex.Find<SingleChat>()) != null, "Alex's invitation");
+			Assert.Equal(new long[] { (int)MessageDataConstants.GameType.OneVsOne, LAKESIDE_GROUP }, new[] { invitation.gameLink.gameTemplate.gameType, invitation.groupId });
 		}
 	}
 
@@ -187,8 +200,8 @@ public class WarJobTests
 			client.AtTable();
 			Assert.Equal("3", TextOf(Client.Find<ComputerViewGame>(), "playerName"));
 			Assert.Equal(new[] { "Blake" }, playerNames());
-			Assert.Equal(ClockOf("whiteTimer"), ClockOf("blackTimer"));
-			Assert.NotEqual(string.Empty, ClockOf("whiteTimer"));
+			// The time picker's middle item, 5 min; white's clock runs.
+			Assert.Equal("00:05:00", ClockOf("blackTimer"));
 		}
 	}
 
@@ -339,7 +352,7 @@ public class WarJobTests
 			Assert.StartsWith("rnbqkbnr/pppppppp/8/8/4P3/8/PPPP1PPP/RNBQKBNR", Board.Instance.GetCurrentBoardSetup());
 			Assert.Contains(1451L, board.Spectators);
 
-			GameTableController.Instance.OnExitClick();
+			client.BackToLobby();
 			client.InScene((int)BaseController.ControllerType.LobbyController);
 			Assert.Empty(board.Spectators);
 		}

@@ -53,6 +53,13 @@ namespace UnityEngine
             return go;
         }
 
+        /// <summary>Presses and releases a key: Input.GetKeyUp reports it during the next frame.</summary>
+        public static void PressKey(KeyCode key)
+        {
+            Input.releasedKey = key;
+            Input.releasedFrame = Time.frameIndex + 1;
+        }
+
         /// <summary>Sends OnApplicationPause(paused) to the behaviours of active objects.</summary>
         public static void Pause(bool paused)
         {
@@ -83,6 +90,7 @@ namespace UnityEngine
             Resources.Clear();
             Time.Clear();
             Input.mousePosition = Vector3.zero;
+            Input.releasedKey = null;
             Debug.unityLogger.logEnabled = true;
             QuitRequested = false;
         }

@@ -206,10 +206,13 @@ namespace UnityEngine
 
         public static bool multiTouchEnabled { get; set; } = true;
 
-        /// <summary>No keyboard: no key is ever released.</summary>
+        /// <summary>The key that EngineLoop.PressKey releases, and the frame it is reported in.</summary>
+        internal static KeyCode? releasedKey;
+        internal static int releasedFrame;
+
         public static bool GetKeyUp(KeyCode key)
         {
-            return false;
+            return releasedKey == key && releasedFrame == Time.frameIndex;
         }
     }
 

@@ -1,8 +1,8 @@
 // Stand-in for UnityEngine (core): what Unity's serialization does for prefabs and scenes.
 // Resources.Load builds a prefab asset from the component class its path names; FillPlaceholders
 // stands for the contents of a prefab or scene file (each null serialized reference gets a
-// placeholder); Clone is Instantiate (subtree copy, serialized fields copied, references inside
-// the subtree re-pointed to the clones).
+// placeholder, with the few values and wirings that the code relies on); Clone is Instantiate
+// (subtree copy, serialized fields copied, references inside the subtree re-pointed to the clones).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -74,7 +74,31 @@ namespace UnityEngine
         {
             "TimeSlotView.selected", "WarZonePopup.myWarsSelectedImage", "WarZonePopup.warRequestSelectedImage",
             "WarZonePopup.watchWarSelectedImage", "WarZonePopup.completedWarSelectedImage", "PuzzlePopup.myPuzzlesSelectedImage",
-            "PuzzlePopup.puzzleRequestsSelectedImage", "UserListPopup.membersSelectedImage", "UserListPopup.coachesSelectedImage"
+            "PuzzlePopup.puzzleRequestsSelectedImage", "UserListPopup.membersSelectedImage", "UserListPopup.coachesSelectedImage",
+            "ChatGroupRow.selectedImage"
+        };
+        /// <summary>Toggles the prefab files keep on.</summary>
+        private static readonly HashSet<string> onInPrefab = new HashSet<string> { "CreateGroupPopup.academyButton" };
+        /// <summary>Labels the prefab files hold, where the code saves or compares them.</summary>
+        private static readonly Dictionary<string, string> textInPrefab = new Dictionary<string, string>
+        {
+            { "EditProfile.maleText", "Male" }, { "EditProfile.femaleText", "Female" },
+            { "SinglePlayerProfilePopup.maleText", "Male" }, { "SinglePlayerProfilePopup.femaleText", "Female" }
+        };
+        /// <summary>Switch knobs, which the prefab files place off centre: the code reads a switch's state from the sign of x.</summary>
+        private static readonly Dictionary<string, float> xInPrefab = new Dictionary<string, float>
+        {
+            { "OnOffSwitch.onoffhider", 30 }, { "TeamOpponentSelectionPanel.switchThumb", -30 }
+        };
+        /// <summary>Transforms the prefab files take from the object of another field.</summary>
+        private static readonly Dictionary<string, string> transformInPrefab = new Dictionary<string, string>
+        {
+            { "ImageCropper.actualImageTransform", "actualImage" }
+        };
+        /// <summary>Scroll views the prefab files wire: their content field and the method their onValueChanged calls.</summary>
+        private static readonly Dictionary<string, (string content, string method)> scrollInPrefab = new Dictionary<string, (string, string)>
+        {
+            { "SnapScroller.scrollRect", ("itemsContainer", "OnValueChange") }
         };
 
         internal static Type FindComponentType(string className)
@@ -179,16 +203,36 @@ namespace UnityEngine
                 CreateChild(c.gameObject, "Text").AddComponentInternal(typeof(Text));
             if (c.GetType().Assembly == engineAssembly || depth > MaxDepth)
                 return;
-            foreach (FieldInfo f in SerializedFields(c.GetType()))
+            FieldInfo[] fields = SerializedFields(c.GetType());
+            foreach (FieldInfo f in fields)
             {
                 if (f.GetValue(c) != null)
                     continue;
-                object value = Placeholder(f.FieldType, f.Name, c.gameObject, depth);
+                string key = f.DeclaringType.Name + "." + f.Name;
+                object value = transformInPrefab.ContainsKey(key) ? null : Placeholder(f.FieldType, f.Name, c.gameObject, depth);
                 GameObject g = value as GameObject ?? (value as Component)?.gameObject;
-                if (g != null && hiddenInPrefab.Contains(c.GetType().Name + "." + f.Name))
+                if (g != null && hiddenInPrefab.Contains(key))
                     g.activeSelfFlag = false;
+                if (g != null && xInPrefab.TryGetValue(key, out float x))
+                    g.rectTransform.localPos = new Vector3(x, 0, 0);
+                if (value is Toggle toggle && onInPrefab.Contains(key))
+                    toggle.isOnValue = true;
+                if (value is Text text && textInPrefab.TryGetValue(key, out string label))
+                    text.textValue = label;
                 if (value != null)
                     f.SetValue(c, value);
+            }
+            foreach (FieldInfo f in fields)
+            {
+                string key = f.DeclaringType.Name + "." + f.Name;
+                if (transformInPrefab.TryGetValue(key, out string other) && f.GetValue(c) == null)
+                    f.SetValue(c, ((Component)Array.Find(fields, o => o.Name == other).GetValue(c)).gameObject.rectTransform);
+                if (scrollInPrefab.TryGetValue(key, out (string content, string method) wiring) && f.GetValue(c) is ScrollRect scroll)
+                {
+                    scroll.content = (RectTransform)Array.Find(fields, o => o.Name == wiring.content).GetValue(c);
+                    scroll.valueChangedTarget = c;
+                    scroll.valueChangedMethod = wiring.method;
+                }
             }
         }
 

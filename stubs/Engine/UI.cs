@@ -186,10 +186,25 @@ namespace UnityEngine.UI
         }
     }
 
+    /// <summary>Raises onValueChanged, as a prefab wires it (a method of a target), in the
+    /// LateUpdate of a frame in which its content moved.</summary>
     public class ScrollRect : EventSystems.UIBehaviour
     {
         internal float vertical = 1f;
         internal float horizontal;
+        internal RectTransform content;
+        internal Object valueChangedTarget;
+        internal string valueChangedMethod;
+        private Vector3 contentPosition;
+
+        private void LateUpdate()
+        {
+            if (ReferenceEquals(content, null) || content.localPos.Equals(contentPosition))
+                return;
+            contentPosition = content.localPos;
+            if (valueChangedTarget)
+                valueChangedTarget.GetType().GetMethod(valueChangedMethod).Invoke(valueChangedTarget, new object[] { new Vector2(horizontal, vertical) });
+        }
 
         /// <summary>0 is the bottom, 1 the top.</summary>
         public float verticalNormalizedPosition
