@@ -47,6 +47,16 @@ public class InformationPopup : BasePopup {
 		// The callback fires at most once per SetCallback.
 		buttonClickCallback = null;
 	}
+	public override void hidePopup (bool hardClose)
+	{
+		// A popup hidden while it isn't showing never reaches removePopup, so it drops the
+		// callbacks it was prepared with here.
+		if (!gameObject.activeSelf) {
+			buttonClickCallback = null;
+			closeCallback = null;
+		}
+		base.hidePopup (hardClose);
+	}
 	protected override void removePopup ()
 	{
 		base.removePopup ();

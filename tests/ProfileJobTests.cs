@@ -248,8 +248,10 @@ public class ProfileJobTests
 	{
 		withPictures(s3 =>
 		{
-			using (Client client = new Client().LogIn("alex@lakeside.test", "alex123"))
+			Server server = Client.StartServer();
+			try
 			{
+				Client client = new Client(server).LogIn("alex@lakeside.test", "alex123");
 				EditProfile edit = editMyProfile(client);
 				input(edit, "email").text = "blake@lakeside.test";
 				edit.onUpdate();
@@ -270,11 +272,22 @@ public class ProfileJobTests
 				Assert.Equal(new[] { 100, 100 }, new[] { uploaded.Width, uploaded.Height });
 				Assert.Equal(new byte[] { 255, 0, 0, 255 }, new[] { uploaded.Data[89 * 4], uploaded.Data[89 * 4 + 2], uploaded.Data[90 * 4], uploaded.Data[90 * 4 + 2] });
 
-				view.OnImageClick();
-				open<EditProfile>(client).onProfileImageClicked();
-				open<UploadImagePopUp>(client).onDeleteImageClicked();
-				Assert.False(File.Exists(key));
-				Assert.Same(CommonSprites.Instance.SingleProfilePicBig, Client.Field<Image>(edit, "profileImage").sprite);
+				using (client = restart(client))
+				{
+					menu(client).OnProfileClick();
+					view = open<ProfileViewPopUp>(client);
+					client.Until(() => texture(Client.Field<Image>(view, "profilePicture"))?.width == 100, "my photo from S3");
+					view.OnImageClick();
+					edit = open<EditProfile>(client);
+					edit.onProfileImageClicked();
+					open<UploadImagePopUp>(client).onDeleteImageClicked();
+					Assert.False(File.Exists(key));
+					Assert.Same(CommonSprites.Instance.SingleProfilePicBig, Client.Field<Image>(edit, "profileImage").sprite);
+				}
+			}
+			finally
+			{
+				server.Stop();
 			}
 		});
 	}
@@ -489,8 +502,6 @@ public class ProfileJobTests
 		{
 			using (Client client = new Client().LogIn("alex@lakeside.test", "alex123"))
 			{
-				client.Server.GetUser(1450).ProfilePicType = client.Server.GetUser(1452).ProfilePicType = (int)PlayerInfo.ProfilePicType.UPLOADED_IMAGE;
-				client.Server.GetUser(1453).ProfilePicType = 4;
 				writePng(Path.Combine(s3, "ProfilePics", "Uploaded", "1450.png"), 10, 10);
 				writePng(Path.Combine(s3, "ProfilePics", "Validated", "1450.png"), 6, 6);
 				writePng(Path.Combine(s3, "ProfilePics", "Uploaded", "1452.png"), 12, 12);

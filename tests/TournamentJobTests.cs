@@ -190,6 +190,10 @@ public class TournamentJobTests
 			Client.Field<InputField>(form, "description").text = "Please register me.";
 			form.OnSendClick();
 			Assert.Equal("Support Requested", HeaderOf(Client.Popup<InformationPopup>()));
+			// Okay only closes it: the lobby's hidden "Register Now" prompt left no callback.
+			Client.Popup<InformationPopup>().OnButtonClick();
+			client.Until(() => Client.Popup<InformationPopup>() == null, "the message closed");
+			Assert.Null(Client.Popup<SupportPopup>());
 			client.Until(() => client.Server.SupportRequests().Count == 1, "the support request");
 			Assert.Equal("Register for Online Tournament", client.Server.SupportRequests()[0].Subject);
 		});

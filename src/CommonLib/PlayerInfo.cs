@@ -26,12 +26,13 @@ namespace CommonLib
         }
 
         /// <summary>
-        /// DEFAULT shows the Facebook picture; any other number names an avatar.
+        /// DEFAULT shows the Facebook picture; UPLOADED_IMAGE, the type that ImageCropper and
+        /// UploadImagePopUp hand, the user's own photo; any other number names an avatar.
         /// </summary>
         public enum ProfilePicType
         {
             DEFAULT = 0,
-            UPLOADED_IMAGE = 1
+            UPLOADED_IMAGE = -1
         }
 
         private static readonly PlayerInfo instance = new PlayerInfo();
