@@ -80,12 +80,12 @@ public class ChatJobTests
 			client.Until(() => shown<OpponentsChatView>().Length == 2, "Blake's reply");
 			Assert.Equal("Blake: again", TextOf(rowOf(LAKESIDE_GROUP), "lastChatText"));
 
-			// A one-to-one chat Blake starts: its group is unknown to Alex until fetched.
+			// A one-to-one chat Blake starts: its group reaches Alex before its first message.
 			blake.Send(new InitiateSingleChat { recepientId = 1450 });
 			ChatGroup single = blake.Wait<ChatGroup>(g => g.isSingleUser);
 			blake.Send(new SendChat { groupId = single.groupId, message = "just us" });
-			client.Until(() => rows().Any(r => r.GroupID == single.groupId), "the one-to-one row");
-			Assert.Equal("Blake", TextOf(rowOf(single.groupId), "groupNameText"));
+			client.Until(() => rows().Any(r => r.GroupID == single.groupId && TextOf(r, "lastChatText") == "Blake: just us"), "the one-to-one row with its message");
+			Assert.Equal(new[] { "Blake", "1" }, new[] { TextOf(rowOf(single.groupId), "groupNameText"), TextOf(rowOf(single.groupId), "totalUnredMessagesText") });
 			rowOf(single.groupId).OnChatGroupClick();
 			client.Frames(5);
 			Assert.Equal(new[] { "just us" }, shown<OpponentsChatView>());

@@ -194,7 +194,7 @@ public class GameJobTests
 			t.Client.Until(() => Client.Popup<ConfirmationPopup>() != null, "Casey's offer");
 			Assert.Equal("Your opponent is offering a Draw.\nWould you like to accept it?", TextOf(Client.Popup<ConfirmationPopup>(), "messageText"));
 			Client.Popup<ConfirmationPopup>().OnYesClick();
-			Assert.Equal(new[] { "Draw by Agreement", "(0 + 0)" }, result<DrawPopup>(t.Client));
+			Assert.Equal(new[] { "Draw by Agreement", "(1350 + 0)" }, result<DrawPopup>(t.Client));
 			Assert.Equal(2, t["Casey"].Wait<GameEnd>().winState);
 		}
 	}
@@ -209,7 +209,7 @@ public class GameJobTests
 			menu().OnResign();
 			Assert.Equal("Resign", HeaderOf(Client.Popup<ConfirmationPopup>()));
 			Client.Popup<ConfirmationPopup>().OnYesClick();
-			Assert.Equal(new[] { "Lost by Resignation", "(0 - 10)" }, result<LosePopup>(t.Client));
+			Assert.Equal(new[] { "Lost by Resignation", "(1350 - 10)" }, result<LosePopup>(t.Client));
 			Assert.Equal(t.Board.BlackTeamId, t["Casey"].Wait<GameEnd>().winnerId);
 			Assert.Equal((int)MessageDataConstants.GameLinkStatus.Completed, t.Server.AllWars()[0].Status);
 		}
@@ -227,7 +227,7 @@ public class GameJobTests
 				t.Board.BlackTimeMs = 1500;
 			}
 			Table.Move("e2", "e4");
-			Assert.Equal(new[] { "Won by Time", "(0 + 10)" }, result<WinnerPopup>(t.Client));
+			Assert.Equal(new[] { "Won by Time", "(1350 + 10)" }, result<WinnerPopup>(t.Client));
 			Assert.Equal((int)MessageDataConstants.WinType.Timeout, t["Casey"].Wait<GameEnd>().winType);
 			Client.Popup<WinnerPopup>().OnToLobbyClick();
 			t.Client.InScene((int)BaseController.ControllerType.LobbyController);
@@ -275,7 +275,7 @@ public class GameJobTests
 			{
 				t.Send(peer, new ChatVoteRequest { chatId = (int)suggestion.ChatID, vote = true });
 			}
-			Assert.Equal(new[] { "Lost by Resignation", "(0 - 10)" }, result<LosePopup>(t.Client));
+			Assert.Equal(new[] { "Lost by Resignation", "(1400 - 10)" }, result<LosePopup>(t.Client));
 			Assert.Equal(t.Board.BlackTeamId, t["Eli"].Wait<GameEnd>().winnerId);
 		}
 	}

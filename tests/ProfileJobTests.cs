@@ -193,18 +193,11 @@ public class ProfileJobTests
 		using (Peer casey = new Peer(server, "casey@lakeside.test", "casey123"))
 		using (Peer blake = new Peer(server, "blake@lakeside.test", "blake123"))
 		{
-			casey.Send(new NewGameCreationRequest { gameTemplate = new GameTemplate { gameType = 1, gameVariation = 1, gameSubVariation = 2, duration = 600000 }, colorPreference = 1 });
-			casey.Send(new BroadCastNewGameRequest { templateId = casey.Wait<NewGameCreationResponse>().templateId, groupIds = new List<long> { 6 } });
-			blake.Send(new AcceptGame { gameLinkId = blake.Wait<SingleChat>().gameLink.gameLinkId });
-			blake.Wait<GameStart>();
+			War war = casey.CreateWar();
+			blake.Join(war);
+			casey.Resign(war.BoardId);
+			Peer.WaitFor(() => server.BoardOfWar(war.Id).Finished, "the resignation");
 		}
-		GameServer.Board board = server.BoardOfWar(server.AllWars()[0].Id);
-		lock (server.Sync)
-		{
-			board.WinState = 1;
-			board.WinnerTeamId = board.BlackTeamId;
-		}
-		server.CloseWar(board);
 	}
 
 	private static int age(DateTime dob)

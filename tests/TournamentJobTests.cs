@@ -336,23 +336,25 @@ public class TournamentJobTests
 			tableLink(client, 2, PairingStatus.Running).OnWatchClick();
 			Assert.Equal("Lakeside Winter Open|Current Round\n2|Table Number\n2", gameInfo(client));
 			Assert.True(GameTableController.Instance.IsSpectator);
-			GameServer.Board board = client.Server.BoardOfTable(701, 2);
-			lock (client.Server.Sync)
+			// Table 2 is Casey (white) against Dana, who resigns.
+			long board = client.Server.BoardOfTable(701, 2).Id;
+			using (Peer casey = new Peer(client.Server, "casey@lakeside.test", "casey123"))
+			using (Peer dana = new Peer(client.Server, "dana@riverside.test", "dana123"))
 			{
-				board.Moves = "e2e4 e7e5";
-				board.WinState = 1;
-				board.WinnerTeamId = board.WhiteTeamId;
-				board.Finished = true;
+				casey.Play(board, "e2e4");
+				dana.Play(board, "e7e5");
+				dana.Resign(board);
+				client.Until(() => Client.Popup<DrawPopup>() != null, "the result");
 			}
-			client.BackToLobby();
+			Client.Popup<DrawPopup>().OnToLobbyClick();
 
 			PairingLink review = tableLink(client, 2, PairingStatus.TeamAWon);
 			Assert.Equal("1  -  0", TextOf(review, "resultText"));
 			review.OnCompletedGameClick();
 			client.InScene((int)BaseController.ControllerType.GameController);
-			client.Until(() => Client.Popup<WinnerPopup>() != null, "the result");
+			client.Until(() => Client.Popup<DrawPopup>() != null, "the result, as to a spectator");
 			Assert.StartsWith("rnbqkbnr/pppp1ppp/8/4p3/4P3/8/PPPP1PPP/RNBQKBNR", Board.Instance.GetCurrentBoardSetup());
-			Client.Popup<WinnerPopup>().OnToLobbyClick();
+			Client.Popup<DrawPopup>().OnToLobbyClick();
 			client.InScene((int)BaseController.ControllerType.LobbyController);
 
 			myTable(client).OnPlayClick();

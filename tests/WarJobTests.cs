@@ -69,9 +69,12 @@ public class WarJobTests
 		return Client.Popup<CreateWarPopUp>();
 	}
 
-	private static List<string> playerNames()
+	/// <summary>
+	/// The players at the table with their ratings of the war's format, by name.
+	/// </summary>
+	private static List<string> players()
 	{
-		return UnityEngine.Object.FindObjectsOfType<PlayerViewGame>().Where(v => v.gameObject.activeInHierarchy).Select(v => TextOf(v, "playerName")).OrderBy(n => n).ToList();
+		return UnityEngine.Object.FindObjectsOfType<PlayerViewGame>().Where(v => v.gameObject.activeInHierarchy).Select(v => TextOf(v, "playerName") + " " + TextOf(v, "playerRating")).OrderBy(n => n).ToList();
 	}
 
 	[Fact]
@@ -83,6 +86,7 @@ public class WarJobTests
 		using (Peer alex = new Peer(server, "alex@lakeside.test", "alex123"))
 		using (Peer casey = new Peer(server, "casey@lakeside.test", "casey123"))
 		{
+			// All made, joined and finished while Blake is away.
 			War running, finished;
 			using (Peer blake = new Peer(server, "blake@lakeside.test", "blake123"))
 			{
@@ -91,16 +95,15 @@ public class WarJobTests
 				finished = alex.CreateWar();
 				blake.Join(finished);
 			}
+			War watchable = alex.CreateWar();
+			casey.Join(watchable);
+			War requested = casey.CreateWar();
+			alex.Resign(finished.BoardId);
+			Peer.WaitFor(() => server.BoardOfWar(finished.Id).Finished, "the resignation");
 			using (Client client = new Client(server).LogIn("blake@lakeside.test", "blake123"))
 			{
-				War watchable = alex.CreateWar();
-				casey.Join(watchable);
-				War requested = casey.CreateWar();
-				WarBoard board = server.BoardOfWar(finished.Id);
-				board.WinState = 2;
-				server.CloseWar(board);
 				client.Until(() => SQLiteConnection.Instance.GetCompletedGames().Count == 1 && SQLiteConnection.Instance.GetGameRequests().Count == 1
-					&& SQLiteConnection.Instance.GetRunningWars().Count == 1, "the links");
+					&& SQLiteConnection.Instance.GetRunningWars().Count == 2, "the links");
 
 				WarZonePopup popup = warZone(ListType.MyRunningWars);
 				client.Until(() => ids(popup, "myWarsList").Count > 0, "my wars");
@@ -199,7 +202,7 @@ public class WarJobTests
 
 			client.AtTable();
 			Assert.Equal("3", TextOf(Client.Find<ComputerViewGame>(), "playerName"));
-			Assert.Equal(new[] { "Blake" }, playerNames());
+			Assert.Equal(new[] { "Blake 1480" }, players());
 			// The time picker's middle item, 5 min; white's clock runs.
 			Assert.Equal("00:05:00", ClockOf("blackTimer"));
 		}
@@ -226,6 +229,7 @@ public class WarJobTests
 			client.Until(() => (invitation = dana.Find<SingleChat>()) != null, "Dana's invitation");
 			Assert.Equal(7, invitation.groupId);
 			Assert.Equal((int)MessageDataConstants.GameType.OneVsTeam, invitation.gameLink.gameTemplate.gameType);
+			client.Until(() => Client.Popup<OpponentsSearchPopup>() != null, "my search popup");
 		}
 	}
 
@@ -243,7 +247,7 @@ public class WarJobTests
 			Client.Field<PlayerJoinPanel>(card, "rightPlayerPanel").OnJoinClick();
 
 			client.AtTable();
-			Assert.Equal(new[] { "Blake", "Casey" }, playerNames());
+			Assert.Equal(new[] { "Blake 1350", "Casey 1410" }, players());
 			Assert.Equal("00:10:00", ClockOf("blackTimer"));
 			Assert.StartsWith("rnbqkbnr/pppppppp/8/8/8/8/PPPPPPPP/RNBQKBNR", Board.Instance.GetCurrentBoardSetup());
 			long boardId = casey.Wait<GameStart>().boardId;
@@ -309,10 +313,8 @@ public class WarJobTests
 			{
 				war = casey.CreateWar();
 				blake.Join(war);
-			}
-			lock (server.Sync)
-			{
-				server.BoardOfWar(war.Id).Moves = "e2e4 e7e5";
+				casey.Play(war.BoardId, "e2e4");
+				blake.Play(war.BoardId, "e7e5");
 			}
 			using (Client client = new Client(server).LogIn("blake@lakeside.test", "blake123"))
 			{
@@ -322,7 +324,7 @@ public class WarJobTests
 
 				client.AtTable();
 				Assert.StartsWith("rnbqkbnr/pppp1ppp/8/4p3/4P3/8/PPPP1PPP/RNBQKBNR", Board.Instance.GetCurrentBoardSetup());
-				Assert.Equal(new[] { "Blake", "Casey" }, playerNames());
+				Assert.Equal(new[] { "Blake 1350", "Casey 1410" }, players());
 			}
 		}
 		server.Stop();
@@ -340,10 +342,7 @@ public class WarJobTests
 			War war = alex.CreateWar();
 			casey.Join(war);
 			WarBoard board = client.Server.BoardOfWar(war.Id);
-			lock (client.Server.Sync)
-			{
-				board.Moves = "e2e4";
-			}
+			alex.Play(board.Id, "e2e4");
 			client.Until(() => SQLiteConnection.Instance.GetRunningWars().Count == 1, "the running war");
 			cards(warZone(ListType.OtherRunningWars), "watchWarsList").Single().OnWatchClick();
 
@@ -366,23 +365,19 @@ public class WarJobTests
 		Server server = Client.StartServer();
 		using (Peer alex = new Peer(server, "alex@lakeside.test", "alex123"))
 		{
+			// Alex resigns while Blake is away.
 			War war;
 			using (Peer blake = new Peer(server, "blake@lakeside.test", "blake123"))
 			{
 				war = alex.CreateWar();
 				blake.Join(war);
+				alex.Play(war.BoardId, "e2e4");
+				blake.Play(war.BoardId, "e7e5");
+				alex.Resign(war.BoardId);
+				Peer.WaitFor(() => server.BoardOfWar(war.Id).Finished, "the resignation");
 			}
 			using (Client client = new Client(server).LogIn("blake@lakeside.test", "blake123"))
 			{
-				WarBoard board = server.BoardOfWar(war.Id);
-				lock (server.Sync)
-				{
-					board.Moves = "e2e4 e7e5";
-					board.WinState = 1;
-					board.WinType = (int)MessageDataConstants.WinType.Resign;
-					board.WinnerTeamId = board.BlackTeamId;
-				}
-				server.CloseWar(board);
 				client.Until(() => SQLiteConnection.Instance.GetCompletedGames().Count == 1, "the finished war");
 				cards(warZone(ListType.MyWarsHistory), "completedWarsList").Single().OnCompletedGameClick();
 

@@ -32,6 +32,10 @@ namespace GameServer
         public List<long> GroupIds { get; set; } = new List<long>();
         /// <summary>The chat that carries the link in each group; an update replaces it.</summary>
         public Dictionary<long, long> ChatIds { get; set; } = new Dictionary<long, long>();
+        /// <summary>Where the creator is in none of GroupIds (a challenged academy's group): their own
+        /// academy's group, in which only they get the link, kept as CreatorChat; 0 otherwise.</summary>
+        public long CreatorGroupId { get; set; }
+        public SingleChat CreatorChat { get; set; }
         public long BoardId { get; set; }
         /// <summary>1 team A won, 2 team B won, 3 draw (GameLinkPrefab).</summary>
         public int WinTeam { get; set; }
@@ -153,6 +157,11 @@ namespace GameServer
             On<WatchWar>(OnWatchWar);
             On<UnwatchWar>((s, m) => { Board b; if (Boards.TryGetValue(m.boardId, out b)) b.Spectators.Remove(s.PlayerId); });
             On<CompletedGameInfoRequest>(OnCompletedGameInfo);
+            AfterLogin.Add((s, u) =>
+            {
+                List<SingleChat> mine = Wars.Values.Where(w => w.CreatorId == u.Id && w.CreatorChat != null).Select(w => w.CreatorChat).ToList();
+                if (mine.Count > 0) Send(s, new ChatList { chatList = mine });
+            });
             On<AllInstitutionRequest>((s, m) =>
             {
                 // The academies' default groups first, so the client knows a challenged academy's group.
@@ -196,6 +205,9 @@ namespace GameServer
                 GroupIds = (m.groupIds ?? new List<long>()).Where(Groups.ContainsKey).ToList()
             };
             w.TeamA.Add(s.PlayerId);
+            Academy home;
+            if (!w.GroupIds.Any(g => Groups[g].Members.Contains(s.PlayerId)) && Academies.TryGetValue(s.InstitutionId, out home))
+                w.CreatorGroupId = home.DefaultGroupId;
             Wars[w.Id] = w;
             if (w.ComputerLevel > 0) StartWar(w);
             else SendLinkChats(w);
@@ -211,8 +223,9 @@ namespace GameServer
             {
                 g = new Group { GroupId = NewId(), InstitutionId = m.institutionId, GroupName = other.Name, IsSingleUser = true, Members = { me.Id, other.Id } };
                 Groups[g.GroupId] = g;
+                SendToPlayers(g.Members, ToChatGroup(g));
             }
-            Send(s, ToChatGroup(g));
+            else Send(s, ToChatGroup(g));
         }
 
         private void OnAcceptGame(Session s, AcceptGame m)
@@ -294,7 +307,7 @@ namespace GameServer
                 initialFen = b.InitialFen, gameVariation = b.Template.gameVariation, gameSubVariation = b.Template.gameSubVariation,
                 gameTime = b.Template.duration, incrementTime = b.Template.incrementTime, isMoveTimeConsidered = b.Template.isMoveTimeConsidered,
                 whiteTeamId = b.WhiteTeamId, blackTeamId = b.BlackTeamId,
-                whiteTeamPlayers = ToLobbyPlayers(b.WhitePlayers, b.ComputerLevel), blackTeamPlayers = ToLobbyPlayers(b.BlackPlayers, b.ComputerLevel),
+                whiteTeamPlayers = ToLobbyPlayers(b.WhitePlayers, b.Template, b.ComputerLevel), blackTeamPlayers = ToLobbyPlayers(b.BlackPlayers, b.Template, b.ComputerLevel),
                 moveList = b.Moves, chatList = JsonConvert.SerializeObject(b.Chats.Where(c => c.teamId <= 0 || c.teamId == team).ToList()),
                 winnerId = b.WinnerTeamId, winState = b.WinState, winType = b.WinType,
                 winnerTeamRating = b.WinnerTeamRating, loserTeamRating = b.LoserTeamRating
@@ -322,15 +335,15 @@ namespace GameServer
             foreach (long p in b.WhitePlayers.Concat(b.BlackPlayers)) b.SendStartTo(p);
         }
 
-        /// <summary>Closes the war of a finished board (the board's result set): the link is Completed
-        /// with the winning team, and its chats go out. For the game table's GameEnd, and the tests.</summary>
-        public void CloseWar(Board b)
+        /// <summary>Finishes a board whose result is set; the war it plays, if any, closes: the link is
+        /// Completed with the winning team, and its chats go out. For the game table's GameEnd.</summary>
+        internal void CloseWar(Board b)
         {
             lock (Sync)
             {
                 War w;
-                if (!Wars.TryGetValue(b.LinkId, out w)) return;
                 b.Finished = true;
+                if (!Wars.TryGetValue(b.LinkId, out w)) return;
                 bool aWhite = b.WhitePlayers.Count > 0 ? w.TeamA.Contains(b.WhitePlayers[0]) : !w.TeamA.Contains(b.BlackPlayers.FirstOrDefault());
                 long teamAId = aWhite ? b.WhiteTeamId : b.BlackTeamId;
                 w.WinTeam = b.WinState == (int)MessageDataConstants.GameResults.Draw ? 3 : b.WinnerTeamId == teamAId ? 1 : 2;
@@ -341,24 +354,37 @@ namespace GameServer
             }
         }
 
-        /// <summary>The link as a chat (chatType 9) in each chosen group, to every member and to the
-        /// link's players; the chat id per group stays, so an update replaces the stored chat.</summary>
+        /// <summary>The link as a chat (chatType 9) in each chosen group, kept in the group's history in
+        /// place of its last state and sent to every member and to the link's players; a creator who is
+        /// in none of the groups gets it in CreatorGroupId instead.</summary>
         private void SendLinkChats(War w)
+        {
+            foreach (long groupId in w.GroupIds.Distinct())
+            {
+                SingleChat chat = LinkChat(w, groupId);
+                Group g = Groups[groupId];
+                g.Chats.RemoveAll(c => c.chatId == chat.chatId);
+                g.Chats.Add(chat);
+                SendToPlayers(g.Members.Concat(w.TeamA).Concat(w.TeamB).Append(w.CreatorId).Where(p => p != w.CreatorId || w.CreatorGroupId == 0), chat);
+            }
+            if (w.CreatorGroupId == 0) return;
+            w.CreatorChat = LinkChat(w, w.CreatorGroupId);
+            SendToPlayer(w.CreatorId, w.CreatorChat);
+        }
+
+        /// <summary>The link's chat in a group; its chat id there stays, so an update replaces it.</summary>
+        private SingleChat LinkChat(War w, long groupId)
         {
             User creator;
             Users.TryGetValue(w.CreatorId, out creator);
-            foreach (long groupId in w.GroupIds.Distinct())
+            long chatId;
+            if (!w.ChatIds.TryGetValue(groupId, out chatId)) w.ChatIds[groupId] = chatId = NewId();
+            return new SingleChat
             {
-                long chatId;
-                if (!w.ChatIds.TryGetValue(groupId, out chatId)) w.ChatIds[groupId] = chatId = NewId();
-                SingleChat chat = new SingleChat
-                {
-                    chatId = chatId, groupId = groupId, chatType = MessageDataConstants.CHAT_TYPE_GAME_LINK,
-                    chatOwner = creator == null ? null : ToPlayer<PlayerChat>(creator), gameLink = ToGameLink<ChatGameLink>(w),
-                    sentTime = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds()
-                };
-                SendToPlayers(Groups[groupId].Members.Concat(w.TeamA).Concat(w.TeamB).Append(w.CreatorId), chat);
-            }
+                chatId = chatId, groupId = groupId, chatType = MessageDataConstants.CHAT_TYPE_GAME_LINK,
+                chatOwner = creator == null ? null : ToPlayer<PlayerChat>(creator), gameLink = ToGameLink<ChatGameLink>(w),
+                sentTime = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds()
+            };
         }
 
         internal T ToGameLink<T>(War w) where T : BaseGameLink, new()
@@ -367,7 +393,7 @@ namespace GameServer
             {
                 gameLinkId = w.Id, linkStatus = w.Status, institutionId = w.InstitutionId, isRated = w.IsRated, computerLevel = w.ComputerLevel,
                 runningBoardId = w.BoardId, winTeam = w.WinTeam, winType = w.WinType, completedTime = w.CompletedTime,
-                teamAPlayers = ToLobbyPlayers(w.TeamA, 0).Cast<BasePlayer>().ToList(), teamBPlayers = ToLobbyPlayers(w.TeamB, 0).Cast<BasePlayer>().ToList(),
+                teamAPlayers = ToLobbyPlayers(w.TeamA, w.Template, 0).Cast<BasePlayer>().ToList(), teamBPlayers = ToLobbyPlayers(w.TeamB, w.Template, 0).Cast<BasePlayer>().ToList(),
                 selectedGroupList = w.GroupIds.ToList(), selectedGroupNames = w.GroupIds.Select(g => Groups[g].GroupName).ToList(),
                 gameTemplate = new ChatGameTemplate
                 {
@@ -380,22 +406,28 @@ namespace GameServer
 
         private AcceptGameResponse ToAcceptGameResponse(War w)
         {
-            return new AcceptGameResponse { gameLinkId = w.Id, teamAPlayers = ToLobbyPlayers(w.TeamA, 0), teamBPlayers = ToLobbyPlayers(w.TeamB, 0), linkStatus = w.Status };
+            return new AcceptGameResponse { gameLinkId = w.Id, teamAPlayers = ToLobbyPlayers(w.TeamA, w.Template, 0), teamBPlayers = ToLobbyPlayers(w.TeamB, w.Template, 0), linkStatus = w.Status };
         }
 
-        /// <summary>Players for the lobby; an empty side with a computer level is the computer.</summary>
-        private List<PlayerGameLobby> ToLobbyPlayers(List<long> ids, int computerLevel)
+        /// <summary>Players for the lobby, rated by their season rating of the game's format (gameFormatList
+        /// index + 1 is the gameSubVariation); an empty side with a computer level is the computer.</summary>
+        private List<PlayerGameLobby> ToLobbyPlayers(List<long> ids, BaseGameTemplate template, int computerLevel)
         {
-            List<PlayerGameLobby> players = ids.Where(Users.ContainsKey).Select(id => ToPlayer<PlayerGameLobby>(Users[id])).ToList();
+            List<PlayerGameLobby> players = ids.Where(Users.ContainsKey).Select(id =>
+            {
+                PlayerGameLobby player = ToPlayer<PlayerGameLobby>(Users[id]);
+                player.rating = Ratings(Users[id].CurrentSeasonRatingList).ElementAtOrDefault(template.gameSubVariation - 1);
+                return player;
+            }).ToList();
             if (players.Count == 0 && computerLevel > 0) players.Add(new PlayerGameLobby { name = "Computer Level " + computerLevel });
             return players;
         }
 
         internal List<PlayerGame> ToPlayerGames(Board b, List<long> ids)
         {
-            return ToLobbyPlayers(ids, b.ComputerLevel).Select(p => new PlayerGame
+            return ToLobbyPlayers(ids, b.Template, b.ComputerLevel).Select(p => new PlayerGame
             {
-                boardId = b.Id, playerId = p.playerId, name = p.name, fbId = p.fbId, isCoach = p.isCoach, profilePicType = p.profilePicType
+                boardId = b.Id, playerId = p.playerId, name = p.name, rating = p.rating, fbId = p.fbId, isCoach = p.isCoach, profilePicType = p.profilePicType
             }).ToList();
         }
 
