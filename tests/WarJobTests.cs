@@ -300,6 +300,21 @@ public class WarJobTests
 		}
 	}
 
+	/// <summary>
+	/// A war the opponent makes and Blake joins, played to 1.e4 e5 while Blake's client is away.
+	/// </summary>
+	private static War openedWithBlake(Server server, Peer opponent)
+	{
+		using (Peer blake = new Peer(server, "blake@lakeside.test", "blake123"))
+		{
+			War war = opponent.CreateWar();
+			blake.Join(war);
+			opponent.Play(war.BoardId, "e2e4");
+			blake.Play(war.BoardId, "e7e5");
+			return war;
+		}
+	}
+
 	[Fact]
 	public void J15_PlayReentersARunningWarWithItsMoves() => Isolated.Run(typeof(WarJobTests), nameof(reenter));
 
@@ -308,14 +323,7 @@ public class WarJobTests
 		Server server = Client.StartServer();
 		using (Peer casey = new Peer(server, "casey@lakeside.test", "casey123"))
 		{
-			War war;
-			using (Peer blake = new Peer(server, "blake@lakeside.test", "blake123"))
-			{
-				war = casey.CreateWar();
-				blake.Join(war);
-				casey.Play(war.BoardId, "e2e4");
-				blake.Play(war.BoardId, "e7e5");
-			}
+			openedWithBlake(server, casey);
 			using (Client client = new Client(server).LogIn("blake@lakeside.test", "blake123"))
 			{
 				WarZonePopup popup = warZone(ListType.MyRunningWars);
@@ -366,16 +374,9 @@ public class WarJobTests
 		using (Peer alex = new Peer(server, "alex@lakeside.test", "alex123"))
 		{
 			// Alex resigns while Blake is away.
-			War war;
-			using (Peer blake = new Peer(server, "blake@lakeside.test", "blake123"))
-			{
-				war = alex.CreateWar();
-				blake.Join(war);
-				alex.Play(war.BoardId, "e2e4");
-				blake.Play(war.BoardId, "e7e5");
-				alex.Resign(war.BoardId);
-				Peer.WaitFor(() => server.BoardOfWar(war.Id).Finished, "the resignation");
-			}
+			War war = openedWithBlake(server, alex);
+			alex.Resign(war.BoardId);
+			Peer.WaitFor(() => server.BoardOfWar(war.Id).Finished, "the resignation");
 			using (Client client = new Client(server).LogIn("blake@lakeside.test", "blake123"))
 			{
 				client.Until(() => SQLiteConnection.Instance.GetCompletedGames().Count == 1, "the finished war");
