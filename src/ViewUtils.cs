@@ -202,7 +202,9 @@ public static class ViewUtils
         }
 
         // The panel is activated before it is positioned or tweened, so it is visible for the
-        // whole slide.
+        // whole slide. A slide still running from an earlier switch is stopped first, so its end
+        // cannot move or hide the panel selected now.
+        selectedPanel.DOKill();
         selectedPanel.gameObject.SetActive(true);
 
         if (animate)
@@ -285,6 +287,9 @@ public static class ViewUtils
             currentPanelToPosition = GameConstants.TOTAL_SCREEN_HEIGHT;
         }
 
+        // A slide still running from an earlier switch is stopped, so its end cannot move or hide
+        // the panel selected now.
+        selectedPanel.DOKill();
         selectedPanel.gameObject.SetActive(true);
 
         if (animate)

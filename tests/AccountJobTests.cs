@@ -47,6 +47,24 @@ public class AccountJobTests
 	}
 
 	[Fact]
+	public void J2_BackToLoginDuringTheSlideToRegistrationShowsTheLoginView() => Isolated.Run(typeof(AccountJobTests), nameof(backToLoginAtOnce));
+
+	private static void backToLoginAtOnce()
+	{
+		using (Client client = new Client())
+		{
+			client.InScene(LOGIN);
+			Client.Find<LoginView>().RegisterNowClicked();
+			client.Frames(3);
+			RegistrationView registration = Client.Find<RegistrationView>();
+			registration.LoginClicked();
+			client.Frames(40);
+			Assert.NotNull(Client.Find<LoginView>());
+			Assert.False(registration.gameObject.activeSelf);
+		}
+	}
+
+	[Fact]
 	public void J3_J2_ANewDataFolderShowsTheLoginViewAndARegisteredUserLogsInByItselfAfterARestart() => Isolated.Run(typeof(AccountJobTests), nameof(registerThenRestart));
 
 	private static void registerThenRestart()
