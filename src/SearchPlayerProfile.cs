@@ -60,7 +60,7 @@ public class SearchPlayerProfile : MonoBehaviour
 		picScroller.Join(searchPic3.transform.DOLocalMoveY(-pictureHeight , (totalTime + resetTime)).SetEase(Ease.Linear));
 		picScroller.Join(searchPic2.transform.DOLocalMoveY(-pictureHeight , portionTime).SetEase(Ease.Linear));
 		picScroller.Join(searchPic2.transform.DOLocalMoveY(pictureHeight * 2f, resetTime).SetDelay(portionTime));
-		picScroller.Join(searchPic2.transform.DOLocalMoveY(0f, portionDownTime).SetEase(Ease.Linear).SetDelay(resetTime));
+		picScroller.Join(searchPic2.transform.DOLocalMoveY(0f, portionDownTime).SetEase(Ease.Linear).SetDelay(portionTime + resetTime));
 		// -1 loops forever; the sequence runs until it is killed.
 		picScroller.SetLoops(-1);
 	}

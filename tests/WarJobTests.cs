@@ -138,6 +138,17 @@ public class WarJobTests
 			popup.OnPlayButtonClicked();
 
 			client.Until(() => Client.Popup<OpponentsSearchPopup>() != null, "the search popup");
+			// The opponent's slot scrolls its pictures as one strip: picture 2 goes down, then
+			// comes back in from the top.
+			Image picture2 = Field<Image>(Field<List<SearchPlayerProfile>>(Client.Popup<OpponentsSearchPopup>(), "teamBList")[0], "searchPic2");
+			List<float> heights = new List<float>();
+			for (int i = 0; i < 20; i++)
+			{
+				client.Frames(1);
+				heights.Add(picture2.transform.localPosition.y);
+			}
+			Assert.Contains(heights, y => y < 0);
+			Assert.Contains(heights, y => y > 0);
 			War war = client.Server.AllWars().Single();
 			Assert.Equal(new object[] { 1, 1, 600000L, 10000L, false }, new object[] { war.ColorPreference, war.Template.gameType, war.Template.duration, war.Template.incrementTime, war.IsRated });
 			SingleChat invitation = casey.Wait<SingleChat>();
