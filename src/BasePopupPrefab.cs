@@ -119,11 +119,13 @@ public class BasePopupPrefab : MonoBehaviour {
 
     public float greyBGAlpha {
         set {
-			// Below 0.01 the backdrop only stays active if clicking it should close the popup;
-			// otherwise it is switched off so it neither shows nor catches clicks.
+			// Below 0.01 the backdrop is active only if clicking it should close the popup, even
+			// one hidden earlier by openFromAPoint; otherwise it is switched off so it neither
+			// shows nor catches clicks.
 			if (value < 0.01f) {
 				if (greyBGClickClose) {
 					ViewUtils.SetAlpha (greyBG, value);
+					greyBG.gameObject.SetActive (true);
 				} else {
 					greyBG.gameObject.SetActive (false);
 				}
@@ -339,11 +341,11 @@ public class BasePopupPrefab : MonoBehaviour {
         moveSc.Join(popupView.DOLocalMove(basePosition, animationPerionInSeconds, true));
         moveSc.Join(popupView.DOScale(Vector3.one, animationPerionInSeconds));
         moveSc.OnComplete(() => {
+            // Writing the backdrop's current alpha back through the setter re-runs its show
+            // rules, so a backdrop hidden at the start comes back, with or without an open
+            // callback.
+            greyBGAlpha = greyBG.color.a;
             if (animateOpenCallback != null) {
-                // Writing the backdrop's current alpha back through the setter re-runs its show
-                // rules, so a backdrop hidden at the start comes back. This only happens when an
-                // open callback is set.
-                greyBGAlpha = greyBG.color.a;
                 animateOpenCallback();
             }
         });
