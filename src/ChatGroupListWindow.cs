@@ -61,6 +61,9 @@ public class ChatGroupListWindow : MonoBehaviour {
 					row.SetData(group);
 					row.UpdateLatestChat(latestChat);
 					row.gameObject.SetActive(true);
+					// A reused row may have been moved to the top by a later chat; each filled row
+					// goes last, as a new one does, so the list follows latestChats.
+					row.transform.SetAsLastSibling();
 					j++;					
 				}
 			}
