@@ -85,6 +85,7 @@ public class SingleChatListWindow : MonoBehaviour
                     break;
                 }
             case MessageDataConstants.SingleChatType.GameLink:
+            case MessageDataConstants.SingleChatType.GameLinkDataChange:
                 {
                     addGameLink(singleChat);
                     break;
