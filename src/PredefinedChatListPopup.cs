@@ -17,9 +17,8 @@ public class PredefinedChatListPopup : BasePopup
         clearAll();
         int chatRowCount = predefinedChatList.Count;
         int chatCount = chatList.Count;
-        // This loop assumes chatList has at least as many items as there are pooled rows; a
-        // shorter list would index out of range.
-        for (int i = 0; i < chatRowCount; i++)
+        // Pooled rows beyond a shorter chatList stay hidden.
+        for (int i = 0; i < chatRowCount && i < chatCount; i++)
         {
             PredefinedChatRow row = predefinedChatList[i];
             row.SetData(chatList[i], callbackWithData);
