@@ -52,6 +52,8 @@ public class GameChattingPanel : BasePopup
     public void SetChats(List<GameChat> chatList)
     {
         clearAllRows();
+        // The full list is counted afresh, so a second call does not add to the first.
+        latestChatCount = 0;
         int chatCount = chatList.Count;
         for (int i = 0; i < chatCount; i++)
         {
