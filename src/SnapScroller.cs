@@ -47,8 +47,8 @@ public class SnapScroller : MonoBehaviour {
             // in SelectValue.
             item.SetDisplayText(dataList[i], selectedValue);
             item.gameObject.SetActive(true);
-            if (maxWidth < item.PreferredWidth) {
-                maxWidth = item.PreferredWidth;
+            if (maxWidth < item.PreferredWidth + 30) {
+                maxWidth = item.PreferredWidth + 30;
             }
             j++;
             i++;
@@ -63,8 +63,8 @@ public class SnapScroller : MonoBehaviour {
             });
             item.gameObject.SetActive(true);
             childrenList.Add(item);
-            // New rows get 30 units of padding and reused rows do not. maxWidth never shrinks
-            // between calls.
+            // Rows get 30 units of padding, new and reused alike. maxWidth never shrinks between
+            // calls.
             if (maxWidth < item.PreferredWidth + 30) {
                 maxWidth = item.PreferredWidth + 30;
             }
@@ -96,9 +96,14 @@ public class SnapScroller : MonoBehaviour {
         yScaleFactor = 0.1f / (itemHeight * 2);
         alphaFactor = 0.7f / (itemHeight * 2);
 
-        // Middle item: 5 items gives index 2, 4 items gives index 1.
+        // Middle item: 5 items gives index 2, 4 items gives index 1. An empty list has none, so
+        // its rows are only hidden.
         var selectedIndex = totalItems / 2 + (totalItems % 2 - 1);
-        autoScrollToTheValue(selectedIndex);
+        if (totalItems > 0) {
+            autoScrollToTheValue(selectedIndex);
+        } else {
+            clearAll();
+        }
     }
 
     public void selectedValue(object value) {
@@ -192,8 +197,8 @@ public class SnapScroller : MonoBehaviour {
         }
 
         if (scrollPositionCallback != null) {
-            // 0 at the first item and 1 at the last.
-            float value = (itemsContainer.localPosition.y - startingPos) / totalHeight;
+            // 0 at the first item and 1 at the last; a single item is always at 0.
+            float value = totalHeight > 0 ? (itemsContainer.localPosition.y - startingPos) / totalHeight : 0;
             scrollPositionCallback(value);
         }
     }
