@@ -32,8 +32,7 @@ public class WishingVideoPopup : BasePopup
 
     /// <summary>
     /// Prepares both clips up front so the thank-you clip is likely ready when the button is
-    /// pressed. The wait loop exits after one second even if the wishing clip is still not
-    /// prepared, so playback can start unprepared.
+    /// pressed. The wishing clip plays once it is prepared, checked every second.
     /// </summary>
     private IEnumerator playWishingVideo()
     {
@@ -43,7 +42,6 @@ public class WishingVideoPopup : BasePopup
         while (!wishingVideo.isPrepared)
         {
             yield return waitTime;
-            break;
         }
         videoHolder.gameObject.SetActive(true);
         videoHolder.texture = wishingVideo.texture;
