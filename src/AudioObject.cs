@@ -3,7 +3,7 @@ using CommonLib;
 
 /// <summary>
 /// Scene-wide sound player; the last instance to wake becomes Instance, and Instance is null once
-/// it is destroyed.
+/// that instance is destroyed.
 /// </summary>
 public class AudioObject : MonoBehaviour {
 	private static AudioObject instance;
@@ -25,7 +25,9 @@ public class AudioObject : MonoBehaviour {
 
 	private void OnDestroy() {
 
-		instance = null;
+		if (instance == this) {
+			instance = null;
+		}
 	}
 
 	public static AudioObject Instance {

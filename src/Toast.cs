@@ -10,6 +10,7 @@ public class Toast : MonoBehaviour {
 	/// Starts true so HideToast is a no-op before any toast has been shown.
 	/// </summary>
 	private bool hideCalled = true;
+	private int shownCount;
 	private Toast () {
 
 	}
@@ -29,7 +30,9 @@ public class Toast : MonoBehaviour {
 	}
 
 	public void OnDestroy() {
-		instance = null;
+		if (instance == this) {
+			instance = null;
+		}
 	}
 
 	/// <summary>
@@ -38,6 +41,7 @@ public class Toast : MonoBehaviour {
 	/// </summary>
 	public void ShowToast(string message, float duration = 2.0f) {
 		hideCalled = false;
+		int shown = ++shownCount;
         gameObject.SetActive(true);
         canvasGroup.alpha = 0;
         messageText.text = message;
@@ -47,9 +51,12 @@ public class Toast : MonoBehaviour {
         float height = messageText.preferredHeight + 50;
         ViewUtils.SetSize(transform, new Vector2(width, height));
         DOTween.To(()=> canvasGroup.alpha, x=> canvasGroup.alpha = x, 1, 0.3f).OnComplete(()=> {
-			// Relies on Scene0Controller.Instance being present when the fade-in finishes.
+			// Relies on Scene0Controller.Instance being present when the fade-in finishes. Only the
+			// latest toast's timer hides it, so an earlier toast's timer cannot cut a later one short.
 			Scene0Controller.Instance.CallAfterDelay(duration, ()=> {
-				HideToast();
+				if (shown == shownCount) {
+					HideToast();
+				}
 			});
 		});
     }
@@ -60,7 +67,10 @@ public class Toast : MonoBehaviour {
 	public void HideToast() {
 		if (!hideCalled) {
 			DOTween.To(() => canvasGroup.alpha, x => canvasGroup.alpha = x, 0, 0.3f).OnComplete(() => {
-				gameObject.SetActive(false);
+				// A toast shown during the fade-out stays.
+				if (hideCalled) {
+					gameObject.SetActive(false);
+				}
 			});
 		}
 		hideCalled = true;
