@@ -605,6 +605,7 @@ public class BaseController : MonoBehaviour {
                 InformationPopup warExpiredInfo = PrefabHandler.Instance.getSingleTonPrefabs<InformationPopup>(PopupLayer.Instance.Layer2);
                 warExpiredInfo.SetMessage("War Expired", "Oops! The War has been expired.", "Okay");
                 warExpiredInfo.showPopup();
+                madeAcceptGameRequest = false;
                 return;
             }
 
@@ -643,6 +644,7 @@ public class BaseController : MonoBehaviour {
                 {
                     opponentsSearchPopup.hidePopup(gameLink.gameLinkId);
                 }
+                madeAcceptGameRequest = false;
                 return;
             }
 
@@ -684,6 +686,7 @@ public class BaseController : MonoBehaviour {
                                 Scene0Controller.SwitchScene((int)ChatController.ControllerType.ChatController, chatSceneData);
                             });
                         gameCreateResponse.showPopup();
+                        madeAcceptGameRequest = false;
                         return;
                     }
                 }

@@ -260,6 +260,30 @@ public class WarJobTests
 	}
 
 	[Fact]
+	public void J12_JoiningAWarAlreadyFullLeavesNoNoticeForTheNextWar() => Isolated.Run(typeof(WarJobTests), nameof(joinFullWar));
+
+	private static void joinFullWar()
+	{
+		using (Client client = new Client().LogIn("blake@lakeside.test", "blake123"))
+		using (Peer alex = new Peer(client.Server, "alex@lakeside.test", "alex123"))
+		using (Peer casey = new Peer(client.Server, "casey@lakeside.test", "casey123"))
+		{
+			War full = casey.CreateWar();
+			client.Until(() => SQLiteConnection.Instance.GetGameRequestCount() == 1, "the invitation");
+			GameLinkPrefab card = cards(warZone(ListType.WarRequests), "warRequestsList").Single();
+			alex.Join(full);
+			Client.Field<PlayerJoinPanel>(card, "rightPlayerPanel").OnJoinClick();
+			client.Until(() => client.Server.SentMessages().Any(m => m.PlayerId == 1451 && m.MessageId == MessageIDConstants.ACCEPTGAMERESPONSE), "the refusal");
+			client.Frames(30);
+
+			War cancelled = casey.CreateWar();
+			casey.Send(new CancelNewGameRequest { gameLinkId = cancelled.Id });
+			client.Until(() => SQLiteConnection.Instance.GetGameLinkSingleChat(cancelled.Id).Any(c => c.gameLink.linkStatus == (int)MessageDataConstants.GameLinkStatus.Declined), "the cancelled war");
+			Assert.Null(Client.Popup<InformationPopup>());
+		}
+	}
+
+	[Fact]
 	public void J13_CancellingMyRequestClosesTheSearchAndTheLink() => Isolated.Run(typeof(WarJobTests), nameof(cancelRequest));
 
 	private static void cancelRequest()
