@@ -106,7 +106,7 @@ public class GlobalData {
                 // delay in seconds.
                 Scene0Controller.Instance.CallAfterDelay((value.seasonEndTime/1000)+10, () => {
                     SeasonEndRequest seasonEnd = new SeasonEndRequest();
-                    seasonEnd.seasonId = currentSeason.seasonId;
+                    seasonEnd.seasonId = value.seasonId;
                     MessageHandler.Instance.SendMessage(seasonEnd);
                 });
             }

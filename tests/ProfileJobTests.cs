@@ -344,6 +344,31 @@ public class ProfileJobTests
 	}
 
 	[Fact]
+	public void J54_ASeasonsEndIsAskedForThatSeasonAfterTheNextHasBegun() => Isolated.Run(typeof(ProfileJobTests), nameof(seasonTimer));
+
+	private static void seasonTimer()
+	{
+		string seed = Path.GetTempFileName();
+		File.WriteAllText(seed, File.ReadAllText(Path.Combine(Path.GetDirectoryName(typeof(Server).Assembly.Location), "seed.json")).Replace("\"seasonEndTime\": 2592000000", "\"seasonEndTime\": 30000"));
+		Server server = Client.StartServer(seed);
+		File.Delete(seed);
+		using (Client client = new Client(server).LogIn("alex@lakeside.test", "alex123"))
+		{
+			// Season 2 begins and Alex switches academy, which logs in again: the lobby asks for season 1's results.
+			server.StartNextSeason();
+			menu(client).OnAcademiesClick();
+			client.Until(() => Client.Popup<MyAcademyListPopup>() != null, "academy list");
+			Array.Find(UnityEngine.Object.FindObjectsOfType<AcademyView>(), v => Client.Field<Institution>(v, "institution").institutionId == 2).OnSwitchClick();
+			Client.Popup<ConfirmationPopup>().OnYesClick();
+			// 40 s after the first login, season 1's timer asks again.
+			Func<List<long>> asked = () => server.ReceivedMessages().FindAll(t => t.Message is SeasonEndRequest).ConvertAll(t => ((SeasonEndRequest)t.Message).seasonId);
+			client.Until(() => asked().Count == 2, "two season-end requests");
+			Assert.Equal(new long[] { 1, 1 }, asked());
+		}
+		server.Stop();
+	}
+
+	[Fact]
 	public void J54_SeasonEndResultsShowWhenTheSeasonChanges() => Isolated.Run(typeof(ProfileJobTests), nameof(seasonEndResults));
 
 	private static void seasonEndResults()
