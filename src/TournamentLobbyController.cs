@@ -111,7 +111,7 @@ public class TournamentLobbyController : BaseController
             informationPopup.SetCallback(()=> {
                 OnRegisterClick();
             });
-            informationPopup.hidePopup();
+            informationPopup.showPopup();
         }
         else if ((tournamentItem.joined) && (tournamentItem.currentRound == 1) && (tournamentItem.startsIn <= 0) && !LocalStorageUtils.getBooleanValue("WatchedWishingVideo"))
         {

@@ -181,16 +181,16 @@ public class TournamentJobTests
 		inLobby("dana", client =>
 		{
 			openTournament(client);
-			TournamentInfoView info = Client.Find<TournamentInfoView>();
-			Assert.True(Client.Field<UnityEngine.GameObject>(info, "registerButton").activeSelf);
-			info.OnRegisterClick();
+			Assert.True(Client.Field<UnityEngine.GameObject>(Client.Find<TournamentInfoView>(), "registerButton").activeSelf);
+			Assert.Equal("Register Now", HeaderOf(Client.Popup<InformationPopup>()));
+			Client.Popup<InformationPopup>().OnButtonClick();
 			SupportPopup form = Client.Popup<SupportPopup>();
 			Assert.Equal("Register for Online Tournament", Client.Field<InputField>(form, "subject").text);
 			Client.Field<InputField>(form, "mobile").text = "9876500004";
 			Client.Field<InputField>(form, "description").text = "Please register me.";
 			form.OnSendClick();
 			Assert.Equal("Support Requested", HeaderOf(Client.Popup<InformationPopup>()));
-			// Okay only closes it: the lobby's hidden "Register Now" prompt left no callback.
+			// Okay only closes it: the Register Now prompt's callback was spent on Register.
 			Client.Popup<InformationPopup>().OnButtonClick();
 			client.Until(() => Client.Popup<InformationPopup>() == null, "the message closed");
 			Assert.Null(Client.Popup<SupportPopup>());
