@@ -8,7 +8,7 @@ using Messages;
 
 /// <summary>
 /// One tab's list of game links. Views are reused: hidden views stay in warList and are handed out
-/// again before any new prefab is made.
+/// again before any new prefab is made, except those holding a link that only the switch hides.
 /// </summary>
 public class WarsScrollPanel : MonoBehaviour {
 
@@ -22,6 +22,8 @@ public class WarsScrollPanel : MonoBehaviour {
     private MessageDataConstants.WarsListType warsListType;
 
     private List<GameLinkPrefab> warList = new List<GameLinkPrefab>();
+    // Hidden views of this tab's links that the academy/global switch filters out.
+    private List<GameLinkPrefab> filteredList = new List<GameLinkPrefab>();
     private bool showAcademyWars = true;
     private bool showGlobalWars = true;
 
@@ -75,10 +77,13 @@ public class WarsScrollPanel : MonoBehaviour {
                         gameLink.joinStatus = 3;
                     }
                     // SetGameLink returning false in the requests tab means the request no longer
-                    // applies, so its view is collapsed. Otherwise the view is moved to the top.
+                    // applies, so its view is collapsed and the link is left to the other tabs.
+                    // Otherwise the view is moved to the top, unless the switch filters it out.
                     if (!warList[i].SetGameLink(gameLink) && warsListType == MessageDataConstants.WarsListType.WarRequests) {
                         warList[i].ShrinkMe(true);
-                    } else {
+                        filteredList.Remove(warList[i]);
+                        showThis = false;
+                    } else if (showGlobalWars && gameLink.institutionId == 0 || showAcademyWars && gameLink.institutionId == GlobalData.Instance.CurrentInstitutionID) {
                         warList[i].ExpandMe(true);
                         warList[i].transform.SetAsFirstSibling();
                     }
@@ -86,6 +91,7 @@ public class WarsScrollPanel : MonoBehaviour {
                     // Links that no longer match this tab's rules are collapsed, not destroyed, so
                     // the view can be reused.
                     warList[i].ShrinkMe(true);
+                    filteredList.Remove(warList[i]);
                 }
                 found = true;
             }
@@ -124,6 +130,7 @@ public class WarsScrollPanel : MonoBehaviour {
         for (int i = 0; i < count; i++) {
             warList[i].gameObject.SetActive(false);
         }
+        filteredList.Clear();
 
         for (int i = 0; i < present; i++) {
             addGameLink(warDataList[i]);
@@ -151,10 +158,10 @@ public class WarsScrollPanel : MonoBehaviour {
             GameLinkPrefab warView = null;
 
 			for (int i = 0, count = warList.Count; i < count; i++) {
-				// The first hidden view is kept as the fallback, but the loop keeps scanning so an
-				// existing view for the same id wins.
+				// The first hidden view that the switch isn't holding is kept as the fallback, but the
+				// loop keeps scanning so an existing view for the same id wins.
 				if (!warList [i].gameObject.activeSelf) {
-					if (warView == null) {
+					if (warView == null && !filteredList.Contains(warList [i])) {
 						warView = warList [i];
 					}
 				} else if (warList [i].GameLinkID == baseGameLink.gameLinkId) {
@@ -176,10 +183,14 @@ public class WarsScrollPanel : MonoBehaviour {
             // A link that is accepted but filtered out by the academy or global switch keeps its
             // view, just hidden.
             warView.gameObject.SetActive(show);
+            if (!show && (baseGameLink.institutionId == 0 || baseGameLink.institutionId == GlobalData.Instance.CurrentInstitutionID)) {
+                filteredList.Add(warView);
+            }
             // Newest additions go to the top of the list.
             warView.transform.SetAsFirstSibling();
             if (!warView.SetGameLink(baseGameLink) && warsListType == MessageDataConstants.WarsListType.WarRequests) {
                 warView.ShrinkMe(false);
+                filteredList.Remove(warView);
                 showThis = false;
             }
 		}
@@ -233,15 +244,18 @@ public class WarsScrollPanel : MonoBehaviour {
     }
 
     private void appearanceChangeEffect(GameLinkPrefab view, bool animate, bool show) {
-        // Views already in the wanted state are skipped, so repeated switch presses do nothing.
-        if (view.gameObject.activeSelf == show) {
+        // Views already in the wanted state are skipped, so repeated switch presses do nothing; so
+        // are hidden views that the switch isn't holding (stale links, other academies' links).
+        if (view.gameObject.activeSelf == show || !view.gameObject.activeSelf && !filteredList.Contains(view)) {
             return;
         }
 
         if (show) {
             view.ExpandMe(animate);
+            filteredList.Remove(view);
         } else {
             view.ShrinkMe(animate);
+            filteredList.Add(view);
         }
         setEmptyMessage();
         scrollToTop(true);

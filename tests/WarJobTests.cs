@@ -493,6 +493,9 @@ public class WarJobTests
 			Assert.Equal(new long[] { 1 }, ids(warZone(ListType.WarRequests), "warRequestsList"));
 			Assert.Equal(new long[] { 4 }, ids(warZone(ListType.OtherRunningWars), "watchWarsList"));
 			Assert.Equal(new long[] { 6 }, ids(warZone(ListType.MyWarsHistory), "completedWarsList"));
+			// Request 1 starts without Blake while the popup is open: it moves on to the watch tab.
+			chat(1, 3, new[] { casey }, new[] { alex });
+			Assert.Equal(new long[] { 1, 4 }, ids(popup, "watchWarsList").OrderBy(i => i));
 		}
 	}
 }
