@@ -336,9 +336,9 @@ public class OtherOptionsPanel : MonoBehaviour
 	private void setGameVariation(string variationString)
 	{
 		gameTypeText1.text		  							= gameTypeText2.text = variationString;
-		// Stored 1-based to match the ids given to SetData; an unknown string becomes 0 because
-		// IndexOf returns -1.
-		gameCreationRequest.gameTemplate.gameVariation  	= gameVariationList.IndexOf(variationString) + 1;
+		// Stored as the variation id given to SetData, the name's 1-based place in
+		// GAME_VARIATIONS_LIST; an unknown string becomes 0 because IndexOf returns -1.
+		gameCreationRequest.gameTemplate.gameVariation  	= ValueConstants.GAME_VARIATIONS_LIST.IndexOf(variationString) + 1;
 		if(gameVariationChangeCallback != null)
 		{
 			gameVariationChangeCallback(variationString);

@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using GameServer;
 using Messages;
+using Newtonsoft.Json.Linq;
 using UnityEngine.UI;
 using Xunit;
 using static Client;
@@ -206,6 +208,35 @@ public class WarJobTests
 			// The time picker's middle item, 5 min; white's clock runs.
 			Assert.Equal("00:05:00", ClockOf("blackTimer"));
 		}
+	}
+
+	[Fact]
+	public void J11_AWarIsMadeOfTheVariationPickedFromTheServersList() => Isolated.Run(typeof(WarJobTests), nameof(chess960Only));
+
+	private static void chess960Only()
+	{
+		// The server's game types offer Chess960 (variation 2) alone.
+		string seed = Path.GetTempFileName();
+		JObject changed = JObject.Parse(File.ReadAllText(Path.Combine(Path.GetDirectoryName(typeof(Server).Assembly.Location), "seed.json")));
+		changed["abFeatures"]["availableGameTypeVersion"] = changed["availableGameTypes"]["currentVersion"] = 2;
+		foreach (JToken type in changed["availableGameTypes"]["availableGameTypeData"])
+		{
+			type["gameVariationList"] = new JArray(2);
+		}
+		File.WriteAllText(seed, changed.ToString());
+		Server server = Client.StartServer(seed);
+		File.Delete(seed);
+		using (Client client = new Client(server).LogIn("blake@lakeside.test", "blake123"))
+		{
+			client.Until(() => CommonLib.LocalStorageUtils.getIntValue("availableGameTypeVersion") == 2, "the server's game types");
+			OpponentsSelectionPanel panel = openCreateWar(client);
+			panel.FightAComputerClicked();
+			pick(client, Client.Field<TeamSelectionPanel>(panel, "fightAComputerPanel"), "Level - 3");
+			Client.Popup<CreateWarPopUp>().OnPlayButtonClicked();
+			client.Until(() => server.AllWars().Count == 1, "the war");
+			Assert.Equal(2, server.AllWars()[0].Template.gameVariation);
+		}
+		server.Stop();
 	}
 
 	[Fact]
