@@ -163,7 +163,7 @@ public class PairingLink : MonoBehaviour
                         TournamentLobbyController.Instance.RequestNewPairingList();
                     }, 3600000L, 0, 0);
 
-                    timeChangeButton.gameObject.SetActive(pairingItem.requestedTimeSlot == null);
+                    timeChangeButton.gameObject.SetActive(pairingItem.requestedTimeSlot == null || pairingItem.requestedTimeSlot.slotID <= 0);
                 }
                 elements.Add(startsIn);
                 elements.Add(startsInTimer.transform);
@@ -260,8 +260,8 @@ public class PairingLink : MonoBehaviour
 
     /// <summary>
     /// Fills up to teamCount slots, so extra slots stay blank after ClearPlayer. A team with no
-    /// players shows its bye object instead. After the second profile both X and Y are negated, so
-    /// slots 0–1 share one position and slots 2–3 are mirrored to the opposite quadrant.
+    /// players shows its bye object instead. X is negated after each profile and Y after the second,
+    /// so slots 0–3 take the four quadrants: 0 and 1 on the first row, 2 and 3 on the mirrored one.
     /// </summary>
     private void InitiateTeam(bool isTeamA, int teamCount, float teamScale, float xPos, float yPos)
     {
@@ -304,10 +304,10 @@ public class PairingLink : MonoBehaviour
                 view.transform.DOLocalMove(new Vector3(xPos, yPos), 0.1f);
                 ViewUtils.SetWidth(view.transform, layoutWidth);
 
+                xPos = -xPos;
                 if (i == 1)
                 {
                     yPos = -yPos;
-                    xPos = -xPos;
                 }
             }
         }

@@ -278,14 +278,29 @@ public class TournamentJobTests
 				pairingList = new List<Messages.PairingItem>
 				{
 					pairing(8, 5, 0), pairing(1, 1, 2 * HOUR), pairing(2, 1, HOUR / 2), pairing(3, 1, 2 * HOUR, 1451, new Messages.TimeSlot { slotID = 2, slotName = "Sat 04:00 PM" }),
-					pairing(4, 2, 0), pairing(5, 2, 0, 1460), pairing(6, 3, 0), pairing(7, 4, 0)
+					pairing(4, 2, 0), pairing(5, 2, 0, 1460), pairing(6, 3, 0), pairing(7, 4, 0), pairing(9, 1, 2 * HOUR, 1451, new Messages.TimeSlot { slotID = 0 })
 				}
 			});
 			string[] buttons = { "playButton", "watchButton", "completedGamesButton", "timeChangeButton" };
 			IEnumerable<string> shown = Client.Field<List<PairingLink>>(Client.Find<TournamentPairing>(), "pairingList")
 				.Select(link => string.Join(" ", buttons.Where(b => Client.Field<Button>(link, b).gameObject.activeSelf)) + TextOf(link, "resultText"));
-			Assert.Equal(new[] { "timeChangeButton", "", "", "playButton", "watchButton", "completedGamesButton", "completedGamesButton1  -  0", "completedGamesButton0  -  1" }, shown);
+			Assert.Equal(new[] { "timeChangeButton", "", "", "playButton", "watchButton", "completedGamesButton", "completedGamesButton1  -  0", "completedGamesButton0  -  1", "timeChangeButton" }, shown);
 		});
+	}
+
+	[Fact]
+	public void J44_ATeamTablesFourPlayersEachTakeTheirOwnPlace() => Isolated.Run(typeof(TournamentJobTests), nameof(teamTable));
+
+	private static void teamTable()
+	{
+		inLobby("blake", client =>
+		{
+			PairingLink table = myTable(client);
+			client.Frames(20);
+			List<PlayerViewNonGame> teamA = Client.Field<List<PlayerViewNonGame>>(table, "playerAList");
+			Assert.Equal(4, teamA.Count(v => v.gameObject.activeSelf));
+			Assert.Equal(4, teamA.Select(v => v.transform.localPosition).Distinct().Count());
+		}, seed => seed["tournaments"][0]["item"]["template"]["gameType"] = 2);
 	}
 
 	[Fact]

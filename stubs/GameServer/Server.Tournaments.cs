@@ -1,7 +1,8 @@
 // Part of the game server's stand-in (a plain stand-in, not a rebuilt server): tournaments
 // (jobs.md §1F, J43-J49). Tournaments come from seed.json "tournaments": rounds, time slots,
 // registered players with their points, prizes. The current round's pairing is made from the
-// players in standings order (1 v 2, 3 v 4 …; an odd one out has a bye) once the round has started;
+// players in standings order (1 v 2, 3 v 4 …, or teams of four in a team-vs-team tournament: 1-4 v 5-8
+// …; an odd one out has a bye) once the round has started;
 // before that the round has no pairing. When a table's slot time has come (seen at a listing) its
 // game gets a Board (Server.Wars.cs: team A white, the table's TournamentGameInfo in the start
 // sequence) that its players enter with Play and others watch; the table's status and result follow
@@ -133,9 +134,10 @@ namespace GameServer
             if (t.Pairings == null)
             {
                 List<TournamentPlayer> order = Standings(t);
-                t.Pairings = Enumerable.Range(0, (order.Count + 1) / 2).Select(n => new PairingItem
+                int size = t.Item.template.gameType == (int)MessageDataConstants.GameType.TeamVsTeam ? 4 : 1;
+                t.Pairings = Enumerable.Range(0, (order.Count + 2 * size - 1) / (2 * size)).Select(n => new PairingItem
                 {
-                    tableNumber = n + 1, teamAPlayers = order.Skip(2 * n).Take(1).ToList(), teamBPlayers = order.Skip(2 * n + 1).Take(1).ToList(),
+                    tableNumber = n + 1, teamAPlayers = order.Skip(2 * n * size).Take(size).ToList(), teamBPlayers = order.Skip((2 * n + 1) * size).Take(size).ToList(),
                     selectedTimeSlot = ToTimeSlot(t.TimeSlots[0]), gameStatus = (int)PairingStatus.NotStarted
                 }).ToList();
             }
