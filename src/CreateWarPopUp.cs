@@ -129,6 +129,9 @@ public class CreateWarPopUp : BasePopup {
                     // then.
                     BaseController.Instance.InitiateSingleChat(singleOpponent.playerId, institutionId);
                 }
+            } else {
+                // Nothing to send: no group, computer level or single opponent is chosen.
+                PopupLayer.Instance.HideBusyCursor();
             }
         }
     }
