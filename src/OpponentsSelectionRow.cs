@@ -112,10 +112,10 @@ public class OpponentsSelectionRow : MonoBehaviour
     {
         clearAll();
 
-        // IDs at or below zero count as single, and a group ID of 100 also counts as single.
-        bool isMyTeamSingle = myGroupID <= 0 && myGroupID != 100;
+        // IDs at or below zero count as single, except the random team ID, which counts as a group.
+        bool isMyTeamSingle = myGroupID <= 0 && myGroupID != GameConstants.RANDOM_TEAM_ID;
         // A single opponent flag forces the opponent side single whatever its ID is.
-        bool isOpponentTeamSingle = isSingleOpponent || (opponentGroupID <= 0 && opponentGroupID != 100);
+        bool isOpponentTeamSingle = isSingleOpponent || (opponentGroupID <= 0 && opponentGroupID != GameConstants.RANDOM_TEAM_ID);
 
         // Game type codes: 1 single vs single, 2 group vs group, 3 single vs group, 4 group vs
         // single.
