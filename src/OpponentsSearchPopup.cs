@@ -171,6 +171,8 @@ public class OpponentsSearchPopup : BasePopup {
         oneVsOneIcon.SetActive(false);
         oneVsTeamIcon.SetActive(false);
         teamVsTeamIcon.SetActive(false);
+        academyWaterMark.SetActive(false);
+        globeWaterMark.SetActive(false);
         team1Text.text = string.Empty;
         team2Text.text = string.Empty;
         int count1 = teamAList.Count;
