@@ -116,7 +116,7 @@ public class TeamSelectionPanel : MonoBehaviour
 			setPlayerListData(playerList, initialSelectGroupID);
 		}
 		// selectedGroup is not reset by clearAll, so a row picked in an earlier call can be kept
-		// here.
+		// here, as long as the new list still shows its group or player in that row.
 		if(selectedGroup != null)
 		{
 			onGroupSelection(selectedGroup);
@@ -145,6 +145,7 @@ public class TeamSelectionPanel : MonoBehaviour
 			}
 		}
 
+		comingSoonText.gameObject.SetActive(chatGroups.Count <= 0);
 		if(chatGroups.Count > 0)
 		{
 			setChatGroupData(chatGroups, initialSelectGroupID);
@@ -167,6 +168,11 @@ public class TeamSelectionPanel : MonoBehaviour
 		for(int i = 0; i < pastListCount && i < currentListCount; i++)
 		{
 			GroupSelectionRow groupSelection	= groupRowList[i];
+			// A row picked earlier stays picked only while it keeps its group or player.
+			if(groupSelection == selectedGroup && (groupSelection.ChatGroup == null || groupSelection.ChatGroup.groupId != chatGroups[i].groupId))
+			{
+				selectedGroup					= null;
+			}
 			groupSelection.SetData(chatGroups[i], onGroupSelection);
 			groupSelection.gameObject.SetActive(true);
 			if(chatGroups[i].groupId == selectedGroupID)
@@ -190,7 +196,7 @@ public class TeamSelectionPanel : MonoBehaviour
 				}
 			}
 		}
-		if(selectedGroup == null)
+		if(selectedGroup == null || !selectedGroup.gameObject.activeSelf)
 		{
 			ChatGroup defaultGroup				= SQLiteConnection.Instance.GetDefaultChatGroup();
 			// Contains compares by reference unless ChatGroup defines equality, so a default group
@@ -231,6 +237,10 @@ public class TeamSelectionPanel : MonoBehaviour
 		for(int i = 0; i < pastListCount && i < currentListCount; i++)
 		{
 			GroupSelectionRow groupSelection	= groupRowList[i];
+			if(groupSelection == selectedGroup && (groupSelection.Player == null || groupSelection.Player.playerId != playerList[i].playerId))
+			{
+				selectedGroup					= null;
+			}
 			groupSelection.SetData(playerList[i], onGroupSelection);
 			groupSelection.gameObject.SetActive(true);
 			if(playerList[i].playerId == selectedGroupID)
@@ -255,7 +265,7 @@ public class TeamSelectionPanel : MonoBehaviour
 			}
 		}
 
-		if(selectedGroup == null)
+		if(selectedGroup == null || !selectedGroup.gameObject.activeSelf)
 		{
 			int chatGroupCount					= groupRowList.Count;
 			for(int i = 0; i < chatGroupCount; i++)
