@@ -397,9 +397,9 @@ public class GameLinkPrefab : MonoBehaviour
         showJoinButton = showJoinButton && !amIInTeamA && !amIInTeamB;
 
         // joinStatus 2 hides the left join button and 1 hides the right one; each side also needs
-        // a free slot under its team size.
+        // a free slot under its team size, and the right one no computer opponent.
         bool showLeftJoinBtn = showJoinButton && gameLinkMessage.joinStatus != 2 && gameLinkMessage.teamAPlayers.Count < teamACount;
-        bool showRightJoinBtn = showJoinButton && gameLinkMessage.joinStatus != 1 && gameLinkMessage.teamBPlayers.Count < teamBCount;
+        bool showRightJoinBtn = showJoinButton && gameLinkMessage.joinStatus != 1 && gameLinkMessage.teamBPlayers.Count < teamBCount && gameLinkMessage.computerLevel <= 0;
 
         // The join button fills 85% of the panel height less 40; for example a 240 panel gives
         // (240-40)*0.85 = 170.
