@@ -181,16 +181,16 @@ public class TournamentJobTests
 		inLobby("dana", client =>
 		{
 			openTournament(client);
-			TournamentInfoView info = Client.Find<TournamentInfoView>();
-			Assert.True(Client.Field<UnityEngine.GameObject>(info, "registerButton").activeSelf);
-			info.OnRegisterClick();
+			Assert.True(Client.Field<UnityEngine.GameObject>(Client.Find<TournamentInfoView>(), "registerButton").activeSelf);
+			Assert.Equal("Register Now", HeaderOf(Client.Popup<InformationPopup>()));
+			Client.Popup<InformationPopup>().OnButtonClick();
 			SupportPopup form = Client.Popup<SupportPopup>();
 			Assert.Equal("Register for Online Tournament", Client.Field<InputField>(form, "subject").text);
 			Client.Field<InputField>(form, "mobile").text = "9876500004";
 			Client.Field<InputField>(form, "description").text = "Please register me.";
 			form.OnSendClick();
 			Assert.Equal("Support Requested", HeaderOf(Client.Popup<InformationPopup>()));
-			// Okay only closes it: the lobby's hidden "Register Now" prompt left no callback.
+			// Okay only closes it: the Register Now prompt's callback was spent on Register.
 			Client.Popup<InformationPopup>().OnButtonClick();
 			client.Until(() => Client.Popup<InformationPopup>() == null, "the message closed");
 			Assert.Null(Client.Popup<SupportPopup>());
@@ -278,14 +278,29 @@ public class TournamentJobTests
 				pairingList = new List<Messages.PairingItem>
 				{
 					pairing(8, 5, 0), pairing(1, 1, 2 * HOUR), pairing(2, 1, HOUR / 2), pairing(3, 1, 2 * HOUR, 1451, new Messages.TimeSlot { slotID = 2, slotName = "Sat 04:00 PM" }),
-					pairing(4, 2, 0), pairing(5, 2, 0, 1460), pairing(6, 3, 0), pairing(7, 4, 0)
+					pairing(4, 2, 0), pairing(5, 2, 0, 1460), pairing(6, 3, 0), pairing(7, 4, 0), pairing(9, 1, 2 * HOUR, 1451, new Messages.TimeSlot { slotID = 0 })
 				}
 			});
 			string[] buttons = { "playButton", "watchButton", "completedGamesButton", "timeChangeButton" };
 			IEnumerable<string> shown = Client.Field<List<PairingLink>>(Client.Find<TournamentPairing>(), "pairingList")
 				.Select(link => string.Join(" ", buttons.Where(b => Client.Field<Button>(link, b).gameObject.activeSelf)) + TextOf(link, "resultText"));
-			Assert.Equal(new[] { "timeChangeButton", "", "", "playButton", "watchButton", "completedGamesButton", "completedGamesButton1  -  0", "completedGamesButton0  -  1" }, shown);
+			Assert.Equal(new[] { "timeChangeButton", "", "", "playButton", "watchButton", "completedGamesButton", "completedGamesButton1  -  0", "completedGamesButton0  -  1", "timeChangeButton" }, shown);
 		});
+	}
+
+	[Fact]
+	public void J44_ATeamTablesFourPlayersEachTakeTheirOwnPlace() => Isolated.Run(typeof(TournamentJobTests), nameof(teamTable));
+
+	private static void teamTable()
+	{
+		inLobby("blake", client =>
+		{
+			PairingLink table = myTable(client);
+			client.Frames(20);
+			List<PlayerViewNonGame> teamA = Client.Field<List<PlayerViewNonGame>>(table, "playerAList");
+			Assert.Equal(4, teamA.Count(v => v.gameObject.activeSelf));
+			Assert.Equal(4, teamA.Select(v => v.transform.localPosition).Distinct().Count());
+		}, seed => seed["tournaments"][0]["item"]["template"]["gameType"] = 2);
 	}
 
 	[Fact]

@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using GameServer;
 using Messages;
+using Newtonsoft.Json.Linq;
 using UnityEngine.UI;
 using Xunit;
 using static Client;
@@ -220,6 +222,35 @@ public class WarJobTests
 	}
 
 	[Fact]
+	public void J11_AWarIsMadeOfTheVariationPickedFromTheServersList() => Isolated.Run(typeof(WarJobTests), nameof(chess960Only));
+
+	private static void chess960Only()
+	{
+		// The server's game types offer Chess960 (variation 2) alone.
+		string seed = Path.GetTempFileName();
+		JObject changed = JObject.Parse(File.ReadAllText(Path.Combine(Path.GetDirectoryName(typeof(Server).Assembly.Location), "seed.json")));
+		changed["abFeatures"]["availableGameTypeVersion"] = changed["availableGameTypes"]["currentVersion"] = 2;
+		foreach (JToken type in changed["availableGameTypes"]["availableGameTypeData"])
+		{
+			type["gameVariationList"] = new JArray(2);
+		}
+		File.WriteAllText(seed, changed.ToString());
+		Server server = Client.StartServer(seed);
+		File.Delete(seed);
+		using (Client client = new Client(server).LogIn("blake@lakeside.test", "blake123"))
+		{
+			client.Until(() => CommonLib.LocalStorageUtils.getIntValue("availableGameTypeVersion") == 2, "the server's game types");
+			OpponentsSelectionPanel panel = openCreateWar(client);
+			panel.FightAComputerClicked();
+			pick(client, Client.Field<TeamSelectionPanel>(panel, "fightAComputerPanel"), "Level - 3");
+			Client.Popup<CreateWarPopUp>().OnPlayButtonClicked();
+			client.Until(() => server.AllWars().Count == 1, "the war");
+			Assert.Equal(2, server.AllWars()[0].Template.gameVariation);
+		}
+		server.Stop();
+	}
+
+	[Fact]
 	public void J11b_ChallengingAnotherAcademyListsTheAcademiesAndInvitesItsMembers() => Isolated.Run(typeof(WarJobTests), nameof(challengeAcademy));
 
 	private static void challengeAcademy()
@@ -267,6 +298,30 @@ public class WarJobTests
 			rejoin.boardId = boardId;
 			casey.Send(rejoin);
 			client.Until(() => client.Server.SentMessages().Count(t => t.PlayerId == casey.PlayerId && t.MessageId == MessageIDConstants.GAMECHATLIST) == 2, "Casey's sequence");
+		}
+	}
+
+	[Fact]
+	public void J12_JoiningAWarAlreadyFullLeavesNoNoticeForTheNextWar() => Isolated.Run(typeof(WarJobTests), nameof(joinFullWar));
+
+	private static void joinFullWar()
+	{
+		using (Client client = new Client().LogIn("blake@lakeside.test", "blake123"))
+		using (Peer alex = new Peer(client.Server, "alex@lakeside.test", "alex123"))
+		using (Peer casey = new Peer(client.Server, "casey@lakeside.test", "casey123"))
+		{
+			War full = casey.CreateWar();
+			client.Until(() => SQLiteConnection.Instance.GetGameRequestCount() == 1, "the invitation");
+			GameLinkPrefab card = cards(warZone(ListType.WarRequests), "warRequestsList").Single();
+			alex.Join(full);
+			Client.Field<PlayerJoinPanel>(card, "rightPlayerPanel").OnJoinClick();
+			client.Until(() => client.Server.SentMessages().Any(m => m.PlayerId == 1451 && m.MessageId == MessageIDConstants.ACCEPTGAMERESPONSE), "the refusal");
+			client.Frames(30);
+
+			War cancelled = casey.CreateWar();
+			casey.Send(new CancelNewGameRequest { gameLinkId = cancelled.Id });
+			client.Until(() => SQLiteConnection.Instance.GetGameLinkSingleChat(cancelled.Id).Any(c => c.gameLink.linkStatus == (int)MessageDataConstants.GameLinkStatus.Declined), "the cancelled war");
+			Assert.Null(Client.Popup<InformationPopup>());
 		}
 	}
 
@@ -480,6 +535,9 @@ public class WarJobTests
 			Assert.Equal(new long[] { 1 }, ids(warZone(ListType.WarRequests), "warRequestsList"));
 			Assert.Equal(new long[] { 4 }, ids(warZone(ListType.OtherRunningWars), "watchWarsList"));
 			Assert.Equal(new long[] { 6 }, ids(warZone(ListType.MyWarsHistory), "completedWarsList"));
+			// Request 1 starts without Blake while the popup is open: it moves on to the watch tab.
+			chat(1, 3, new[] { casey }, new[] { alex });
+			Assert.Equal(new long[] { 1, 4 }, ids(popup, "watchWarsList").OrderBy(i => i));
 		}
 	}
 }
