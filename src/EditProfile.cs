@@ -17,6 +17,7 @@ public class EditProfile : BasePopup {
 	[SerializeField] private GameObject nameBlocker, emailBlocker, mobileBlocker, dobBlocker, genderBlocker, parentNameBlocker, cityBlocker, countryBlocker;
 
 	private Texture2D uploadedPic;
+	private bool removedPic;
 	private Messages.MyProfile myNewProfile, myOldProfile;
 	private int profileImageType = -1;
 
@@ -46,11 +47,11 @@ public class EditProfile : BasePopup {
 			// A gender string that matches neither label falls back to male, so one toggle is
 			// always on once any gender is stored.
 			if (myprofileresponse.gender.Equals (maleText.text)) {
-				OnMaleSelected ();
+				genderSelected (maleButton);
 			} else if (myprofileresponse.gender.Equals (femaleText.text)) {
-				OnFemalSelected ();
+				genderSelected (femaleButton);
 			} else {
-				OnMaleSelected ();
+				genderSelected (maleButton);
 			}
 		}
 			
@@ -118,8 +119,11 @@ public class EditProfile : BasePopup {
 				// Starts the seven-day photo lock that onProfileImageClicked checks through
 				// "PhotoChangeTime".
 				LocalStorageUtils.storeLocally ("PhotoChangeTime", DateTime.Now.Ticks);
+			} else if (removedPic) {
+				ImageHandler.Instance.DeleteImage (myOldProfile.playerId, false);
 			}
 			uploadedPic = null;
+			removedPic = false;
 
 			int month = ValueConstants.MONTH_LIST.IndexOf (DOBmonth.text) + 1;
 			string day = DOBday.text;
@@ -141,8 +145,8 @@ public class EditProfile : BasePopup {
 			myNewProfile.name = firstName.text;
 			myNewProfile.parentName = parentName.text;
 			myNewProfile.language = language.text;
-			// int.Parse throws on an empty or non-numeric rating.
-			myNewProfile.fideRating = int.Parse (fideRating.text);
+			// An empty rating is sent as 0, the rating of a profile without one.
+			myNewProfile.fideRating = fideRating.text.Length > 0 ? int.Parse (fideRating.text) : 0;
 			myNewProfile.country = country.text;
 			myNewProfile.email = email.text;
 			myNewProfile.place = place.text;
@@ -243,16 +247,16 @@ public class EditProfile : BasePopup {
 			uploadImagePopUp.SetData (profileImageType, myOldProfile.fbID, (profilePicType, uploadedImage) => {
 				// Type 0 restores the default remote picture. Any other type uses the picked
 				// texture, and a null texture means the photo was removed, so the server copy is
-				// deleted.
+				// deleted when the profile is saved.
 				profileImageType = profilePicType;
 				if (profilePicType == 0) {
 					ImageHandler.Instance.DownloadProfilePic (myOldProfile.playerId, myOldProfile.fbID, profileImageType, profileImage, true, false);
 					uploadedPic = null;
 				} else {
 					uploadedPic = uploadedImage;
+					removedPic = uploadedPic == null;
 					if (uploadedPic == null) {
 						profileImage.sprite = CommonSprites.Instance.SingleProfilePicBig;
-						ImageHandler.Instance.DeleteImage (myOldProfile.playerId, false);
 					} else {
 						// default(Vector2) puts the sprite pivot at the bottom-left corner.
 						profileImage.sprite = Sprite.Create (uploadedPic, new Rect (0f, 0f, uploadedPic.width, uploadedPic.height), default(Vector2));
@@ -363,27 +367,27 @@ public class EditProfile : BasePopup {
 	}
 
 	/// <summary>
-	/// Rebuilds dob exactly as onUpdate does so that the comparison with the stored string is like
-	/// for like.
+	/// Rebuilds dob as onUpdate does, or empty while no day is set as setData leaves a profile
+	/// without one, so that the comparison with the stored string is like for like.
 	/// </summary>
 	public override void hidePopup () {
 		int month = ValueConstants.MONTH_LIST.IndexOf (DOBmonth.text) + 1;
 		string day = DOBday.text;
 		string monthString = (month < 10 ? "0" : string.Empty) + month;
 		string year = DOByear.text;
-		string dob = year + "-" + monthString + "-" + day + " 00:00:00.0";
+		string dob = day.Length > 0 ? year + "-" + monthString + "-" + day + " 00:00:00.0" : string.Empty;
 
-		if (uploadedPic != null ||
+		if (uploadedPic != null || removedPic ||
 			!firstName.text.Equals (myOldProfile.name) ||
 			!parentName.text.Equals (myOldProfile.parentName) ||
 			!language.text.Equals (myOldProfile.language) ||
-			int.Parse (fideRating.text) != myOldProfile.fideRating ||
+			(fideRating.text.Length > 0 ? int.Parse (fideRating.text) : 0) != myOldProfile.fideRating ||
 			!country.text.Equals (myOldProfile.country) ||
 			!email.text.Equals (myOldProfile.email) ||
 			!place.text.Equals (myOldProfile.place) ||
 			!description.text.Equals (myOldProfile.description) ||
 			!mobile.text.Equals (myOldProfile.mobile) ||
-			!dob.Equals (myOldProfile.dob) ||
+			!dob.Equals (myOldProfile.dob ?? string.Empty) ||
 			profileImageType != myOldProfile.profileImageType ||
 			!(maleButton.isOn ? maleText.text : (femaleButton.isOn ? femaleText.text : string.Empty)).Equals (myOldProfile.gender)) {
 			ConfirmationPopup confirmationPopup = PrefabHandler.Instance.getSingleTonPrefabs<ConfirmationPopup> (PopupLayer.Instance.Layer2, true);
@@ -397,6 +401,7 @@ public class EditProfile : BasePopup {
 			}, () => {
 				confirmationPopup.hidePopup ();
 				uploadedPic = null;
+				removedPic = false;
 				base.hidePopup ();
 			});
 			confirmationPopup.showPopup ();

@@ -30,6 +30,7 @@ public class SinglePlayerProfilePopup : BasePopup
     [SerializeField] private Text femaleText;
 
     protected Texture2D uploadedPic;
+    protected bool removedPic;
     protected SinglePlayerProfile playerData;
 
     protected string descriptionText = string.Empty;
@@ -143,10 +144,15 @@ public class SinglePlayerProfilePopup : BasePopup
         {
             ImageHandler.Instance.UploadImage(uploadedPic, playerData.profile.playerId);
         }
+        else if (removedPic)
+        {
+            ImageHandler.Instance.DeleteImage(playerData.profile.playerId);
+        }
 
         // Cleared so the same texture is not uploaded twice, and so hidePopup no longer counts it
-        // as an unsaved change.
+        // (or the removal) as an unsaved change.
         uploadedPic = null;
+        removedPic = false;
 
         // The image cache is cleared only when the signed-in player's own profile switches to type
         // 0 from another type.
@@ -171,8 +177,8 @@ public class SinglePlayerProfilePopup : BasePopup
         playerData.profile.name = firstName.text;
         playerData.profile.parentName = parentName.text;
         playerData.profile.language = language.text;
-        // int.Parse throws on an empty or non-numeric rating.
-        playerData.profile.fideRating = int.Parse(fideRating.text);
+        // An empty rating is saved as 0, the rating of a profile without one.
+        playerData.profile.fideRating = fideRating.text.Length > 0 ? int.Parse(fideRating.text) : 0;
         playerData.profile.country = country.text;
         playerData.profile.email = email.text;
         playerData.profile.place = place.text;
@@ -315,12 +321,12 @@ public class SinglePlayerProfilePopup : BasePopup
             else
             {
                 uploadedPic = uploadedImage;
+                removedPic = uploadedPic == null;
                 if (uploadedPic == null)
                 {
                     profileImage.sprite = CommonSprites.Instance.SingleProfilePicBig;
-                    // The stored image is deleted right away, even if the edits are later
+                    // The stored image is deleted when the edits are saved, not if they are
                     // discarded.
-                    ImageHandler.Instance.DeleteImage(playerData.profile.playerId);
                 }
                 else
                 {
@@ -462,28 +468,28 @@ public class SinglePlayerProfilePopup : BasePopup
     public override void hidePopup()
     {
 
-        // Builds dob exactly as createMyNewProfile does, so an untouched date compares equal to
-        // the stored one.
+        // Builds dob as createMyNewProfile does, or empty while no day is set as SetData leaves a
+        // profile without one, so an untouched date compares equal to the stored one.
         int dobMonth = ValueConstants.MONTH_LIST.IndexOf(DOBmonth.text) + 1;
         string dobDay = DOBday.text;
         string dobMonthStr = ((dobMonth < 10) ? "0" : string.Empty) + dobMonth;
         string dobYearStr = DOByear.text;
 
-        string dobStr = dobYearStr + "-" + dobMonthStr + "-" + dobDay + " 00:00:00.0";
+        string dobStr = dobDay.Length > 0 ? dobYearStr + "-" + dobMonthStr + "-" + dobDay + " 00:00:00.0" : string.Empty;
 
 
         // Any differing field, a pending upload or a changed image type prompts Save or Discard.
         // Save runs OnUpdate, which does not close this popup itself.
-        if (  uploadedPic != null ||
+        if (  uploadedPic != null || removedPic ||
             !firstName.text.Equals(playerData.profile.name)||
             !parentName.text.Equals(playerData.profile.parentName) ||
             !language.text.Equals(playerData.profile.language) ||
-            int.Parse(fideRating.text) != playerData.profile.fideRating||
+            (fideRating.text.Length > 0 ? int.Parse(fideRating.text) : 0) != playerData.profile.fideRating||
             !country.text.Equals(playerData.profile.country)||
             !email.text.Equals(playerData.profile.email)||
             !place.text.Equals(playerData.profile.place)||
             !mobile.text.Equals(playerData.profile.mobile) ||
-            !dobStr.Equals(playerData.profile.dob)||
+            !dobStr.Equals(playerData.profile.dob ?? string.Empty)||
             profilePicType!=playerData.profile.profileImageType||
             !((maleButton.isOn? maleText.text: femaleButton.isOn? femaleText.text: string.Empty).Equals(playerData.profile.gender))
             )
@@ -496,8 +502,9 @@ public class SinglePlayerProfilePopup : BasePopup
                 OnUpdate();
             }, () => {
                 confirmationPopup.hidePopup();
-                // Discarding drops the pending upload before closing.
+                // Discarding drops the pending upload or removal before closing.
                 uploadedPic = null;
+                removedPic = false;
                base.hidePopup();
             });
             confirmationPopup.showPopup();

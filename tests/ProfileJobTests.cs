@@ -274,8 +274,10 @@ public class ProfileJobTests
 					edit = open<EditProfile>(client);
 					edit.onProfileImageClicked();
 					open<UploadImagePopUp>(client).onDeleteImageClicked();
-					Assert.False(File.Exists(key));
 					Assert.Same(CommonSprites.Instance.SingleProfilePicBig, Client.Field<Image>(edit, "profileImage").sprite);
+					edit.onUpdate();
+					client.Until(() => Client.Popup<EditProfile>() == null, "the saved profile");
+					Assert.False(File.Exists(key));
 				}
 			}
 			finally
@@ -300,6 +302,7 @@ public class ProfileJobTests
 			SinglePlayerProfilePopup member = openMember(client, "Blake");
 			fillBirthAndGender(member);
 			input(member, "firstName").text = "Blake Reed";
+			input(member, "fideRating").text = string.Empty;
 			member.OnUpdate();
 			client.Until(() => row("Blake Reed") != null && !member.IsOpen, "the edited row");
 			Assert.Equal(new[] { "2010-03-5 00:00:00.0", "Male" }, new[] { client.Server.GetUser(1451).Dob, client.Server.GetUser(1451).Gender });
@@ -472,6 +475,55 @@ public class ProfileJobTests
 				LocalStorageUtils.storeLocally("PhotoChangeTime", DateTime.Now.AddDays(-7).AddMinutes(-1).Ticks);
 				edit.onProfileImageClicked();
 				open<UploadImagePopUp>(client);
+			}
+		});
+	}
+
+	[Fact]
+	public void MyProfileOpensAsStoredAndAClearedRatingIsNone() => Isolated.Run(typeof(ProfileJobTests), nameof(profileAsStored));
+
+	private static void profileAsStored()
+	{
+		using (Client client = new Client().LogIn("casey@lakeside.test", "casey123"))
+		{
+			menu(client).OnProfileClick();
+			ProfileViewPopUp view = open<ProfileViewPopUp>(client);
+			view.OnImageClick();
+			EditProfile edit = open<EditProfile>(client);
+			Assert.True(Client.Field<Toggle>(edit, "femaleButton").isOn);
+			close(client, edit);
+
+			view.OnImageClick();
+			edit = open<EditProfile>(client);
+			input(edit, "fideRating").text = string.Empty;
+			input(edit, "DOBday").text = "5";
+			input(edit, "DOBmonth").text = "Mar";
+			input(edit, "DOByear").text = "2001";
+			edit.onUpdate();
+			client.Until(() => Client.Popup<EditProfile>() == null, "the saved profile");
+			Assert.Equal(new[] { "2001-03-5 00:00:00.0", "Female" }, new[] { client.Server.GetUser(1452).Dob, client.Server.GetUser(1452).Gender });
+		}
+	}
+
+	[Fact]
+	public void ACoachsDiscardedPictureRemovalKeepsThePicture() => Isolated.Run(typeof(ProfileJobTests), nameof(discardedRemoval));
+
+	private static void discardedRemoval()
+	{
+		withPictures(s3 =>
+		{
+			using (Client client = new Client().LogIn("alex@lakeside.test", "alex123"))
+			{
+				string photo = writePng(Path.Combine(s3, "ProfilePics", "Uploaded", "1451.png"), 10, 10);
+				menu(client).OnMembersClick();
+				open<UserListPopup>(client);
+				SinglePlayerProfilePopup member = openMember(client, "Blake");
+				member.onProfileImageClicked();
+				open<UploadImagePopUp>(client).onDeleteImageClicked();
+				member.hidePopup();
+				open<ConfirmationPopup>(client).OnNoClick();
+				client.Until(() => !member.IsOpen, "the discarded edits");
+				Assert.True(File.Exists(photo));
 			}
 		});
 	}
