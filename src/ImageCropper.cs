@@ -25,6 +25,7 @@ public class ImageCropper : BasePopup {
     public void OpenAsCameraView(ImageHandler.UploadImageCallback callback) {
         captureCallback = callback;
         cropButton.SetActive(false);
+        captureButton.SetActive(true);
         cameraImage.gameObject.SetActive(true);
         actualImage.gameObject.SetActive(false);
         croppedImage.gameObject.SetActive(false);
@@ -50,6 +51,7 @@ public class ImageCropper : BasePopup {
     public void UploadImageForCrop(Texture2D uploadedImage, ImageHandler.UploadImageCallback callback) {
         captureCallback = callback;
         cropButton.SetActive(true);
+        captureButton.SetActive(false);
 
         cameraImage.gameObject.SetActive(false);
         actualImage.gameObject.SetActive(true);
@@ -162,6 +164,7 @@ public class ImageCropper : BasePopup {
         // GetPixels needs the rectangle inside the texture; the drag clamps are what keep it
         // there.
         var newColors = myImage.GetPixels(croppedX, croppedY, croppedWidth, croppedHeight);
+        Destroy(myImage);
         var croppedTexture = new Texture2D(croppedWidth, croppedHeight);
         croppedTexture.SetPixels(newColors);
         croppedTexture.Apply();

@@ -90,9 +90,9 @@ public class UploadImagePopUp : BasePopup
                 byte[] fileData = File.ReadAllBytes(path);
                 // 2x2 is a placeholder size. LoadImage replaces it with the file's size.
                 loadedImage = new Texture2D(2, 2);
-                loadedImage.LoadImage(fileData);
 
-                if (loadedImage != null)
+                // A file that doesn't decode goes no further.
+                if (loadedImage.LoadImage(fileData))
                 {
                     ImageCropper cropPopup = PrefabHandler.Instance.getSingleTonPrefabs<ImageCropper>(PopupLayer.Instance.Layer2);
                     cropPopup.UploadImageForCrop(loadedImage, uploadCallback);

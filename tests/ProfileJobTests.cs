@@ -120,6 +120,7 @@ public class ProfileJobTests
 		ImageCropper cropper = PrefabHandler.Instance.getSingleTonPrefabs<ImageCropper>(PopupLayer.Instance.Layer2);
 		upload.onGalleryUploadClicked();
 		Assert.Same(cropper, open<ImageCropper>(client));
+		Assert.False(Client.Field<GameObject>(cropper, "captureButton").activeSelf);
 		Input.mousePosition = new Vector3(0, 0);
 		cropper.MouseDown();
 		Input.mousePosition = new Vector3(40, 0);
