@@ -110,8 +110,8 @@ public class ImageHandler : MonoBehaviour {
 			else
 			{
 				Debug.Log("Exception while posting the result object");
-				// On failure Response may be null, in which case this line throws.
-				Debug.Log(string.Format("\n receieved error {0}", responseObj.Response.HttpStatusCode.ToString()));
+				// On failure Response may be null, so the exception is what is logged.
+				Debug.Log(string.Format("\n receieved error {0}", responseObj.Exception.Message));
 			}
 			deleteFile(fileName);
 		}, null);

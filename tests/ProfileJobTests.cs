@@ -461,10 +461,13 @@ public class ProfileJobTests
 		{
 			using (Client client = new Client().LogIn("blake@lakeside.test", "blake123"))
 			{
+				// S3 can't be written to (its folder is a file), so the upload fails.
+				Environment.SetEnvironmentVariable("S3_FOLDER", Environment.GetEnvironmentVariable("SFB_OPEN_FILE"));
 				EditProfile edit = editMyProfile(client);
 				pickPicture(client, edit);
 				edit.onUpdate();
 				shows(client, "Your photo will be validated and will be visible to all within 24hrs.");
+				Assert.False(File.Exists(Path.Combine(client.DataFolder, "ProfilePics", "Uploaded", "1451.png")));
 				client.Until(() => Client.Popup<EditProfile>() == null && Client.Popup<UploadImagePopUp>() == null, "the saved profile");
 				close(client, Client.Popup<InformationPopup>());
 				Client.Popup<ProfileViewPopUp>().OnImageClick();
