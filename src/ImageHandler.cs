@@ -265,8 +265,9 @@ public class ImageHandler : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// With hasCached the disk copy is used and S3 is not contacted; if that file is missing,
-	/// nothing is fetched, and the callback gets null only when sendNullCallback is true.
+	/// With hasCached the disk copy is used and S3 is not contacted; if that file is missing, the
+	/// image is fetched as if it were not cached, and the callback gets null only when
+	/// sendNullCallback is true.
 	/// </summary>
 	private void DownloadS3Image(string imageURL, ImageDownloadCallback callback, bool saveLocally, bool hasCached, 
 		bool sendNullCallback = false) {
@@ -277,9 +278,7 @@ public class ImageHandler : MonoBehaviour {
 				Sprite localSprite = Sprite.Create (localTexture, new Rect (0, 0, localTexture.width, localTexture.height), new Vector2 (0, 0));
 				callback (localSprite);
 			} else {
-				if (sendNullCallback && callback != null) {
-					callback (null);
-				}
+				DownloadS3Image (imageURL, callback, saveLocally, false, sendNullCallback);
 			}
 		} else {
 			S3Client.GetObjectAsync(S3BucketName, imageURL, (responseObj) =>

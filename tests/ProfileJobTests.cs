@@ -555,9 +555,11 @@ public class ProfileJobTests
 				writePng(Path.Combine(s3, "ProfilePics", "Validated", "1450.png"), 6, 6);
 				writePng(Path.Combine(s3, "ProfilePics", "Uploaded", "1452.png"), 12, 12);
 				string validated = writePng(Path.Combine(s3, "ProfilePics", "Validated", "1452.png"), 8, 8);
-				writePng(Path.Combine(s3, "Avatars", "4.png"), 4, 4);
 
-				Assert.Equal(new[] { 10, 8, 4 }, new[] { shownWidth(client, 1450), shownWidth(client, 1452), shownWidth(client, 1453) });
+				// Dana's avatar isn't in S3 at first: the placeholder shows, and the avatar once it is there.
+				Assert.Equal(new[] { 10, 8, 2 }, new[] { shownWidth(client, 1450), shownWidth(client, 1452), shownWidth(client, 1453) });
+				writePng(Path.Combine(s3, "Avatars", "4.png"), 4, 4);
+				Assert.Equal(4, shownWidth(client, 1453));
 				File.Delete(validated);
 				Assert.Equal(8, shownWidth(client, 1452));
 			}
