@@ -109,9 +109,9 @@ public class SupportPopup : BasePopup {
             } else {
                 var validEmail = Utilities.ValidateLoginId(email.text);
                 // The normalized values are written back to the fields, so the request sends them
-                // rather than the raw input.
-                mobile.text = validMobile;
-                email.text = validEmail;
+                // rather than the raw input; an error text leaves the field as it is.
+                mobile.text = validMobile.Contains("Error") ? mobile.text : validMobile;
+                email.text = validEmail.Contains("Error") ? email.text : validEmail;
 
                 if (!emailBlocker.activeSelf && validEmail.Contains("Error")) {
                     message = validEmail.Substring("Error".Length);

@@ -242,7 +242,7 @@ public class AccountJobTests
 		Assert.False(validatePassword("abc 123"));
 	}
 
-	private static void register(Client client, string id, string password)
+	internal static void register(Client client, string id, string password)
 	{
 		client.InScene(LOGIN);
 		Client.Find<LoginView>().RegisterNowClicked();

@@ -393,6 +393,26 @@ public class ProfileJobTests
 	}
 
 	[Fact]
+	public void J55_AMistypedEmailStaysToBeCorrected() => Isolated.Run(typeof(ProfileJobTests), nameof(mistypedEmailKept));
+
+	private static void mistypedEmailKept()
+	{
+		using (Client client = new Client())
+		{
+			AccountJobTests.register(client, "9123400099", "robin123");
+			client.InScene((int)BaseController.ControllerType.LobbyController);
+			menu(client).OnSupportClick();
+			SupportPopup support = open<SupportPopup>(client);
+			input(support, "email").text = "robin@lakeside";
+			input(support, "subject").text = "Clock";
+			input(support, "description").text = "My clock stopped.";
+			support.OnSendClick();
+			shows(client, "Please enter a valid Email Address");
+			Assert.Equal("robin@lakeside", input(support, "email").text);
+		}
+	}
+
+	[Fact]
 	public void J56_SettingsAreKeptAcrossARestart() => Isolated.Run(typeof(ProfileJobTests), nameof(settingsKept));
 
 	private static void settingsKept()
