@@ -16,7 +16,7 @@ public class ForgotPasswordView : MonoBehaviour {
 
 
 			Dictionary<string, object> sendDict = new Dictionary<string, object> ();
-			sendDict.Add ("email", inputField.text);
+			sendDict.Add ("email", validatedLoginId);
 
 			HTTPCall.Instance.MakeHTTPCall (sendDict, "http://www.game-server.example:9090/admin-module/forgotpassword", (object response) => {
 				InformationPopup successPopup = PrefabHandler.Instance.getSingleTonPrefabs<InformationPopup>(PopupLayer.Instance.Layer2, true);
