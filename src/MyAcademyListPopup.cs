@@ -26,11 +26,13 @@ public class MyAcademyListPopup : BasePopup
         MyInstitutionsResponse myInstitutions = GlobalData.Instance.GetStoredSocketMessage<MyInstitutionsResponse>();
         int dataCount = myInstitutions.institutionList.Count;
         int availableViewCount = academyList.Count;
-        // Existing views are refilled first, and new views are created only for entries beyond
-        // them. Extra views from an earlier, longer list are not hidden here.
+        // Existing views are hidden, then refilled and shown first, and new views are created
+        // only for entries beyond them, so extra views from an earlier, longer list stay hidden.
+        clearAll();
         for (int i = 0; i < (dataCount < availableViewCount ? dataCount : availableViewCount); i++)
         {
             academyList[i].SetData(myInstitutions.institutionList[i]);
+            academyList[i].gameObject.SetActive(true);
         }
         for (int i = availableViewCount; i < dataCount; i++)
         {
