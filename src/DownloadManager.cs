@@ -40,9 +40,10 @@ public class DownloadManager : MonoBehaviour {
 		WWW www = new WWW(url);
 		yield return www;
 
-		// Bytes are written before the error check, so a failed download still writes a file.
-		File.WriteAllBytes(localStorageURL + "/" + fileName, www.bytes);
+		// Bytes are written only after a download without error, so a failed one leaves any
+		// existing file as it was.
 		if (www.error == null || www.error.Length == 0) {
+			File.WriteAllBytes(localStorageURL + "/" + fileName, www.bytes);
 			onDownloadFinished();
 		} else {
 			Debug.LogError(www.error.ToString());
