@@ -48,6 +48,7 @@ public class DownloadManager : MonoBehaviour {
 		} else {
 			Debug.LogError(www.error.ToString());
 		}
+		www.Dispose();
 	}
 
 	public void onDownloadFinished() {

@@ -7,7 +7,7 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-    public class WWW : CustomYieldInstruction
+    public class WWW : CustomYieldInstruction, IDisposable
     {
         private static readonly HttpClient client = new HttpClient();
 
@@ -51,6 +51,11 @@ namespace UnityEngine
 
         /// <summary>Null on success.</summary>
         public string error => done ? errorText : null;
+
+        /// <summary>Unity frees the request's native memory here; this one holds none.</summary>
+        public void Dispose()
+        {
+        }
 
         /// <summary>A new texture from the bytes; Unity's 8x8 error texture if they are no image.</summary>
         public Texture2D texture
