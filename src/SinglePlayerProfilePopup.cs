@@ -478,7 +478,8 @@ public class SinglePlayerProfilePopup : BasePopup
         string dobStr = dobDay.Length > 0 ? dobYearStr + "-" + dobMonthStr + "-" + dobDay + " 00:00:00.0" : string.Empty;
 
 
-        // Any differing field, a pending upload or a changed image type prompts Save or Discard.
+        // Any differing field, a pending upload or removal or a changed image type prompts Save or
+        // Discard.
         // Save runs OnUpdate, which does not close this popup itself.
         if (  uploadedPic != null || removedPic ||
             !firstName.text.Equals(playerData.profile.name)||
