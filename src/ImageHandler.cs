@@ -110,8 +110,8 @@ public class ImageHandler : MonoBehaviour {
 			else
 			{
 				Debug.Log("Exception while posting the result object");
-				// On failure Response may be null, in which case this line throws.
-				Debug.Log(string.Format("\n receieved error {0}", responseObj.Response.HttpStatusCode.ToString()));
+				// On failure Response may be null, so the exception is what is logged.
+				Debug.Log(string.Format("\n receieved error {0}", responseObj.Exception.Message));
 			}
 			deleteFile(fileName);
 		}, null);
@@ -265,8 +265,9 @@ public class ImageHandler : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// With hasCached the disk copy is used and S3 is not contacted; if that file is missing,
-	/// nothing is fetched, and the callback gets null only when sendNullCallback is true.
+	/// With hasCached the disk copy is used and S3 is not contacted; if that file is missing, the
+	/// image is fetched as if it were not cached, and the callback gets null only when
+	/// sendNullCallback is true.
 	/// </summary>
 	private void DownloadS3Image(string imageURL, ImageDownloadCallback callback, bool saveLocally, bool hasCached, 
 		bool sendNullCallback = false) {
@@ -277,9 +278,7 @@ public class ImageHandler : MonoBehaviour {
 				Sprite localSprite = Sprite.Create (localTexture, new Rect (0, 0, localTexture.width, localTexture.height), new Vector2 (0, 0));
 				callback (localSprite);
 			} else {
-				if (sendNullCallback && callback != null) {
-					callback (null);
-				}
+				DownloadS3Image (imageURL, callback, saveLocally, false, sendNullCallback);
 			}
 		} else {
 			S3Client.GetObjectAsync(S3BucketName, imageURL, (responseObj) =>

@@ -120,6 +120,7 @@ public class ProfileJobTests
 		ImageCropper cropper = PrefabHandler.Instance.getSingleTonPrefabs<ImageCropper>(PopupLayer.Instance.Layer2);
 		upload.onGalleryUploadClicked();
 		Assert.Same(cropper, open<ImageCropper>(client));
+		Assert.False(Client.Field<GameObject>(cropper, "captureButton").activeSelf);
 		Input.mousePosition = new Vector3(0, 0);
 		cropper.MouseDown();
 		Input.mousePosition = new Vector3(40, 0);
@@ -274,8 +275,10 @@ public class ProfileJobTests
 					edit = open<EditProfile>(client);
 					edit.onProfileImageClicked();
 					open<UploadImagePopUp>(client).onDeleteImageClicked();
-					Assert.False(File.Exists(key));
 					Assert.Same(CommonSprites.Instance.SingleProfilePicBig, Client.Field<Image>(edit, "profileImage").sprite);
+					edit.onUpdate();
+					client.Until(() => Client.Popup<EditProfile>() == null, "the saved profile");
+					Assert.False(File.Exists(key));
 				}
 			}
 			finally
@@ -300,6 +303,7 @@ public class ProfileJobTests
 			SinglePlayerProfilePopup member = openMember(client, "Blake");
 			fillBirthAndGender(member);
 			input(member, "firstName").text = "Blake Reed";
+			input(member, "fideRating").text = string.Empty;
 			member.OnUpdate();
 			client.Until(() => row("Blake Reed") != null && !member.IsOpen, "the edited row");
 			Assert.Equal(new[] { "2010-03-5 00:00:00.0", "Male" }, new[] { client.Server.GetUser(1451).Dob, client.Server.GetUser(1451).Gender });
@@ -414,6 +418,26 @@ public class ProfileJobTests
 	}
 
 	[Fact]
+	public void J55_AMistypedEmailStaysToBeCorrected() => Isolated.Run(typeof(ProfileJobTests), nameof(mistypedEmailKept));
+
+	private static void mistypedEmailKept()
+	{
+		using (Client client = new Client())
+		{
+			AccountJobTests.register(client, "9123400099", "robin123");
+			client.InScene((int)BaseController.ControllerType.LobbyController);
+			menu(client).OnSupportClick();
+			SupportPopup support = open<SupportPopup>(client);
+			input(support, "email").text = "robin@lakeside";
+			input(support, "subject").text = "Clock";
+			input(support, "description").text = "My clock stopped.";
+			support.OnSendClick();
+			shows(client, "Please enter a valid Email Address");
+			Assert.Equal("robin@lakeside", input(support, "email").text);
+		}
+	}
+
+	[Fact]
 	public void J56_SettingsAreKeptAcrossARestart() => Isolated.Run(typeof(ProfileJobTests), nameof(settingsKept));
 
 	private static void settingsKept()
@@ -482,10 +506,13 @@ public class ProfileJobTests
 		{
 			using (Client client = new Client().LogIn("blake@lakeside.test", "blake123"))
 			{
+				// S3 can't be written to (its folder is a file), so the upload fails.
+				Environment.SetEnvironmentVariable("S3_FOLDER", Environment.GetEnvironmentVariable("SFB_OPEN_FILE"));
 				EditProfile edit = editMyProfile(client);
 				pickPicture(client, edit);
 				edit.onUpdate();
 				shows(client, "Your photo will be validated and will be visible to all within 24hrs.");
+				Assert.False(File.Exists(Path.Combine(client.DataFolder, "ProfilePics", "Uploaded", "1451.png")));
 				client.Until(() => Client.Popup<EditProfile>() == null && Client.Popup<UploadImagePopUp>() == null, "the saved profile");
 				close(client, Client.Popup<InformationPopup>());
 				Client.Popup<ProfileViewPopUp>().OnImageClick();
@@ -497,6 +524,55 @@ public class ProfileJobTests
 				LocalStorageUtils.storeLocally("PhotoChangeTime", DateTime.Now.AddDays(-7).AddMinutes(-1).Ticks);
 				edit.onProfileImageClicked();
 				open<UploadImagePopUp>(client);
+			}
+		});
+	}
+
+	[Fact]
+	public void MyProfileOpensAsStoredAndAClearedRatingIsNone() => Isolated.Run(typeof(ProfileJobTests), nameof(profileAsStored));
+
+	private static void profileAsStored()
+	{
+		using (Client client = new Client().LogIn("casey@lakeside.test", "casey123"))
+		{
+			menu(client).OnProfileClick();
+			ProfileViewPopUp view = open<ProfileViewPopUp>(client);
+			view.OnImageClick();
+			EditProfile edit = open<EditProfile>(client);
+			Assert.True(Client.Field<Toggle>(edit, "femaleButton").isOn);
+			close(client, edit);
+
+			view.OnImageClick();
+			edit = open<EditProfile>(client);
+			input(edit, "fideRating").text = string.Empty;
+			input(edit, "DOBday").text = "5";
+			input(edit, "DOBmonth").text = "Mar";
+			input(edit, "DOByear").text = "2001";
+			edit.onUpdate();
+			client.Until(() => Client.Popup<EditProfile>() == null, "the saved profile");
+			Assert.Equal(new[] { "2001-03-5 00:00:00.0", "Female" }, new[] { client.Server.GetUser(1452).Dob, client.Server.GetUser(1452).Gender });
+		}
+	}
+
+	[Fact]
+	public void ACoachsDiscardedPictureRemovalKeepsThePicture() => Isolated.Run(typeof(ProfileJobTests), nameof(discardedRemoval));
+
+	private static void discardedRemoval()
+	{
+		withPictures(s3 =>
+		{
+			using (Client client = new Client().LogIn("alex@lakeside.test", "alex123"))
+			{
+				string photo = writePng(Path.Combine(s3, "ProfilePics", "Uploaded", "1451.png"), 10, 10);
+				menu(client).OnMembersClick();
+				open<UserListPopup>(client);
+				SinglePlayerProfilePopup member = openMember(client, "Blake");
+				member.onProfileImageClicked();
+				open<UploadImagePopUp>(client).onDeleteImageClicked();
+				member.hidePopup();
+				open<ConfirmationPopup>(client).OnNoClick();
+				client.Until(() => !member.IsOpen, "the discarded edits");
+				Assert.True(File.Exists(photo));
 			}
 		});
 	}
@@ -524,9 +600,11 @@ public class ProfileJobTests
 				writePng(Path.Combine(s3, "ProfilePics", "Validated", "1450.png"), 6, 6);
 				writePng(Path.Combine(s3, "ProfilePics", "Uploaded", "1452.png"), 12, 12);
 				string validated = writePng(Path.Combine(s3, "ProfilePics", "Validated", "1452.png"), 8, 8);
-				writePng(Path.Combine(s3, "Avatars", "4.png"), 4, 4);
 
-				Assert.Equal(new[] { 10, 8, 4 }, new[] { shownWidth(client, 1450), shownWidth(client, 1452), shownWidth(client, 1453) });
+				// Dana's avatar isn't in S3 at first: the placeholder shows, and the avatar once it is there.
+				Assert.Equal(new[] { 10, 8, 2 }, new[] { shownWidth(client, 1450), shownWidth(client, 1452), shownWidth(client, 1453) });
+				writePng(Path.Combine(s3, "Avatars", "4.png"), 4, 4);
+				Assert.Equal(4, shownWidth(client, 1453));
 				File.Delete(validated);
 				Assert.Equal(8, shownWidth(client, 1452));
 			}
