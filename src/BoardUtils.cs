@@ -50,6 +50,8 @@ public class BoardUtils {
         // match the mover's colour before it becomes the piece name.
         if (s.IsWhitePawn) {
             promotionPiece = promotionPiece.ToUpper ();
+        } else {
+            promotionPiece = promotionPiece.ToLower ();
         }
 
         string notation = s.PawnName.ToUpper ();
@@ -76,8 +78,8 @@ public class BoardUtils {
         string notEnPassant = currentBoardSetup[3];
         currentBoardSetup[3] = "-";
 
-        // The halfmove counter goes up by default and is reset to zero below for pawn moves.
-        int noOfMovesWOCaptureOrPawnAdvance = int.Parse (currentBoardSetup[4]) + 1;
+        // The halfmove counter goes up by default; a capture resets it here and a pawn move below.
+        int noOfMovesWOCaptureOrPawnAdvance = notationIsCapturedPiece ? 0 : int.Parse (currentBoardSetup[4]) + 1;
 
         s.moveTo (endSq, animate);
 
@@ -1365,11 +1367,12 @@ public class BoardUtils {
         }
 
         string moveColor = "w";
-        // The move number resumes from the stored value. A stored "w" in an existing list means
-        // black's half comes first, so the first pair opens with "..." and keeps the same number.
-        int moveCount = int.Parse (fen[5]) + 1;
+        // The move number resumes from the stored value; the start position's value is already the
+        // first move's. A stored "w" in an existing list means black's half comes first, so the
+        // first pair opens with "..." and keeps the same number.
+        int moveCount = int.Parse (fen[5]) + (appendFromExisting && moveList.Count > 0 ? 1 : 0);
 
-        if (moveList.Count > 0 && "w".Equals (fen[1])) {
+        if (appendFromExisting && moveList.Count > 0 && "w".Equals (fen[1])) {
             moveColor = "b";
             moveCount--;
         }

@@ -143,6 +143,9 @@ public class BoardRuleTests
 			play("b2a1n");
 			Assert.Equal("4k3/8/8/8/8/8/8/n3K3", Board.Instance.GetCurrentBoardSetup());
 			Assert.Equal(new[] { "bxa1=N" }, notations());
+			position("4k3/8/8/8/8/8/1p6/R3K3 b -");
+			play("b2a1Q");
+			Assert.Equal("4k3/8/8/8/8/8/8/q3K3", Board.Instance.GetCurrentBoardSetup());
 		}
 	}
 
@@ -157,6 +160,8 @@ public class BoardRuleTests
 			play("h1d1 b8c8 a1a3");
 			Assert.Equal(new[] { "1.Rhd1", "Kc8", "2.R1a3" }, notations());
 			Assert.Equal(new object[] { 2, "b", false }, new object[] { Board.Instance.MoveCount, Board.Instance.NextMoveColor, Board.Instance.IsMyMove });
+			string last = "rnbqkbnr/pppp1ppp/8/4p3/4P3/8/PPPP1PPP/RNBQKBNR b - - 0 1 e5 e7e5";
+			Assert.Equal(new[] { "rnbqkbnr/pppppppp/8/8/4P3/8/PPPP1PPP/RNBQKBNR w - - 0 1 e4 e2e4", last }, Board.Instance.CreateMoveList("e2e4 e7e5", "e4 e5", last, false).Single());
 		}
 	}
 
