@@ -160,13 +160,13 @@ public class SinglePawn : MonoBehaviour {
 				dragOnSquare = Board.Instance.GetSquareByPosition(transform.localPosition);
 				if(dragOnSquare!=null)
 				{
-					// The piece's own square, or a square that is not a legal target in normal
-					// play, gets no drag highlight.
-					if( dragOnSquare.Equals(mySquare) || (!dragOnSquare.IsHighlighted  && !Board.Instance.FreeMovement) )
+					// A square that is not a legal target in normal play is dropped; the piece's own
+					// square is kept for free setup but gets no drag highlight.
+					if( !dragOnSquare.IsHighlighted  && !Board.Instance.FreeMovement )
 					{
 						dragOnSquare = null;
 					}
-					else
+					else if( !dragOnSquare.Equals(mySquare) )
 					{
 						dragOnSquare.HighlightDrag();
 					}

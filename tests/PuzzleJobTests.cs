@@ -138,6 +138,15 @@ public class PuzzleJobTests
 		{
 			createAsAlex(client);
 			place("K", "g6");
+			SinglePawn king = Table.Square("g6").CurrentPawn;
+			Input.mousePosition = king.transform.position;
+			king.MouseDown();
+			Input.mousePosition = Table.Square("g5").transform.position;
+			king.MouseDrag();
+			Input.mousePosition = Table.Square("g6").transform.position;
+			king.MouseDrag();
+			king.MouseUp();
+			Assert.Same(king, Table.Square("g6").CurrentPawn);
 			place("Q", "a7");
 			PuzzleCreator creator = Client.Find<PuzzleCreator>();
 			creator.OnUploadSolution();
