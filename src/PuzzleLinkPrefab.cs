@@ -117,9 +117,13 @@ public class PuzzleLinkPrefab : MonoBehaviour {
         if (changeTimeOutDynamic) {
             expiryTimeText.SetCallback(() => {
                 // On expiry, Solving moves to Discussion and anything else to Completed. The
-                // redraw then shrinks the card if it is now Completed.
+                // redraw then shrinks the card if it is now Completed; a card now in Discussion
+                // keeps no expiry callback, since its expiry has already passed.
                 puzzleLinkMessage.status = (puzzleLinkMessage.status == (int)MessageDataConstants.PuzzleStatus.Solving) ? (int)MessageDataConstants.PuzzleStatus.Discussion : (int)MessageDataConstants.PuzzleStatus.Completed;
                 SetPuzzleLink(puzzleLinkMessage, true);
+                if (puzzleLinkMessage.status == (int)MessageDataConstants.PuzzleStatus.Discussion) {
+                    expiryTimeText.SetCallback(null);
+                }
             });
         }
 

@@ -392,6 +392,8 @@ public class PuzzleJobTests
 			Func<string[]> buttons = () => UnityEngine.Object.FindObjectsOfType<PuzzleLinkPrefab>().OrderBy(c => c.PuzzleID).Select(c => TextOf(c, "solveButtonText")).ToArray();
 			Assert.Equal(new[] { "Continue" }, buttons());
 			client.Until(() => buttons().SequenceEqual(new[] { "Discuss" }), "the expiry");
+			client.Frames(700);
+			Assert.Equal(new[] { "Discuss" }, buttons());
 			Client.Popup<PuzzlePopup>().SelectedPuzzleRequests();
 			client.Until(() => buttons().Length == 0, "the expired request");
 		}
