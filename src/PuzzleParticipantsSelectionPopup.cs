@@ -22,6 +22,7 @@ public class PuzzleParticipantsSelectionPopup : BasePopup
     public void SetData(GenericCallbackWithData selectionCallback)
     {
         this.selectionCallback = selectionCallback;
+        selectedGroupList.Clear();
         List<ChatGroup> groups = SQLiteConnection.Instance.GetChatGroupList(false, GlobalData.Instance.CurrentInstitutionID, -1);
         List<BasePlayer> playerDataList = new List<BasePlayer>();
         // Inside an academy the players are the default group's members; otherwise they are the
@@ -57,6 +58,7 @@ public class PuzzleParticipantsSelectionPopup : BasePopup
 
         for (; groupCount < currentCount && groupCount < totalRowCount; groupCount++)
         {
+            groupsList[groupCount].gameObject.SetActive(true);
             if (groupCount < groupsCount)
             {
                 groupsList[groupCount].SetData(groupDataList[groupCount], onRowSelection);
@@ -94,8 +96,7 @@ public class PuzzleParticipantsSelectionPopup : BasePopup
         else
         {
             groupCount = totalRowCount;
-            // Hidden rows stay in the list for reuse, but refilling does not make them visible
-            // again.
+            // Hidden rows stay in the list for reuse; refilling makes them visible again.
             for (; groupCount < currentCount; groupCount++)
             {
                 groupsList[groupCount].gameObject.SetActive(false);

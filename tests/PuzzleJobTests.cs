@@ -164,6 +164,20 @@ public class PuzzleJobTests
 			PuzzleLink link = blake.Wait<PuzzleLink>();
 			Assert.Equal("6k1/Q7/6K1/8/8/8/8/8 w - - 0 1", link.puzzle.fen);
 			Assert.Equal("Alex", link.puzzle.owner.name);
+
+			Client.Popup<PuzzlePopup>().OnCreatePuzzleClick();
+			onBoard(client);
+			place("K", "g6");
+			place("Q", "a7");
+			place("k", "g8");
+			choose(client, "1 Move");
+			Client.Find<PuzzleCreator>().OnUploadSolution();
+			move("a7", "g7");
+			Client.Find<PuzzleSolver>().OnSubmitClick();
+			postTo(r => r.Player != null && r.Player.playerId == 1451);
+			client.Until(() => client.Server.ReceivedMessages().Count(m => m.Message is PostPuzzle) == 2, "the second post");
+			PostPuzzle second = (PostPuzzle)client.Server.ReceivedMessages().Last(m => m.Message is PostPuzzle).Message;
+			Assert.Equal(new[] { 0, 1451L }, new[] { second.selectedGroupIds.Count, second.selectedPlayerIds.Single() });
 		}
 	}
 
