@@ -81,21 +81,23 @@ public class PuzzleScrollPanel : MonoBehaviour
         for (int i = 0; i < pCount; i++)
         {
             view = puzzleList[i];
-            // Updates a visible view that already shows this puzzle; hidden views are not matched.
-            if (view.gameObject.activeSelf && view.PuzzleID == puzzleLink.puzzle.puzzleId)
+            // Updates a view that already shows this puzzle, visible or hidden by the filter.
+            if ((view.gameObject.activeSelf || !showThisPuzzle) && view.PuzzleID == puzzleLink.puzzle.puzzleId)
             {
                 view.SetPuzzleLink(puzzleLink);
                 return;
             }
         }
-        // Reuses the first hidden view before making a new one; the filter is not applied to this
-        // reused view.
+        // Reuses the first hidden view that the filter would show, so one hidden only by the
+        // filter keeps its puzzle, before making a new one; the reused view follows the filter.
         for (int i = 0; i < pCount; i++)
         {
             view = puzzleList[i];
-            if (!view.gameObject.activeSelf)
+            if (!view.gameObject.activeSelf && (view.isAcademicPuzzle ? showAcademyPuzzles : showGlobalPuzzles))
             {
                 view.SetPuzzleLink(puzzleLink, true);
+                appearanceChangeEffect(view, true, showThisPuzzle);
+                displayEmptyMessage();
                 return;
             }
         }

@@ -387,6 +387,50 @@ public class PuzzleJobTests
 	}
 
 	[Fact]
+	public void TheAcademyGlobalFilterHidesCardsWithoutLosingThem() => Isolated.Run(typeof(PuzzleJobTests), nameof(filter));
+
+	private static void filter()
+	{
+		using (Client client = new Client())
+		using (Peer alex = new Peer(client.Server, "alex@lakeside.test", "alex123"))
+		{
+			List<long> ids = new List<long>();
+			Action<int> post = institution =>
+			{
+				PostPuzzle puzzle = mateInOne(1451);
+				puzzle.puzzle.institutionId = institution;
+				alex.Send(puzzle);
+				ids.Add(alex.Wait<PostPuzzleResponse>(r => !ids.Contains(r.puzzleLink.puzzle.puzzleId)).puzzleLink.puzzle.puzzleId);
+			};
+			post(1);
+			post(1);
+			post(0);
+			using (Peer blake = new Peer(client.Server, "blake@lakeside.test", "blake123"))
+			{
+				blake.Send(new SolvePuzzleRequest { puzzleId = ids[0] });
+				blake.Wait<SolvePuzzleResponse>();
+			}
+			client.LogIn("blake@lakeside.test", "blake123");
+			openPuzzles(client);
+			PuzzlePopup popup = Client.Popup<PuzzlePopup>();
+			Func<string, string> shown = panel => string.Join(", ", Client.Field<List<PuzzleLinkPrefab>>(Client.Field<PuzzleScrollPanel>(popup, panel), "puzzleList")
+				.Where(c => c.gameObject.activeSelf).OrderBy(c => c.PuzzleID).Select(c => "P" + (ids.IndexOf(c.PuzzleID) + 1) + " " + TextOf(c, "solveButtonText")));
+			AcademyGlobalSwitch academyGlobal = Client.Field<AcademyGlobalSwitch>(popup, "academyGlobalSwitch");
+			Client.Field<Toggle>(academyGlobal, "globalSwitch").isOn = true;
+			academyGlobal.GlobalSelected();
+			client.Frames(30);
+			alex.Send(new StartPuzzleDiscussionRequest { puzzleId = ids[2] });
+			alex.Send(new StartPuzzleDiscussionRequest { puzzleId = ids[0] });
+			post(0);
+			client.Until(() => shown("puzzleRequestList") == "P4 Solve", "the new global puzzle");
+			Assert.Equal("P3 Discuss", shown("myPuzzleList"));
+			Client.Field<Toggle>(academyGlobal, "bothSwitch").isOn = true;
+			academyGlobal.BothSelected();
+			Assert.Equal(new[] { "P1 Discuss, P3 Discuss", "P2 Solve, P4 Solve" }, new[] { shown("myPuzzleList"), shown("puzzleRequestList") });
+		}
+	}
+
+	[Fact]
 	public void ALinksStatusMovesWithTime() => Isolated.Run(typeof(PuzzleJobTests), nameof(statusWithTime));
 
 	private static void statusWithTime()
