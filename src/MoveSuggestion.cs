@@ -32,6 +32,9 @@ public class MoveSuggestion : MonoBehaviour
     SubmittedPuzzleVariation submittedVariation;
     List<string> moveNames;
     List<string> moveNotations;
+    // The colour and number the line starts with, so a stopped replay can show it as before.
+    bool firstMoveWhite;
+    int firstMoveNumber;
 
 	const int BARE_PANEL_HEIGHT = 55;
 
@@ -54,6 +57,8 @@ public class MoveSuggestion : MonoBehaviour
         moveNames = new List<string>(suggestionChat.moveNames.Split(' '));
         moveNotations = new List<string>(suggestionChat.moveNotations.Split(' '));
 
+        firstMoveWhite = suggestion.isWhiteMove;
+        firstMoveNumber = suggestion.startingMoveNumber;
         ViewUtils.SetWhiteAndBlackMoves(moveNotations, suggestion.isWhiteMove, suggestion.startingMoveNumber, whiteMoves, blackMoves);
 
         RectTransform myPanel = (RectTransform)transform;
@@ -74,6 +79,8 @@ public class MoveSuggestion : MonoBehaviour
         moveNotations = new List<string>(submittedVariation.variation.moveNotations.Split(' '));
 
         // Puzzle lines start at move 0 when white is to move and at move 1 when black is.
+        firstMoveWhite = isWhiteMove;
+        firstMoveNumber = isWhiteMove ? 0 : 1;
         ViewUtils.SetWhiteAndBlackMoves(moveNotations, isWhiteMove, isWhiteMove ? 0 : 1, whiteMoves, blackMoves);
 
         RectTransform myPanel = (RectTransform)transform;
@@ -96,6 +103,8 @@ public class MoveSuggestion : MonoBehaviour
         moveNames = new List<string>(suggestion.variation.moveNames.Split(' '));
         moveNotations = new List<string>(suggestion.variation.moveNotations.Split(' '));
 
+        firstMoveWhite = isWhiteMove;
+        firstMoveNumber = isWhiteMove ? 0 : 1;
         ViewUtils.SetWhiteAndBlackMoves(moveNotations, isWhiteMove, isWhiteMove ? 0 : 1, whiteMoves, blackMoves);
 
         RectTransform myPanel = (RectTransform)transform;
@@ -176,7 +185,7 @@ public class MoveSuggestion : MonoBehaviour
 
         OnPlayClicked(false);
 
-        ViewUtils.SetWhiteAndBlackMoves(moveNotations, whiteMoves, blackMoves);
+        ViewUtils.SetWhiteAndBlackMoves(moveNotations, firstMoveWhite, firstMoveNumber, whiteMoves, blackMoves);
 
         Board.Instance.StopMoveList();
     }

@@ -157,6 +157,27 @@ public class GameJobTests
 		}
 	}
 
+	[Fact]
+	public void J19_AReplayedSuggestionKeepsItsNumberingOnceTheBoardHasMovedOn() => Isolated.Run(typeof(GameJobTests), nameof(replaySuggestion));
+
+	private static void replaySuggestion()
+	{
+		using (Table t = new Table("Blake", new[] { "Alex", "Blake", "Casey", "Dana" }, new[] { "Eli" }, (int)MessageDataConstants.GameType.TeamVsOne, "e2e4"))
+		{
+			t.Send("Alex", new SendMoveSuggestion { canVote = true, moveNames = "e7e5 g1f3", moveNotations = "e5 Nf3", startingMoveNumber = 1, isWhiteMove = false });
+			t.Client.Until(() => shown<MoveSuggestion>().Length == 1, "the suggestion");
+			MoveSuggestion card = shown<MoveSuggestion>()[0];
+			string[] posted = { TextOf(card, "whiteMoves"), TextOf(card, "blackMoves") };
+			t["Eli"].Play(t.Board.Id, "e7e5");
+			t.Client.Until(() => Board.Instance.MoveCount == 1 && Board.Instance.NextMoveColor == "w", "Eli's move");
+			Client.Field<Toggle>(card, "playButton").isOn = true;
+			card.OnPlayClicked(true);
+			t.Client.Until(() => TextOf(card, "blackMoves") != "", "the replay");
+			card.OnStopClicked();
+			Assert.Equal(posted, new[] { TextOf(card, "whiteMoves"), TextOf(card, "blackMoves") });
+		}
+	}
+
 	private static GameMenuPopup menu()
 	{
 		Client.Find<GameMenuButton>().OnGameMenuClick();
