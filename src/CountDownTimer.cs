@@ -89,8 +89,8 @@ class CountDownTimer : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Leaves the timer running with zero time, so the next Update takes the finish branch: the
-	/// complete callback fires there unless callback is false.
+	/// Leaves the timer running down with zero time, also one that counted up, so the next Update
+	/// takes the finish branch: the complete callback fires there unless callback is false.
 	/// </summary>
 	public void KillTimer(bool callback) {
 
@@ -99,6 +99,7 @@ class CountDownTimer : MonoBehaviour {
 		}
 		intermediateCallback = null;
 		countdownTimeInMilli = 0;
+		countDown = true;
 		startCountdown = true;
 	}
 
@@ -147,19 +148,18 @@ class CountDownTimer : MonoBehaviour {
 					
 					long deltaTime = (long)(Time.deltaTime * 1000);
 					if (intermediateCallback != null) {
-						// Counting up, the time before the step is at most the threshold while the
-						// time minus the step must be at least it; both hold only when the step is
-						// zero, so these callbacks do not fire while the clock advances.
+						// Counting up, fires when this frame's step reaches the threshold, e.g.
+						// 4990 ms elapsed, 16 ms step, threshold 5000.
 						if (firstCallTime > 0 && countdownTimeInMilli <= firstCallTime &&
-							(countdownTimeInMilli - deltaTime) >= firstCallTime) {
+							(countdownTimeInMilli + deltaTime) >= firstCallTime) {
 
 							intermediateCallback(firstCallTime);
 						} else if (secondCallTime > 0 && countdownTimeInMilli <= secondCallTime &&
-							(countdownTimeInMilli - deltaTime) >= secondCallTime) {
+							(countdownTimeInMilli + deltaTime) >= secondCallTime) {
 
 							intermediateCallback(secondCallTime);
 						} else if (thirdCallTime > 0 && countdownTimeInMilli <= thirdCallTime &&
-							(countdownTimeInMilli - deltaTime) >= thirdCallTime) {
+							(countdownTimeInMilli + deltaTime) >= thirdCallTime) {
 
 							intermediateCallback(thirdCallTime);
 						}
@@ -195,7 +195,7 @@ class CountDownTimer : MonoBehaviour {
 
 	/// <summary>
 	/// Time spent in the background is subtracted on resume using the stored tick count, since
-	/// Update does not run while paused; this applies to count-up too.
+	/// Update does not run while paused; a count-up adds it instead.
 	/// </summary>
 	private void OnApplicationPause(bool pause) {
 
@@ -204,7 +204,7 @@ class CountDownTimer : MonoBehaviour {
 				LocalStorageUtils.storeLocally("timeInPause", System.DateTime.Now.Ticks);
 			} else {
 				long difference = Utilities.GetTimeDifference ("timeInPause");
-				countdownTimeInMilli -= difference;
+				countdownTimeInMilli += countDown ? -difference : difference;
 			}
 		}
 	}

@@ -449,6 +449,12 @@ public class PuzzleJobTests
 			openPuzzles(client);
 			Func<string[]> buttons = () => UnityEngine.Object.FindObjectsOfType<PuzzleLinkPrefab>().OrderBy(c => c.PuzzleID).Select(c => TextOf(c, "solveButtonText")).ToArray();
 			Assert.Equal(new[] { "Continue" }, buttons());
+			object elapsed = Client.Field<object>(card(), "timeElapsed");
+			long before = Client.Field<long>(elapsed, "countdownTimeInMilli");
+			EngineLoop.Pause(true);
+			System.Threading.Thread.Sleep(1000);
+			EngineLoop.Pause(false);
+			Assert.InRange(Client.Field<long>(elapsed, "countdownTimeInMilli"), before + 1000, before + 3000);
 			client.Until(() => buttons().SequenceEqual(new[] { "Discuss" }), "the expiry");
 			client.Frames(700);
 			Assert.Equal(new[] { "Discuss" }, buttons());
