@@ -65,8 +65,11 @@ public class MovesNotation : MonoBehaviour
     public void SelectLastNotation()
     {
         ClearAllNotationSelection();
-        if (normalTextList != null && normalTextList.Count > 0)
-            normalTextList[normalTextList.Count - 1].ShowSelection();
+        // Entries are reused in list order, so the last active one is the latest move; inactive
+        // entries after it are left over from before a clear.
+        NotationText lastText = normalTextList.FindLast(text => text.gameObject.activeSelf);
+        if (lastText != null)
+            lastText.ShowSelection();
 
         scrollToEnd();
     }
