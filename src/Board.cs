@@ -370,7 +370,7 @@ public class Board : MonoBehaviour {
 		// Setups with eight or more fields use field 7 for the previous move; shorter ones are
 		// copied into an eight-slot array so later writes to index 7 stay in range, and the slots
 		// they lack stay null.
-		if (currentBoardSetup.Length > 6) {
+		if (currentBoardSetup.Length > 7) {
 			// Indicates previous move
 			if (currentBoardSetup [7].Length > 2) {
 				boardUtils.HighlightMove (currentBoardSetup[7]);
@@ -855,9 +855,12 @@ public class Board : MonoBehaviour {
 			playMoveCount++;
 		playList.Clear ();
 		// Timers.Timer raises Elapsed on a worker thread, where Unity objects must not be touched,
-		// so the handler only sets flags and Update applies the move on the main thread.
+		// so the handler only sets flags and Update applies the move on the main thread. Each
+		// replay gets a new timer, so handlers of earlier replays do not pile up on it.
+		playTimer = new System.Timers.Timer ();
 		playTimer.Elapsed += (object source, ElapsedEventArgs e) => {
-			updateBoard = true;
+			// A step is flagged only while a move is left, so Update never reads past the list.
+			updateBoard = playMoveIndex < playMoveNameList.Count;
 			// The first step fires after 500 ms and every later one after 1000 ms.
 			playTimer.Interval 	= 1000;
 			if(playMoveIndex >= playMoveNameList.Count) {

@@ -63,8 +63,9 @@ public class CapturedPieces : MonoBehaviour {
         float xPos = 0;
         for(int i=0; i<totalPieces; i++){
             string piece = pieceOrder[i];
-            // The gap is added only between piece groups, never before the first one.
-            if(xPos>0){
+            // The gap is added only between piece groups, never before the first one nor for an
+            // empty group.
+            if(xPos>0 && currentCapturedList.Exists(captured => piece.Equals(captured.ToUpper()))){
                 xPos+=8; // padding 8 between pieces
             }
             for(int j=0; j<pawnsLen; j++){
