@@ -182,6 +182,39 @@ public class PuzzleJobTests
 	}
 
 	[Fact]
+	public void J29_TheParticipantsFollowTheAcademysMembers() => Isolated.Run(typeof(PuzzleJobTests), nameof(participants));
+
+	private static void participants()
+	{
+		using (Client client = new Client())
+		using (Peer blake = new Peer(client.Server, "blake@lakeside.test", "blake123"))
+		{
+			createAsAlex(client);
+			place("K", "g6");
+			place("Q", "a7");
+			place("k", "g8");
+			choose(client, "1 Move");
+			Client.Find<PuzzleCreator>().OnUploadSolution();
+			move("a7", "g7");
+			Func<string> rows = () =>
+			{
+				Client.Find<PuzzleSolver>().OnSubmitClick();
+				string names = string.Join(", ", UnityEngine.Object.FindObjectsOfType<GroupSelectionRow>().Select(r => TextOf(r, "groupName")).OrderBy(n => n));
+				client.Back();
+				return names;
+			};
+			string all = rows();
+			Action<bool> eli = join => blake.Send(join ? new AddUserToGroup { groupId = 6, userIdList = new List<long> { 1454 } } : (BaseMessage)new RemoveUserFromGroup { groupId = 6, userId = 1454 });
+			eli(true);
+			client.Until(() => rows().Contains("Eli"), "Eli among the participants");
+			eli(false);
+			client.Until(() => rows() == all, "Eli's leaving");
+			eli(true);
+			client.Until(() => rows().Contains("Eli"), "Eli among the participants again");
+		}
+	}
+
+	[Fact]
 	public void J27_TheSolverSeesTheRequestInThePuzzlePopup() => Isolated.Run(typeof(PuzzleJobTests), nameof(seeTheRequest));
 
 	private static void seeTheRequest()
