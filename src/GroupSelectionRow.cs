@@ -38,6 +38,8 @@ public class GroupSelectionRow : MonoBehaviour
     public void SetData(ChatGroup chatGroup, CommonUtils.GenericCallbackWithData selectionCallback, bool showCheckbox = false)
     {
         this.chatGroup = chatGroup;
+        // A row reused from a player must not still answer with that player.
+        this.playerInfo = null;
         this.selectCallback = selectionCallback;
         clearAll();
         handleCheckbox(showCheckbox);

@@ -211,6 +211,17 @@ public class PuzzleJobTests
 			client.Until(() => rows() == all, "Eli's leaving");
 			eli(true);
 			client.Until(() => rows().Contains("Eli"), "Eli among the participants again");
+
+			blake.Send(new CreateGroup { institutionId = 1, groupName = "Openings" });
+			long openings = blake.Wait<ChatGroup>(g => g.groupName == "Openings").groupId;
+			blake.Send(new AddUserToGroup { groupId = openings, userIdList = new List<long> { 1450 } });
+			client.Until(() => rows().Contains("Openings"), "the new group");
+			Client.Find<PuzzleSolver>().OnSubmitClick();
+			UnityEngine.Object.FindObjectsOfType<GroupSelectionRow>().Single(r => TextOf(r, "groupName") == "Openings").OnRowClick();
+			postTo(r => TextOf(r, "groupName") == "Lakeside Academy");
+			client.Until(() => client.Server.ReceivedMessages().Any(m => m.Message is PostPuzzle), "the post");
+			PostPuzzle posted = (PostPuzzle)client.Server.ReceivedMessages().Single(m => m.Message is PostPuzzle).Message;
+			Assert.Equal(new[] { 6, openings, 0 }, posted.selectedGroupIds.OrderBy(g => g).Append(posted.selectedPlayerIds.Count));
 		}
 	}
 
