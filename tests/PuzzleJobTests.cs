@@ -138,6 +138,15 @@ public class PuzzleJobTests
 		{
 			createAsAlex(client);
 			place("K", "g6");
+			SinglePawn king = Table.Square("g6").CurrentPawn;
+			Input.mousePosition = king.transform.position;
+			king.MouseDown();
+			Input.mousePosition = Table.Square("g5").transform.position;
+			king.MouseDrag();
+			Input.mousePosition = Table.Square("g6").transform.position;
+			king.MouseDrag();
+			king.MouseUp();
+			Assert.Same(king, Table.Square("g6").CurrentPawn);
 			place("Q", "a7");
 			PuzzleCreator creator = Client.Find<PuzzleCreator>();
 			creator.OnUploadSolution();
@@ -155,6 +164,64 @@ public class PuzzleJobTests
 			PuzzleLink link = blake.Wait<PuzzleLink>();
 			Assert.Equal("6k1/Q7/6K1/8/8/8/8/8 w - - 0 1", link.puzzle.fen);
 			Assert.Equal("Alex", link.puzzle.owner.name);
+
+			Client.Popup<PuzzlePopup>().OnCreatePuzzleClick();
+			onBoard(client);
+			place("K", "g6");
+			place("Q", "a7");
+			place("k", "g8");
+			choose(client, "1 Move");
+			Client.Find<PuzzleCreator>().OnUploadSolution();
+			move("a7", "g7");
+			Client.Find<PuzzleSolver>().OnSubmitClick();
+			postTo(r => r.Player != null && r.Player.playerId == 1451);
+			client.Until(() => client.Server.ReceivedMessages().Count(m => m.Message is PostPuzzle) == 2, "the second post");
+			PostPuzzle second = (PostPuzzle)client.Server.ReceivedMessages().Last(m => m.Message is PostPuzzle).Message;
+			Assert.Equal(new[] { 0, 1451L }, new[] { second.selectedGroupIds.Count, second.selectedPlayerIds.Single() });
+		}
+	}
+
+	[Fact]
+	public void J29_TheParticipantsFollowTheAcademysMembers() => Isolated.Run(typeof(PuzzleJobTests), nameof(participants));
+
+	private static void participants()
+	{
+		using (Client client = new Client())
+		using (Peer blake = new Peer(client.Server, "blake@lakeside.test", "blake123"))
+		{
+			createAsAlex(client);
+			place("K", "g6");
+			place("Q", "a7");
+			place("k", "g8");
+			choose(client, "1 Move");
+			Client.Find<PuzzleCreator>().OnUploadSolution();
+			move("a7", "g7");
+			Func<string> rows = () =>
+			{
+				Client.Find<PuzzleSolver>().OnSubmitClick();
+				string names = string.Join(", ", UnityEngine.Object.FindObjectsOfType<GroupSelectionRow>().Select(r => TextOf(r, "groupName")).OrderBy(n => n));
+				client.Back();
+				return names;
+			};
+			string all = rows();
+			Action<bool> eli = join => blake.Send(join ? new AddUserToGroup { groupId = 6, userIdList = new List<long> { 1454 } } : (BaseMessage)new RemoveUserFromGroup { groupId = 6, userId = 1454 });
+			eli(true);
+			client.Until(() => rows().Contains("Eli"), "Eli among the participants");
+			eli(false);
+			client.Until(() => rows() == all, "Eli's leaving");
+			eli(true);
+			client.Until(() => rows().Contains("Eli"), "Eli among the participants again");
+
+			blake.Send(new CreateGroup { institutionId = 1, groupName = "Openings" });
+			long openings = blake.Wait<ChatGroup>(g => g.groupName == "Openings").groupId;
+			blake.Send(new AddUserToGroup { groupId = openings, userIdList = new List<long> { 1450 } });
+			client.Until(() => rows().Contains("Openings"), "the new group");
+			Client.Find<PuzzleSolver>().OnSubmitClick();
+			UnityEngine.Object.FindObjectsOfType<GroupSelectionRow>().Single(r => TextOf(r, "groupName") == "Openings").OnRowClick();
+			postTo(r => TextOf(r, "groupName") == "Lakeside Academy");
+			client.Until(() => client.Server.ReceivedMessages().Any(m => m.Message is PostPuzzle), "the post");
+			PostPuzzle posted = (PostPuzzle)client.Server.ReceivedMessages().Single(m => m.Message is PostPuzzle).Message;
+			Assert.Equal(new[] { 6, openings, 0 }, posted.selectedGroupIds.OrderBy(g => g).Append(posted.selectedPlayerIds.Count));
 		}
 	}
 
@@ -364,6 +431,50 @@ public class PuzzleJobTests
 	}
 
 	[Fact]
+	public void TheAcademyGlobalFilterHidesCardsWithoutLosingThem() => Isolated.Run(typeof(PuzzleJobTests), nameof(filter));
+
+	private static void filter()
+	{
+		using (Client client = new Client())
+		using (Peer alex = new Peer(client.Server, "alex@lakeside.test", "alex123"))
+		{
+			List<long> ids = new List<long>();
+			Action<int> post = institution =>
+			{
+				PostPuzzle puzzle = mateInOne(1451);
+				puzzle.puzzle.institutionId = institution;
+				alex.Send(puzzle);
+				ids.Add(alex.Wait<PostPuzzleResponse>(r => !ids.Contains(r.puzzleLink.puzzle.puzzleId)).puzzleLink.puzzle.puzzleId);
+			};
+			post(1);
+			post(1);
+			post(0);
+			using (Peer blake = new Peer(client.Server, "blake@lakeside.test", "blake123"))
+			{
+				blake.Send(new SolvePuzzleRequest { puzzleId = ids[0] });
+				blake.Wait<SolvePuzzleResponse>();
+			}
+			client.LogIn("blake@lakeside.test", "blake123");
+			openPuzzles(client);
+			PuzzlePopup popup = Client.Popup<PuzzlePopup>();
+			Func<string, string> shown = panel => string.Join(", ", Client.Field<List<PuzzleLinkPrefab>>(Client.Field<PuzzleScrollPanel>(popup, panel), "puzzleList")
+				.Where(c => c.gameObject.activeSelf).OrderBy(c => c.PuzzleID).Select(c => "P" + (ids.IndexOf(c.PuzzleID) + 1) + " " + TextOf(c, "solveButtonText")));
+			AcademyGlobalSwitch academyGlobal = Client.Field<AcademyGlobalSwitch>(popup, "academyGlobalSwitch");
+			Client.Field<Toggle>(academyGlobal, "globalSwitch").isOn = true;
+			academyGlobal.GlobalSelected();
+			client.Frames(30);
+			alex.Send(new StartPuzzleDiscussionRequest { puzzleId = ids[2] });
+			alex.Send(new StartPuzzleDiscussionRequest { puzzleId = ids[0] });
+			post(0);
+			client.Until(() => shown("puzzleRequestList") == "P4 Solve", "the new global puzzle");
+			Assert.Equal("P3 Discuss", shown("myPuzzleList"));
+			Client.Field<Toggle>(academyGlobal, "bothSwitch").isOn = true;
+			academyGlobal.BothSelected();
+			Assert.Equal(new[] { "P1 Discuss, P3 Discuss", "P2 Solve, P4 Solve" }, new[] { shown("myPuzzleList"), shown("puzzleRequestList") });
+		}
+	}
+
+	[Fact]
 	public void ALinksStatusMovesWithTime() => Isolated.Run(typeof(PuzzleJobTests), nameof(statusWithTime));
 
 	private static void statusWithTime()
@@ -382,7 +493,15 @@ public class PuzzleJobTests
 			openPuzzles(client);
 			Func<string[]> buttons = () => UnityEngine.Object.FindObjectsOfType<PuzzleLinkPrefab>().OrderBy(c => c.PuzzleID).Select(c => TextOf(c, "solveButtonText")).ToArray();
 			Assert.Equal(new[] { "Continue" }, buttons());
+			object elapsed = Client.Field<object>(card(), "timeElapsed");
+			long before = Client.Field<long>(elapsed, "countdownTimeInMilli");
+			EngineLoop.Pause(true);
+			System.Threading.Thread.Sleep(1000);
+			EngineLoop.Pause(false);
+			Assert.InRange(Client.Field<long>(elapsed, "countdownTimeInMilli"), before + 1000, before + 3000);
 			client.Until(() => buttons().SequenceEqual(new[] { "Discuss" }), "the expiry");
+			client.Frames(700);
+			Assert.Equal(new[] { "Discuss" }, buttons());
 			Client.Popup<PuzzlePopup>().SelectedPuzzleRequests();
 			client.Until(() => buttons().Length == 0, "the expired request");
 		}
