@@ -121,6 +121,17 @@ public class PuzzleJobTests
 		Client.Popup<PuzzleParticipantsSelectionPopup>().OnPostPuzzleClick();
 	}
 
+	/// <summary>Sets up and solves white's mate in one, as createAndPost's first puzzle does.</summary>
+	private static void mateInOne(Client client)
+	{
+		place("K", "g6");
+		place("Q", "a7");
+		place("k", "g8");
+		choose(client, "1 Move");
+		Client.Find<PuzzleCreator>().OnUploadSolution();
+		move("a7", "g7");
+	}
+
 	private static void onBoard(Client client)
 	{
 		client.InScene(5);
@@ -167,12 +178,7 @@ public class PuzzleJobTests
 
 			Client.Popup<PuzzlePopup>().OnCreatePuzzleClick();
 			onBoard(client);
-			place("K", "g6");
-			place("Q", "a7");
-			place("k", "g8");
-			choose(client, "1 Move");
-			Client.Find<PuzzleCreator>().OnUploadSolution();
-			move("a7", "g7");
+			mateInOne(client);
 			Client.Find<PuzzleSolver>().OnSubmitClick();
 			postTo(r => r.Player != null && r.Player.playerId == 1451);
 			client.Until(() => client.Server.ReceivedMessages().Count(m => m.Message is PostPuzzle) == 2, "the second post");
@@ -190,12 +196,7 @@ public class PuzzleJobTests
 		using (Peer blake = new Peer(client.Server, "blake@lakeside.test", "blake123"))
 		{
 			createAsAlex(client);
-			place("K", "g6");
-			place("Q", "a7");
-			place("k", "g8");
-			choose(client, "1 Move");
-			Client.Find<PuzzleCreator>().OnUploadSolution();
-			move("a7", "g7");
+			mateInOne(client);
 			Func<string> rows = () =>
 			{
 				Client.Find<PuzzleSolver>().OnSubmitClick();
