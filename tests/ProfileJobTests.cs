@@ -352,10 +352,7 @@ public class ProfileJobTests
 
 	private static void seasonTimer()
 	{
-		string seed = Path.GetTempFileName();
-		File.WriteAllText(seed, File.ReadAllText(Path.Combine(Path.GetDirectoryName(typeof(Server).Assembly.Location), "seed.json")).Replace("\"seasonEndTime\": 2592000000", "\"seasonEndTime\": 30000"));
-		Server server = Client.StartServer(seed);
-		File.Delete(seed);
+		Server server = Client.StartServer(seed => seed["season"]["seasonEndTime"] = 30000);
 		using (Client client = new Client(server).LogIn("alex@lakeside.test", "alex123"))
 		{
 			// Season 2 begins and Alex switches academy, which logs in again: the lobby asks for season 1's results.

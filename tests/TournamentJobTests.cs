@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using GameServer;
 using Newtonsoft.Json.Linq;
@@ -20,16 +19,7 @@ public class TournamentJobTests
 	/// </summary>
 	private static void inLobby(string user, Action<Client> body, Action<JObject> seed = null)
 	{
-		string seedPath = Path.Combine(Path.GetDirectoryName(typeof(Server).Assembly.Location), "seed.json");
-		JObject changed = JObject.Parse(File.ReadAllText(seedPath));
-		if (seed != null)
-		{
-			seed(changed);
-		}
-		seedPath = Path.GetTempFileName();
-		File.WriteAllText(seedPath, changed.ToString());
-		Server server = Client.StartServer(seedPath);
-		File.Delete(seedPath);
+		Server server = Client.StartServer(seed ?? (changed => { }));
 		try
 		{
 			using (Client client = new Client(server))

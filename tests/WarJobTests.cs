@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using GameServer;
 using Messages;
@@ -227,16 +226,14 @@ public class WarJobTests
 	private static void chess960Only()
 	{
 		// The server's game types offer Chess960 (variation 2) alone.
-		string seed = Path.GetTempFileName();
-		JObject changed = JObject.Parse(File.ReadAllText(Path.Combine(Path.GetDirectoryName(typeof(Server).Assembly.Location), "seed.json")));
-		changed["abFeatures"]["availableGameTypeVersion"] = changed["availableGameTypes"]["currentVersion"] = 2;
-		foreach (JToken type in changed["availableGameTypes"]["availableGameTypeData"])
+		Server server = Client.StartServer(changed =>
 		{
-			type["gameVariationList"] = new JArray(2);
-		}
-		File.WriteAllText(seed, changed.ToString());
-		Server server = Client.StartServer(seed);
-		File.Delete(seed);
+			changed["abFeatures"]["availableGameTypeVersion"] = changed["availableGameTypes"]["currentVersion"] = 2;
+			foreach (JToken type in changed["availableGameTypes"]["availableGameTypeData"])
+			{
+				type["gameVariationList"] = new JArray(2);
+			}
+		});
 		using (Client client = new Client(server).LogIn("blake@lakeside.test", "blake123"))
 		{
 			client.Until(() => CommonLib.LocalStorageUtils.getIntValue("availableGameTypeVersion") == 2, "the server's game types");
