@@ -13,7 +13,7 @@ public class AccountJobTests
 	private const int LOBBY = (int)BaseController.ControllerType.LobbyController;
 
 	[Fact]
-	public void J1_LogInWithEmailAndWithMobileReachesTheLobby() => Isolated.Run(typeof(AccountJobTests), nameof(logInWithEmailAndMobile));
+	public void LogInWithEmailAndWithMobileReachesTheLobby() => Isolated.Run(typeof(AccountJobTests), nameof(logInWithEmailAndMobile));
 
 	private static void logInWithEmailAndMobile()
 	{
@@ -28,7 +28,7 @@ public class AccountJobTests
 	}
 
 	[Fact]
-	public void J1_J2_WrongOrMissingInputShowsItsErrorAndStays() => Isolated.Run(typeof(AccountJobTests), nameof(loginAndRegistrationErrors));
+	public void WrongOrMissingInputShowsItsErrorAndStays() => Isolated.Run(typeof(AccountJobTests), nameof(loginAndRegistrationErrors));
 
 	private static void loginAndRegistrationErrors()
 	{
@@ -47,7 +47,7 @@ public class AccountJobTests
 	}
 
 	[Fact]
-	public void J2_BackToLoginDuringTheSlideToRegistrationShowsTheLoginView() => Isolated.Run(typeof(AccountJobTests), nameof(backToLoginAtOnce));
+	public void BackToLoginDuringTheSlideToRegistrationShowsTheLoginView() => Isolated.Run(typeof(AccountJobTests), nameof(backToLoginAtOnce));
 
 	private static void backToLoginAtOnce()
 	{
@@ -65,7 +65,7 @@ public class AccountJobTests
 	}
 
 	[Fact]
-	public void J3_J2_ANewDataFolderShowsTheLoginViewAndARegisteredUserLogsInByItselfAfterARestart() => Isolated.Run(typeof(AccountJobTests), nameof(registerThenRestart));
+	public void ANewDataFolderShowsTheLoginViewAndARegisteredUserLogsInByItselfAfterARestart() => Isolated.Run(typeof(AccountJobTests), nameof(registerThenRestart));
 
 	private static void registerThenRestart()
 	{
@@ -87,7 +87,7 @@ public class AccountJobTests
 	}
 
 	[Fact]
-	public void J4_LogInWithFacebookConfirmsTheNewUserThenReachesTheLobby() => Isolated.Run(typeof(AccountJobTests), nameof(logInWithFacebook));
+	public void LogInWithFacebookConfirmsTheNewUserThenReachesTheLobby() => Isolated.Run(typeof(AccountJobTests), nameof(logInWithFacebook));
 
 	private static void logInWithFacebook()
 	{
@@ -119,7 +119,7 @@ public class AccountJobTests
 	}
 
 	[Fact]
-	public void J5_J6_ForgotPasswordThenTheNextLoginAsksForANewPassword() => Isolated.Run(typeof(AccountJobTests), nameof(forgotPassword));
+	public void ForgotPasswordThenTheNextLoginAsksForANewPassword() => Isolated.Run(typeof(AccountJobTests), nameof(forgotPassword));
 
 	private static void forgotPassword()
 	{
@@ -144,7 +144,7 @@ public class AccountJobTests
 	}
 
 	[Fact]
-	public void J6_ChangePasswordFromSettingsWorksAndRefusesAWrongCurrentPassword() => Isolated.Run(typeof(AccountJobTests), nameof(changePasswordFromSettings));
+	public void ChangePasswordFromSettingsWorksAndRefusesAWrongCurrentPassword() => Isolated.Run(typeof(AccountJobTests), nameof(changePasswordFromSettings));
 
 	private static void changePasswordFromSettings()
 	{
@@ -167,7 +167,7 @@ public class AccountJobTests
 	}
 
 	[Fact]
-	public void J7_LogOutFromTheSettingsReturnsToTheLoginScene() => Isolated.Run(typeof(AccountJobTests), nameof(logOut));
+	public void LogOutFromTheSettingsReturnsToTheLoginScene() => Isolated.Run(typeof(AccountJobTests), nameof(logOut));
 
 	private static void logOut()
 	{
@@ -185,7 +185,7 @@ public class AccountJobTests
 	}
 
 	[Fact]
-	public void J7_ASecondLoginElsewhereReturnsTheFirstClientToTheLoginScene() => Isolated.Run(typeof(AccountJobTests), nameof(secondLoginElsewhere));
+	public void ASecondLoginElsewhereReturnsTheFirstClientToTheLoginScene() => Isolated.Run(typeof(AccountJobTests), nameof(secondLoginElsewhere));
 
 	private static void secondLoginElsewhere()
 	{
@@ -201,7 +201,7 @@ public class AccountJobTests
 	}
 
 	[Fact]
-	public void J8_ExitFromTheMenuQuitsTheApp() => Isolated.Run(typeof(AccountJobTests), nameof(exit));
+	public void ExitFromTheMenuQuitsTheApp() => Isolated.Run(typeof(AccountJobTests), nameof(exit));
 
 	private static void exit()
 	{
@@ -217,7 +217,7 @@ public class AccountJobTests
 	}
 
 	[Fact]
-	public void J9_SwitchAcademyLogsInAgainIntoTheOther() => Isolated.Run(typeof(AccountJobTests), nameof(switchAcademy));
+	public void SwitchAcademyLogsInAgainIntoTheOther() => Isolated.Run(typeof(AccountJobTests), nameof(switchAcademy));
 
 	private static void switchAcademy()
 	{

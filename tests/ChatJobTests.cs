@@ -14,7 +14,7 @@ public class ChatJobTests
 	private const long RIVERSIDE_GROUP = 7;
 
 	[Fact]
-	public void J33_OpenChatsListsTheGroupsWithTheirLatestChat() => Isolated.Run(typeof(ChatJobTests), nameof(openChats));
+	public void OpenChatsListsTheGroupsWithTheirLatestChat() => Isolated.Run(typeof(ChatJobTests), nameof(openChats));
 
 	private static void openChats()
 	{
@@ -29,7 +29,7 @@ public class ChatJobTests
 	}
 
 	[Fact]
-	public void J34_ReadingAConversationShowsItsHistoryAndClearsItsUnreadCount() => Isolated.Run(typeof(ChatJobTests), nameof(readConversation));
+	public void ReadingAConversationShowsItsHistoryAndClearsItsUnreadCount() => Isolated.Run(typeof(ChatJobTests), nameof(readConversation));
 
 	private static void readConversation()
 	{
@@ -56,7 +56,7 @@ public class ChatJobTests
 	}
 
 	[Fact]
-	public void J35_AMessageReachesBothUsersAndAnEmptyOneIsNotSent() => Isolated.Run(typeof(ChatJobTests), nameof(sendMessage));
+	public void AMessageReachesBothUsersAndAnEmptyOneIsNotSent() => Isolated.Run(typeof(ChatJobTests), nameof(sendMessage));
 
 	private static void sendMessage()
 	{
@@ -94,7 +94,7 @@ public class ChatJobTests
 	}
 
 	[Fact]
-	public void J36_AMembersMenuOrAProfileInTheLobbyOpensAOneToOneChat() => Isolated.Run(typeof(ChatJobTests), nameof(startOneToOne));
+	public void AMembersMenuOrAProfileInTheLobbyOpensAOneToOneChat() => Isolated.Run(typeof(ChatJobTests), nameof(startOneToOne));
 
 	private static void startOneToOne()
 	{
@@ -120,7 +120,7 @@ public class ChatJobTests
 	}
 
 	[Fact]
-	public void J37_ACoachCreatesAGroupWithANameOfFiveLettersOrMore() => Isolated.Run(typeof(ChatJobTests), nameof(createGroup));
+	public void ACoachCreatesAGroupWithANameOfFiveLettersOrMore() => Isolated.Run(typeof(ChatJobTests), nameof(createGroup));
 
 	private static void createGroup()
 	{
@@ -141,7 +141,7 @@ public class ChatJobTests
 	}
 
 	[Fact]
-	public void J38_AddingAParticipantShowsOnBothUsers() => Isolated.Run(typeof(ChatJobTests), nameof(addParticipant));
+	public void AddingAParticipantShowsOnBothUsers() => Isolated.Run(typeof(ChatJobTests), nameof(addParticipant));
 
 	private static void addParticipant()
 	{
@@ -155,7 +155,7 @@ public class ChatJobTests
 	}
 
 	[Fact]
-	public void J39_MakingAndDemotingAnAdminShowsInTheGroupInfo() => Isolated.Run(typeof(ChatJobTests), nameof(makeAndDemoteAdmin));
+	public void MakingAndDemotingAnAdminShowsInTheGroupInfo() => Isolated.Run(typeof(ChatJobTests), nameof(makeAndDemoteAdmin));
 
 	private static void makeAndDemoteAdmin()
 	{
@@ -179,7 +179,7 @@ public class ChatJobTests
 	}
 
 	[Fact]
-	public void J40_RemovingAMemberShowsOnBothUsers() => Isolated.Run(typeof(ChatJobTests), nameof(removeMember));
+	public void RemovingAMemberShowsOnBothUsers() => Isolated.Run(typeof(ChatJobTests), nameof(removeMember));
 
 	private static void removeMember()
 	{
@@ -202,7 +202,7 @@ public class ChatJobTests
 	}
 
 	[Fact]
-	public void J41_LeavingAGroupDropsItsRowAndTellsTheOthers() => Isolated.Run(typeof(ChatJobTests), nameof(leaveGroup));
+	public void LeavingAGroupDropsItsRowAndTellsTheOthers() => Isolated.Run(typeof(ChatJobTests), nameof(leaveGroup));
 
 	private static void leaveGroup()
 	{
@@ -219,7 +219,7 @@ public class ChatJobTests
 	}
 
 	[Fact]
-	public void J42_GroupInfoListsTheMembersWithMeLastAndAOneToOneChatsThePartnersProfile() => Isolated.Run(typeof(ChatJobTests), nameof(groupInfoScreen));
+	public void GroupInfoListsTheMembersWithMeLastAndAOneToOneChatsThePartnersProfile() => Isolated.Run(typeof(ChatJobTests), nameof(groupInfoScreen));
 
 	private static void groupInfoScreen()
 	{

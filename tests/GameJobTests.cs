@@ -97,7 +97,7 @@ public class GameJobTests
 	}
 
 	[Fact]
-	public void J18_MovesArePlayedOnBothBoardsWithNotationClocksAndPromotion() => Isolated.Run(typeof(GameJobTests), nameof(playMoves));
+	public void MovesArePlayedOnBothBoardsWithNotationClocksAndPromotion() => Isolated.Run(typeof(GameJobTests), nameof(playMoves));
 
 	private static void playMoves()
 	{
@@ -130,7 +130,7 @@ public class GameJobTests
 	}
 
 	[Fact]
-	public void J19_ATeamRecordsAMoveSuggestsItVotesAndPlaysIt() => Isolated.Run(typeof(GameJobTests), nameof(teamMove));
+	public void ATeamRecordsAMoveSuggestsItVotesAndPlaysIt() => Isolated.Run(typeof(GameJobTests), nameof(teamMove));
 
 	private static void teamMove()
 	{
@@ -158,7 +158,7 @@ public class GameJobTests
 	}
 
 	[Fact]
-	public void J19_AReplayedSuggestionKeepsItsNumberingOnceTheBoardHasMovedOn() => Isolated.Run(typeof(GameJobTests), nameof(replaySuggestion));
+	public void AReplayedSuggestionKeepsItsNumberingOnceTheBoardHasMovedOn() => Isolated.Run(typeof(GameJobTests), nameof(replaySuggestion));
 
 	private static void replaySuggestion()
 	{
@@ -195,7 +195,7 @@ public class GameJobTests
 	}
 
 	[Fact]
-	public void J20_ADeclinedDrawOfferIsToldAndAnAcceptedOneEndsInTheDrawPopup() => Isolated.Run(typeof(GameJobTests), nameof(draw));
+	public void ADeclinedDrawOfferIsToldAndAnAcceptedOneEndsInTheDrawPopup() => Isolated.Run(typeof(GameJobTests), nameof(draw));
 
 	private static void draw()
 	{
@@ -221,7 +221,7 @@ public class GameJobTests
 	}
 
 	[Fact]
-	public void J21_J22_AOneVsOnePlayerResignsAndSeesTheLoss() => Isolated.Run(typeof(GameJobTests), nameof(resign));
+	public void AOneVsOnePlayerResignsAndSeesTheLoss() => Isolated.Run(typeof(GameJobTests), nameof(resign));
 
 	private static void resign()
 	{
@@ -237,7 +237,7 @@ public class GameJobTests
 	}
 
 	[Fact]
-	public void J22_J23_TheOpponentsFlagFallsAndTheWinnerLeavesToTheWarHistory() => Isolated.Run(typeof(GameJobTests), nameof(flag));
+	public void TheOpponentsFlagFallsAndTheWinnerLeavesToTheWarHistory() => Isolated.Run(typeof(GameJobTests), nameof(flag));
 
 	private static void flag()
 	{
@@ -258,7 +258,7 @@ public class GameJobTests
 	}
 
 	[Fact]
-	public void J23_LeavingARunningOneVsOneResignsAfterTheConfirmation() => Isolated.Run(typeof(GameJobTests), nameof(leave));
+	public void LeavingARunningOneVsOneResignsAfterTheConfirmation() => Isolated.Run(typeof(GameJobTests), nameof(leave));
 
 	private static void leave()
 	{
@@ -278,7 +278,7 @@ public class GameJobTests
 	}
 
 	[Fact]
-	public void J21_J23_ATeamPlayerCannotLeaveSoSuggestsResignationWhichTheTeamVotes() => Isolated.Run(typeof(GameJobTests), nameof(teamResign));
+	public void ATeamPlayerCannotLeaveSoSuggestsResignationWhichTheTeamVotes() => Isolated.Run(typeof(GameJobTests), nameof(teamResign));
 
 	private static void teamResign()
 	{
@@ -302,7 +302,7 @@ public class GameJobTests
 	}
 
 	[Fact]
-	public void J24_VacationAndComingBackAreToldInTheGameChat() => Isolated.Run(typeof(GameJobTests), nameof(vacation));
+	public void VacationAndComingBackAreToldInTheGameChat() => Isolated.Run(typeof(GameJobTests), nameof(vacation));
 
 	private static void vacation()
 	{
@@ -322,7 +322,7 @@ public class GameJobTests
 	}
 
 	[Fact]
-	public void J25_ChatsGoToTheTeamOrTheOpponentsAndAPredefinedLineToo() => Isolated.Run(typeof(GameJobTests), nameof(chat));
+	public void ChatsGoToTheTeamOrTheOpponentsAndAPredefinedLineToo() => Isolated.Run(typeof(GameJobTests), nameof(chat));
 
 	private static void chat()
 	{
@@ -357,7 +357,7 @@ public class GameJobTests
 	}
 
 	[Fact]
-	public void J26_FlippingTheBoardTurnsTheSquaresAndSwapsThePlayers() => Isolated.Run(typeof(GameJobTests), nameof(flip));
+	public void FlippingTheBoardTurnsTheSquaresAndSwapsThePlayers() => Isolated.Run(typeof(GameJobTests), nameof(flip));
 
 	private static void flip()
 	{

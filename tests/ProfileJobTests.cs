@@ -209,7 +209,7 @@ public class ProfileJobTests
 	// ---- the jobs ----
 
 	[Fact]
-	public void J50_ViewMyProfileAndAnotherPlayers() => Isolated.Run(typeof(ProfileJobTests), nameof(viewProfiles));
+	public void ViewMyProfileAndAnotherPlayers() => Isolated.Run(typeof(ProfileJobTests), nameof(viewProfiles));
 
 	private static void viewProfiles()
 	{
@@ -236,7 +236,7 @@ public class ProfileJobTests
 	}
 
 	[Fact]
-	public void J51_EditMyProfileAndChangeThePicture() => Isolated.Run(typeof(ProfileJobTests), nameof(editMyProfileAndPicture));
+	public void EditMyProfileAndChangeThePicture() => Isolated.Run(typeof(ProfileJobTests), nameof(editMyProfileAndPicture));
 
 	private static void editMyProfileAndPicture()
 	{
@@ -289,7 +289,7 @@ public class ProfileJobTests
 	}
 
 	[Fact]
-	public void J52_ACoachListsEditsAddsAndRemovesMembers() => Isolated.Run(typeof(ProfileJobTests), nameof(coachManagesMembers));
+	public void ACoachListsEditsAddsAndRemovesMembers() => Isolated.Run(typeof(ProfileJobTests), nameof(coachManagesMembers));
 
 	private static void coachManagesMembers()
 	{
@@ -333,7 +333,7 @@ public class ProfileJobTests
 	}
 
 	[Fact]
-	public void J53_TheAcademyLeaderboard() => Isolated.Run(typeof(ProfileJobTests), nameof(academyLeaderboard));
+	public void TheAcademyLeaderboard() => Isolated.Run(typeof(ProfileJobTests), nameof(academyLeaderboard));
 
 	private static void academyLeaderboard()
 	{
@@ -348,7 +348,7 @@ public class ProfileJobTests
 	}
 
 	[Fact]
-	public void J54_ASeasonsEndIsAskedForThatSeasonAfterTheNextHasBegun() => Isolated.Run(typeof(ProfileJobTests), nameof(seasonTimer));
+	public void ASeasonsEndIsAskedForThatSeasonAfterTheNextHasBegun() => Isolated.Run(typeof(ProfileJobTests), nameof(seasonTimer));
 
 	private static void seasonTimer()
 	{
@@ -370,7 +370,7 @@ public class ProfileJobTests
 	}
 
 	[Fact]
-	public void J54_SeasonEndResultsShowWhenTheSeasonChanges() => Isolated.Run(typeof(ProfileJobTests), nameof(seasonEndResults));
+	public void SeasonEndResultsShowWhenTheSeasonChanges() => Isolated.Run(typeof(ProfileJobTests), nameof(seasonEndResults));
 
 	private static void seasonEndResults()
 	{
@@ -394,7 +394,7 @@ public class ProfileJobTests
 	}
 
 	[Fact]
-	public void J55_ContactSupport() => Isolated.Run(typeof(ProfileJobTests), nameof(contactSupport));
+	public void ContactSupport() => Isolated.Run(typeof(ProfileJobTests), nameof(contactSupport));
 
 	private static void contactSupport()
 	{
@@ -415,7 +415,7 @@ public class ProfileJobTests
 	}
 
 	[Fact]
-	public void J55_AMistypedEmailStaysToBeCorrected() => Isolated.Run(typeof(ProfileJobTests), nameof(mistypedEmailKept));
+	public void AMistypedEmailStaysToBeCorrected() => Isolated.Run(typeof(ProfileJobTests), nameof(mistypedEmailKept));
 
 	private static void mistypedEmailKept()
 	{
@@ -435,7 +435,7 @@ public class ProfileJobTests
 	}
 
 	[Fact]
-	public void J56_SettingsAreKeptAcrossARestart() => Isolated.Run(typeof(ProfileJobTests), nameof(settingsKept));
+	public void SettingsAreKeptAcrossARestart() => Isolated.Run(typeof(ProfileJobTests), nameof(settingsKept));
 
 	private static void settingsKept()
 	{

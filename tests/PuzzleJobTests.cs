@@ -140,7 +140,7 @@ public class PuzzleJobTests
 	}
 
 	[Fact]
-	public void J29_CreateAndPostAPuzzleReturnsTheOwnerToMyPuzzles() => Isolated.Run(typeof(PuzzleJobTests), nameof(createAndPost));
+	public void CreateAndPostAPuzzleReturnsTheOwnerToMyPuzzles() => Isolated.Run(typeof(PuzzleJobTests), nameof(createAndPost));
 
 	private static void createAndPost()
 	{
@@ -188,7 +188,7 @@ public class PuzzleJobTests
 	}
 
 	[Fact]
-	public void J29_TheParticipantsFollowTheAcademysMembers() => Isolated.Run(typeof(PuzzleJobTests), nameof(participants));
+	public void TheParticipantsFollowTheAcademysMembers() => Isolated.Run(typeof(PuzzleJobTests), nameof(participants));
 
 	private static void participants()
 	{
@@ -227,7 +227,7 @@ public class PuzzleJobTests
 	}
 
 	[Fact]
-	public void J27_TheSolverSeesTheRequestInThePuzzlePopup() => Isolated.Run(typeof(PuzzleJobTests), nameof(seeTheRequest));
+	public void TheSolverSeesTheRequestInThePuzzlePopup() => Isolated.Run(typeof(PuzzleJobTests), nameof(seeTheRequest));
 
 	private static void seeTheRequest()
 	{
@@ -245,7 +245,7 @@ public class PuzzleJobTests
 	}
 
 	[Fact]
-	public void J28_SolveSaveComeBackAndSubmit() => Isolated.Run(typeof(PuzzleJobTests), nameof(solve));
+	public void SolveSaveComeBackAndSubmit() => Isolated.Run(typeof(PuzzleJobTests), nameof(solve));
 
 	private static void solve()
 	{
@@ -276,7 +276,7 @@ public class PuzzleJobTests
 	}
 
 	[Fact]
-	public void J30_TheOwnerStartsTheDiscussion() => Isolated.Run(typeof(PuzzleJobTests), nameof(startDiscussion));
+	public void TheOwnerStartsTheDiscussion() => Isolated.Run(typeof(PuzzleJobTests), nameof(startDiscussion));
 
 	private static void startDiscussion()
 	{
@@ -295,7 +295,7 @@ public class PuzzleJobTests
 	}
 
 	[Fact]
-	public void J31_BothDiscussTheSubmittedVariationsChatAndShare() => Isolated.Run(typeof(PuzzleJobTests), nameof(discuss));
+	public void BothDiscussTheSubmittedVariationsChatAndShare() => Isolated.Run(typeof(PuzzleJobTests), nameof(discuss));
 
 	private static void discuss()
 	{
@@ -343,7 +343,7 @@ public class PuzzleJobTests
 	}
 
 	[Fact]
-	public void J32_TheOwnerEndsTheDiscussionAndBothReturn() => Isolated.Run(typeof(PuzzleJobTests), nameof(endDiscussion));
+	public void TheOwnerEndsTheDiscussionAndBothReturn() => Isolated.Run(typeof(PuzzleJobTests), nameof(endDiscussion));
 
 	private static void endDiscussion()
 	{

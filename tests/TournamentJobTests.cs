@@ -41,7 +41,7 @@ public class TournamentJobTests
 	}
 
 	[Fact]
-	public void J43_TheTournamentButtonOpensTheTournamentLobby() => Isolated.Run(typeof(TournamentJobTests), nameof(openTheTournamentLobby));
+	public void TheTournamentButtonOpensTheTournamentLobby() => Isolated.Run(typeof(TournamentJobTests), nameof(openTheTournamentLobby));
 
 	private static void openTheTournamentLobby()
 	{
@@ -59,7 +59,7 @@ public class TournamentJobTests
 	}
 
 	[Fact]
-	public void J43_WithNoTournamentTheButtonSaysNoTournament() => Isolated.Run(typeof(TournamentJobTests), nameof(noTournament));
+	public void WithNoTournamentTheButtonSaysNoTournament() => Isolated.Run(typeof(TournamentJobTests), nameof(noTournament));
 
 	private static void noTournament()
 	{
@@ -73,7 +73,7 @@ public class TournamentJobTests
 	}
 
 	[Fact]
-	public void J44_TheLobbyShowsStandingsPairingsAndPrizes() => Isolated.Run(typeof(TournamentJobTests), nameof(standingsPairingsAndPrizes));
+	public void TheLobbyShowsStandingsPairingsAndPrizes() => Isolated.Run(typeof(TournamentJobTests), nameof(standingsPairingsAndPrizes));
 
 	private static void standingsPairingsAndPrizes()
 	{
@@ -93,7 +93,7 @@ public class TournamentJobTests
 	}
 
 	[Fact]
-	public void J44_ARoundNotStartedSaysToWaitForItsPairing() => Isolated.Run(typeof(TournamentJobTests), nameof(roundNotStarted));
+	public void ARoundNotStartedSaysToWaitForItsPairing() => Isolated.Run(typeof(TournamentJobTests), nameof(roundNotStarted));
 
 	private static void roundNotStarted()
 	{
@@ -117,7 +117,7 @@ public class TournamentJobTests
 	}
 
 	[Fact]
-	public void J45_ATimeSlotRequestAcceptedByTheOpponentMovesThePairing() => Isolated.Run(typeof(TournamentJobTests), nameof(requestAccepted));
+	public void ATimeSlotRequestAcceptedByTheOpponentMovesThePairing() => Isolated.Run(typeof(TournamentJobTests), nameof(requestAccepted));
 
 	private static void requestAccepted()
 	{
@@ -142,7 +142,7 @@ public class TournamentJobTests
 	}
 
 	[Fact]
-	public void J46_AcceptingTheOpponentsRequestMovesThePairingForBoth() => Isolated.Run(typeof(TournamentJobTests), nameof(acceptOpponentsRequest));
+	public void AcceptingTheOpponentsRequestMovesThePairingForBoth() => Isolated.Run(typeof(TournamentJobTests), nameof(acceptOpponentsRequest));
 
 	private static void acceptOpponentsRequest()
 	{
@@ -164,7 +164,7 @@ public class TournamentJobTests
 	}
 
 	[Fact]
-	public void J48_RegisterSendsTheSupportForm() => Isolated.Run(typeof(TournamentJobTests), nameof(register));
+	public void RegisterSendsTheSupportForm() => Isolated.Run(typeof(TournamentJobTests), nameof(register));
 
 	private static void register()
 	{
@@ -190,7 +190,7 @@ public class TournamentJobTests
 	}
 
 	[Fact]
-	public void J49_AFinishedTournamentShowsItsWinnersAfterLogin() => Isolated.Run(typeof(TournamentJobTests), nameof(results));
+	public void AFinishedTournamentShowsItsWinnersAfterLogin() => Isolated.Run(typeof(TournamentJobTests), nameof(results));
 
 	private static void results()
 	{
@@ -205,7 +205,7 @@ public class TournamentJobTests
 	}
 
 	[Fact]
-	public void J49_TheInfoIconShowsTheRules() => Isolated.Run(typeof(TournamentJobTests), nameof(rules));
+	public void TheInfoIconShowsTheRules() => Isolated.Run(typeof(TournamentJobTests), nameof(rules));
 
 	private static void rules()
 	{
@@ -218,7 +218,7 @@ public class TournamentJobTests
 	}
 
 	[Fact]
-	public void J46_ARejectKeepsTheSlotAndACounterSendsTheUsersOwnRequest() => Isolated.Run(typeof(TournamentJobTests), nameof(rejectAndCounter));
+	public void ARejectKeepsTheSlotAndACounterSendsTheUsersOwnRequest() => Isolated.Run(typeof(TournamentJobTests), nameof(rejectAndCounter));
 
 	private static void rejectAndCounter()
 	{
@@ -254,7 +254,7 @@ public class TournamentJobTests
 	}
 
 	[Fact]
-	public void J44_APairingsButtonsFollowItsStatusAndTime() => Isolated.Run(typeof(TournamentJobTests), nameof(pairingButtons));
+	public void APairingsButtonsFollowItsStatusAndTime() => Isolated.Run(typeof(TournamentJobTests), nameof(pairingButtons));
 
 	private static void pairingButtons()
 	{
@@ -279,7 +279,7 @@ public class TournamentJobTests
 	}
 
 	[Fact]
-	public void J44_ATeamTablesFourPlayersEachTakeTheirOwnPlace() => Isolated.Run(typeof(TournamentJobTests), nameof(teamTable));
+	public void ATeamTablesFourPlayersEachTakeTheirOwnPlace() => Isolated.Run(typeof(TournamentJobTests), nameof(teamTable));
 
 	private static void teamTable()
 	{
@@ -294,7 +294,7 @@ public class TournamentJobTests
 	}
 
 	[Fact]
-	public void J44_StandingsListTheOthersInOrderAndTheUserApart() => Isolated.Run(typeof(TournamentJobTests), nameof(standings));
+	public void StandingsListTheOthersInOrderAndTheUserApart() => Isolated.Run(typeof(TournamentJobTests), nameof(standings));
 
 	private static void standings()
 	{
@@ -331,7 +331,7 @@ public class TournamentJobTests
 	}
 
 	[Fact]
-	public void J47_ATablesGameIsWatchedReviewedAndPlayedFromItsPairing() => Isolated.Run(typeof(TournamentJobTests), nameof(tableGames));
+	public void ATablesGameIsWatchedReviewedAndPlayedFromItsPairing() => Isolated.Run(typeof(TournamentJobTests), nameof(tableGames));
 
 	private static void tableGames()
 	{

@@ -79,7 +79,7 @@ public class WarJobTests
 	}
 
 	[Fact]
-	public void J10_TheWarZoneTabsListMyRunningRequestedWatchableAndFinishedWars() => Isolated.Run(typeof(WarJobTests), nameof(warZoneTabs));
+	public void TheWarZoneTabsListMyRunningRequestedWatchableAndFinishedWars() => Isolated.Run(typeof(WarJobTests), nameof(warZoneTabs));
 
 	private static void warZoneTabs()
 	{
@@ -121,7 +121,7 @@ public class WarJobTests
 	}
 
 	[Fact]
-	public void J11_ALiveOneVsOneAsWhiteOpensTheSearchAndInvitesTheOpponent() => Isolated.Run(typeof(WarJobTests), nameof(oneVsOneWar));
+	public void ALiveOneVsOneAsWhiteOpensTheSearchAndInvitesTheOpponent() => Isolated.Run(typeof(WarJobTests), nameof(oneVsOneWar));
 
 	private static void oneVsOneWar()
 	{
@@ -159,7 +159,7 @@ public class WarJobTests
 	}
 
 	[Fact]
-	public void J11_ADailyTeamWarShowsWarCreatedAndItsRequestInTheWarZone() => Isolated.Run(typeof(WarJobTests), nameof(teamWar));
+	public void ADailyTeamWarShowsWarCreatedAndItsRequestInTheWarZone() => Isolated.Run(typeof(WarJobTests), nameof(teamWar));
 
 	private static void teamWar()
 	{
@@ -182,7 +182,7 @@ public class WarJobTests
 	}
 
 	[Fact]
-	public void J11_TheGroupTabsSwitchMakesAOneVsOneForAnyMemberOfTheGroup() => Isolated.Run(typeof(WarJobTests), nameof(oneOfAGroup));
+	public void TheGroupTabsSwitchMakesAOneVsOneForAnyMemberOfTheGroup() => Isolated.Run(typeof(WarJobTests), nameof(oneOfAGroup));
 
 	private static void oneOfAGroup()
 	{
@@ -201,7 +201,7 @@ public class WarJobTests
 	}
 
 	[Fact]
-	public void J11_AWarAgainstTheComputerStartsAtOnce() => Isolated.Run(typeof(WarJobTests), nameof(computerWar));
+	public void AWarAgainstTheComputerStartsAtOnce() => Isolated.Run(typeof(WarJobTests), nameof(computerWar));
 
 	private static void computerWar()
 	{
@@ -221,7 +221,7 @@ public class WarJobTests
 	}
 
 	[Fact]
-	public void J11_AWarIsMadeOfTheVariationPickedFromTheServersList() => Isolated.Run(typeof(WarJobTests), nameof(chess960Only));
+	public void AWarIsMadeOfTheVariationPickedFromTheServersList() => Isolated.Run(typeof(WarJobTests), nameof(chess960Only));
 
 	private static void chess960Only()
 	{
@@ -248,7 +248,7 @@ public class WarJobTests
 	}
 
 	[Fact]
-	public void J11b_ChallengingAnotherAcademyListsTheAcademiesAndInvitesItsMembers() => Isolated.Run(typeof(WarJobTests), nameof(challengeAcademy));
+	public void ChallengingAnotherAcademyListsTheAcademiesAndInvitesItsMembers() => Isolated.Run(typeof(WarJobTests), nameof(challengeAcademy));
 
 	private static void challengeAcademy()
 	{
@@ -273,7 +273,7 @@ public class WarJobTests
 	}
 
 	[Fact]
-	public void J12_JoiningFromTheWarZoneBeginsTheWarForBothPlayers() => Isolated.Run(typeof(WarJobTests), nameof(joinWar));
+	public void JoiningFromTheWarZoneBeginsTheWarForBothPlayers() => Isolated.Run(typeof(WarJobTests), nameof(joinWar));
 
 	private static void joinWar()
 	{
@@ -299,7 +299,7 @@ public class WarJobTests
 	}
 
 	[Fact]
-	public void J12_JoiningAWarAlreadyFullLeavesNoNoticeForTheNextWar() => Isolated.Run(typeof(WarJobTests), nameof(joinFullWar));
+	public void JoiningAWarAlreadyFullLeavesNoNoticeForTheNextWar() => Isolated.Run(typeof(WarJobTests), nameof(joinFullWar));
 
 	private static void joinFullWar()
 	{
@@ -323,7 +323,7 @@ public class WarJobTests
 	}
 
 	[Fact]
-	public void J13_CancellingMyRequestClosesTheSearchAndTheLink() => Isolated.Run(typeof(WarJobTests), nameof(cancelRequest));
+	public void CancellingMyRequestClosesTheSearchAndTheLink() => Isolated.Run(typeof(WarJobTests), nameof(cancelRequest));
 
 	private static void cancelRequest()
 	{
@@ -341,7 +341,7 @@ public class WarJobTests
 	}
 
 	[Fact]
-	public void J14_WithdrawingAfterJoiningFreesTheSeat() => Isolated.Run(typeof(WarJobTests), nameof(withdraw));
+	public void WithdrawingAfterJoiningFreesTheSeat() => Isolated.Run(typeof(WarJobTests), nameof(withdraw));
 
 	private static void withdraw()
 	{
@@ -379,7 +379,7 @@ public class WarJobTests
 	}
 
 	[Fact]
-	public void J15_PlayReentersARunningWarWithItsMoves() => Isolated.Run(typeof(WarJobTests), nameof(reenter));
+	public void PlayReentersARunningWarWithItsMoves() => Isolated.Run(typeof(WarJobTests), nameof(reenter));
 
 	private static void reenter()
 	{
@@ -402,7 +402,7 @@ public class WarJobTests
 	}
 
 	[Fact]
-	public void J16_AThirdUserWatchesARunningWarAndLeavesIt() => Isolated.Run(typeof(WarJobTests), nameof(watch));
+	public void AThirdUserWatchesARunningWarAndLeavesIt() => Isolated.Run(typeof(WarJobTests), nameof(watch));
 
 	private static void watch()
 	{
@@ -429,7 +429,7 @@ public class WarJobTests
 	}
 
 	[Fact]
-	public void J17_AFinishedWarIsReplayedWithItsResult() => Isolated.Run(typeof(WarJobTests), nameof(review));
+	public void AFinishedWarIsReplayedWithItsResult() => Isolated.Run(typeof(WarJobTests), nameof(review));
 
 	private static void review()
 	{
