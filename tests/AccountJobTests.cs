@@ -5,7 +5,8 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// The account jobs, J1-J9, from the start to what the screen shows.
+/// Logging in, registering, passwords, logging out, exit and switching academy, from the start to
+/// what the screen shows.
 /// </summary>
 public class AccountJobTests
 {

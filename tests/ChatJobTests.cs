@@ -6,7 +6,7 @@ using Xunit;
 using static Client;
 
 /// <summary>
-/// The chat jobs, J33-J42: the client (Alex, a coach of Lakeside Academy, group 6) and a Peer.
+/// Chats and chat groups: the client (Alex, a coach of Lakeside Academy, group 6) and a Peer.
 /// </summary>
 public class ChatJobTests
 {

@@ -87,7 +87,7 @@ internal sealed class Table : IDisposable
 }
 
 /// <summary>
-/// The game table's jobs, J18-J26, against the server's stand-in.
+/// Playing at the game table, against the server's stand-in.
 /// </summary>
 public class GameJobTests
 {

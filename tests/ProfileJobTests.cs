@@ -10,7 +10,8 @@ using Xunit;
 using static Client;
 
 /// <summary>
-/// The profile jobs, J50-J56, from the lobby to what the screen shows; then the rules they rest on.
+/// Profiles, members, the leaderboard, seasons, support and settings, from the lobby to what the
+/// screen shows; then the rules they rest on.
 /// </summary>
 public class ProfileJobTests
 {
@@ -206,7 +207,7 @@ public class ProfileJobTests
 		return (int)((DateTime.Now - dob).TotalDays / 365);
 	}
 
-	// ---- the jobs ----
+	// ---- from the lobby to the screen ----
 
 	[Fact]
 	public void ViewMyProfileAndAnotherPlayers() => Isolated.Run(typeof(ProfileJobTests), nameof(viewProfiles));
@@ -462,7 +463,7 @@ public class ProfileJobTests
 		}
 	}
 
-	// ---- the rules the jobs rest on ----
+	// ---- the rules the tests above rest on ----
 
 	[Fact]
 	public void DatesOfBirthAreCheckedBeforeTheProfileIsSent() => Isolated.Run(typeof(ProfileJobTests), nameof(datesOfBirthChecked));

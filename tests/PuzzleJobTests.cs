@@ -9,7 +9,8 @@ using Xunit;
 using static Client;
 
 /// <summary>
-/// The puzzle jobs, J27-J32, from the start to what the screen shows, then the rules they rest on.
+/// Creating, solving and discussing puzzles, from the start to what the screen shows, then the
+/// rules they rest on.
 /// </summary>
 public class PuzzleJobTests
 {

@@ -9,7 +9,7 @@ using static Client;
 using PairingStatus = Messages.MessageDataConstants.PairingLinkStatus;
 
 /// <summary>
-/// The tournament jobs, J43-J49, from the lobby to what the screen shows.
+/// The tournament lobby and its tables, from the lobby to what the screen shows.
 /// </summary>
 public class TournamentJobTests
 {

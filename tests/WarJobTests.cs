@@ -11,7 +11,8 @@ using ListType = Messages.MessageDataConstants.WarsListType;
 using WarBoard = GameServer.Board;
 
 /// <summary>
-/// The lobby's war jobs, J10-J17, from the lobby to the screen they end on; the second user is a Peer.
+/// Making, joining, watching and reviewing wars, from the lobby to the screen they end on; the
+/// second user is a Peer.
 /// </summary>
 public class WarJobTests
 {
