@@ -216,7 +216,7 @@ public class GameJobTests
 			Assert.Equal("Your opponent is offering a Draw.\nWould you like to accept it?", TextOf(Client.Popup<ConfirmationPopup>(), "messageText"));
 			Client.Popup<ConfirmationPopup>().OnYesClick();
 			Assert.Equal(new[] { "Draw by Agreement", "(1350 + 0)" }, result<DrawPopup>(t.Client));
-			Assert.Equal(2, t["Casey"].Wait<GameEnd>().winState);
+			Assert.Equal((int)MessageDataConstants.GameResults.Draw, t["Casey"].Wait<GameEnd>().winState);
 		}
 	}
 

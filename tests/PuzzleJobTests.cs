@@ -72,7 +72,7 @@ public class PuzzleJobTests
 			if (discuss)
 			{
 				alex.Send(new StartPuzzleDiscussionRequest { puzzleId = id });
-				alex.Wait<PuzzleLink>(l => l.status == 4);
+				alex.Wait<PuzzleLink>(l => l.status == (int)MessageDataConstants.PuzzleStatus.Discussion);
 			}
 			return id;
 		}
@@ -94,7 +94,7 @@ public class PuzzleJobTests
 
 	private static void inPuzzlePopup(Client client)
 	{
-		client.Until(() => client.Scene == 3 && Client.Popup<PuzzlePopup>() != null, "the puzzle popup");
+		client.Until(() => client.Scene == (int)BaseController.ControllerType.LobbyController && Client.Popup<PuzzlePopup>() != null, "the puzzle popup");
 		client.Frames(5);
 	}
 
@@ -135,7 +135,7 @@ public class PuzzleJobTests
 
 	private static void onBoard(Client client)
 	{
-		client.InScene(5);
+		client.InScene((int)BaseController.ControllerType.PuzzleController);
 		client.Until(() => Board.Instance != null && Board.Instance.SquaresList != null, "the board");
 		client.Frames(5);
 	}
@@ -311,7 +311,7 @@ public class PuzzleJobTests
 				blake.Wait<PuzzleVariationSubmitResponse>();
 			}
 			alex.Send(new StartPuzzleDiscussionRequest { puzzleId = id });
-			alex.Wait<PuzzleLink>(l => l.status == 4);
+			alex.Wait<PuzzleLink>(l => l.status == (int)MessageDataConstants.PuzzleStatus.Discussion);
 			alex.Send(new SendPuzzleChat { puzzleId = id, chatMessage = "Welcome" });
 			alex.Wait<PuzzleChat>();
 			client.LogIn("blake@lakeside.test", "blake123");

@@ -68,7 +68,7 @@ public class TournamentJobTests
 			Client.Find<PlayerButtons>().OnClickTournament();
 			client.Until(() => Client.Popup<InformationPopup>() != null, "the information popup");
 			Assert.Equal("No Tournament", HeaderOf(Client.Popup<InformationPopup>()));
-			Assert.Equal(3, client.Scene);
+			Assert.Equal((int)BaseController.ControllerType.LobbyController, client.Scene);
 		}, seed => seed["tournaments"] = new JArray());
 	}
 

@@ -243,7 +243,7 @@ public class WarJobTests
 			pick(client, Client.Field<TeamSelectionPanel>(panel, "fightAComputerPanel"), "Level - 3");
 			Client.Popup<CreateWarPopUp>().OnPlayButtonClicked();
 			client.Until(() => server.AllWars().Count == 1, "the war");
-			Assert.Equal(2, server.AllWars()[0].Template.gameVariation);
+			Assert.Equal((int)MessageDataConstants.GameVariation.Chess960, server.AllWars()[0].Template.gameVariation);
 		}
 		server.Stop();
 	}
