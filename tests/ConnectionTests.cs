@@ -29,7 +29,7 @@ public class ConnectionTests : IDisposable
 		GlobalData.Instance.SetURLQuery("server=127.0.0.1&port=" + ((IPEndPoint)server.LocalEndpoint).Port);
 		EngineLoop.Build(typeof(SocketMessageParser));
 		EngineLoop.Build(typeof(SocketConnection));
-		EngineLoop.RunFrame(1 / 60f);
+		EngineLoop.RunFrame(Client.FRAME);
 	}
 
 	public void Dispose()
@@ -84,7 +84,7 @@ public class ConnectionTests : IDisposable
 			ReadMessage(reader, MessageIDConstants.AVAILABLEGAMETYPESREQUEST, out string line);
 			for (int frame = 0; frame < 60; frame++)
 			{
-				EngineLoop.RunFrame(1 / 60f);
+				EngineLoop.RunFrame(Client.FRAME);
 			}
 			peer.ReceiveTimeout = 300;
 			Assert.Throws<IOException>(() => ReadMessage(reader, MessageIDConstants.AVAILABLEGAMETYPESREQUEST, out line));
@@ -100,7 +100,7 @@ public class ConnectionTests : IDisposable
 		while (!done())
 		{
 			Assert.True(DateTime.UtcNow < deadline, "timed out");
-			EngineLoop.RunFrame(1 / 60f);
+			EngineLoop.RunFrame(Client.FRAME);
 			Thread.Sleep(5);
 		}
 	}

@@ -93,6 +93,6 @@ public class LoginHandlerTests : IDisposable
 		EngineLoop.Build(typeof(CommonSprites));
 		EngineLoop.Build(typeof(ImageHandler));
 		EngineLoop.Build(typeof(TrackingUtility));
-		EngineLoop.RunFrame(1 / 60f);
+		EngineLoop.RunFrame(Client.FRAME);
 	}
 }
