@@ -51,7 +51,7 @@ public class LoginHandlerTests : IDisposable
 		LoginHandler.Instance.StartLogin();
 		using (TcpClient peer = ConnectionTests.Accept(server))
 		{
-			JObject request = ConnectionTests.ReadMessage(ConnectionTests.Reader(peer), MessageIDConstants.LOGINREQUEST, out string line);
+			JObject request = ConnectionTests.ReadMessage(ConnectionTests.Reader(peer), MessageIDConstants.LOGINREQUEST, out _);
 			Assert.True((bool)request["isLogin"]);
 			Assert.Equal(0, (int)request["loginChannel"]);
 
@@ -75,7 +75,7 @@ public class LoginHandlerTests : IDisposable
 		EngineLoop.Build(typeof(Scene0Controller));
 		using (TcpClient peer = ConnectionTests.Accept(server))
 		{
-			JObject request = ConnectionTests.ReadMessage(ConnectionTests.Reader(peer), MessageIDConstants.LOGINREQUEST, out string line);
+			JObject request = ConnectionTests.ReadMessage(ConnectionTests.Reader(peer), MessageIDConstants.LOGINREQUEST, out _);
 			Assert.True((bool)request["isLogin"]);
 			Assert.Equal("alex@example.com", (string)request["email"]);
 			Assert.Equal("secret1", (string)request["password"]);
