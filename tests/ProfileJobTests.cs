@@ -42,9 +42,9 @@ public class ProfileJobTests
 	/// <summary>Closes a popup and waits for its animation, so it can open again.</summary>
 	private static void close(Client client, BasePopup popup)
 	{
-		if (popup is InformationPopup)
+		if (popup is InformationPopup information)
 		{
-			((InformationPopup)popup).OnButtonClick();
+			information.OnButtonClick();
 		}
 		else
 		{

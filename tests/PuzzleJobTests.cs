@@ -206,7 +206,7 @@ public class PuzzleJobTests
 				return names;
 			};
 			string all = rows();
-			Action<bool> eli = join => blake.Send(join ? new AddUserToGroup { groupId = 6, userIdList = new List<long> { 1454 } } : (BaseMessage)new RemoveUserFromGroup { groupId = 6, userId = 1454 });
+			Action<bool> eli = join => blake.Send(join ? new AddUserToGroup { groupId = 6, userIdList = new List<long> { 1454 } } : new RemoveUserFromGroup { groupId = 6, userId = 1454 });
 			eli(true);
 			client.Until(() => rows().Contains("Eli"), "Eli among the participants");
 			eli(false);
