@@ -10,7 +10,8 @@ using Xunit;
 using static Client;
 
 /// <summary>
-/// The profile jobs, J50-J56, from the lobby to what the screen shows; then the rules they rest on.
+/// Profiles, members, the leaderboard, seasons, support and settings, from the lobby to what the
+/// screen shows; then the rules they rest on.
 /// </summary>
 public class ProfileJobTests
 {
@@ -41,9 +42,9 @@ public class ProfileJobTests
 	/// <summary>Closes a popup and waits for its animation, so it can open again.</summary>
 	private static void close(Client client, BasePopup popup)
 	{
-		if (popup is InformationPopup)
+		if (popup is InformationPopup information)
 		{
-			((InformationPopup)popup).OnButtonClick();
+			information.OnButtonClick();
 		}
 		else
 		{
@@ -206,10 +207,10 @@ public class ProfileJobTests
 		return (int)((DateTime.Now - dob).TotalDays / 365);
 	}
 
-	// ---- the jobs ----
+	// ---- from the lobby to the screen ----
 
 	[Fact]
-	public void J50_ViewMyProfileAndAnotherPlayers() => Isolated.Run(typeof(ProfileJobTests), nameof(viewProfiles));
+	public void ViewMyProfileAndAnotherPlayers() => Isolated.Run(typeof(ProfileJobTests), nameof(viewProfiles));
 
 	private static void viewProfiles()
 	{
@@ -236,7 +237,7 @@ public class ProfileJobTests
 	}
 
 	[Fact]
-	public void J51_EditMyProfileAndChangeThePicture() => Isolated.Run(typeof(ProfileJobTests), nameof(editMyProfileAndPicture));
+	public void EditMyProfileAndChangeThePicture() => Isolated.Run(typeof(ProfileJobTests), nameof(editMyProfileAndPicture));
 
 	private static void editMyProfileAndPicture()
 	{
@@ -289,7 +290,7 @@ public class ProfileJobTests
 	}
 
 	[Fact]
-	public void J52_ACoachListsEditsAddsAndRemovesMembers() => Isolated.Run(typeof(ProfileJobTests), nameof(coachManagesMembers));
+	public void ACoachListsEditsAddsAndRemovesMembers() => Isolated.Run(typeof(ProfileJobTests), nameof(coachManagesMembers));
 
 	private static void coachManagesMembers()
 	{
@@ -333,7 +334,7 @@ public class ProfileJobTests
 	}
 
 	[Fact]
-	public void J53_TheAcademyLeaderboard() => Isolated.Run(typeof(ProfileJobTests), nameof(academyLeaderboard));
+	public void TheAcademyLeaderboard() => Isolated.Run(typeof(ProfileJobTests), nameof(academyLeaderboard));
 
 	private static void academyLeaderboard()
 	{
@@ -348,7 +349,7 @@ public class ProfileJobTests
 	}
 
 	[Fact]
-	public void J54_ASeasonsEndIsAskedForThatSeasonAfterTheNextHasBegun() => Isolated.Run(typeof(ProfileJobTests), nameof(seasonTimer));
+	public void ASeasonsEndIsAskedForThatSeasonAfterTheNextHasBegun() => Isolated.Run(typeof(ProfileJobTests), nameof(seasonTimer));
 
 	private static void seasonTimer()
 	{
@@ -370,7 +371,7 @@ public class ProfileJobTests
 	}
 
 	[Fact]
-	public void J54_SeasonEndResultsShowWhenTheSeasonChanges() => Isolated.Run(typeof(ProfileJobTests), nameof(seasonEndResults));
+	public void SeasonEndResultsShowWhenTheSeasonChanges() => Isolated.Run(typeof(ProfileJobTests), nameof(seasonEndResults));
 
 	private static void seasonEndResults()
 	{
@@ -394,7 +395,7 @@ public class ProfileJobTests
 	}
 
 	[Fact]
-	public void J55_ContactSupport() => Isolated.Run(typeof(ProfileJobTests), nameof(contactSupport));
+	public void ContactSupport() => Isolated.Run(typeof(ProfileJobTests), nameof(contactSupport));
 
 	private static void contactSupport()
 	{
@@ -415,7 +416,7 @@ public class ProfileJobTests
 	}
 
 	[Fact]
-	public void J55_AMistypedEmailStaysToBeCorrected() => Isolated.Run(typeof(ProfileJobTests), nameof(mistypedEmailKept));
+	public void AMistypedEmailStaysToBeCorrected() => Isolated.Run(typeof(ProfileJobTests), nameof(mistypedEmailKept));
 
 	private static void mistypedEmailKept()
 	{
@@ -435,7 +436,7 @@ public class ProfileJobTests
 	}
 
 	[Fact]
-	public void J56_SettingsAreKeptAcrossARestart() => Isolated.Run(typeof(ProfileJobTests), nameof(settingsKept));
+	public void SettingsAreKeptAcrossARestart() => Isolated.Run(typeof(ProfileJobTests), nameof(settingsKept));
 
 	private static void settingsKept()
 	{
@@ -462,7 +463,7 @@ public class ProfileJobTests
 		}
 	}
 
-	// ---- the rules the jobs rest on ----
+	// ---- the rules the tests above rest on ----
 
 	[Fact]
 	public void DatesOfBirthAreCheckedBeforeTheProfileIsSent() => Isolated.Run(typeof(ProfileJobTests), nameof(datesOfBirthChecked));

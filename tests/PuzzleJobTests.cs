@@ -9,7 +9,8 @@ using Xunit;
 using static Client;
 
 /// <summary>
-/// The puzzle jobs, J27-J32, from the start to what the screen shows, then the rules they rest on.
+/// Creating, solving and discussing puzzles, from the start to what the screen shows, then the
+/// rules they rest on.
 /// </summary>
 public class PuzzleJobTests
 {
@@ -71,7 +72,7 @@ public class PuzzleJobTests
 			if (discuss)
 			{
 				alex.Send(new StartPuzzleDiscussionRequest { puzzleId = id });
-				alex.Wait<PuzzleLink>(l => l.status == 4);
+				alex.Wait<PuzzleLink>(l => l.status == (int)MessageDataConstants.PuzzleStatus.Discussion);
 			}
 			return id;
 		}
@@ -93,7 +94,7 @@ public class PuzzleJobTests
 
 	private static void inPuzzlePopup(Client client)
 	{
-		client.Until(() => client.Scene == 3 && Client.Popup<PuzzlePopup>() != null, "the puzzle popup");
+		client.Until(() => client.Scene == (int)BaseController.ControllerType.LobbyController && Client.Popup<PuzzlePopup>() != null, "the puzzle popup");
 		client.Frames(5);
 	}
 
@@ -134,13 +135,13 @@ public class PuzzleJobTests
 
 	private static void onBoard(Client client)
 	{
-		client.InScene(5);
+		client.InScene((int)BaseController.ControllerType.PuzzleController);
 		client.Until(() => Board.Instance != null && Board.Instance.SquaresList != null, "the board");
 		client.Frames(5);
 	}
 
 	[Fact]
-	public void J29_CreateAndPostAPuzzleReturnsTheOwnerToMyPuzzles() => Isolated.Run(typeof(PuzzleJobTests), nameof(createAndPost));
+	public void CreateAndPostAPuzzleReturnsTheOwnerToMyPuzzles() => Isolated.Run(typeof(PuzzleJobTests), nameof(createAndPost));
 
 	private static void createAndPost()
 	{
@@ -188,7 +189,7 @@ public class PuzzleJobTests
 	}
 
 	[Fact]
-	public void J29_TheParticipantsFollowTheAcademysMembers() => Isolated.Run(typeof(PuzzleJobTests), nameof(participants));
+	public void TheParticipantsFollowTheAcademysMembers() => Isolated.Run(typeof(PuzzleJobTests), nameof(participants));
 
 	private static void participants()
 	{
@@ -205,7 +206,7 @@ public class PuzzleJobTests
 				return names;
 			};
 			string all = rows();
-			Action<bool> eli = join => blake.Send(join ? new AddUserToGroup { groupId = 6, userIdList = new List<long> { 1454 } } : (BaseMessage)new RemoveUserFromGroup { groupId = 6, userId = 1454 });
+			Action<bool> eli = join => blake.Send(join ? new AddUserToGroup { groupId = 6, userIdList = new List<long> { 1454 } } : new RemoveUserFromGroup { groupId = 6, userId = 1454 });
 			eli(true);
 			client.Until(() => rows().Contains("Eli"), "Eli among the participants");
 			eli(false);
@@ -227,7 +228,7 @@ public class PuzzleJobTests
 	}
 
 	[Fact]
-	public void J27_TheSolverSeesTheRequestInThePuzzlePopup() => Isolated.Run(typeof(PuzzleJobTests), nameof(seeTheRequest));
+	public void TheSolverSeesTheRequestInThePuzzlePopup() => Isolated.Run(typeof(PuzzleJobTests), nameof(seeTheRequest));
 
 	private static void seeTheRequest()
 	{
@@ -245,7 +246,7 @@ public class PuzzleJobTests
 	}
 
 	[Fact]
-	public void J28_SolveSaveComeBackAndSubmit() => Isolated.Run(typeof(PuzzleJobTests), nameof(solve));
+	public void SolveSaveComeBackAndSubmit() => Isolated.Run(typeof(PuzzleJobTests), nameof(solve));
 
 	private static void solve()
 	{
@@ -276,7 +277,7 @@ public class PuzzleJobTests
 	}
 
 	[Fact]
-	public void J30_TheOwnerStartsTheDiscussion() => Isolated.Run(typeof(PuzzleJobTests), nameof(startDiscussion));
+	public void TheOwnerStartsTheDiscussion() => Isolated.Run(typeof(PuzzleJobTests), nameof(startDiscussion));
 
 	private static void startDiscussion()
 	{
@@ -295,7 +296,7 @@ public class PuzzleJobTests
 	}
 
 	[Fact]
-	public void J31_BothDiscussTheSubmittedVariationsChatAndShare() => Isolated.Run(typeof(PuzzleJobTests), nameof(discuss));
+	public void BothDiscussTheSubmittedVariationsChatAndShare() => Isolated.Run(typeof(PuzzleJobTests), nameof(discuss));
 
 	private static void discuss()
 	{
@@ -310,7 +311,7 @@ public class PuzzleJobTests
 				blake.Wait<PuzzleVariationSubmitResponse>();
 			}
 			alex.Send(new StartPuzzleDiscussionRequest { puzzleId = id });
-			alex.Wait<PuzzleLink>(l => l.status == 4);
+			alex.Wait<PuzzleLink>(l => l.status == (int)MessageDataConstants.PuzzleStatus.Discussion);
 			alex.Send(new SendPuzzleChat { puzzleId = id, chatMessage = "Welcome" });
 			alex.Wait<PuzzleChat>();
 			client.LogIn("blake@lakeside.test", "blake123");
@@ -343,7 +344,7 @@ public class PuzzleJobTests
 	}
 
 	[Fact]
-	public void J32_TheOwnerEndsTheDiscussionAndBothReturn() => Isolated.Run(typeof(PuzzleJobTests), nameof(endDiscussion));
+	public void TheOwnerEndsTheDiscussionAndBothReturn() => Isolated.Run(typeof(PuzzleJobTests), nameof(endDiscussion));
 
 	private static void endDiscussion()
 	{

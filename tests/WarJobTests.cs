@@ -11,7 +11,8 @@ using ListType = Messages.MessageDataConstants.WarsListType;
 using WarBoard = GameServer.Board;
 
 /// <summary>
-/// The lobby's war jobs, J10-J17, from the lobby to the screen they end on; the second user is a Peer.
+/// Making, joining, watching and reviewing wars, from the lobby to the screen they end on; the
+/// second user is a Peer.
 /// </summary>
 public class WarJobTests
 {
@@ -79,7 +80,7 @@ public class WarJobTests
 	}
 
 	[Fact]
-	public void J10_TheWarZoneTabsListMyRunningRequestedWatchableAndFinishedWars() => Isolated.Run(typeof(WarJobTests), nameof(warZoneTabs));
+	public void TheWarZoneTabsListMyRunningRequestedWatchableAndFinishedWars() => Isolated.Run(typeof(WarJobTests), nameof(warZoneTabs));
 
 	private static void warZoneTabs()
 	{
@@ -121,7 +122,7 @@ public class WarJobTests
 	}
 
 	[Fact]
-	public void J11_ALiveOneVsOneAsWhiteOpensTheSearchAndInvitesTheOpponent() => Isolated.Run(typeof(WarJobTests), nameof(oneVsOneWar));
+	public void ALiveOneVsOneAsWhiteOpensTheSearchAndInvitesTheOpponent() => Isolated.Run(typeof(WarJobTests), nameof(oneVsOneWar));
 
 	private static void oneVsOneWar()
 	{
@@ -159,7 +160,7 @@ public class WarJobTests
 	}
 
 	[Fact]
-	public void J11_ADailyTeamWarShowsWarCreatedAndItsRequestInTheWarZone() => Isolated.Run(typeof(WarJobTests), nameof(teamWar));
+	public void ADailyTeamWarShowsWarCreatedAndItsRequestInTheWarZone() => Isolated.Run(typeof(WarJobTests), nameof(teamWar));
 
 	private static void teamWar()
 	{
@@ -182,7 +183,7 @@ public class WarJobTests
 	}
 
 	[Fact]
-	public void J11_TheGroupTabsSwitchMakesAOneVsOneForAnyMemberOfTheGroup() => Isolated.Run(typeof(WarJobTests), nameof(oneOfAGroup));
+	public void TheGroupTabsSwitchMakesAOneVsOneForAnyMemberOfTheGroup() => Isolated.Run(typeof(WarJobTests), nameof(oneOfAGroup));
 
 	private static void oneOfAGroup()
 	{
@@ -201,7 +202,7 @@ public class WarJobTests
 	}
 
 	[Fact]
-	public void J11_AWarAgainstTheComputerStartsAtOnce() => Isolated.Run(typeof(WarJobTests), nameof(computerWar));
+	public void AWarAgainstTheComputerStartsAtOnce() => Isolated.Run(typeof(WarJobTests), nameof(computerWar));
 
 	private static void computerWar()
 	{
@@ -221,7 +222,7 @@ public class WarJobTests
 	}
 
 	[Fact]
-	public void J11_AWarIsMadeOfTheVariationPickedFromTheServersList() => Isolated.Run(typeof(WarJobTests), nameof(chess960Only));
+	public void AWarIsMadeOfTheVariationPickedFromTheServersList() => Isolated.Run(typeof(WarJobTests), nameof(chess960Only));
 
 	private static void chess960Only()
 	{
@@ -242,13 +243,13 @@ public class WarJobTests
 			pick(client, Client.Field<TeamSelectionPanel>(panel, "fightAComputerPanel"), "Level - 3");
 			Client.Popup<CreateWarPopUp>().OnPlayButtonClicked();
 			client.Until(() => server.AllWars().Count == 1, "the war");
-			Assert.Equal(2, server.AllWars()[0].Template.gameVariation);
+			Assert.Equal((int)MessageDataConstants.GameVariation.Chess960, server.AllWars()[0].Template.gameVariation);
 		}
 		server.Stop();
 	}
 
 	[Fact]
-	public void J11b_ChallengingAnotherAcademyListsTheAcademiesAndInvitesItsMembers() => Isolated.Run(typeof(WarJobTests), nameof(challengeAcademy));
+	public void ChallengingAnotherAcademyListsTheAcademiesAndInvitesItsMembers() => Isolated.Run(typeof(WarJobTests), nameof(challengeAcademy));
 
 	private static void challengeAcademy()
 	{
@@ -273,7 +274,7 @@ public class WarJobTests
 	}
 
 	[Fact]
-	public void J12_JoiningFromTheWarZoneBeginsTheWarForBothPlayers() => Isolated.Run(typeof(WarJobTests), nameof(joinWar));
+	public void JoiningFromTheWarZoneBeginsTheWarForBothPlayers() => Isolated.Run(typeof(WarJobTests), nameof(joinWar));
 
 	private static void joinWar()
 	{
@@ -299,7 +300,7 @@ public class WarJobTests
 	}
 
 	[Fact]
-	public void J12_JoiningAWarAlreadyFullLeavesNoNoticeForTheNextWar() => Isolated.Run(typeof(WarJobTests), nameof(joinFullWar));
+	public void JoiningAWarAlreadyFullLeavesNoNoticeForTheNextWar() => Isolated.Run(typeof(WarJobTests), nameof(joinFullWar));
 
 	private static void joinFullWar()
 	{
@@ -323,7 +324,7 @@ public class WarJobTests
 	}
 
 	[Fact]
-	public void J13_CancellingMyRequestClosesTheSearchAndTheLink() => Isolated.Run(typeof(WarJobTests), nameof(cancelRequest));
+	public void CancellingMyRequestClosesTheSearchAndTheLink() => Isolated.Run(typeof(WarJobTests), nameof(cancelRequest));
 
 	private static void cancelRequest()
 	{
@@ -341,7 +342,7 @@ public class WarJobTests
 	}
 
 	[Fact]
-	public void J14_WithdrawingAfterJoiningFreesTheSeat() => Isolated.Run(typeof(WarJobTests), nameof(withdraw));
+	public void WithdrawingAfterJoiningFreesTheSeat() => Isolated.Run(typeof(WarJobTests), nameof(withdraw));
 
 	private static void withdraw()
 	{
@@ -379,7 +380,7 @@ public class WarJobTests
 	}
 
 	[Fact]
-	public void J15_PlayReentersARunningWarWithItsMoves() => Isolated.Run(typeof(WarJobTests), nameof(reenter));
+	public void PlayReentersARunningWarWithItsMoves() => Isolated.Run(typeof(WarJobTests), nameof(reenter));
 
 	private static void reenter()
 	{
@@ -402,7 +403,7 @@ public class WarJobTests
 	}
 
 	[Fact]
-	public void J16_AThirdUserWatchesARunningWarAndLeavesIt() => Isolated.Run(typeof(WarJobTests), nameof(watch));
+	public void AThirdUserWatchesARunningWarAndLeavesIt() => Isolated.Run(typeof(WarJobTests), nameof(watch));
 
 	private static void watch()
 	{
@@ -429,7 +430,7 @@ public class WarJobTests
 	}
 
 	[Fact]
-	public void J17_AFinishedWarIsReplayedWithItsResult() => Isolated.Run(typeof(WarJobTests), nameof(review));
+	public void AFinishedWarIsReplayedWithItsResult() => Isolated.Run(typeof(WarJobTests), nameof(review));
 
 	private static void review()
 	{
