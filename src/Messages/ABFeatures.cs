@@ -7,7 +7,7 @@ namespace Messages
         /// <summary>
         /// Server-driven feature switches and option lists that control what the client shows.
         /// </summary>
-        public ABFeatures() : base(-1, 1, string.Empty, 1100012)
+        public ABFeatures() : base(-1, 1, string.Empty, MessageIDConstants.ABFEATURES)
         {
         }
         /// <summary>

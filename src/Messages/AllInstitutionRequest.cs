@@ -5,7 +5,7 @@ namespace Messages
         /// <summary>
         /// A request with no fields. Lists every institution, not only the player's own.
         /// </summary>
-        public AllInstitutionRequest() : base(-1, 1, string.Empty, 1100049)
+        public AllInstitutionRequest() : base(-1, 1, string.Empty, MessageIDConstants.ALLINSTITUTIONREQUEST)
         {
         }
     }

@@ -7,7 +7,7 @@ namespace Messages
         /// <summary>
         /// Reply to AllInstitutionRequest (1100049).
         /// </summary>
-        public AllInstitutionResponse() : base(-1, 1, string.Empty, 1100050)
+        public AllInstitutionResponse() : base(-1, 1, string.Empty, MessageIDConstants.ALLINSTITUTIONRESPONSE)
         {
         }
         public List<Institution> institutionList {get;set;}

@@ -5,7 +5,7 @@ namespace Messages
     /// </summary>
     public class AppUpgrade : BaseMessage
     {
-        public AppUpgrade() : base(-1, 1, string.Empty, 1100017)
+        public AppUpgrade() : base(-1, 1, string.Empty, MessageIDConstants.APPUPGRADE)
         {
         }
         public string newVersion{get;set;}

@@ -5,7 +5,7 @@ namespace Messages
         /// <summary>
         /// A request with no fields, answered by AvailableGameTypesResponse (1100014).
         /// </summary>
-        public AvailableGameTypesRequest() : base(-1, 1, string.Empty, 1100013)
+        public AvailableGameTypesRequest() : base(-1, 1, string.Empty, MessageIDConstants.AVAILABLEGAMETYPESREQUEST)
         {
         }
     }

@@ -7,7 +7,7 @@ namespace Messages
         /// <summary>
         /// Carries the game options together with a version for caching.
         /// </summary>
-        public AvailableGameTypesResponse() : base(-1, 1, string.Empty, 1100014)
+        public AvailableGameTypesResponse() : base(-1, 1, string.Empty, MessageIDConstants.AVAILABLEGAMETYPESRESPONSE)
         {
         }
 

@@ -5,7 +5,7 @@ namespace Messages
         /// <summary>
         /// Tournament messages use the 16000xx range. This asks which slots are open for a round.
         /// </summary>
-        public AvailableTimeSlotRequest() : base(-1, 1, string.Empty, 1600017)
+        public AvailableTimeSlotRequest() : base(-1, 1, string.Empty, MessageIDConstants.AVAILABLETIMESLOTREQUEST)
         {
         }
         public long tID {get;set;}

@@ -7,7 +7,7 @@ namespace Messages
         /// <summary>
         /// Echoes currentRound so a late reply can be matched to its round.
         /// </summary>
-        public AvailableTimeSlotResponse() : base(-1, 1, string.Empty, 1600018)
+        public AvailableTimeSlotResponse() : base(-1, 1, string.Empty, MessageIDConstants.AVAILABLETIMESLOTRESPONSE)
         {
         }
         public List<TimeSlot> timeSlotList {get;set;}

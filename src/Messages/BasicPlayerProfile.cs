@@ -5,7 +5,7 @@ namespace Messages
         /// <summary>
         /// A light profile used in player lists, lighter than SinglePlayerProfile.
         /// </summary>
-        public BasicPlayerProfile() : base(-1, 1, string.Empty, 1100038)
+        public BasicPlayerProfile() : base(-1, 1, string.Empty, MessageIDConstants.BASICPLAYERPROFILE)
         {
         }
         public int userType {get;set;}

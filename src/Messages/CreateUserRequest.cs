@@ -5,7 +5,7 @@ namespace Messages
         /// <summary>
         /// Sends the full SinglePlayerProfile for the new user.
         /// </summary>
-        public CreateUserRequest() : base(-1, 1, string.Empty, 1100045)
+        public CreateUserRequest() : base(-1, 1, string.Empty, MessageIDConstants.CREATEUSERREQUEST)
         {
         }
         public SinglePlayerProfile playerProfile {get;set;}

@@ -5,7 +5,7 @@ namespace Messages
         /// <summary>
         /// Returns the created profile, presumably including server-assigned values.
         /// </summary>
-        public CreateUserResponse() : base(-1, 1, string.Empty, 1100046)
+        public CreateUserResponse() : base(-1, 1, string.Empty, MessageIDConstants.CREATEUSERRESPONSE)
         {
         }
         public SinglePlayerProfile playerProfile {get;set;}

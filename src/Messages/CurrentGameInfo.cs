@@ -5,7 +5,7 @@ namespace Messages
         /// <summary>
         /// Names an ongoing game by board id and game type.
         /// </summary>
-        public CurrentGameInfo() : base(-1, 1, string.Empty, 1100011)
+        public CurrentGameInfo() : base(-1, 1, string.Empty, MessageIDConstants.CURRENTGAMEINFO)
         {
         }
         public long boardId{get;set;}

@@ -5,7 +5,7 @@ namespace Messages
         /// <summary>
         /// Targets a user by id.
         /// </summary>
-        public DeleteUserRequest() : base(-1, 1, string.Empty, 1100047)
+        public DeleteUserRequest() : base(-1, 1, string.Empty, MessageIDConstants.DELETEUSERREQUEST)
         {
         }
         public long userId{get;set;}

@@ -5,7 +5,7 @@ namespace Messages
         /// <summary>
         /// Echoes userId so the reply can be matched when several deletes are in flight.
         /// </summary>
-        public DeleteUserResponse() : base(-1, 1, string.Empty, 1100048)
+        public DeleteUserResponse() : base(-1, 1, string.Empty, MessageIDConstants.DELETEUSERRESPONSE)
         {
         }
         public long userId{get;set;}

@@ -7,7 +7,7 @@ namespace Messages
         /// <summary>
         /// Passes 1100003. Nested inside LoginRequest and SocialLogin.
         /// </summary>
-        public DeviceDetails() : base(-1, 1, string.Empty, 1100003)
+        public DeviceDetails() : base(-1, 1, string.Empty, MessageIDConstants.DEVICEDETAILS)
         {
         }
         public string deviceId{get;set;}

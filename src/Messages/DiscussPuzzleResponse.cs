@@ -9,7 +9,7 @@ namespace Messages
         /// Opens a discussion view: the puzzle link plus every distinct variation players
         /// submitted.
         /// </summary>
-        public DiscussPuzzleResponse() : base(-1, 1, string.Empty, 1300017)
+        public DiscussPuzzleResponse() : base(-1, 1, string.Empty, MessageIDConstants.DISCUSSPUZZLERESPONSE)
         {
         }
         public PuzzleLink puzzleLink {get;set;}

@@ -5,7 +5,7 @@ namespace Messages
         /// <summary>
         /// Looks a user up by email or mobile. Either can be used.
         /// </summary>
-        public FetchUserDetailsRequest() : base(-1, 1, string.Empty, 1100041)
+        public FetchUserDetailsRequest() : base(-1, 1, string.Empty, MessageIDConstants.FETCHUSERDETAILSREQUEST)
         {
         }
         public string email{ get; set;}

@@ -5,7 +5,7 @@ namespace Messages
         /// <summary>
         /// Reply to FetchUserDetailsRequest (1100041).
         /// </summary>
-        public FetchUserResponse() : base(-1, 1, string.Empty, 1100042)
+        public FetchUserResponse() : base(-1, 1, string.Empty, MessageIDConstants.FETCHUSERRESPONSE)
         {
         }
         public SinglePlayerProfile playerProfile{get;set;}

@@ -5,7 +5,7 @@ namespace Messages
         /// <summary>
         /// Rating figures for one game format. The format itself is named in winRatio.gameFormat.
         /// </summary>
-        public GameFormatStatistics() : base(-1, 1, string.Empty, 1100027)
+        public GameFormatStatistics() : base(-1, 1, string.Empty, MessageIDConstants.GAMEFORMATSTATISTICS)
         {
         }
         public int highestRating{get;set;}

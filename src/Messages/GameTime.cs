@@ -7,7 +7,7 @@ namespace Messages
         /// <summary>
         /// Clock options for one sub-variation.
         /// </summary>
-        public GameTime() : base(-1, 1, string.Empty, 1100015)
+        public GameTime() : base(-1, 1, string.Empty, MessageIDConstants.GAMETIME)
         {
         }
 

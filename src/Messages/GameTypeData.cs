@@ -7,7 +7,7 @@ namespace Messages
         /// <summary>
         /// The variations, sub-variations and opponent types allowed for one game type.
         /// </summary>
-        public GameTypeData() : base(-1, 1, string.Empty, 1100016)
+        public GameTypeData() : base(-1, 1, string.Empty, MessageIDConstants.GAMETYPEDATA)
         {
         }
         

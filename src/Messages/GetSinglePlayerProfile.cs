@@ -5,7 +5,7 @@ namespace Messages
         /// <summary>
         /// Asks for one player's full profile by id.
         /// </summary>
-        public GetSinglePlayerProfile() : base(-1, 1, string.Empty, 1100039)
+        public GetSinglePlayerProfile() : base(-1, 1, string.Empty, MessageIDConstants.GETSINGLEPLAYERPROFILE)
         {
         }
         public long selectedPlayerId {get;set;}

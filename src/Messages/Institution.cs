@@ -5,7 +5,7 @@ namespace Messages
         /// <summary>
         /// Institution ids are ints here, while group ids are longs.
         /// </summary>
-        public Institution() : base(-1, 1, string.Empty, 1100005)
+        public Institution() : base(-1, 1, string.Empty, MessageIDConstants.INSTITUTION)
         {
         }
         public int institutionId{get;set;}

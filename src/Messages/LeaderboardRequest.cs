@@ -5,7 +5,7 @@ namespace Messages
         /// <summary>
         /// Leaderboard for a player within one institution.
         /// </summary>
-        public LeaderboardRequest() : base(-1, 1, string.Empty, 1100031)
+        public LeaderboardRequest() : base(-1, 1, string.Empty, MessageIDConstants.LEADERBOARDREQUEST)
         {
         }
         public long selectedPlayerId {get;set;}

@@ -7,7 +7,7 @@ namespace Messages
         /// <summary>
         /// Echoes both keys so the reply can be matched to its request.
         /// </summary>
-        public LeaderboardResponse() : base(-1, 1, string.Empty, 1100032)
+        public LeaderboardResponse() : base(-1, 1, string.Empty, MessageIDConstants.LEADERBOARDRESPONSE)
         {
         }
         public long selectedPlayerId {get;set;}

@@ -7,7 +7,7 @@ namespace Messages
         /// <summary>
         /// Player with rating histories, used on leaderboards.
         /// </summary>
-        public LobbyPlayer() : base(-1, 1, string.Empty, 1100030)
+        public LobbyPlayer() : base(-1, 1, string.Empty, MessageIDConstants.LOBBYPLAYER)
         {
         }
         /// <summary>

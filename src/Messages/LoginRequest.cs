@@ -5,7 +5,7 @@ namespace Messages
         /// <summary>
         /// Covers both login and registration. isLogin chooses which one.
         /// </summary>
-        public LoginRequest() : base(-1, 1, string.Empty, 1100001)
+        public LoginRequest() : base(-1, 1, string.Empty, MessageIDConstants.LOGINREQUEST)
         {
         }
         public string email {get;set;}

@@ -5,7 +5,7 @@ namespace Messages
         /// <summary>
         /// Passes 1100004, not the number after LoginRequest's 1100001.
         /// </summary>
-        public LoginResponse() : base(-1, 1, string.Empty, 1100004)
+        public LoginResponse() : base(-1, 1, string.Empty, MessageIDConstants.LOGINRESPONSE)
         {
         }
         /// <summary>

@@ -5,7 +5,7 @@ namespace Messages
         /// <summary>
         /// A request with no fields. Asks only for the player's own institutions.
         /// </summary>
-        public MyInstitutionsRequest() : base(-1, 1, string.Empty, 1100006)
+        public MyInstitutionsRequest() : base(-1, 1, string.Empty, MessageIDConstants.MYINSTITUTIONSREQUEST)
         {
         }
     }

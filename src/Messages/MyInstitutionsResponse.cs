@@ -7,7 +7,7 @@ namespace Messages
         /// <summary>
         /// Reply to MyInstitutionsRequest (1100006).
         /// </summary>
-        public MyInstitutionsResponse() : base(-1, 1, string.Empty, 1100007)
+        public MyInstitutionsResponse() : base(-1, 1, string.Empty, MessageIDConstants.MYINSTITUTIONSRESPONSE)
         {
         }
         public List<Institution> institutionList {get;set;}

@@ -5,7 +5,7 @@ namespace Messages
         /// <summary>
         /// Editable profile fields. Sent both in UpdateProfile and inside profile replies.
         /// </summary>
-        public MyProfile() : base(-1, 1, string.Empty, 1100019)
+        public MyProfile() : base(-1, 1, string.Empty, MessageIDConstants.MYPROFILE)
         {
         }
 

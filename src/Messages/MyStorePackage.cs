@@ -7,7 +7,7 @@ namespace Messages
         /// <summary>
         /// The player's current package.
         /// </summary>
-        public MyStorePackage() : base(-1, 1, string.Empty, 1100022)
+        public MyStorePackage() : base(-1, 1, string.Empty, MessageIDConstants.MYSTOREPACKAGE)
         {
         }
         public int packageId{get;set;}

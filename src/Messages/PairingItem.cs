@@ -8,7 +8,7 @@ namespace Messages
         /// Unlike most messages, derives from BaseGameMessage, so any game fields come from that
         /// base.
         /// </summary>
-        public PairingItem() : base(-1, 1, string.Empty, 1600011)
+        public PairingItem() : base(-1, 1, string.Empty, MessageIDConstants.PAIRINGITEM)
         {
         }
         /// <summary>

@@ -5,7 +5,7 @@ namespace Messages
         /// <summary>
         /// Asks for pairings of one round of one tournament.
         /// </summary>
-        public PairingListRequest() : base(-1, 1, string.Empty, 1600009)
+        public PairingListRequest() : base(-1, 1, string.Empty, MessageIDConstants.PAIRINGLISTREQUEST)
         {
         }
         public long tournamentId {get;set;}

@@ -8,7 +8,7 @@ namespace Messages
         /// Includes currentRound so the client can tell whether the pairings shown are for the live
         /// round.
         /// </summary>
-        public PairingListResponse() : base(-1, 1, string.Empty, 1600010)
+        public PairingListResponse() : base(-1, 1, string.Empty, MessageIDConstants.PAIRINGLISTRESPONSE)
         {
         }
         public int currentRound {get;set;}

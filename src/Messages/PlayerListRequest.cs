@@ -5,7 +5,7 @@ namespace Messages
         /// <summary>
         /// Lists players of one institution.
         /// </summary>
-        public PlayerListRequest() : base(-1, 1, string.Empty, 1100043)
+        public PlayerListRequest() : base(-1, 1, string.Empty, MessageIDConstants.PLAYERLISTREQUEST)
         {
         }
         public int institutionId{get;set;}

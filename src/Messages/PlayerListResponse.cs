@@ -7,7 +7,7 @@ namespace Messages
         /// <summary>
         /// Echoes institutionId with the matching list.
         /// </summary>
-        public PlayerListResponse() : base(-1, 1, string.Empty, 1100044)
+        public PlayerListResponse() : base(-1, 1, string.Empty, MessageIDConstants.PLAYERLISTRESPONSE)
         {
         }
         public int institutionId{get;set;}

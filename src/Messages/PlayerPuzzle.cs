@@ -6,7 +6,7 @@ namespace Messages
     /// </summary>
     public class PlayerPuzzle : BasePlayer
     {
-        public PlayerPuzzle() : base(-1, 1, string.Empty, 1300014)
+        public PlayerPuzzle() : base(-1, 1, string.Empty, MessageIDConstants.PLAYERPUZZLE)
         {
         }
     }

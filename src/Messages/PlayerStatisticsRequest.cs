@@ -5,7 +5,7 @@ namespace Messages
         /// <summary>
         /// Asks for one player's statistics.
         /// </summary>
-        public PlayerStatisticsRequest() : base(-1, 1, string.Empty, 1100028)
+        public PlayerStatisticsRequest() : base(-1, 1, string.Empty, MessageIDConstants.PLAYERSTATISTICSREQUEST)
         {
         }
         public long selectedPlayerId {get;set;}

@@ -7,7 +7,7 @@ namespace Messages
         /// <summary>
         /// Overall and month-by-month statistics.
         /// </summary>
-        public PlayerStatisticsResponse() : base(-1, 1, string.Empty, 1100029)
+        public PlayerStatisticsResponse() : base(-1, 1, string.Empty, MessageIDConstants.PLAYERSTATISTICSRESPONSE)
         {
         }
         public long selectedPlayerId {get;set;}

@@ -7,7 +7,7 @@ namespace Messages
         /// <summary>
         /// Sent when a player creates a puzzle. The reply is PostPuzzleResponse (1300013).
         /// </summary>
-        public PostPuzzle() : base(-1, 1, string.Empty, 1300012)
+        public PostPuzzle() : base(-1, 1, string.Empty, MessageIDConstants.POSTPUZZLE)
         {
         }
         public Puzzle puzzle {get;set;}

@@ -7,7 +7,7 @@ namespace Messages
         /// <summary>
         /// Returns the posted puzzle as a PuzzleLink, the same shape the list uses.
         /// </summary>
-        public PostPuzzleResponse() : base(-1, 1, string.Empty, 1300013)
+        public PostPuzzleResponse() : base(-1, 1, string.Empty, MessageIDConstants.POSTPUZZLERESPONSE)
         {
         }
         public PuzzleLink puzzleLink {get;set;}

@@ -7,7 +7,7 @@ namespace Messages
         /// <summary>
         /// A named group of prizes, one PrizeItem per position.
         /// </summary>
-        public PrizeCategory() : base(-1, 1, string.Empty, 1600015)
+        public PrizeCategory() : base(-1, 1, string.Empty, MessageIDConstants.PRIZECATEGORY)
         {
         }
         public string name {get;set;}

@@ -5,7 +5,7 @@ namespace Messages
         /// <summary>
         /// One prize line. Cash, trophy, certificate and goodies can be combined in a single item.
         /// </summary>
-        public PrizeItem() : base(-1, 1, string.Empty, 1600016)
+        public PrizeItem() : base(-1, 1, string.Empty, MessageIDConstants.PRIZEITEM)
         {
         }
         public int position {get;set;}

@@ -5,7 +5,7 @@ namespace Messages
         /// <summary>
         /// Asks for a full profile view.
         /// </summary>
-        public ProfileInfoRequest() : base(-1, 1, string.Empty, 1100020)
+        public ProfileInfoRequest() : base(-1, 1, string.Empty, MessageIDConstants.PROFILEINFOREQUEST)
         {
         }
         public long selectedPlayerId {get; set;}

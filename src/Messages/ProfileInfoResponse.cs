@@ -7,7 +7,7 @@ namespace Messages
         /// <summary>
         /// Profile, store package, statistics and rating histories in one reply.
         /// </summary>
-        public ProfileInfoResponse() : base(-1, 1, string.Empty, 1100021)
+        public ProfileInfoResponse() : base(-1, 1, string.Empty, MessageIDConstants.PROFILEINFORESPONSE)
         {
         }
         public long selectedPlayerId {get;set;}

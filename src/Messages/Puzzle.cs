@@ -8,7 +8,7 @@ namespace Messages
         /// Passes 1300001 as the last base argument. Each message class passes its own number, so
         /// reusing one would make two types indistinguishable.
         /// </summary>
-        public Puzzle() : base(-1, 1, string.Empty, 1300001)
+        public Puzzle() : base(-1, 1, string.Empty, MessageIDConstants.PUZZLE)
         {
         }
         public long puzzleId { get; set; }

@@ -6,7 +6,7 @@ namespace Messages
         /// One entry in a puzzle discussion. A text message and a shared variation both use this
         /// type.
         /// </summary>
-        public PuzzleChat() : base(-1, 1, string.Empty, 1300019)
+        public PuzzleChat() : base(-1, 1, string.Empty, MessageIDConstants.PUZZLECHAT)
         {
         }
         public long puzzleId {get;set;}

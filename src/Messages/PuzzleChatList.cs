@@ -8,7 +8,7 @@ namespace Messages
         /// <summary>
         /// Passes 1300020 and holds a batch of PuzzleChat entries.
         /// </summary>
-        public PuzzleChatList() : base(-1, 1, string.Empty, 1300020)
+        public PuzzleChatList() : base(-1, 1, string.Empty, MessageIDConstants.PUZZLECHATLIST)
         {
         }
         public List<PuzzleChat> chatList {get;set;}

@@ -15,7 +15,7 @@ namespace Messages
         /// Wraps a Puzzle with this player's progress on it. Puzzle itself uses 1300001, so nesting
         /// keeps both numbers distinct.
         /// </summary>
-        public PuzzleLink() : base(-1, 1, string.Empty, 1300003)
+        public PuzzleLink() : base(-1, 1, string.Empty, MessageIDConstants.PUZZLELINK)
         {
         }
         public Puzzle puzzle { get;set;}

@@ -8,7 +8,7 @@ namespace Messages
         public PuzzleListRequest() : base(-1,
                                    1,
                                    string.Empty,
-                                   1300004)
+                                   MessageIDConstants.PUZZLELISTREQUEST)
         {
         }
     }

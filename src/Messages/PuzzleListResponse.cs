@@ -7,7 +7,7 @@ namespace Messages
         /// <summary>
         /// Reply to PuzzleListRequest (1300004), which carries no fields.
         /// </summary>
-        public PuzzleListResponse() : base(-1, 1, string.Empty, 1300005)
+        public PuzzleListResponse() : base(-1, 1, string.Empty, MessageIDConstants.PUZZLELISTRESPONSE)
         {
         }
         /// <summary>

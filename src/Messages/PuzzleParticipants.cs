@@ -10,7 +10,7 @@ namespace Messages
         public PuzzleParticipants() : base(-1,
                                    1,
                                    string.Empty,
-                                   1300018)
+                                   MessageIDConstants.PUZZLEPARTICIPANTS)
         {
         }
 

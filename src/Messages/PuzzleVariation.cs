@@ -5,7 +5,7 @@ namespace Messages
         /// <summary>
         /// Passes 1300002. Puzzle messages in this file set share the 13000xx range.
         /// </summary>
-        public PuzzleVariation() : base(-1, 1, string.Empty, 1300002)
+        public PuzzleVariation() : base(-1, 1, string.Empty, MessageIDConstants.PUZZLEVARIATION)
         {
         }
         /// <summary>

@@ -8,7 +8,7 @@ namespace Messages
         /// <summary>
         /// Request. The matching reply is PuzzleVariationSubmitResponse (1300011).
         /// </summary>
-        public PuzzleVariationSubmitRequest() : base(-1, 1, string.Empty, 1300010)
+        public PuzzleVariationSubmitRequest() : base(-1, 1, string.Empty, MessageIDConstants.PUZZLEVARIATIONSUBMITREQUEST)
         {
         }
         public long puzzleId {get;set;}

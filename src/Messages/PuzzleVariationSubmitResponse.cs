@@ -7,7 +7,7 @@ namespace Messages
         /// <summary>
         /// Carries the updated PuzzleLink so the client can refresh status and times.
         /// </summary>
-        public PuzzleVariationSubmitResponse() : base(-1, 1, string.Empty, 1300011)
+        public PuzzleVariationSubmitResponse() : base(-1, 1, string.Empty, MessageIDConstants.PUZZLEVARIATIONSUBMITRESPONSE)
         {
         }
         public int submitType {get;set;}

@@ -5,7 +5,7 @@ namespace Messages
         /// <summary>
         /// Carries a single registration key string.
         /// </summary>
-        public RegKey() : base(-1, 1, string.Empty, 1100010)
+        public RegKey() : base(-1, 1, string.Empty, MessageIDConstants.REGKEY)
         {
         }
         public string regKey{get;set;}

@@ -5,7 +5,7 @@ namespace Messages
         /// <summary>
         /// The season's id, end time and name.
         /// </summary>
-        public SeasonDetails() : base(-1, 1, string.Empty, 1100023)
+        public SeasonDetails() : base(-1, 1, string.Empty, MessageIDConstants.SEASONDETAILS)
         {
         }
         public long seasonId {get;set;}

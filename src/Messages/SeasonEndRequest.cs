@@ -5,7 +5,7 @@ namespace Messages
         /// <summary>
         /// Keyed only by seasonId.
         /// </summary>
-        public SeasonEndRequest() : base(-1, 1, string.Empty, 1100053)
+        public SeasonEndRequest() : base(-1, 1, string.Empty, MessageIDConstants.SEASONENDREQUEST)
         {
         }
         public long seasonId {get; set;}

@@ -7,7 +7,7 @@ namespace Messages
         /// <summary>
         /// Passes 1100054. This class name differs from its file name.
         /// </summary>
-        public SeasonEndResponse() : base(-1, 1, string.Empty, 1100054)
+        public SeasonEndResponse() : base(-1, 1, string.Empty, MessageIDConstants.SEASONENDRESPONSE)
         {
         }
         public long seasonId {get;set;}

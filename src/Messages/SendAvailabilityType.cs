@@ -5,7 +5,7 @@ namespace Messages
         /// <summary>
         /// Player availability with a duration.
         /// </summary>
-        public SendAvailabilityType() : base(-1, 1, string.Empty, 1100037)
+        public SendAvailabilityType() : base(-1, 1, string.Empty, MessageIDConstants.SENDAVAILABILITYTYPE)
         {
         }
         public int availabilityType{get;set;}

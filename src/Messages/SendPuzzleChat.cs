@@ -5,7 +5,7 @@ namespace Messages
         /// <summary>
         /// Text chat. Variations go through SendPuzzleChatVariation (1300022) instead.
         /// </summary>
-        public SendPuzzleChat() : base(-1, 1, string.Empty, 1300021)
+        public SendPuzzleChat() : base(-1, 1, string.Empty, MessageIDConstants.SENDPUZZLECHAT)
         {
         }
         public long puzzleId {get;set;}

@@ -5,7 +5,7 @@ namespace Messages
         /// <summary>
         /// Shares a variation into the chat and may reply to an existing chat.
         /// </summary>
-        public SendPuzzleChatVariation() : base(-1, 1, string.Empty, 1300022)
+        public SendPuzzleChatVariation() : base(-1, 1, string.Empty, MessageIDConstants.SENDPUZZLECHATVARIATION)
         {
         }
         public long puzzleId {get;set;}

@@ -6,7 +6,7 @@ namespace Messages
         /// <summary>
         /// Full player record used for create, fetch and delete replies.
         /// </summary>
-        public SinglePlayerProfile() : base(-1, 1, string.Empty, 1100040)
+        public SinglePlayerProfile() : base(-1, 1, string.Empty, MessageIDConstants.SINGLEPLAYERPROFILE)
         {
         }
         public long fbID{get;set;}

@@ -7,7 +7,7 @@ namespace Messages
         /// <summary>
         /// One package tier with its itinerary and its purchasable items.
         /// </summary>
-        public SingleStorePackage() : base(-1, 1, string.Empty, 1100034)
+        public SingleStorePackage() : base(-1, 1, string.Empty, MessageIDConstants.SINGLESTOREPACKAGE)
         {
         }
         /// <summary>

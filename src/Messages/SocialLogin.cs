@@ -5,7 +5,7 @@ namespace Messages
         /// <summary>
         /// Passes 1100002 and is sent in place of LoginRequest for social sign-in.
         /// </summary>
-        public SocialLogin() : base(-1, 1, string.Empty, 1100002)
+        public SocialLogin() : base(-1, 1, string.Empty, MessageIDConstants.SOCIALLOGIN)
         {
         }
         /// <summary>

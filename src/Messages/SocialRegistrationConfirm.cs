@@ -5,7 +5,7 @@ namespace Messages
         /// <summary>
         /// Finishes a social sign-up by sending email or mobile.
         /// </summary>
-        public SocialRegistrationConfirm() : base(-1, 1, string.Empty, 1100051)
+        public SocialRegistrationConfirm() : base(-1, 1, string.Empty, MessageIDConstants.SOCIALREGISTRATIONCONFIRM)
         {
         }
         public string email{get;set;}

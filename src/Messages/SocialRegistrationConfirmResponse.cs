@@ -5,7 +5,7 @@ namespace Messages
         /// <summary>
         /// Returns the completed SocialLogin data.
         /// </summary>
-        public SocialRegistrationConfirmResponse() : base(-1, 1, string.Empty, 1100052)
+        public SocialRegistrationConfirmResponse() : base(-1, 1, string.Empty, MessageIDConstants.SOCIALREGISTRATIONCONFIRMRESPONSE)
         {
         }
 

@@ -7,7 +7,7 @@ namespace Messages
         /// <summary>
         /// Asks to start solving. The reply is SolvePuzzleResponse (1300009).
         /// </summary>
-        public SolvePuzzleRequest() : base(-1, 1, string.Empty, 1300008)
+        public SolvePuzzleRequest() : base(-1, 1, string.Empty, MessageIDConstants.SOLVEPUZZLEREQUEST)
         {
         }
         public long puzzleId {get; set;}

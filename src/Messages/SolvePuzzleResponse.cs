@@ -7,7 +7,7 @@ namespace Messages
         /// <summary>
         /// Returns variations keyed by puzzleId, so replies for different puzzles are not confused.
         /// </summary>
-        public SolvePuzzleResponse() : base(-1, 1, string.Empty, 1300009)
+        public SolvePuzzleResponse() : base(-1, 1, string.Empty, MessageIDConstants.SOLVEPUZZLERESPONSE)
         {
         }
         public long puzzleId {get; set;}

@@ -7,7 +7,7 @@ namespace Messages
         /// <summary>
         /// Counterpart of EndDiscussionRequest (1300024). Both are keyed only by puzzleId.
         /// </summary>
-        public StartPuzzleDiscussionRequest() : base(-1, 1, string.Empty, 1300023)
+        public StartPuzzleDiscussionRequest() : base(-1, 1, string.Empty, MessageIDConstants.STARTPUZZLEDISCUSSIONREQUEST)
         {
         }
         public long puzzleId {get;set;}

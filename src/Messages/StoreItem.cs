@@ -5,7 +5,7 @@ namespace Messages
         /// <summary>
         /// One buyable package option.
         /// </summary>
-        public StoreItem() : base(-1, 1, string.Empty, 1100033)
+        public StoreItem() : base(-1, 1, string.Empty, MessageIDConstants.STOREITEM)
         {
         }
         public int packageId{get;set;}

@@ -5,7 +5,7 @@ namespace Messages
         /// <summary>
         /// A request with no fields, answered by StoreResponse (1100036).
         /// </summary>
-        public StoreRequest() : base(-1, 1, string.Empty, 1100035)
+        public StoreRequest() : base(-1, 1, string.Empty, MessageIDConstants.STOREREQUEST)
         {
         }
     }

@@ -5,7 +5,7 @@ namespace Messages
         /// <summary>
         /// Four fixed tiers plus the player's current package.
         /// </summary>
-        public StoreResponse() : base(-1, 1, string.Empty, 1100036)
+        public StoreResponse() : base(-1, 1, string.Empty, MessageIDConstants.STORERESPONSE)
         {
         }
         /// <summary>

@@ -7,7 +7,7 @@ namespace Messages
         /// <summary>
         /// Groups one variation with all players who submitted it.
         /// </summary>
-        public SubmittedPuzzleVariation() : base(-1, 1, string.Empty, 1300015)
+        public SubmittedPuzzleVariation() : base(-1, 1, string.Empty, MessageIDConstants.SUBMITTEDPUZZLEVARIATION)
         {
         }
         public PuzzleVariation variation {get;set;}

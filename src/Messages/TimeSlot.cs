@@ -5,7 +5,7 @@ namespace Messages
         /// <summary>
         /// The slot shape used by pairing lists and time-slot requests.
         /// </summary>
-        public TimeSlot() : base(-1, 1, string.Empty, 1600008)
+        public TimeSlot() : base(-1, 1, string.Empty, MessageIDConstants.TIMESLOT)
         {
         }
         /// <summary>

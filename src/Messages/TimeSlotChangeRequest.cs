@@ -6,7 +6,7 @@ namespace Messages
         /// One player proposes a new slot for their table. The opponent answers with
         /// TimeSlotChangeResponse.
         /// </summary>
-        public TimeSlotChangeRequest() : base(-1, 1, string.Empty, 1600019)
+        public TimeSlotChangeRequest() : base(-1, 1, string.Empty, MessageIDConstants.TIMESLOTCHANGEREQUEST)
         {
         }
         public long tID {get;set;}

@@ -5,7 +5,7 @@ namespace Messages
         /// <summary>
         /// Repeats the request's tournament, table, round and slot so the answer can be matched.
         /// </summary>
-        public TimeSlotChangeResponse() : base(-1, 1, string.Empty, 1600020)
+        public TimeSlotChangeResponse() : base(-1, 1, string.Empty, MessageIDConstants.TIMESLOTCHANGERESPONSE)
         {
         }
         public long tID {get;set;}

@@ -6,7 +6,7 @@ namespace Messages
         /// Adds no fields to BaseGameTemplate. It only gives tournament templates their own message
         /// number.
         /// </summary>
-        public TournamentGameTemplate() : base(-1, 1, string.Empty, 1600003)
+        public TournamentGameTemplate() : base(-1, 1, string.Empty, MessageIDConstants.TOURNAMENTGAMETEMPLATE)
         {
         }
     }

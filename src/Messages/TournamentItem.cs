@@ -5,7 +5,7 @@ namespace Messages
         /// <summary>
         /// Summary of one tournament, used in list, lobby and result messages.
         /// </summary>
-        public TournamentItem() : base(-1, 1, string.Empty, 1600004)
+        public TournamentItem() : base(-1, 1, string.Empty, MessageIDConstants.TOURNAMENTITEM)
         {
         }
         public long tID {get;set;}

@@ -5,7 +5,7 @@ namespace Messages
         /// <summary>
         /// Asks for standings after a given round.
         /// </summary>
-        public TournamentLeaderboardRequest() : base(-1, 1, string.Empty, 1600012)
+        public TournamentLeaderboardRequest() : base(-1, 1, string.Empty, MessageIDConstants.TOURNAMENTLEADERBOARDREQUEST)
         {
         }
         public long tID {get;set;}

@@ -8,7 +8,7 @@ namespace Messages
         /// Players come with current and initial standings. The list order is whatever the server
         /// sends.
         /// </summary>
-        public TournamentLeaderboardResponse() : base(-1, 1, string.Empty, 1600013)
+        public TournamentLeaderboardResponse() : base(-1, 1, string.Empty, MessageIDConstants.TOURNAMENTLEADERBOARDRESPONSE)
         {
         }
         public int currentRound {get;set;}

@@ -5,7 +5,7 @@ namespace Messages
         /// <summary>
         /// A request with no fields, answered by TournamentListResponse (1600002).
         /// </summary>
-        public TournamentListRequest() : base(-1, 1, string.Empty, 1600001)
+        public TournamentListRequest() : base(-1, 1, string.Empty, MessageIDConstants.TOURNAMENTLISTREQUEST)
         {
         }
     }

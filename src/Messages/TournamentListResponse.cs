@@ -7,7 +7,7 @@ namespace Messages
         /// <summary>
         /// Holds every listed tournament as a TournamentItem.
         /// </summary>
-        public TournamentListResponse() : base(-1, 1, string.Empty, 1600002)
+        public TournamentListResponse() : base(-1, 1, string.Empty, MessageIDConstants.TOURNAMENTLISTRESPONSE)
         {
         }
         public List<TournamentItem> itemList {get;set;}

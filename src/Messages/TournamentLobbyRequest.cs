@@ -5,7 +5,7 @@ namespace Messages
         /// <summary>
         /// Opens one tournament's lobby by its tID.
         /// </summary>
-        public TournamentLobbyRequest() : base(-1, 1, string.Empty, 1600005)
+        public TournamentLobbyRequest() : base(-1, 1, string.Empty, MessageIDConstants.TOURNAMENTLOBBYREQUEST)
         {
         }
         public long tID {get;set;}

@@ -5,7 +5,7 @@ namespace Messages
         /// <summary>
         /// Returns the full TournamentItem for the lobby screen.
         /// </summary>
-        public TournamentLobbyResponse() : base(-1, 1, string.Empty, 1600006)
+        public TournamentLobbyResponse() : base(-1, 1, string.Empty, MessageIDConstants.TOURNAMENTLOBBYRESPONSE)
         {
         }
         public TournamentItem tournamentItem {get;set;}

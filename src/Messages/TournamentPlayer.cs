@@ -5,7 +5,7 @@ namespace Messages
         /// <summary>
         /// Extends BasePlayer with tournament standing and score.
         /// </summary>
-        public TournamentPlayer() : base(-1, 1, string.Empty, 1600007)
+        public TournamentPlayer() : base(-1, 1, string.Empty, MessageIDConstants.TOURNAMENTPLAYER)
         {
         }
         public int initialStanding {get;set;} //Assigned at the start of tournament

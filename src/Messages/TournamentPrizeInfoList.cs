@@ -7,7 +7,7 @@ namespace Messages
         /// <summary>
         /// The prize table for a tournament, grouped by category.
         /// </summary>
-        public TournamentPrizeInfoList() : base(-1, 1, string.Empty, 1600014)
+        public TournamentPrizeInfoList() : base(-1, 1, string.Empty, MessageIDConstants.TOURNAMENTPRIZEINFOLIST)
         {
         }
         public List<PrizeCategory> prizeCategoryList {get;set;}

@@ -7,7 +7,7 @@ namespace Messages
         /// <summary>
         /// Final results: tournament details plus prize categories with winners filled in.
         /// </summary>
-        public TournamentResultResponse() : base(-1, 1, string.Empty, 1600021)
+        public TournamentResultResponse() : base(-1, 1, string.Empty, MessageIDConstants.TOURNAMENTRESULTRESPONSE)
         {
         }
         public long tID {get;set;}

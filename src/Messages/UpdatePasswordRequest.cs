@@ -5,7 +5,7 @@ namespace Messages
         /// <summary>
         /// Needs the current password as well as the new one.
         /// </summary>
-        public UpdatePasswordRequest() : base(-1, 1, string.Empty, 1100008)
+        public UpdatePasswordRequest() : base(-1, 1, string.Empty, MessageIDConstants.UPDATEPASSWORDREQUEST)
         {
         }
         public string currPassword {get;set;}

@@ -5,7 +5,7 @@ namespace Messages
         /// <summary>
         /// Only success or failure is returned.
         /// </summary>
-        public UpdatePasswordResponse() : base(-1, 1, string.Empty, 1100009)
+        public UpdatePasswordResponse() : base(-1, 1, string.Empty, MessageIDConstants.UPDATEPASSWORDRESPONSE)
         {
         }
         public bool success {get;set;}

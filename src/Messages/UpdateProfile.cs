@@ -5,7 +5,7 @@ namespace Messages
         /// <summary>
         /// Sends the whole MyProfile, not only the fields that changed.
         /// </summary>
-        public UpdateProfile() : base(-1, 1, string.Empty, 1100025)
+        public UpdateProfile() : base(-1, 1, string.Empty, MessageIDConstants.UPDATEPROFILE)
         {
         }
         public MyProfile profile{get;set;}

@@ -5,7 +5,7 @@ namespace Messages
         /// <summary>
         /// Status codes are not defined here.
         /// </summary>
-        public UpdateProfileResponse() : base(-1, 1, string.Empty, 1100026)
+        public UpdateProfileResponse() : base(-1, 1, string.Empty, MessageIDConstants.UPDATEPROFILERESPONSE)
         {
         }
         public int status{get;set;}

@@ -5,7 +5,7 @@ namespace Messages
         /// <summary>
         /// A single notification on or off flag.
         /// </summary>
-        public UserPreferences() : base(-1, 1, string.Empty, 1100018)
+        public UserPreferences() : base(-1, 1, string.Empty, MessageIDConstants.USERPREFERENCES)
         {
         }
         public bool notification {get;set;}

@@ -5,7 +5,7 @@ namespace Messages
         /// <summary>
         /// Win, loss and draw counts for one format.
         /// </summary>
-        public WinRatioStatistics() : base(-1, 1, string.Empty, 1100024)
+        public WinRatioStatistics() : base(-1, 1, string.Empty, MessageIDConstants.WINRATIOSTATISTICS)
         {
         }
         public int gameFormat {get; set;}
