@@ -107,7 +107,7 @@ namespace Messages
 			// messageId is required; a missing or non-numeric id makes int.Parse throw.
 			int messageId = int.Parse(jObj["messageId"]+string.Empty);
 
-			if(messageId != 1000001)	//not to show logs of heartbeat message
+			if(messageId != MessageIDConstants.HEARTBEAT)	//not to show logs of heartbeat message
 				showLog(messageId+" : "+payload);
 
 			// These ids are handled whatever the login state or scene; anything else falls through
@@ -266,8 +266,8 @@ namespace Messages
 				controller.OnTournamentResultResponse(GetMessage<TournamentResultResponse>(payload));
 				break;
 			case (int)EventType.STANDARD_GAME:
-				// Switches to scene index 3, the index whose messages go to the lobby parser.
-				Scene0Controller.SwitchScene(3, null);
+				// Switches to the lobby scene, whose messages go to the lobby parser.
+				Scene0Controller.SwitchScene(GameConstants.LOBBY_SCENE, null);
 				break;
 			default:
 				//additional scene-specific message check
@@ -284,16 +284,16 @@ namespace Messages
 			int currentScene = GlobalData.Instance.CurrentSceneIndex;
 			switch(currentScene)
 			{
-			case 3:
+			case GameConstants.LOBBY_SCENE:
 				parseLobbySceneMessage(payload, messageId); 
 				break;
-			case 4:
+			case GameConstants.CHAT_SCENE:
 				parseChatSceneMessage(payload, messageId); 
 				break;
-			case 5:
+			case GameConstants.GAME_TABLE_SCENE:
 				parseGameSceneMessage(payload, messageId); 
 				break;
-			case 6:
+			case GameConstants.TOURNAMENT_LOBBY_SCENE:
 				parseTournamentLobbySceneMessage(payload, messageId);
 				break;
 			}
