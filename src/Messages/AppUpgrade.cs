@@ -1,7 +1,7 @@
 namespace Messages
 {
     /// <summary>
-    /// Passes 1100017. This class name differs from its file name.
+    /// A newer app version: the text to show and where to get it.
     /// </summary>
     public class AppUpgrade : BaseMessage
     {

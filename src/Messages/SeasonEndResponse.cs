@@ -5,7 +5,7 @@ namespace Messages
     public class SeasonEndResponse : BaseMessage
     {
         /// <summary>
-        /// Passes 1100054. This class name differs from its file name.
+        /// Reply to SeasonEndRequest (1100053).
         /// </summary>
         public SeasonEndResponse() : base(-1, 1, string.Empty, MessageIDConstants.SEASONENDRESPONSE)
         {
