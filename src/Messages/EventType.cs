@@ -41,7 +41,7 @@ namespace Messages
         TOURNAMENT_LIST = MessageIDConstants.TOURNAMENTLISTRESPONSE,
         TOURNAMENT_LOBBY_RESPONSE = MessageIDConstants.TOURNAMENTLOBBYRESPONSE,
         TOURNAMENT_RESULT_RESPONSE = MessageIDConstants.TOURNAMENTRESULTRESPONSE,
-        // A failed join carries no class of its own; the client goes back to the lobby.
+        // A failed join is not parsed; the client goes back to the lobby.
         STANDARD_GAME = MessageIDConstants.PLAYERJOINFAILURE,
         SOLVE_PUZZLE_RESPONSE = MessageIDConstants.SOLVEPUZZLERESPONSE,
         NEW_GAME_CREATION_RESPONSE = MessageIDConstants.NEWGAMECREATIONRESPONSE,
