@@ -1,11 +1,11 @@
 namespace Messages
 {
     /// <summary>
-    /// Passes 1100017. This class name differs from its file name.
+    /// A newer app version: the text to show and where to get it.
     /// </summary>
     public class AppUpgrade : BaseMessage
     {
-        public AppUpgrade() : base(-1, 1, string.Empty, 1100017)
+        public AppUpgrade() : base(-1, 1, string.Empty, MessageIDConstants.APPUPGRADE)
         {
         }
         public string newVersion{get;set;}
