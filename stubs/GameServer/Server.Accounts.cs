@@ -1,5 +1,5 @@
-// Part of the game server's stand-in (a plain stand-in, not a rebuilt server): accounts and session
-// (jobs.md §1A, J1-J9): heartbeat, login, registration, Facebook login, multiple login, password
+// Part of the game server's stand-in (a plain stand-in, not a rebuilt server): accounts and session:
+// heartbeat, login, registration, Facebook login, multiple login, password
 // change, game types, preferences, and the two HTTP paths (forgot password, support).
 using System;
 using System.Collections.Generic;
@@ -131,7 +131,7 @@ namespace GameServer
             Send(s, new LoginResponse { status = (int)status });
         }
 
-        /// <summary>The success sequence. Order matters (jobs.md §3.6): the client takes only global
+        /// <summary>The success sequence. Order matters: the client takes only global
         /// and login ids while logging in, and the lobby reads ABFeatures and SeasonDetails as it loads.</summary>
         private void LoginSucceeded(Session s, User u, int loginInstitutionId, bool temporary)
         {

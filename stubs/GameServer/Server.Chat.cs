@@ -1,5 +1,5 @@
-// Part of the game server's stand-in (a plain stand-in, not a rebuilt server): chat (jobs.md §1,
-// J33-J42): the groups and chats pushed after login, chat messages relayed to a group's members,
+// Part of the game server's stand-in (a plain stand-in, not a rebuilt server): chat:
+// the groups and chats pushed after login, chat messages relayed to a group's members,
 // group details, and group creation and membership changes with the info chat each change makes.
 // One-to-one chats are started by InitiateSingleChat (Server.Wars.cs).
 using System;

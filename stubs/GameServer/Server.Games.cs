@@ -1,5 +1,5 @@
 // Part of the game server's stand-in (a plain stand-in, not a rebuilt server): the game table
-// (jobs.md §1C, J18-J26) on the boards of Server.Wars.cs. Moves are relayed as sent (legality is the
+// on the boards of Server.Wars.cs. Moves are relayed as sent (legality is the
 // client's rule) with both clocks; team moves are suggested and voted; draws, resignations, flags and
 // leaving end a game; game chats go to a team or to the whole board. It plays and judges no chess.
 using System;

@@ -1,6 +1,6 @@
 // Part of the game server's stand-in (a plain stand-in, not a rebuilt server): profiles, members,
-// leaderboard and season end (jobs.md §1G, J50-J54). User preferences (J56) are kept by the
-// accounts part; support (J55) is its HTTP path.
+// leaderboard and season end. User preferences are kept by the accounts part; support is
+// its HTTP path.
 //
 // Statistics come from the user's finished wars (the boards of Server.Wars.cs); the ratings are the
 // ones seed.json "profiles" gives a user ("allTimeRatingList", "currentSeasonRatingList", one per

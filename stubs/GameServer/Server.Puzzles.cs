@@ -1,5 +1,5 @@
-// Part of the game server's stand-in (a plain stand-in, not a rebuilt server): puzzles (jobs.md §1D,
-// J27-J32). A posted puzzle keeps one status per player (MessageDataConstants.PuzzleStatus: the
+// Part of the game server's stand-in (a plain stand-in, not a rebuilt server): puzzles.
+// A posted puzzle keeps one status per player (MessageDataConstants.PuzzleStatus: the
 // owner and every invited player start Open; a player who starts solving is Solving, who submits
 // Solved; the owner's discussion start moves everyone to Discussion, its end to Completed), the
 // players' saved and submitted variations and the discussion's chats. Every change of a player's

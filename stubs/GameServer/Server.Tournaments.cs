@@ -1,5 +1,5 @@
-// Part of the game server's stand-in (a plain stand-in, not a rebuilt server): tournaments
-// (jobs.md §1F, J43-J49). Tournaments come from seed.json "tournaments": rounds, time slots,
+// Part of the game server's stand-in (a plain stand-in, not a rebuilt server): tournaments.
+// Tournaments come from seed.json "tournaments": rounds, time slots,
 // registered players with their points, prizes. The current round's pairing is made from the
 // players in standings order (1 v 2, 3 v 4 …, or teams of four in a team-vs-team tournament: 1-4 v 5-8
 // …; an odd one out has a bye) once the round has started;

@@ -1,5 +1,5 @@
-// Part of the game server's stand-in (a plain stand-in, not a rebuilt server): the lobby's wars
-// (jobs.md §1B, J10-J17): war templates, game links and their chats, joining, cancelling and
+// Part of the game server's stand-in (a plain stand-in, not a rebuilt server): the lobby's wars:
+// war templates, game links and their chats, joining, cancelling and
 // withdrawing, one-to-one chat groups for a single opponent, the academy list, and the boards a war
 // plays on with the start sequence sent to a player or spectator. Moves, clocks, game chats and the
 // game's end are the game table's (Server.Games.cs): it works on the Board below.
