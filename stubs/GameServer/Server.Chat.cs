@@ -6,7 +6,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Messages;
-using ChatType = Messages.MessageDataConstants.SingleChatType;
+using SingleChatType = Messages.MessageDataConstants.SingleChatType;
 
 namespace GameServer
 {
@@ -27,8 +27,8 @@ namespace GameServer
             On<AddUserToGroup>(OnAddUserToGroup);
             On<MakeUserAdmin>((s, m) => ChangeAdmin(s, m.groupId, m.userId, true));
             On<RemoveUserAdmin>((s, m) => ChangeAdmin(s, m.groupId, m.userId, false));
-            On<RemoveUserFromGroup>((s, m) => RemoveMember(s, m.groupId, m.userId, ChatType.UserRemove));
-            On<ExitGroup>((s, m) => { User u = UserOf(s); if (u != null) RemoveMember(s, m.groupId, u.Id, ChatType.UserLeft); });
+            On<RemoveUserFromGroup>((s, m) => RemoveMember(s, m.groupId, m.userId, SingleChatType.UserRemove));
+            On<ExitGroup>((s, m) => { User u = UserOf(s); if (u != null) RemoveMember(s, m.groupId, u.Id, SingleChatType.UserLeft); });
         }
 
         /// <summary>The user's groups (one-to-one chats included), then their chats.</summary>
@@ -40,7 +40,7 @@ namespace GameServer
         }
 
         /// <summary>Stores a chat in its group and sends it to the members and to those named.</summary>
-        internal void PostChat(Group g, User owner, ChatType type, string message, IEnumerable<long> alsoTo = null)
+        internal void PostChat(Group g, User owner, SingleChatType type, string message, IEnumerable<long> alsoTo = null)
         {
             SingleChat chat = new SingleChat
             {
@@ -56,7 +56,7 @@ namespace GameServer
             User u = UserOf(s);
             Group g;
             if (u == null || !Groups.TryGetValue(m.groupId, out g) || !g.Members.Contains(u.Id)) return;
-            PostChat(g, u, ChatType.SimpleChat, m.message);
+            PostChat(g, u, SingleChatType.SimpleChat, m.message);
         }
 
         private void OnCreateGroup(Session s, CreateGroup m)
@@ -70,7 +70,7 @@ namespace GameServer
             };
             Groups[g.GroupId] = g;
             Send(s, ToChatGroup(g));
-            PostChat(g, u, ChatType.GroupCreated, u.Name + " created the group '" + g.GroupName + "'");
+            PostChat(g, u, SingleChatType.GroupCreated, u.Name + " created the group '" + g.GroupName + "'");
         }
 
         private void OnAddUserToGroup(Session s, AddUserToGroup m)
@@ -83,7 +83,7 @@ namespace GameServer
             if (added.Count == 0) return;
             g.Members.AddRange(added.Select(a => a.Id));
             SendToPlayers(g.Members, ToChatGroup(g));
-            foreach (User a in added) PostChat(g, u, ChatType.UserAdd, u.Name + " added " + a.Name);
+            foreach (User a in added) PostChat(g, u, SingleChatType.UserAdd, u.Name + " added " + a.Name);
         }
 
         private void ChangeAdmin(Session s, long groupId, long userId, bool admin)
@@ -97,7 +97,7 @@ namespace GameServer
 
         /// <summary>Removal by an admin (UserRemove) or leaving (UserLeft); the one gone gets both
         /// messages too, and sees themselves missing from the members.</summary>
-        private void RemoveMember(Session s, long groupId, long userId, ChatType type)
+        private void RemoveMember(Session s, long groupId, long userId, SingleChatType type)
         {
             User u = UserOf(s);
             Group g;
@@ -105,7 +105,7 @@ namespace GameServer
             g.Admins.Remove(userId);
             long[] gone = { userId };
             SendToPlayers(g.Members.Concat(gone), ToChatGroup(g));
-            string message = type == ChatType.UserLeft ? u.Name + " left" : u.Name + " removed " + Users[userId].Name;
+            string message = type == SingleChatType.UserLeft ? u.Name + " left" : u.Name + " removed " + Users[userId].Name;
             PostChat(g, u, type, message, gone);
         }
     }
