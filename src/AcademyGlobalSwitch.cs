@@ -45,16 +45,16 @@ public class AcademyGlobalSwitch : MonoBehaviour
     //Layout script does not work for custom position. So making manual elongation for all three buttons on given modifed conditions
     private void positionButtons()
     {
-        float acadmeySwitchButtonWidth = ((RectTransform)acadmeySwitch.transform).sizeDelta.x;
+        float academySwitchButtonWidth = ((RectTransform)acadmeySwitch.transform).sizeDelta.x;
         float globalSwitchButtonWidth = ((RectTransform)globalSwitch.transform).sizeDelta.x;
         float bothSwitchButtonWidth = ((RectTransform)bothSwitch.transform).sizeDelta.x;
         const float gap = 10;
 
-        float totalWidth = acadmeySwitchButtonWidth * 0.5f + gap + globalSwitchButtonWidth +
+        float totalWidth = academySwitchButtonWidth * 0.5f + gap + globalSwitchButtonWidth +
             (bothSwitch.gameObject.activeSelf ? gap + bothSwitchButtonWidth * 0.5f : -globalSwitchButtonWidth * 0.5f);
         float posX = -totalWidth * 0.5f;
         ViewUtils.SetXPos(acadmeySwitch.transform, posX);
-        posX += gap + acadmeySwitchButtonWidth;
+        posX += gap + academySwitchButtonWidth;
         ViewUtils.SetXPos(globalSwitch.transform, posX);
         if (bothSwitch.gameObject.activeSelf)
         {
