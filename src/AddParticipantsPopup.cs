@@ -76,10 +76,10 @@ public class AddParticipantsPopup : BasePopup
         int additionalRowCount = dataCount - viewListCount;
         if (additionalRowCount > 0)
         {
-            List<GroupSelectionRow> rowList0 = PrefabHandler.Instance.getPrefabList<GroupSelectionRow>(additionalRowCount, parent);
+            List<GroupSelectionRow> newRows = PrefabHandler.Instance.getPrefabList<GroupSelectionRow>(additionalRowCount, parent);
             for (int index = viewListCount; index < dataCount; index++)
             {
-                GroupSelectionRow row = rowList0[index - viewListCount];
+                GroupSelectionRow row = newRows[index - viewListCount];
                 row.transform.SetParent(parent, false);
                 row.SetData(dataList[index], onRowSelection);
                 viewList.Add(row);
