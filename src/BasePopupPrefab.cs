@@ -327,7 +327,7 @@ public class BasePopupPrefab : MonoBehaviour {
         popupView.localPosition = new Vector2(openPoint.x, openPoint.y);
         popupView.localScale = new Vector2(openPoint.z / originalSize.x, openPoint.w / originalSize.y);
         fullPopup.alpha = 1;
-        float animationPerionInSeconds = 0.2f;
+        float animationPeriodInSeconds = 0.2f;
 
         if (hideAndShowGreyBg) {
             greyBG.gameObject.SetActive(false);
@@ -336,10 +336,10 @@ public class BasePopupPrefab : MonoBehaviour {
         Sequence moveSc = DOTween.Sequence();
         if (withAlpha) {
             fullPopup.alpha = 0;
-            moveSc.Join(DOTween.To(() => fullPopup.alpha, x => fullPopup.alpha = x, 1, animationPerionInSeconds).SetEase(Ease.OutQuad));
+            moveSc.Join(DOTween.To(() => fullPopup.alpha, x => fullPopup.alpha = x, 1, animationPeriodInSeconds).SetEase(Ease.OutQuad));
         }
-        moveSc.Join(popupView.DOLocalMove(basePosition, animationPerionInSeconds, true));
-        moveSc.Join(popupView.DOScale(Vector3.one, animationPerionInSeconds));
+        moveSc.Join(popupView.DOLocalMove(basePosition, animationPeriodInSeconds, true));
+        moveSc.Join(popupView.DOScale(Vector3.one, animationPeriodInSeconds));
         moveSc.OnComplete(() => {
             // Writing the backdrop's current alpha back through the setter re-runs its show
             // rules, so a backdrop hidden at the start comes back, with or without an open
@@ -363,13 +363,13 @@ public class BasePopupPrefab : MonoBehaviour {
         popupView.localPosition = basePosition;
         popupView.localScale = Vector2.one;
         fullPopup.alpha = 1;
-        float animationPerionInSeconds = 0.2f;
+        float animationPeriodInSeconds = 0.2f;
 
 
         Sequence moveSc = DOTween.Sequence();
-        moveSc.Join(popupView.DOLocalMove(finalPosition, animationPerionInSeconds, true));
-        moveSc.Join(popupView.DOScale(finalScale, animationPerionInSeconds));
-        moveSc.Join(DOTween.To(() => fullPopup.alpha, x => fullPopup.alpha = x, 0.2f, animationPerionInSeconds).SetEase(Ease.InQuad));
+        moveSc.Join(popupView.DOLocalMove(finalPosition, animationPeriodInSeconds, true));
+        moveSc.Join(popupView.DOScale(finalScale, animationPeriodInSeconds));
+        moveSc.Join(DOTween.To(() => fullPopup.alpha, x => fullPopup.alpha = x, 0.2f, animationPeriodInSeconds).SetEase(Ease.InQuad));
         moveSc.OnComplete(() => {
             if (animateCloseCallback != null) {
                 animateCloseCallback();
