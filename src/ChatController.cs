@@ -225,8 +225,8 @@ public class ChatController : BaseController
             }
             else if (PrefabHandler.Instance.HasInstantiatedPrefab<CreateGroupPopup>() && PrefabHandler.Instance.getSingleTonPrefabs<CreateGroupPopup>().IsOpen)
             {
-                CreateGroupPopup popup1 = PrefabHandler.Instance.getSingleTonPrefabs<CreateGroupPopup>();
-                popup1.hidePopup();
+                CreateGroupPopup createGroupPopup = PrefabHandler.Instance.getSingleTonPrefabs<CreateGroupPopup>();
+                createGroupPopup.hidePopup();
                 ChangeScreenToChatPanel(chatGroup);
             }
             this.academyGroupListWindow.AddNewChatGroup(chatGroup);
