@@ -31,7 +31,7 @@ public class ChatHeaderGroups : MonoBehaviour, AcademyGlobalSwitch.SwitchChanged
 
 	public void OnMenuButtonClicked() {
 		ChatMenuPopup popup = PrefabHandler.Instance.getSingleTonPrefabs<ChatMenuPopup>(PopupLayer.Instance.Layer1, true);
-		popup.SlidePopup(0);
+		popup.SlidePopup(BasePopup.SLIDE_FROM_TOP);
 		popup.showPopup(0);
 	}
 
