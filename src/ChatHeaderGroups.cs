@@ -20,8 +20,8 @@ public class ChatHeaderGroups : MonoBehaviour, AcademyGlobalSwitch.SwitchChanged
 		ViewUtils.SetXPos(academyGlobal.transform, 50);
 
 
-		// The menu that leads to group creation appears only for userType above 1.
-		menuButton.gameObject.SetActive(PlayerInfo.Instance.userType > 1);
+		// The menu that leads to group creation appears only for userType above USER_MEMBER.
+		menuButton.gameObject.SetActive(PlayerInfo.Instance.userType > (int)PlayerInfo.UserMemberType.USER_MEMBER);
 	}
 
 	public void OnBackButtonClicked() {

@@ -164,16 +164,16 @@ public class MenuPopUp : BasePopup
                         }
                         break;
                     case MessageDataConstants.MenuList.Members:
-                        // A userType above 1 sees Members, and a userType of 1 or below sees
-                        // Friends, so the two never show together.
-                        if (CommonLib.PlayerInfo.Instance.userType > 1 && GlobalData.Instance.CurrentInstitutionID > 0)
+                        // A userType above USER_MEMBER sees Members, and USER_MEMBER or below
+                        // sees Friends, so the two never show together.
+                        if (CommonLib.PlayerInfo.Instance.userType > (int)CommonLib.PlayerInfo.UserMemberType.USER_MEMBER && GlobalData.Instance.CurrentInstitutionID > 0)
                         {
                             members.SetActive(true);
                             showItemCount++;
                         }
                         break;
                     case MessageDataConstants.MenuList.Friends:
-                        if (CommonLib.PlayerInfo.Instance.userType <= 1)
+                        if (CommonLib.PlayerInfo.Instance.userType <= (int)CommonLib.PlayerInfo.UserMemberType.USER_MEMBER)
                         {
                             friends.SetActive(true);
                             showItemCount++;
