@@ -44,23 +44,23 @@ public class SingleChatListWindow : MonoBehaviour
 
     private void clearAllRows()
     {
-        int gameLinkCount = gameLinkPrefabList.Count;
-        for (int i = 0; i < gameLinkCount; i++)
+        int rowCount = gameLinkPrefabList.Count;
+        for (int i = 0; i < rowCount; i++)
         {
             gameLinkPrefabList[i].gameObject.SetActive(false);
         }
-        gameLinkCount = myChatList.Count;
-        for (int i = 0; i < gameLinkCount; i++)
+        rowCount = myChatList.Count;
+        for (int i = 0; i < rowCount; i++)
         {
             myChatList[i].gameObject.SetActive(false);
         }
-        gameLinkCount = opponentsChatList.Count;
-        for (int i = 0; i < gameLinkCount; i++)
+        rowCount = opponentsChatList.Count;
+        for (int i = 0; i < rowCount; i++)
         {
             opponentsChatList[i].gameObject.SetActive(false);
         }
-        gameLinkCount = groupInfoList.Count;
-        for (int i = 0; i < gameLinkCount; i++)
+        rowCount = groupInfoList.Count;
+        for (int i = 0; i < rowCount; i++)
         {
             groupInfoList[i].gameObject.SetActive(false);
         }
