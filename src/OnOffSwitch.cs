@@ -11,9 +11,8 @@ public class OnOffSwitch : MonoBehaviour {
 
     public void OnSelectSwitch() {
         // A toggle mirrors the hider to the other side; y and z are reset to 0.
-        var mul = -1;
         Vector3 position = onoffhider.transform.localPosition;
-        position.x *= mul;
+        position.x *= -1;
         onoffhider.transform.localPosition = new Vector3(position.x, 0, 0);
         if (changeCallback != null) {
             changeCallback(position.x > 0);
@@ -21,11 +20,10 @@ public class OnOffSwitch : MonoBehaviour {
     }
 
     public void SetState(bool isOn, bool callback = false) {
-        var mul = -1;
         Vector3 position = onoffhider.transform.localPosition;
         // The hider only moves when the state differs. At x 0 neither test holds, so it stays put.
         if ((position.x > 0 && !isOn) || (position.x < 0 && isOn)) {
-            position.x *= mul;
+            position.x *= -1;
             onoffhider.transform.localPosition = new Vector3(position.x, 0, 0);
         }
 
