@@ -208,7 +208,7 @@ public class PrefabHandler {
 			GameObject newPrefab = UnityEngine.Object.Instantiate(loadedPrefab) as GameObject;
 			// A prefab without component T adds null to the list, and the parent and active
 			// settings are then skipped.
-			MonoBehaviour prefabScript = (MonoBehaviour) newPrefab.GetComponent<T>();
+			MonoBehaviour prefabScript = newPrefab.GetComponent<T>();
 			returnContainer.Add((T) prefabScript);
 			// Without a parent the instance stays at scene root with its prefab's own active
 			// state.
@@ -233,7 +233,7 @@ public class PrefabHandler {
 			// where it was.
 			SetParentAndActive(retObj, parentObj, isActive);
 		} else {
-			retObj = (MonoBehaviour) getNewPrefab<T>(parentObj, isActive);
+			retObj = getNewPrefab<T>(parentObj, isActive);
 			singletonPrefabs[prefabType] = retObj;
 		}
 		return (T) retObj;
@@ -245,7 +245,7 @@ public class PrefabHandler {
 	public T getNewPrefab<T> (Transform parentObj = null, bool isActive = true) where T: MonoBehaviour {
 		var loadedPrefab = getLoadedPrefabResource<T>();
 		GameObject newPrefab = UnityEngine.Object.Instantiate(loadedPrefab) as GameObject;
-		MonoBehaviour prefabScript = (MonoBehaviour) newPrefab.GetComponent<T>();
+		MonoBehaviour prefabScript = newPrefab.GetComponent<T>();
 		SetParentAndActive(prefabScript, parentObj, isActive);
 		return (T) prefabScript;
 	}
