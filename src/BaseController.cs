@@ -76,16 +76,16 @@ public class BaseController : MonoBehaviour {
 
     protected virtual void Start()
     {
-        Vector2 backgrouSize = new Vector2(GameConstants.TOTAL_SCREEN_WIDTH, GameConstants.TOTAL_SCREEN_HEIGHT);
+        Vector2 backgroundSize = new Vector2(GameConstants.TOTAL_SCREEN_WIDTH, GameConstants.TOTAL_SCREEN_HEIGHT);
         // In landscape the background is turned 90 degrees and its width and height are swapped,
         // so the rotated image still fills the screen.
         if (GlobalData.Instance.IsLandscape)
         {
             background.transform.Rotate(0, 0, 90);
-            backgrouSize.x = GameConstants.TOTAL_SCREEN_HEIGHT;
-            backgrouSize.y = GameConstants.TOTAL_SCREEN_WIDTH;
+            backgroundSize.x = GameConstants.TOTAL_SCREEN_HEIGHT;
+            backgroundSize.y = GameConstants.TOTAL_SCREEN_WIDTH;
         }
-        background.rectTransform.sizeDelta = backgrouSize;
+        background.rectTransform.sizeDelta = backgroundSize;
     }
 
     /* External Action start */
