@@ -373,11 +373,11 @@ public class BaseController : MonoBehaviour {
     public void InitiateSingleChat(long playerID, int institutionId)
     {
         initiateSingleChatPlayerID = playerID;
-        InitiateSingleChat inititateSingleChat = new InitiateSingleChat();
-        inititateSingleChat.recepientId = playerID;
+        InitiateSingleChat initiateSingleChat = new InitiateSingleChat();
+        initiateSingleChat.recepientId = playerID;
         // The institution sent is always the general one; the institutionId parameter is not used.
-        inititateSingleChat.institutionId = MessageDataConstants.CHAT_INSTITUTION_ID_GENERAL;
-        MessageHandler.Instance.SendMessage(inititateSingleChat);
+        initiateSingleChat.institutionId = MessageDataConstants.CHAT_INSTITUTION_ID_GENERAL;
+        MessageHandler.Instance.SendMessage(initiateSingleChat);
     }
 
 
@@ -493,9 +493,9 @@ public class BaseController : MonoBehaviour {
                 break;
             case MessageDataConstants.UpdateProfileResponse.MobileNumberExists:
                 {
-                    InformationPopup mobieNumberExists = PrefabHandler.Instance.getSingleTonPrefabs<InformationPopup>(PopupLayer.Instance.Layer2);
-                    mobieNumberExists.SetMessage("Error", "Mobile Number already exists", "Okay");
-                    mobieNumberExists.showPopup();
+                    InformationPopup mobileNumberExists = PrefabHandler.Instance.getSingleTonPrefabs<InformationPopup>(PopupLayer.Instance.Layer2);
+                    mobileNumberExists.SetMessage("Error", "Mobile Number already exists", "Okay");
+                    mobileNumberExists.showPopup();
                 }
                 break;
             case MessageDataConstants.UpdateProfileResponse.InvalidDOB:
