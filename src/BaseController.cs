@@ -286,13 +286,11 @@ public class BaseController : MonoBehaviour {
 
     public void OnSingleChat(SingleChat singleChat, bool insertIntoDB=true, bool isFromAcceptGame=false, bool isChatList = false)
     {
-        // HasPrimaryKey returning true is stored as isNewGroupID, so the flag is true when the
-        // group row is already in the local table, despite its name.
-        bool isNewGroupID = SQLiteConnection.Instance.HasPrimaryKey(singleChat.groupId, SQLiteConnection.TBL_CHATGROUPS);
+        bool isGroupStored = SQLiteConnection.Instance.HasPrimaryKey(singleChat.groupId, SQLiteConnection.TBL_CHATGROUPS);
         // A group id is queued for a server fetch when the group is not yet stored, or when the
         // chat is neither plain text nor a game link, so those chat types refresh the group even
         // when it is known.
-        if (!isNewGroupID || (singleChat.chatType != MessageDataConstants.CHAT_TYPE_TEXT_MESSAGE &&  singleChat.chatType != MessageDataConstants.CHAT_TYPE_GAME_LINK))
+        if (!isGroupStored || (singleChat.chatType != MessageDataConstants.CHAT_TYPE_TEXT_MESSAGE &&  singleChat.chatType != MessageDataConstants.CHAT_TYPE_GAME_LINK))
         {
             // The check keeps each group id in the queue at most once, so a burst of chats for one
             // group sends one RequestChatGroup.
@@ -326,7 +324,7 @@ public class BaseController : MonoBehaviour {
         int chatInstitutionId = SQLiteConnection.Instance.GetInstitutionId(singleChat.groupId);
         // Only chats whose group is already stored and belongs to the current institution reach
         // the view. An institution id of 0 is also let through.
-        if (isNewGroupID && (chatInstitutionId == GlobalData.Instance.CurrentInstitutionID || chatInstitutionId == 0))
+        if (isGroupStored && (chatInstitutionId == GlobalData.Instance.CurrentInstitutionID || chatInstitutionId == 0))
         {
             if (singleChat.chatType == MessageDataConstants.CHAT_TYPE_GAME_LINK)
             {
