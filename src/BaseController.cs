@@ -656,11 +656,11 @@ public class BaseController : MonoBehaviour {
                 {
                     // The group ids picked in the create-war popup are taken before it closes, so
                     // the Chats button can open the first picked group.
-                    CreateWarPopUp cwp = PrefabHandler.Instance.getSingleTonPrefabs<CreateWarPopUp>();
-                    if (cwp.IsOpen)
+                    CreateWarPopUp createWarPopup = PrefabHandler.Instance.getSingleTonPrefabs<CreateWarPopUp>();
+                    if (createWarPopup.IsOpen)
                     {
-                        selectedGroupIDs = cwp.GetSelectedGroupIDs;
-                        cwp.hidePopup();
+                        selectedGroupIDs = createWarPopup.GetSelectedGroupIDs;
+                        createWarPopup.hidePopup();
                     }
                     if (gameLink.gameTemplate.gameSubVariation == MessageDataConstants.GAME_SUBVARIATION_CHALLENGE)
                     {
