@@ -60,12 +60,12 @@ public class CreateWarPopUp : BasePopup {
     private void changedTime(object selectedTimeString) {
         // Adding string.Empty turns the boxed value into text, and a null becomes "".
         currentGameTimeString = selectedTimeString + string.Empty;
-        updatePlayButton();
+        updateHeaderText();
     }
 
     private void changedGameVariation(object variation) {
         currentVariationString = variation + string.Empty;
-        updatePlayButton();
+        updateHeaderText();
     }
 
     private
@@ -87,10 +87,10 @@ public class CreateWarPopUp : BasePopup {
             currentGameTypeString = "Team vs Team";
             break;
         }
-        updatePlayButton();
+        updateHeaderText();
     }
 
-    private void updatePlayButton() {
+    private void updateHeaderText() {
         HeaderText = "CREATE\n" + currentGameTypeString + " " + currentVariationString + " Variation\nof Time " + currentGameTimeString;
     }
 
