@@ -68,8 +68,7 @@ public class CreateWarPopUp : BasePopup {
         updateHeaderText();
     }
 
-    private
-    void changedGameTypeString() {
+    private void changedGameTypeString() {
         switch ((MessageDataConstants.GameType)gameCreationRequest.gameTemplate.gameType) {
         case MessageDataConstants.GameType.OneVsOne:
             currentGameTypeString = "One vs One";
