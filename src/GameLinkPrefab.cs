@@ -313,11 +313,11 @@ public class GameLinkPrefab : MonoBehaviour
                     yPos = 0f;
                     oneVFour.gameObject.SetActive(true);
 
-                    Vector2 offVFourScale = oneVFour.transform.localScale;
+                    Vector2 oneVFourScale = oneVFour.transform.localScale;
                     // Forces a positive X scale so the 1-v-4 emblem faces one way; TeamVsOne
                     // forces it negative to mirror the same image.
-                    offVFourScale.x = offVFourScale.x > 0 ? offVFourScale.x : -offVFourScale.x;
-                    oneVFour.transform.localScale = offVFourScale;
+                    oneVFourScale.x = oneVFourScale.x > 0 ? oneVFourScale.x : -oneVFourScale.x;
+                    oneVFour.transform.localScale = oneVFourScale;
 
                     if(gameLinkMessage.selectedGroupNames != null &&  gameLinkMessage.selectedGroupNames.Count > 0)
                     {
@@ -335,9 +335,9 @@ public class GameLinkPrefab : MonoBehaviour
                     bufferYPos = 0f;
                     oneVFour.gameObject.SetActive(true);
 
-                    Vector2 offVFourScale = oneVFour.transform.localScale;
-                    offVFourScale.x = offVFourScale.x < 0 ? offVFourScale.x : -offVFourScale.x;
-                    oneVFour.transform.localScale = offVFourScale;
+                    Vector2 oneVFourScale = oneVFour.transform.localScale;
+                    oneVFourScale.x = oneVFourScale.x < 0 ? oneVFourScale.x : -oneVFourScale.x;
+                    oneVFour.transform.localScale = oneVFourScale;
                     // With one group name, team B's label falls back to the first team B player,
                     // then to team A's label.
                     if (gameLinkMessage.selectedGroupNames != null && gameLinkMessage.selectedGroupNames.Count > 0)
