@@ -272,8 +272,8 @@ public class GameLinkPrefab : MonoBehaviour
 
         int panelHeight = BIG_PANEL_HEIGHT;
 
-        float teamAProfileSC = 1f;
-        float teamBProfileSC = 1f;
+        float teamAProfileScale = 1f;
+        float teamBProfileScale = 1f;
 
         // Column X positions for a four-player team: team A sits on the left at -230 and -130,
         // team B mirrors it at 130 and 230.
@@ -308,7 +308,7 @@ public class GameLinkPrefab : MonoBehaviour
                 {
                     teamACount = 1;
                     teamBCount = 4;
-                    teamBProfileSC = FOUR_PROFILE_SCALE;
+                    teamBProfileScale = FOUR_PROFILE_SCALE;
                     teamAXPos[0] = -SINGLE_PROFILE_X;
                     yPos = 0f;
                     oneVFour.gameObject.SetActive(true);
@@ -330,7 +330,7 @@ public class GameLinkPrefab : MonoBehaviour
                 {
                     teamACount = 4;
                     teamBCount = 1;
-                    teamAProfileSC = FOUR_PROFILE_SCALE;
+                    teamAProfileScale = FOUR_PROFILE_SCALE;
                     teamBXPos[0] = SINGLE_PROFILE_X;
                     bufferYPos = 0f;
                     oneVFour.gameObject.SetActive(true);
@@ -361,8 +361,8 @@ public class GameLinkPrefab : MonoBehaviour
                 {
                     teamACount = 4;
                     teamBCount = 4;
-                    teamAProfileSC = FOUR_PROFILE_SCALE;
-                    teamBProfileSC = FOUR_PROFILE_SCALE;
+                    teamAProfileScale = FOUR_PROFILE_SCALE;
+                    teamBProfileScale = FOUR_PROFILE_SCALE;
                     fourVFour.gameObject.SetActive(true);
                     if (gameLinkMessage.selectedGroupNames != null && gameLinkMessage.selectedGroupNames.Count > 0)
                     {
@@ -408,7 +408,7 @@ public class GameLinkPrefab : MonoBehaviour
         {
             leftPlayerPanel.SetData(joinbtnSize, gameLinkMessage.teamAPlayers.Count, teamACount, showLeftJoinBtn, true, gameLinkMessage.gameLinkId);
         }
-        InitiateTeam(gameLinkMessage.teamAPlayers, teamACount, teamAProfileSC, teamAXPos, yPos);
+        InitiateTeam(gameLinkMessage.teamAPlayers, teamACount, teamAProfileScale, teamAXPos, yPos);
 
         // A computer opponent replaces team B: the right panel gets zero counts and no join
         // button, and no team B profiles are made.
@@ -426,7 +426,7 @@ public class GameLinkPrefab : MonoBehaviour
             {
                 rightPlayerPanel.SetData(joinbtnSize, gameLinkMessage.teamBPlayers.Count, teamBCount, showRightJoinBtn, false, gameLinkMessage.gameLinkId);
             }
-            InitiateTeam(gameLinkMessage.teamBPlayers, teamBCount, teamBProfileSC, teamBXPos, bufferYPos);
+            InitiateTeam(gameLinkMessage.teamBPlayers, teamBCount, teamBProfileScale, teamBXPos, bufferYPos);
         }
 
         return showLeftJoinBtn || showRightJoinBtn;
