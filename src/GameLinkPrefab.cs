@@ -280,10 +280,10 @@ public class GameLinkPrefab : MonoBehaviour
         float[] teamAXPos = {-COL_ONE_PROFILE_X, -COL_TWO_PROFILE_X};
         float[] teamBXPos = { COL_TWO_PROFILE_X, COL_ONE_PROFILE_X };
 
-        // Four-player teams use two rows at +65 and -65; yPos of 0 puts a single player on the
+        // Four-player teams use two rows at +65 and -65; a Y of 0 puts a single player on the
         // centre line.
-        float yPos = ROW_PROFILE_Y;
-        float bufferYPos = ROW_PROFILE_Y;
+        float teamAYPos = ROW_PROFILE_Y;
+        float teamBYPos = ROW_PROFILE_Y;
 
         int teamACount = 1;
         int teamBCount = 1;
@@ -299,8 +299,8 @@ public class GameLinkPrefab : MonoBehaviour
                     panelHeight = SMALL_PANEL_HEIGHT;
                     teamAXPos[0] = -SINGLE_PROFILE_X;
                     teamBXPos[0] = SINGLE_PROFILE_X;
-                    yPos = 0;
-                    bufferYPos = 0;
+                    teamAYPos = 0;
+                    teamBYPos = 0;
                     oneVOne.gameObject.SetActive(true);
                 }
                 break;
@@ -310,7 +310,7 @@ public class GameLinkPrefab : MonoBehaviour
                     teamBCount = 4;
                     teamBProfileScale = FOUR_PROFILE_SCALE;
                     teamAXPos[0] = -SINGLE_PROFILE_X;
-                    yPos = 0f;
+                    teamAYPos = 0f;
                     oneVFour.gameObject.SetActive(true);
 
                     Vector2 oneVFourScale = oneVFour.transform.localScale;
@@ -332,7 +332,7 @@ public class GameLinkPrefab : MonoBehaviour
                     teamBCount = 1;
                     teamAProfileScale = FOUR_PROFILE_SCALE;
                     teamBXPos[0] = SINGLE_PROFILE_X;
-                    bufferYPos = 0f;
+                    teamBYPos = 0f;
                     oneVFour.gameObject.SetActive(true);
 
                     Vector2 oneVFourScale = oneVFour.transform.localScale;
@@ -408,7 +408,7 @@ public class GameLinkPrefab : MonoBehaviour
         {
             leftPlayerPanel.SetData(joinbtnSize, gameLinkMessage.teamAPlayers.Count, teamACount, showLeftJoinBtn, true, gameLinkMessage.gameLinkId);
         }
-        InitiateTeam(gameLinkMessage.teamAPlayers, teamACount, teamAProfileScale, teamAXPos, yPos);
+        InitiateTeam(gameLinkMessage.teamAPlayers, teamACount, teamAProfileScale, teamAXPos, teamAYPos);
 
         // A computer opponent replaces team B: the right panel gets zero counts and no join
         // button, and no team B profiles are made.
@@ -426,7 +426,7 @@ public class GameLinkPrefab : MonoBehaviour
             {
                 rightPlayerPanel.SetData(joinbtnSize, gameLinkMessage.teamBPlayers.Count, teamBCount, showRightJoinBtn, false, gameLinkMessage.gameLinkId);
             }
-            InitiateTeam(gameLinkMessage.teamBPlayers, teamBCount, teamBProfileScale, teamBXPos, bufferYPos);
+            InitiateTeam(gameLinkMessage.teamBPlayers, teamBCount, teamBProfileScale, teamBXPos, teamBYPos);
         }
 
         return showLeftJoinBtn || showRightJoinBtn;
