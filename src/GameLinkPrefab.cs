@@ -220,16 +220,16 @@ public class GameLinkPrefab : MonoBehaviour
                     winIcon.gameObject.SetActive(true);
                     resultText.text = "0 - 1";
                     int trophyXPos = WIN_TROPHY_X_POS;
-                    int resXPos = WIN_TEXT_X_POS;
+                    int resultXPos = WIN_TEXT_X_POS;
                     if(this.gameLinkMessage.winTeam == 1)
                     {
                         trophyXPos = -trophyXPos;
-                        resXPos = -resXPos;
+                        resultXPos = -resultXPos;
                         resultText.text = "1 - 0";
                     }
 
                     ViewUtils.SetXPos(winIcon.transform, trophyXPos);
-                    ViewUtils.SetXPos(resultText.transform, resXPos);
+                    ViewUtils.SetXPos(resultText.transform, resultXPos);
                 }
                 completedGamesButton.gameObject.SetActive(true);
                 break;
@@ -403,10 +403,10 @@ public class GameLinkPrefab : MonoBehaviour
 
         // The join button fills 85% of the panel height less 40; for example a 240 panel gives
         // (240-40)*0.85 = 170.
-        Vector2 joinbtnSize = new Vector2(195, (panelHeight-40) * 0.85f);
+        Vector2 joinButtonSize = new Vector2(195, (panelHeight-40) * 0.85f);
         if (leftPlayerPanel.gameObject.activeSelf)
         {
-            leftPlayerPanel.SetData(joinbtnSize, gameLinkMessage.teamAPlayers.Count, teamACount, showLeftJoinBtn, true, gameLinkMessage.gameLinkId);
+            leftPlayerPanel.SetData(joinButtonSize, gameLinkMessage.teamAPlayers.Count, teamACount, showLeftJoinBtn, true, gameLinkMessage.gameLinkId);
         }
         InitiateTeam(gameLinkMessage.teamAPlayers, teamACount, teamAProfileScale, teamAXPos, teamAYPos);
 
@@ -416,7 +416,7 @@ public class GameLinkPrefab : MonoBehaviour
         {
             if (rightPlayerPanel.gameObject.activeSelf)
             {
-                rightPlayerPanel.SetData(joinbtnSize, 0, 0, false, false, gameLinkMessage.gameLinkId);
+                rightPlayerPanel.SetData(joinButtonSize, 0, 0, false, false, gameLinkMessage.gameLinkId);
             }
             computerIcon.gameObject.SetActive(true);
             computerName.text = string.Empty + gameLinkMessage.computerLevel;
@@ -424,7 +424,7 @@ public class GameLinkPrefab : MonoBehaviour
         {
             if (rightPlayerPanel.gameObject.activeSelf)
             {
-                rightPlayerPanel.SetData(joinbtnSize, gameLinkMessage.teamBPlayers.Count, teamBCount, showRightJoinBtn, false, gameLinkMessage.gameLinkId);
+                rightPlayerPanel.SetData(joinButtonSize, gameLinkMessage.teamBPlayers.Count, teamBCount, showRightJoinBtn, false, gameLinkMessage.gameLinkId);
             }
             InitiateTeam(gameLinkMessage.teamBPlayers, teamBCount, teamBProfileScale, teamBXPos, teamBYPos);
         }
