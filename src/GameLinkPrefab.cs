@@ -615,17 +615,17 @@ public class GameLinkPrefab : MonoBehaviour
         // Stores the board id before the watch request is sent, for later lookup under
         // "watchBoardID".
         CommonLib.LocalStorageUtils.storeLocally("watchBoardID", gameLinkMessage.runningBoardId);
-        Messages.WatchWar temp = new Messages.WatchWar();
-        temp.boardId = gameLinkMessage.runningBoardId;
-        Messages.MessageHandler.Instance.SendMessage(temp);
+        Messages.WatchWar watchWar = new Messages.WatchWar();
+        watchWar.boardId = gameLinkMessage.runningBoardId;
+        Messages.MessageHandler.Instance.SendMessage(watchWar);
     }
 
     public void OnCompletedGameClick()
     {
         AudioObject.Instance.PlayButtonClick();
-        Messages.CompletedGameInfoRequest temp = new Messages.CompletedGameInfoRequest();
-        temp.boardId = gameLinkMessage.runningBoardId;
-        Messages.MessageHandler.Instance.SendMessage(temp);
+        Messages.CompletedGameInfoRequest request = new Messages.CompletedGameInfoRequest();
+        request.boardId = gameLinkMessage.runningBoardId;
+        Messages.MessageHandler.Instance.SendMessage(request);
     }
 
     #endregion
