@@ -64,8 +64,8 @@ public class GroupSelectionRow : MonoBehaviour
                 // clearAll; a non-null but empty list would throw on [0].
                 if (chatGroup.membersList == null) return;
 
-                Messages.PlayerChat cp = chatGroup.membersList[0];
-                ImageHandler.Instance.DownloadProfilePic(cp.playerId, cp.fbId, cp.profilePicType, displayPic, false, true);
+                Messages.PlayerChat member = chatGroup.membersList[0];
+                ImageHandler.Instance.DownloadProfilePic(member.playerId, member.fbId, member.profilePicType, displayPic, false, true);
             }else
             {
                 displayPic.sprite = CommonSprites.Instance.GroupProfilePic;
