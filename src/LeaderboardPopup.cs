@@ -218,7 +218,7 @@ public class LeaderboardPopup : BasePopup
         {
             // Fills the first inactive podium row. This relies on SetData activating the row and
             // ClearData deactivating it.
-            for (int i = 0; i < 3; i++)
+            for (int i = 0; i < TOP_RANK_COUNT; i++)
             {
                 if (!topRankList[i].gameObject.activeSelf)
                 {
