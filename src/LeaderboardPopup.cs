@@ -113,14 +113,14 @@ public class LeaderboardPopup : BasePopup
     {
         AudioObject.Instance.PlayButtonClick();
         List<ChatGroup> chatGroups = SQLiteConnection.Instance.GetChatGroupList(false, GlobalData.Instance.CurrentInstitutionID, -1);
-        List<string> strings = new List<string>();
+        List<string> groupNames = new List<string>();
         for (int i = 0; i < chatGroups.Count; i++)
         {
-            strings.Add(chatGroups[i].groupName);
+            groupNames.Add(chatGroups[i].groupName);
         }
 
         RangeSelectionPopup selectionPopup = PrefabHandler.Instance.getNewPrefab<RangeSelectionPopup>(PopupLayer.Instance.Layer2, true);
-        selectionPopup.SetData("My Groups", groupButton.GetComponentInChildren<Text>().text, strings, (selectedItem, selectedIndex) =>
+        selectionPopup.SetData("My Groups", groupButton.GetComponentInChildren<Text>().text, groupNames, (selectedItem, selectedIndex) =>
         {
             // The list was built from chatGroups in the same order, so the picked index maps
             // straight back to the group.
