@@ -148,7 +148,7 @@ public class LobbyController : BaseController
 	{
 		Dictionary<string, object> sceneLoadData = new Dictionary<string, object>();
 		sceneLoadData.Add("PuzzleStart", puzzleStart);
-		Scene0Controller.SwitchScene(5, sceneLoadData);
+		Scene0Controller.SwitchScene((int)ControllerType.PuzzleController, sceneLoadData);
 	}
 
 	public void OnNewGameCreationResponse(NewGameCreationResponse response)
@@ -209,13 +209,13 @@ public class LobbyController : BaseController
 
 			Dictionary<string, object> sceneLoadData = new Dictionary<string, object>();
 			sceneLoadData.Add("ChatGroupID", chatGroup.groupId);
-			Scene0Controller.SwitchScene(4, sceneLoadData);
+			Scene0Controller.SwitchScene((int)ControllerType.ChatController, sceneLoadData);
 		}
 		else if(initiateSingleChatPlayerID > 0)
 		{
 			Dictionary<string, object> sceneLoadData = new Dictionary<string, object>();
 			sceneLoadData.Add("ChatGroupID", chatGroup.groupId);
-			Scene0Controller.SwitchScene(4, sceneLoadData);
+			Scene0Controller.SwitchScene((int)ControllerType.ChatController, sceneLoadData);
 		}
 
 		base.handleChatGroup(chatGroup);
