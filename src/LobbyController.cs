@@ -91,8 +91,8 @@ public class LobbyController : BaseController
 		{
 			BaseGameLink gameLink = gameRequests[i];
 
-			// Sub-variation 5 requests are never reopened here.
-			if(gameLink.gameTemplate.gameSubVariation == 5)
+			// Challenge requests are never reopened here.
+			if(gameLink.gameTemplate.gameSubVariation == MessageDataConstants.GAME_SUBVARIATION_CHALLENGE)
 			{
 				continue;
 			}
