@@ -238,9 +238,9 @@ public class LobbyController : BaseController
 			{
 				if(singleChat != null)
 				{
-					// Chat type 9 updates the war zone badge, not the chat badge. With no chat
+					// A game link updates the war zone badge, not the chat badge. With no chat
 					// given, both badges are refreshed.
-					if(singleChat.chatType != 9)
+					if(singleChat.chatType != MessageDataConstants.CHAT_TYPE_GAME_LINK)
 					{
 						playButtons.UpdateChatNotif();
 					}
