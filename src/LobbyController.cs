@@ -304,12 +304,12 @@ public class LobbyController : BaseController
 			bool								 areYouAlreadyAMemberOfThisGroup = false;
 			if(fetchUser.playerProfile != null)
 			{
-				List<int> instructorsList = fetchUser.playerProfile.institutions;
-				if(instructorsList != null)
+				List<int> institutionsList = fetchUser.playerProfile.institutions;
+				if(institutionsList != null)
 				{
-					for(int i = 0; i < instructorsList.Count; i++)
+					for(int i = 0; i < institutionsList.Count; i++)
 					{
-						if(instructorsList[i] == GlobalData.Instance.CurrentInstitutionID)
+						if(institutionsList[i] == GlobalData.Instance.CurrentInstitutionID)
 						{
 							areYouAlreadyAMemberOfThisGroup = true;
 							break;
