@@ -175,12 +175,12 @@ public class OpponentsSearchPopup : BasePopup {
         globeWaterMark.SetActive(false);
         team1Text.text = string.Empty;
         team2Text.text = string.Empty;
-        int count1 = teamAList.Count;
-        int count2 = teamBList.Count;
-        for (int i = 0; i < count1; i++) {
+        int teamACount = teamAList.Count;
+        int teamBCount = teamBList.Count;
+        for (int i = 0; i < teamACount; i++) {
             teamAList[i].ClearPlayer(true);
         }
-        for (int i = 0; i < count2; i++) {
+        for (int i = 0; i < teamBCount; i++) {
             teamBList[i].ClearPlayer(true);
         }
     }
