@@ -286,7 +286,7 @@ public class OpponentsSelectionPanel : MonoBehaviour
         }
     }
 
-    public void OnAllInstutionResponse(AllInstitutionResponse allInstitution)
+    public void OnAllInstitutionResponse(AllInstitutionResponse allInstitution)
     {
         challengeAcademyPanel.OnAllInstitutionResponse(allInstitution);
     }

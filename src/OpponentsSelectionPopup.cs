@@ -82,7 +82,7 @@ public class OpponentsSelectionPopup : BasePopup, AcademyGlobalSwitch.SwitchChan
 
     public void OnAllInstitutionResponse(AllInstitutionResponse allInstitution)
     {
-        opponentsSelectionPanel.OnAllInstutionResponse(allInstitution);
+        opponentsSelectionPanel.OnAllInstitutionResponse(allInstitution);
     }
 
     /// <summary>
