@@ -85,7 +85,7 @@ public class OpponentsSelectionRow : MonoBehaviour
 
         ChatGroup defaultChatGroup = SQLiteConnection.Instance.GetDefaultChatGroup();
         
-        long defaultID = defaultChatGroup != null ? defaultChatGroup.groupId : -100;
+        long defaultID = defaultChatGroup != null ? defaultChatGroup.groupId : GameConstants.RANDOM_TEAM_ID;
 
         myGroupID = 0; // myself
         opponentGroupID = defaultID;
