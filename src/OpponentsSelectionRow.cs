@@ -117,31 +117,29 @@ public class OpponentsSelectionRow : MonoBehaviour
         // A single opponent flag forces the opponent side single whatever its ID is.
         bool isOpponentTeamSingle = isSingleOpponent || (opponentGroupID <= 0 && opponentGroupID != GameConstants.RANDOM_TEAM_ID);
 
-        // Game type codes: 1 single vs single, 2 group vs group, 3 single vs group, 4 group vs
-        // single.
         if (!isMyTeamSingle && !isOpponentTeamSingle)
         {
-            gameCreationRequest.gameTemplate.gameType = 2; // GROUP VS GROUP
+            gameCreationRequest.gameTemplate.gameType = (int)MessageDataConstants.GameType.TeamVsTeam;
             teamVsTeamIcon.gameObject.SetActive(true);
         }
         else if (!isMyTeamSingle && isOpponentTeamSingle)
         {
-            gameCreationRequest.gameTemplate.gameType = 4; // GROUP VS SINGLE
+            gameCreationRequest.gameTemplate.gameType = (int)MessageDataConstants.GameType.TeamVsOne;
             oneVsTeamIcon.gameObject.SetActive(true);
             Vector2 iconScale = oneVsTeamIcon.transform.localScale;
-            // Negative x scale mirrors the icon so its group side faces left; type 3 below keeps x
+            // Negative x scale mirrors the icon so its group side faces left; OneVsTeam below keeps x
             // positive.
             iconScale.x = iconScale.x < 0 ? iconScale.x : -iconScale.x;
             oneVsTeamIcon.transform.localScale = iconScale;
         }
         else if (isMyTeamSingle && isOpponentTeamSingle)
         {
-            gameCreationRequest.gameTemplate.gameType = 1; // SINGLE VS SINGLE
+            gameCreationRequest.gameTemplate.gameType = (int)MessageDataConstants.GameType.OneVsOne;
             oneVsOneIcon.gameObject.SetActive(true);
         }
         else
         {
-            gameCreationRequest.gameTemplate.gameType = 3; // SINGLE VS GROUP
+            gameCreationRequest.gameTemplate.gameType = (int)MessageDataConstants.GameType.OneVsTeam;
             oneVsTeamIcon.gameObject.SetActive(true);
             Vector2 iconScale = oneVsTeamIcon.transform.localScale;
             iconScale.x = iconScale.x > 0 ? iconScale.x : -iconScale.x;
