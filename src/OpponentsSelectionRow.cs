@@ -273,7 +273,7 @@ public class OpponentsSelectionRow : MonoBehaviour
         rightPanelButton.gameObject.SetActive(true);
 
         // Resets the background's bottom offset to -5 on each redraw.
-        background.offsetMin = new Vector2(0, -(5));
+        background.offsetMin = new Vector2(0, -5);
     }
 
     public void OnLeftPanelClick()
@@ -317,7 +317,7 @@ public class OpponentsSelectionRow : MonoBehaviour
                 // Computer choices come as IDs -1 to -10; e.g. -3 becomes level 3.
                 if (opponentGroupID < 0 && opponentGroupID >= -10)
                 {
-                    computerLevel = (int)(-(opponentGroupID));
+                    computerLevel = (int)-opponentGroupID;
                 }
 
                 selectedSinglePlayerOpponent = selectionPopup.SelectedSinglePlayerOpponent;
