@@ -80,7 +80,7 @@ public class OtherOptionsPanel : MonoBehaviour
 		{
 			// Variation ids are 1-based: id 1 maps to list entry 0. An id of 0 or above the list
 			// size throws.
-			gameVariationList.Add(ValueConstants.GAME_VARIATIONS_LIST[(gameVariations[i]) - 1]);
+			gameVariationList.Add(ValueConstants.GAME_VARIATIONS_LIST[gameVariations[i] - 1]);
 		}
 
 		IsRatedView										= false;
