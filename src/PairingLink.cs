@@ -193,20 +193,20 @@ public class PairingLink : MonoBehaviour
                 textPositions = TWO_TEXTS;
                 resultText.gameObject.SetActive(true);
                 winIcon.gameObject.SetActive(true);
-                float posX = Mathf.Abs(resultText.transform.localPosition.x);
-                float posX1 = Mathf.Abs(winIcon.transform.localPosition.x);
+                float resultXPos = Mathf.Abs(resultText.transform.localPosition.x);
+                float winIconXPos = Mathf.Abs(winIcon.transform.localPosition.x);
                 if (pairingItem.gameStatus == (int)MessageDataConstants.PairingLinkStatus.TeamAWon)
                 {
                     resultText.text = "1  -  0";
-                    posX1 = -posX1;
+                    winIconXPos = -winIconXPos;
                 }
                 else
                 {
                     resultText.text = "0  -  1";
-                    posX = -posX;
+                    resultXPos = -resultXPos;
                 }
-                ViewUtils.SetXPos(winIcon.transform, posX1);
-                ViewUtils.SetXPos(resultText.transform, posX);
+                ViewUtils.SetXPos(winIcon.transform, winIconXPos);
+                ViewUtils.SetXPos(resultText.transform, resultXPos);
                 completedGamesButton.gameObject.SetActive(true);
                 break;
         }
