@@ -267,19 +267,19 @@ public class PairingLink : MonoBehaviour
     {
         List<TournamentPlayer> teamPlayers;
         List<PlayerViewNonGame> playerList;
-        Transform tranParent;
+        Transform profilesHolder;
         GameObject byeObj;
         if (isTeamA == true)
         {
             teamPlayers = pairingItem.teamAPlayers;
-            tranParent = leftProfilesHolder;
+            profilesHolder = leftProfilesHolder;
             playerList = playerAList;
             byeObj = teamABye;
         }
         else
         {
             teamPlayers = pairingItem.teamBPlayers;
-            tranParent = rightProfilesHolder;
+            profilesHolder = rightProfilesHolder;
             playerList = playerBList;
             byeObj = teamBBye;
         }
@@ -292,7 +292,7 @@ public class PairingLink : MonoBehaviour
             PlayerViewNonGame view;
             for (int i = 0; i < teamCount; i++)
             {
-                view = GetPlayerView(playerList, tranParent);
+                view = GetPlayerView(playerList, profilesHolder);
                 view.ClearPlayer();
                 if (i < playerCount)
                 {
