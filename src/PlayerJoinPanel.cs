@@ -38,8 +38,7 @@ public class PlayerJoinPanel : MonoBehaviour {
         topRight.gameObject.SetActive(maxTeamPlayers == 1 || numberOfJoinedPlayers < (maxTeamPlayers - 2));
         bottomLeft.gameObject.SetActive(maxTeamPlayers == 1 || numberOfJoinedPlayers < (maxTeamPlayers - 1));
 
-        Vector2 pos;
-        pos = new Vector2();
+        Vector2 pos = new Vector2();
         // The join status moves down half a quadrant once anyone has joined. Past 2 joined it also
         // shifts right and shrinks to 0.7, landing in the bottom-right quadrant.
         pos.x = numberOfJoinedPlayers > 2 ? newSize.x * 0.5f : 0;
