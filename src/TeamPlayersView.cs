@@ -40,7 +40,7 @@ public class TeamPlayersView : MonoBehaviour
 		teamPlayersPopup.SetPlayers (players);
 		// The padding is the distance from the top of the screen to this view.
 		teamPlayersPopup.SetPaddingTop ((int)(GameConstants.TOP_END - transform.localPosition.y));
-		teamPlayersPopup.SlidePopup (2);
+		teamPlayersPopup.SlidePopup (BasePopup.SLIDE_FROM_RIGHT);
 		teamPlayersPopup.showPopup (0);
 	}
 }
