@@ -31,16 +31,16 @@ public class TeamPlayersPopup : BasePopup
 
 		for (int i = 0; i < 4; i++) 
 		{
-			PlayerViewGame p = players [i];
+			PlayerViewGame playerView = players [i];
 			if (i < playerCount) 
 			{
-				p.gameObject.SetActive (true);
-				p.SetPlayerData (playersData [i], string.Empty, true);
-				ViewUtils.SetXPos(p.transform , sectionLength  * (i + 1) - mainSectionLength - sectionLength * 0.5f);
+				playerView.gameObject.SetActive (true);
+				playerView.SetPlayerData (playersData [i], string.Empty, true);
+				ViewUtils.SetXPos(playerView.transform , sectionLength  * (i + 1) - mainSectionLength - sectionLength * 0.5f);
 			}
 			else 
 			{
-				p.gameObject.SetActive (false);
+				playerView.gameObject.SetActive (false);
 			}
 		}
 	}
