@@ -203,8 +203,8 @@ public class TeamSelectionPanel : MonoBehaviour
 			// loaded separately may fall back to the first visible row.
 			if(defaultGroup == null || !chatGroups.Contains(defaultGroup))
 			{
-				int chatGroupCount				= groupRowList.Count;
-				for(int i = 0; i < chatGroupCount; i++)
+				int rowCount					= groupRowList.Count;
+				for(int i = 0; i < rowCount; i++)
 				{
 					if(groupRowList[i].gameObject.activeSelf)
 					{
@@ -215,8 +215,8 @@ public class TeamSelectionPanel : MonoBehaviour
 			} 
 			else
 			{
-				int chatGroupCount				= groupRowList.Count;
-				for(int i = 0; i < chatGroupCount; i++)
+				int rowCount					= groupRowList.Count;
+				for(int i = 0; i < rowCount; i++)
 				{
 					if(groupRowList[i].ChatGroup.groupId == defaultGroup.groupId)
 					{
@@ -267,8 +267,8 @@ public class TeamSelectionPanel : MonoBehaviour
 
 		if(selectedGroup == null || !selectedGroup.gameObject.activeSelf)
 		{
-			int chatGroupCount					= groupRowList.Count;
-			for(int i = 0; i < chatGroupCount; i++)
+			int rowCount						= groupRowList.Count;
+			for(int i = 0; i < rowCount; i++)
 			{
 				if(groupRowList[i].gameObject.activeSelf)
 				{
@@ -292,13 +292,13 @@ public class TeamSelectionPanel : MonoBehaviour
 		selectedGroup							= (GroupSelectionRow) selectObject;
 
 		long selectedID							= 0;
-		int row									= groupRowList.Count;
+		int rowCount							= groupRowList.Count;
 
 		if(isSinglePlayerList)
 		{
 			// In player lists rows are matched by playerId, in group lists by groupId.
 			selectedID							= selectedGroup.Player.playerId;
-			for(int i = 0; i < row; i++)
+			for(int i = 0; i < rowCount; i++)
 			{
 				if(selectedID != groupRowList[i].Player.playerId)
 				{
@@ -313,7 +313,7 @@ public class TeamSelectionPanel : MonoBehaviour
 		else
 		{
 			selectedID							= selectedGroup.ChatGroup.groupId;
-			for(int i = 0; i < row; i++)
+			for(int i = 0; i < rowCount; i++)
 			{
 				if(selectedID != groupRowList[i].ChatGroup.groupId)
 				{
