@@ -25,7 +25,7 @@ public class TimeSelectionPanel : MonoBehaviour
 	private const string SEC = " sec";
 	private  GameTypeData  gameTypeData;
 	private List<GameTime> gameTimeList;
-	private string seletedTimeType = string.Empty;
+	private string selectedTimeType = string.Empty;
 	private int selectedTimeTypeIndex=0;
 	private long selectedDuration=0,selectedIncrement=0;
 	private int selectedSubVariation=0;
@@ -65,9 +65,9 @@ public class TimeSelectionPanel : MonoBehaviour
 	private void Start()
 	{
 		timeTypeScroller.SetData(timeTypeList, (String selectedItem, int selectedIndex)=>{
-			seletedTimeType = selectedItem;
+			selectedTimeType = selectedItem;
 			// Index is looked up by text, so the entries in timeTypeList must stay unique.
-			selectedTimeTypeIndex = timeTypeList.IndexOf(seletedTimeType);
+			selectedTimeTypeIndex = timeTypeList.IndexOf(selectedTimeType);
 			onTimeSelectionChange();
 		}, (scrollPosition)=>{
 			// set y pos for all panels
