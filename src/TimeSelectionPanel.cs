@@ -34,10 +34,10 @@ public class TimeSelectionPanel : MonoBehaviour
 	private void Awake()
 	{
 		// if daily game not enabled then adjust x pos of both time panel
-		ABFeatures ab = GlobalData.Instance.GetStoredSocketMessage<ABFeatures>();
+		ABFeatures abFeatures = GlobalData.Instance.GetStoredSocketMessage<ABFeatures>();
 		// With daily games enabled the type and value scrollers sit side by side; otherwise the
 		// type scroller is pushed far left and the value scroller centred.
-		if(ab.dailyGameEnabled)
+		if(abFeatures.dailyGameEnabled)
 		{
 			ViewUtils.SetXPos(timeTypeScrollHolder, -175);
 			ViewUtils.SetXPos(timeValueScrollHolder, 125);
