@@ -238,12 +238,12 @@ public class TimeSelectionPanel : MonoBehaviour
 				int durationLength = gameTime.durationList.Count;
 				for(int k=0;k < durationLength;k++)
 				{
-					long temp_Duration = gameTime.durationList[k];
-					long temp_Increment= gameTime.incrementList[k];
+					long duration = gameTime.durationList[k];
+					long increment = gameTime.incrementList[k];
 					if(indicator == selectedTimeIndex)
 					{
-						selectedDuration = temp_Duration;
-						selectedIncrement = temp_Increment;
+						selectedDuration = duration;
+						selectedIncrement = increment;
 						selectedSubVariation = gameSubVariation;
 						if(onTimeChangeCallback!=null)
 							onTimeChangeCallback(selectedTimeText);
