@@ -258,14 +258,14 @@ public class TimeSelectionPanel : MonoBehaviour
 	private void handleCustomTimeSelection()
 	{
 		
-		string durTxt = customDurationScroller.SelectedItem;
-		string incTxt = customIncrementScroller.SelectedItem;
+		string durationText = customDurationScroller.SelectedItem;
+		string incrementText = customIncrementScroller.SelectedItem;
 		// Parses the number back out of the display text. "15 mins" becomes 15 * 60000 = 900000
 		// ms.
-		int minIndex = durTxt.IndexOf(MIN);
-		int secIndex = incTxt.IndexOf (SEC);
-		 selectedDuration = int.Parse(durTxt.Substring(0, minIndex))*60000L;
-		 selectedIncrement = int.Parse (incTxt.Substring(0, secIndex))*1000;
+		int minIndex = durationText.IndexOf(MIN);
+		int secIndex = incrementText.IndexOf (SEC);
+		 selectedDuration = int.Parse(durationText.Substring(0, minIndex))*60000L;
+		 selectedIncrement = int.Parse (incrementText.Substring(0, secIndex))*1000;
 		// Sorts the custom duration into a sub-variation bucket: up to 5 min is 1, up to 10 is 2,
 		// under 60 is 3, under a day is 4. With at most 120 min, bucket 5 is never reached here.
 		if(selectedDuration<=5*60*1000)
@@ -290,10 +290,10 @@ public class TimeSelectionPanel : MonoBehaviour
 		}
 		if(onTimeChangeCallback!=null)
 		{
-			string item = durTxt;
+			string item = durationText;
 			if(selectedIncrement>0)
 			{
-				item += " | "+incTxt;
+				item += " | "+incrementText;
 			}
 			onTimeChangeCallback(item);
 		}
