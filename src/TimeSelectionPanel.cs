@@ -220,7 +220,7 @@ public class TimeSelectionPanel : MonoBehaviour
 	/// </summary>
 	private void handleTimeSelection(int selectedTimeIndex,string selectedTimeText,bool isDailyChess)
 	{
-		int indicator = 0;
+		int timeIndex = 0;
 		List<int> gameSubVariations = gameTypeData.gameSubVariationList;
 		int subVariationCount = gameSubVariations.Count;
 		int gameTimeLength = gameTimeList.Count;
@@ -240,7 +240,7 @@ public class TimeSelectionPanel : MonoBehaviour
 				{
 					long duration = gameTime.durationList[k];
 					long increment = gameTime.incrementList[k];
-					if(indicator == selectedTimeIndex)
+					if(timeIndex == selectedTimeIndex)
 					{
 						selectedDuration = duration;
 						selectedIncrement = increment;
@@ -249,7 +249,7 @@ public class TimeSelectionPanel : MonoBehaviour
 							onTimeChangeCallback(selectedTimeText);
 						return;
 					}
-					indicator++;
+					timeIndex++;
 				}
 
 			}
