@@ -133,10 +133,10 @@ public class TimeSelectionPanel : MonoBehaviour
 					// least as many entries.
 					long increment = gameTime.incrementList[k];
                     string timeVal = string.Empty;
-					if(gameSubVariation==5)
+					if(gameSubVariation==(int)MessageDataConstants.GameSubVariation.DailyChess)
 					{
-						// Sub-variation 5 is daily chess; its durations are milliseconds turned
-						// into whole days. 172800000 gives "2 Days".
+						// Daily chess durations are milliseconds turned into whole days.
+						// 172800000 gives "2 Days".
 						duration = duration/1000/60/60/24;
 						timeVal = duration+" Day"+(duration>1?"s":string.Empty);
 						dailyTimeList.Add(timeVal);
@@ -227,7 +227,7 @@ public class TimeSelectionPanel : MonoBehaviour
 		for(int i=0;i<subVariationCount;i++)
 		{
 			int gameSubVariation = gameSubVariations[i];
-			if(isDailyChess && gameSubVariation!=5 || !isDailyChess && gameSubVariation==5)
+			if(isDailyChess && gameSubVariation!=(int)MessageDataConstants.GameSubVariation.DailyChess || !isDailyChess && gameSubVariation==(int)MessageDataConstants.GameSubVariation.DailyChess)
 				continue;
 			for(int j=0;j<gameTimeLength;j++)
 			{

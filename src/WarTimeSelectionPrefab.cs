@@ -95,8 +95,8 @@ public class WarTimeSelectionPrefab : MonoBehaviour
         gameCreationRequest.gameTemplate.duration = timeSelectionPanel.SelectedDuration;
         gameCreationRequest.gameTemplate.incrementTime = timeSelectionPanel.SelectedIncrement;
         gameCreationRequest.gameTemplate.gameSubVariation = timeSelectionPanel.SelectedSubVariation;
-        // Only daily chess (sub-variation 5) marks move time as considered.
-        gameCreationRequest.gameTemplate.isMoveTimeConsidered = timeSelectionPanel.SelectedSubVariation == 5;
+        // Only daily chess marks move time as considered.
+        gameCreationRequest.gameTemplate.isMoveTimeConsidered = timeSelectionPanel.SelectedSubVariation == (int)MessageDataConstants.GameSubVariation.DailyChess;
         if (durationChangeCallback != null)
             durationChangeCallback(timeValue);
 	}
