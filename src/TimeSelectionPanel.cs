@@ -266,27 +266,28 @@ public class TimeSelectionPanel : MonoBehaviour
 		int secIndex = incrementText.IndexOf (SEC);
 		 selectedDuration = int.Parse(durationText.Substring(0, minIndex))*60000L;
 		 selectedIncrement = int.Parse (incrementText.Substring(0, secIndex))*1000;
-		// Sorts the custom duration into a sub-variation bucket: up to 5 min is 1, up to 10 is 2,
-		// under 60 is 3, under a day is 4. With at most 120 min, bucket 5 is never reached here.
+		// Sorts the custom duration into a sub-variation: up to 5 min is bullet, up to 10 blitz,
+		// under 60 rapid, under a day classic. With at most 120 min, daily chess is never reached
+		// here.
 		if(selectedDuration<=5*60*1000)
 		{
-			selectedSubVariation = 1;
+			selectedSubVariation = (int)MessageDataConstants.GameSubVariation.Bullet;
 		}
 		else if(selectedDuration<=10*60*1000)
 		{
-			selectedSubVariation = 2;
+			selectedSubVariation = (int)MessageDataConstants.GameSubVariation.Blitz;
 		}
 		else if(selectedDuration<60*60*1000)
 		{
-			selectedSubVariation = 3;
+			selectedSubVariation = (int)MessageDataConstants.GameSubVariation.Rapid;
 		}
 		else if(selectedDuration<24*60*60*1000)
 		{
-			selectedSubVariation = 4;
+			selectedSubVariation = (int)MessageDataConstants.GameSubVariation.Classic;
 		}
 		else
 		{
-			selectedSubVariation = 5;
+			selectedSubVariation = (int)MessageDataConstants.GameSubVariation.DailyChess;
 		}
 		if(onTimeChangeCallback!=null)
 		{
