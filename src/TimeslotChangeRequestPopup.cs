@@ -84,7 +84,7 @@ public class TimeslotChangeRequestPopup : BasePopup
                     int count = timeSlotViewList.Count;
                     for(int itr=0; itr < count; itr++)
                     {
-                        if(((object)selectedTimeSlot).Equals(timeSlotViewList[itr]) == false)
+                        if(selectedTimeSlot.Equals(timeSlotViewList[itr]) == false)
                         {
                             timeSlotViewList[itr].Deselect();
                         }
