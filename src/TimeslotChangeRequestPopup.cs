@@ -31,8 +31,8 @@ public class TimeslotChangeRequestPopup : BasePopup
         // Subtracts the milliseconds elapsed since the pairing list arrived, then the one-hour
         // margin. For example, 2 h left at receipt and 10 min elapsed gives 50 min left, and the
         // popup closes when that reaches zero.
-        long gameInProgressDiff = (System.DateTime.Now.Ticks - TournamentLobbyController.Instance.PairingReceivedTime) / System.TimeSpan.TicksPerMillisecond;
-        long timeLeft = this.myPairingItem.gameStartsIn - gameInProgressDiff - 3600000L;
+        long elapsedMillis = (System.DateTime.Now.Ticks - TournamentLobbyController.Instance.PairingReceivedTime) / System.TimeSpan.TicksPerMillisecond;
+        long timeLeft = this.myPairingItem.gameStartsIn - elapsedMillis - 3600000L;
         changeWithin.CountdownTimeInMilli = timeLeft;
         changeWithin.SetCallback(() =>
         {

@@ -35,8 +35,8 @@ public class TimeslotChangeResponsePopup : BasePopup
         }
         // Milliseconds before the one-hour cutoff, computed the same way as in the request popup.
         // Countering is offered only when more than 10 s remain.
-        long startsIn = (System.DateTime.Now.Ticks - TournamentLobbyController.Instance.PairingReceivedTime) / System.TimeSpan.TicksPerMillisecond;
-        long timeLeft = myPairingItem.gameStartsIn - startsIn - 3600000L;
+        long elapsedMillis = (System.DateTime.Now.Ticks - TournamentLobbyController.Instance.PairingReceivedTime) / System.TimeSpan.TicksPerMillisecond;
+        long timeLeft = myPairingItem.gameStartsIn - elapsedMillis - 3600000L;
         counterTimeButton.SetActive(timeLeft > 10000L);
     }
 
