@@ -56,7 +56,7 @@ public class TimeslotChangeRequestPopup : BasePopup
         int availableSlotCount = timeSlotResponse.timeSlotList.Count;
         PairingItem currentPairing = TournamentLobbyController.Instance.MyPairingItem;
 
-        int j = 0;
+        int viewIndex = 0;
         for (int i = 0; i < tournamentSlotsCount; i++)
         {
             if (tournamentSlots.timeSlotList[i].slotID != myPairingItem.selectedTimeSlot.slotID)
@@ -75,9 +75,9 @@ public class TimeslotChangeRequestPopup : BasePopup
                 }
                 if(canChoose == true && initialSelectedView == null)
                 {
-                    initialSelectedView = timeSlotViewList[j];
+                    initialSelectedView = timeSlotViewList[viewIndex];
                 }
-                timeSlotViewList[j++].SetTimeSlot(tournamentSlots.timeSlotList[i], canChoose, (data) => 
+                timeSlotViewList[viewIndex++].SetTimeSlot(tournamentSlots.timeSlotList[i], canChoose, (data) => 
                 {
                     // Single selection: every other view is deselected when one is picked.
                     selectedTimeSlot = (TimeSlotView)data;
