@@ -14,12 +14,12 @@ public class TimeslotChangeResponsePopup : BasePopup
     [SerializeField] private Text keepCurrentTimeSlotText;
     [SerializeField] private GameObject counterTimeButton;
     private TimeSlotChangeRequest slotChangeRequest;
-    private PairingItem myPairingtItem;
+    private PairingItem myPairingItem;
 
     public void SetData(TimeSlotChangeRequest slotChangeRequest, PairingItem myPairingItem)
     {
         this.slotChangeRequest = slotChangeRequest;
-        myPairingtItem = myPairingItem;
+        this.myPairingItem = myPairingItem;
         currentTimeSlotText.text = keepCurrentTimeSlotText.text = myPairingItem.selectedTimeSlot.slotName;
         AvailableTimeSlotResponse tournamentSlots = GlobalData.Instance.GetStoredSocketMessage<AvailableTimeSlotResponse>();
         int count = tournamentSlots.timeSlotList.Count;
@@ -52,7 +52,7 @@ public class TimeslotChangeResponsePopup : BasePopup
         {
             if (slotChangeRequest.slotID == tournamentSlots.timeSlotList[i].slotID)
             {
-                myPairingtItem.selectedTimeSlot = tournamentSlots.timeSlotList[i];
+                myPairingItem.selectedTimeSlot = tournamentSlots.timeSlotList[i];
                 TournamentLobbyController.Instance.RequestNewPairingList();
                 break;
             }
