@@ -211,7 +211,7 @@ public class TournamentLobbyController : BaseController
     /// </summary>
     public void OnTimeSlotChangeResponse(TimeSlotChangeResponse slotChangeResponse)
     {
-        string informationHeader, informationMesaage;
+        string informationHeader, informationMessage;
         string slotName = string.Empty;
         if (slotChangeResponse.accept)
         {
@@ -228,16 +228,16 @@ public class TournamentLobbyController : BaseController
             }
             
             informationHeader = "Change Accepted";
-            informationMesaage = "Your opponent has Accepted Your Request. Your new timeslot is\n" + slotName;
+            informationMessage = "Your opponent has Accepted Your Request. Your new timeslot is\n" + slotName;
         }
         else
         {
             informationHeader = "Change Rejected";
-            informationMesaage = "Your opponent has Rejected Your Request. Your game starts at\n" + myPairingItem.selectedTimeSlot.slotName;
+            informationMessage = "Your opponent has Rejected Your Request. Your game starts at\n" + myPairingItem.selectedTimeSlot.slotName;
         }
 
         InformationPopup informationPopup = PrefabHandler.Instance.getSingleTonPrefabs<InformationPopup>(PopupLayer.Instance.Layer2);
-        informationPopup.SetMessage(informationHeader, informationMesaage, "Okay");
+        informationPopup.SetMessage(informationHeader, informationMessage, "Okay");
         informationPopup.showPopup();
         // The pairing list is requested again after either answer.
         RequestNewPairingList();
