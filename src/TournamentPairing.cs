@@ -142,7 +142,6 @@ public class TournamentPairing : MonoBehaviour
         Canvas.ForceUpdateCanvases();
 
         Vector2 offsetPos = scrollRect.transform.InverseTransformPoint(target.position);
-        float delta = Mathf.Abs(offsetPos.y);
         // Leaves one and a half row heights above the target instead of pinning it to the top
         // edge.
         offsetPos.y += target.sizeDelta.y * 1.5f;
