@@ -19,15 +19,15 @@ public class TournamentResultPopup : BasePopup
         infoView = PrefabHandler.Instance.getNewPrefab<TournamentInfoView>(contentHolder, true);
         winnersDisplay = PrefabHandler.Instance.getNewPrefab<TournamentWinnersDisplay>(contentHolder, true);
 
-        float ypos = 0;
+        float bottomPadding = 0;
         // The winners panel's top padding is the info view height plus 10, less 70; the bottom
         // padding is 10.
-        float height = ((RectTransform)infoView.transform).sizeDelta.y + 10;
+        float topPadding = ((RectTransform)infoView.transform).sizeDelta.y + 10;
 
-        height -= 70;
-        ypos += 10;
+        topPadding -= 70;
+        bottomPadding += 10;
 
-        winnersDisplay.SetSizeAndPosition(height, ypos);
+        winnersDisplay.SetSizeAndPosition(topPadding, bottomPadding);
     }
 
     public void SetData(TournamentResultResponse tournamentResult)
