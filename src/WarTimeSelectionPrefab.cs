@@ -63,15 +63,15 @@ public class WarTimeSelectionPrefab : MonoBehaviour
     {
         // When the game type changes, the stored available-types data is reloaded and the time
         // panel is rebuilt for the matching type. If none matches, the panel keeps its old data.
-        AvailableGameTypesResponse avilableGameTypes = SocketMessageParser.Instance.GetMessage<AvailableGameTypesResponse>(LocalStorageUtils.getStringValue("availableGameTypeData"));
-        List<GameTypeData> gameTypeList = avilableGameTypes.availableGameTypeData;
+        AvailableGameTypesResponse availableGameTypes = SocketMessageParser.Instance.GetMessage<AvailableGameTypesResponse>(LocalStorageUtils.getStringValue("availableGameTypeData"));
+        List<GameTypeData> gameTypeList = availableGameTypes.availableGameTypeData;
         int gameTypeCount = gameTypeList.Count;
 
         for (int j = 0; j < gameTypeCount; j++)
         {
             if (gameCreationRequest.gameTemplate.gameType == gameTypeList[j].gameType)
             {
-                timeSelectionPanel.SetData(gameTypeList[j], avilableGameTypes.availableGameTime, onTimeChange);
+                timeSelectionPanel.SetData(gameTypeList[j], availableGameTypes.availableGameTime, onTimeChange);
                 timeSelectionPanel.ShowingView();
                 break;
             }
