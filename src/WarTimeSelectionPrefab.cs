@@ -46,8 +46,8 @@ public class WarTimeSelectionPrefab : MonoBehaviour
 
         // Each opponentsType entry is expected to look like "x_N"; N is parsed, and a missing or
         // non-numeric part throws.
-        string[] temp = this.gameTypeData.opponentsType[opponentsTypeIndex].Split('_');
-        opponentsTypeValue =  int.Parse(temp[1]);
+        string[] opponentsTypeParts = this.gameTypeData.opponentsType[opponentsTypeIndex].Split('_');
+        opponentsTypeValue =  int.Parse(opponentsTypeParts[1]);
 
         timeSelectionPanel.SetData(gameTypeData, gameTimes, onTimeChange);
         otherOptionsPanel.SetData(gameTypeData.gameVariationList, this.gameCreationRequest, gameVariationChangeCallback);
