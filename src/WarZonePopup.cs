@@ -112,11 +112,11 @@ public class WarsScrollPanel : MonoBehaviour {
 	/// convert to List&lt;BaseGameLink&gt; without this.
 	/// </summary>
 	public void SetWarsList(List<GameLink> warDataList) {
-        var tmp = new List<BaseGameLink>();
+        var baseGameLinks = new List<BaseGameLink>();
         for (int i = 0, count = warDataList.Count; i < count; i++) {
-            tmp.Add(warDataList[i]);
+            baseGameLinks.Add(warDataList[i]);
         }
-        SetWarsList(tmp);
+        SetWarsList(baseGameLinks);
     }
 
     public void SetWarsList(List<BaseGameLink> warDataList) {
