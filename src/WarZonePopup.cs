@@ -122,7 +122,7 @@ public class WarsScrollPanel : MonoBehaviour {
     public void SetWarsList(List<BaseGameLink> warDataList) {
         // This is the end of the server round trip started in SendWarRequest.
         PopupLayer.Instance.HideBusyCursor();
-        int present = warDataList.Count;
+        int linkCount = warDataList.Count;
         int count = warList.Count;
 
         // Every view is hidden first, so links missing from the new data disappear while their
@@ -132,7 +132,7 @@ public class WarsScrollPanel : MonoBehaviour {
         }
         filteredList.Clear();
 
-        for (int i = 0; i < present; i++) {
+        for (int i = 0; i < linkCount; i++) {
             addGameLink(warDataList[i]);
         }
 
