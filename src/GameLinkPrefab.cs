@@ -251,8 +251,8 @@ public class GameLinkPrefab : MonoBehaviour
 
         // Centres icon and time text as one group; for example a 40-wide icon and 160-wide text
         // give a start of -100, the icon centre at -80 and the text X at -60.
-        float gameTimePW = subVariationIcon.sizeDelta.x + gameTimeText.preferredWidth;
-        float xPos = -gameTimePW / 2;
+        float gameTimeWidth = subVariationIcon.sizeDelta.x + gameTimeText.preferredWidth;
+        float xPos = -gameTimeWidth / 2;
         ViewUtils.SetPosition(subVariationIcon, xPos + subVariationIcon.sizeDelta.x * 0.5f, subVarYPos);
         xPos += subVariationIcon.sizeDelta.x;
         ViewUtils.SetXPos(gameTimeText.transform, xPos);
