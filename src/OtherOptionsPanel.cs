@@ -262,18 +262,18 @@ public class OtherOptionsPanel : MonoBehaviour
 		}
 
 		ABFeatures abFeatures								= GlobalData.Instance.GetStoredSocketMessage<ABFeatures>();
-		List<string> stringList								= new List<string>();
+		List<string> ratingList								= new List<string>();
 		int rangeCount										= abFeatures.ratingRange.Count;
 		for(int i = 0; i < rangeCount; i++)
 		{
 			// A negative range entry means no bound and shows as "No Limit".
 			if(abFeatures.ratingRange[i] < 0)
 			{
-				stringList.Add("No Limit");
+				ratingList.Add("No Limit");
 			}
 			else
 			{
-				stringList.Add(symbol + abFeatures.ratingRange[i]);
+				ratingList.Add(symbol + abFeatures.ratingRange[i]);
 			}
 		}
 
@@ -286,7 +286,7 @@ public class OtherOptionsPanel : MonoBehaviour
 		}
 
 		RangeSelectionPopup popup							= PrefabHandler.Instance.getNewPrefab<RangeSelectionPopup>(PopupLayer.Instance.Layer2);
-		popup.SetData(headerText, currentString, stringList, (selectedItem, selectedIndex) =>
+		popup.SetData(headerText, currentString, ratingList, (selectedItem, selectedIndex) =>
 		{
 			string newString								= string.Empty;
 			if(selectedItem.Equals("No Limit"))
