@@ -411,8 +411,7 @@ public class BaseController : MonoBehaviour {
 
     public void OnProfileInfoResponse(ProfileInfoResponse profileResponse)
     {
-		ProfileViewPopUp profileViewPopUp;
-        profileViewPopUp = PrefabHandler.Instance.getSingleTonPrefabs<ProfileViewPopUp>(PopupLayer.Instance.Layer2);
+        ProfileViewPopUp profileViewPopUp = PrefabHandler.Instance.getSingleTonPrefabs<ProfileViewPopUp>(PopupLayer.Instance.Layer2);
         profileViewPopUp.setData(profileResponse);
         profileViewPopUp.showPopup();
     }
