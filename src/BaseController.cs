@@ -76,16 +76,16 @@ public class BaseController : MonoBehaviour {
 
     protected virtual void Start()
     {
-        Vector2 backgrouSize = new Vector2(GameConstants.TOTAL_SCREEN_WIDTH, GameConstants.TOTAL_SCREEN_HEIGHT);
+        Vector2 backgroundSize = new Vector2(GameConstants.TOTAL_SCREEN_WIDTH, GameConstants.TOTAL_SCREEN_HEIGHT);
         // In landscape the background is turned 90 degrees and its width and height are swapped,
         // so the rotated image still fills the screen.
         if (GlobalData.Instance.IsLandscape)
         {
             background.transform.Rotate(0, 0, 90);
-            backgrouSize.x = GameConstants.TOTAL_SCREEN_HEIGHT;
-            backgrouSize.y = GameConstants.TOTAL_SCREEN_WIDTH;
+            backgroundSize.x = GameConstants.TOTAL_SCREEN_HEIGHT;
+            backgroundSize.y = GameConstants.TOTAL_SCREEN_WIDTH;
         }
-        background.rectTransform.sizeDelta = backgrouSize;
+        background.rectTransform.sizeDelta = backgroundSize;
     }
 
     /* External Action start */
@@ -286,13 +286,11 @@ public class BaseController : MonoBehaviour {
 
     public void OnSingleChat(SingleChat singleChat, bool insertIntoDB=true, bool isFromAcceptGame=false, bool isChatList = false)
     {
-        // HasPrimaryKey returning true is stored as isNewGroupID, so the flag is true when the
-        // group row is already in the local table, despite its name.
-        bool isNewGroupID = SQLiteConnection.Instance.HasPrimaryKey(singleChat.groupId, SQLiteConnection.TBL_CHATGROUPS);
+        bool isGroupStored = SQLiteConnection.Instance.HasPrimaryKey(singleChat.groupId, SQLiteConnection.TBL_CHATGROUPS);
         // A group id is queued for a server fetch when the group is not yet stored, or when the
         // chat is neither plain text nor a game link, so those chat types refresh the group even
         // when it is known.
-        if (!isNewGroupID || (singleChat.chatType != MessageDataConstants.CHAT_TYPE_TEXT_MESSAGE &&  singleChat.chatType != MessageDataConstants.CHAT_TYPE_GAME_LINK))
+        if (!isGroupStored || (singleChat.chatType != MessageDataConstants.CHAT_TYPE_TEXT_MESSAGE &&  singleChat.chatType != MessageDataConstants.CHAT_TYPE_GAME_LINK))
         {
             // The check keeps each group id in the queue at most once, so a burst of chats for one
             // group sends one RequestChatGroup.
@@ -326,7 +324,7 @@ public class BaseController : MonoBehaviour {
         int chatInstitutionId = SQLiteConnection.Instance.GetInstitutionId(singleChat.groupId);
         // Only chats whose group is already stored and belongs to the current institution reach
         // the view. An institution id of 0 is also let through.
-        if (isNewGroupID && (chatInstitutionId == GlobalData.Instance.CurrentInstitutionID || chatInstitutionId == 0))
+        if (isGroupStored && (chatInstitutionId == GlobalData.Instance.CurrentInstitutionID || chatInstitutionId == 0))
         {
             if (singleChat.chatType == MessageDataConstants.CHAT_TYPE_GAME_LINK)
             {
@@ -373,11 +371,11 @@ public class BaseController : MonoBehaviour {
     public void InitiateSingleChat(long playerID, int institutionId)
     {
         initiateSingleChatPlayerID = playerID;
-        InitiateSingleChat inititateSingleChat = new InitiateSingleChat();
-        inititateSingleChat.recepientId = playerID;
+        InitiateSingleChat initiateSingleChat = new InitiateSingleChat();
+        initiateSingleChat.recepientId = playerID;
         // The institution sent is always the general one; the institutionId parameter is not used.
-        inititateSingleChat.institutionId = MessageDataConstants.CHAT_INSTITUTION_ID_GENERAL;
-        MessageHandler.Instance.SendMessage(inititateSingleChat);
+        initiateSingleChat.institutionId = MessageDataConstants.CHAT_INSTITUTION_ID_GENERAL;
+        MessageHandler.Instance.SendMessage(initiateSingleChat);
     }
 
 
@@ -413,8 +411,7 @@ public class BaseController : MonoBehaviour {
 
     public void OnProfileInfoResponse(ProfileInfoResponse profileResponse)
     {
-		ProfileViewPopUp profileViewPopUp;
-        profileViewPopUp = PrefabHandler.Instance.getSingleTonPrefabs<ProfileViewPopUp>(PopupLayer.Instance.Layer2);
+        ProfileViewPopUp profileViewPopUp = PrefabHandler.Instance.getSingleTonPrefabs<ProfileViewPopUp>(PopupLayer.Instance.Layer2);
         profileViewPopUp.setData(profileResponse);
         profileViewPopUp.showPopup();
     }
@@ -493,9 +490,9 @@ public class BaseController : MonoBehaviour {
                 break;
             case MessageDataConstants.UpdateProfileResponse.MobileNumberExists:
                 {
-                    InformationPopup mobieNumberExists = PrefabHandler.Instance.getSingleTonPrefabs<InformationPopup>(PopupLayer.Instance.Layer2);
-                    mobieNumberExists.SetMessage("Error", "Mobile Number already exists", "Okay");
-                    mobieNumberExists.showPopup();
+                    InformationPopup mobileNumberExists = PrefabHandler.Instance.getSingleTonPrefabs<InformationPopup>(PopupLayer.Instance.Layer2);
+                    mobileNumberExists.SetMessage("Error", "Mobile Number already exists", "Okay");
+                    mobileNumberExists.showPopup();
                 }
                 break;
             case MessageDataConstants.UpdateProfileResponse.InvalidDOB:
@@ -658,11 +655,11 @@ public class BaseController : MonoBehaviour {
                 {
                     // The group ids picked in the create-war popup are taken before it closes, so
                     // the Chats button can open the first picked group.
-                    CreateWarPopUp cwp = PrefabHandler.Instance.getSingleTonPrefabs<CreateWarPopUp>();
-                    if (cwp.IsOpen)
+                    CreateWarPopUp createWarPopup = PrefabHandler.Instance.getSingleTonPrefabs<CreateWarPopUp>();
+                    if (createWarPopup.IsOpen)
                     {
-                        selectedGroupIDs = cwp.GetSelectedGroupIDs;
-                        cwp.hidePopup();
+                        selectedGroupIDs = createWarPopup.GetSelectedGroupIDs;
+                        createWarPopup.hidePopup();
                     }
                     if (gameLink.gameTemplate.gameSubVariation == MessageDataConstants.GAME_SUBVARIATION_CHALLENGE)
                     {

@@ -220,16 +220,16 @@ public class GameLinkPrefab : MonoBehaviour
                     winIcon.gameObject.SetActive(true);
                     resultText.text = "0 - 1";
                     int trophyXPos = WIN_TROPHY_X_POS;
-                    int resXPos = WIN_TEXT_X_POS;
+                    int resultXPos = WIN_TEXT_X_POS;
                     if(this.gameLinkMessage.winTeam == 1)
                     {
                         trophyXPos = -trophyXPos;
-                        resXPos = -resXPos;
+                        resultXPos = -resultXPos;
                         resultText.text = "1 - 0";
                     }
 
                     ViewUtils.SetXPos(winIcon.transform, trophyXPos);
-                    ViewUtils.SetXPos(resultText.transform, resXPos);
+                    ViewUtils.SetXPos(resultText.transform, resultXPos);
                 }
                 completedGamesButton.gameObject.SetActive(true);
                 break;
@@ -251,8 +251,8 @@ public class GameLinkPrefab : MonoBehaviour
 
         // Centres icon and time text as one group; for example a 40-wide icon and 160-wide text
         // give a start of -100, the icon centre at -80 and the text X at -60.
-        float gameTimePW = subVariationIcon.sizeDelta.x + gameTimeText.preferredWidth;
-        float xPos = -gameTimePW / 2;
+        float gameTimeWidth = subVariationIcon.sizeDelta.x + gameTimeText.preferredWidth;
+        float xPos = -gameTimeWidth / 2;
         ViewUtils.SetPosition(subVariationIcon, xPos + subVariationIcon.sizeDelta.x * 0.5f, subVarYPos);
         xPos += subVariationIcon.sizeDelta.x;
         ViewUtils.SetXPos(gameTimeText.transform, xPos);
@@ -272,18 +272,18 @@ public class GameLinkPrefab : MonoBehaviour
 
         int panelHeight = BIG_PANEL_HEIGHT;
 
-        float teamAProfileSC = 1f;
-        float teamBProfileSC = 1f;
+        float teamAProfileScale = 1f;
+        float teamBProfileScale = 1f;
 
         // Column X positions for a four-player team: team A sits on the left at -230 and -130,
         // team B mirrors it at 130 and 230.
         float[] teamAXPos = {-COL_ONE_PROFILE_X, -COL_TWO_PROFILE_X};
         float[] teamBXPos = { COL_TWO_PROFILE_X, COL_ONE_PROFILE_X };
 
-        // Four-player teams use two rows at +65 and -65; yPos of 0 puts a single player on the
+        // Four-player teams use two rows at +65 and -65; a Y of 0 puts a single player on the
         // centre line.
-        float yPos = ROW_PROFILE_Y;
-        float bufferYPos = ROW_PROFILE_Y;
+        float teamAYPos = ROW_PROFILE_Y;
+        float teamBYPos = ROW_PROFILE_Y;
 
         int teamACount = 1;
         int teamBCount = 1;
@@ -299,8 +299,8 @@ public class GameLinkPrefab : MonoBehaviour
                     panelHeight = SMALL_PANEL_HEIGHT;
                     teamAXPos[0] = -SINGLE_PROFILE_X;
                     teamBXPos[0] = SINGLE_PROFILE_X;
-                    yPos = 0;
-                    bufferYPos = 0;
+                    teamAYPos = 0;
+                    teamBYPos = 0;
                     oneVOne.gameObject.SetActive(true);
                 }
                 break;
@@ -308,16 +308,16 @@ public class GameLinkPrefab : MonoBehaviour
                 {
                     teamACount = 1;
                     teamBCount = 4;
-                    teamBProfileSC = FOUR_PROFILE_SCALE;
+                    teamBProfileScale = FOUR_PROFILE_SCALE;
                     teamAXPos[0] = -SINGLE_PROFILE_X;
-                    yPos = 0f;
+                    teamAYPos = 0f;
                     oneVFour.gameObject.SetActive(true);
 
-                    Vector2 offVFourScale = oneVFour.transform.localScale;
+                    Vector2 oneVFourScale = oneVFour.transform.localScale;
                     // Forces a positive X scale so the 1-v-4 emblem faces one way; TeamVsOne
                     // forces it negative to mirror the same image.
-                    offVFourScale.x = offVFourScale.x > 0 ? offVFourScale.x : -offVFourScale.x;
-                    oneVFour.transform.localScale = offVFourScale;
+                    oneVFourScale.x = oneVFourScale.x > 0 ? oneVFourScale.x : -oneVFourScale.x;
+                    oneVFour.transform.localScale = oneVFourScale;
 
                     if(gameLinkMessage.selectedGroupNames != null &&  gameLinkMessage.selectedGroupNames.Count > 0)
                     {
@@ -330,14 +330,14 @@ public class GameLinkPrefab : MonoBehaviour
                 {
                     teamACount = 4;
                     teamBCount = 1;
-                    teamAProfileSC = FOUR_PROFILE_SCALE;
+                    teamAProfileScale = FOUR_PROFILE_SCALE;
                     teamBXPos[0] = SINGLE_PROFILE_X;
-                    bufferYPos = 0f;
+                    teamBYPos = 0f;
                     oneVFour.gameObject.SetActive(true);
 
-                    Vector2 offVFourScale = oneVFour.transform.localScale;
-                    offVFourScale.x = offVFourScale.x < 0 ? offVFourScale.x : -offVFourScale.x;
-                    oneVFour.transform.localScale = offVFourScale;
+                    Vector2 oneVFourScale = oneVFour.transform.localScale;
+                    oneVFourScale.x = oneVFourScale.x < 0 ? oneVFourScale.x : -oneVFourScale.x;
+                    oneVFour.transform.localScale = oneVFourScale;
                     // With one group name, team B's label falls back to the first team B player,
                     // then to team A's label.
                     if (gameLinkMessage.selectedGroupNames != null && gameLinkMessage.selectedGroupNames.Count > 0)
@@ -361,8 +361,8 @@ public class GameLinkPrefab : MonoBehaviour
                 {
                     teamACount = 4;
                     teamBCount = 4;
-                    teamAProfileSC = FOUR_PROFILE_SCALE;
-                    teamBProfileSC = FOUR_PROFILE_SCALE;
+                    teamAProfileScale = FOUR_PROFILE_SCALE;
+                    teamBProfileScale = FOUR_PROFILE_SCALE;
                     fourVFour.gameObject.SetActive(true);
                     if (gameLinkMessage.selectedGroupNames != null && gameLinkMessage.selectedGroupNames.Count > 0)
                     {
@@ -403,12 +403,12 @@ public class GameLinkPrefab : MonoBehaviour
 
         // The join button fills 85% of the panel height less 40; for example a 240 panel gives
         // (240-40)*0.85 = 170.
-        Vector2 joinbtnSize = new Vector2(195, (panelHeight-40) * 0.85f);
+        Vector2 joinButtonSize = new Vector2(195, (panelHeight-40) * 0.85f);
         if (leftPlayerPanel.gameObject.activeSelf)
         {
-            leftPlayerPanel.SetData(joinbtnSize, gameLinkMessage.teamAPlayers.Count, teamACount, showLeftJoinBtn, true, gameLinkMessage.gameLinkId);
+            leftPlayerPanel.SetData(joinButtonSize, gameLinkMessage.teamAPlayers.Count, teamACount, showLeftJoinBtn, true, gameLinkMessage.gameLinkId);
         }
-        InitiateTeam(gameLinkMessage.teamAPlayers, teamACount, teamAProfileSC, teamAXPos, yPos);
+        InitiateTeam(gameLinkMessage.teamAPlayers, teamACount, teamAProfileScale, teamAXPos, teamAYPos);
 
         // A computer opponent replaces team B: the right panel gets zero counts and no join
         // button, and no team B profiles are made.
@@ -416,7 +416,7 @@ public class GameLinkPrefab : MonoBehaviour
         {
             if (rightPlayerPanel.gameObject.activeSelf)
             {
-                rightPlayerPanel.SetData(joinbtnSize, 0, 0, false, false, gameLinkMessage.gameLinkId);
+                rightPlayerPanel.SetData(joinButtonSize, 0, 0, false, false, gameLinkMessage.gameLinkId);
             }
             computerIcon.gameObject.SetActive(true);
             computerName.text = string.Empty + gameLinkMessage.computerLevel;
@@ -424,9 +424,9 @@ public class GameLinkPrefab : MonoBehaviour
         {
             if (rightPlayerPanel.gameObject.activeSelf)
             {
-                rightPlayerPanel.SetData(joinbtnSize, gameLinkMessage.teamBPlayers.Count, teamBCount, showRightJoinBtn, false, gameLinkMessage.gameLinkId);
+                rightPlayerPanel.SetData(joinButtonSize, gameLinkMessage.teamBPlayers.Count, teamBCount, showRightJoinBtn, false, gameLinkMessage.gameLinkId);
             }
-            InitiateTeam(gameLinkMessage.teamBPlayers, teamBCount, teamBProfileSC, teamBXPos, bufferYPos);
+            InitiateTeam(gameLinkMessage.teamBPlayers, teamBCount, teamBProfileScale, teamBXPos, teamBYPos);
         }
 
         return showLeftJoinBtn || showRightJoinBtn;
@@ -615,17 +615,17 @@ public class GameLinkPrefab : MonoBehaviour
         // Stores the board id before the watch request is sent, for later lookup under
         // "watchBoardID".
         CommonLib.LocalStorageUtils.storeLocally("watchBoardID", gameLinkMessage.runningBoardId);
-        Messages.WatchWar temp = new Messages.WatchWar();
-        temp.boardId = gameLinkMessage.runningBoardId;
-        Messages.MessageHandler.Instance.SendMessage(temp);
+        Messages.WatchWar watchWar = new Messages.WatchWar();
+        watchWar.boardId = gameLinkMessage.runningBoardId;
+        Messages.MessageHandler.Instance.SendMessage(watchWar);
     }
 
     public void OnCompletedGameClick()
     {
         AudioObject.Instance.PlayButtonClick();
-        Messages.CompletedGameInfoRequest temp = new Messages.CompletedGameInfoRequest();
-        temp.boardId = gameLinkMessage.runningBoardId;
-        Messages.MessageHandler.Instance.SendMessage(temp);
+        Messages.CompletedGameInfoRequest request = new Messages.CompletedGameInfoRequest();
+        request.boardId = gameLinkMessage.runningBoardId;
+        Messages.MessageHandler.Instance.SendMessage(request);
     }
 
     #endregion

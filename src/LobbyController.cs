@@ -91,8 +91,8 @@ public class LobbyController : BaseController
 		{
 			BaseGameLink gameLink = gameRequests[i];
 
-			// Sub-variation 5 requests are never reopened here.
-			if(gameLink.gameTemplate.gameSubVariation == 5)
+			// Challenge requests are never reopened here.
+			if(gameLink.gameTemplate.gameSubVariation == MessageDataConstants.GAME_SUBVARIATION_CHALLENGE)
 			{
 				continue;
 			}
@@ -148,7 +148,7 @@ public class LobbyController : BaseController
 	{
 		Dictionary<string, object> sceneLoadData = new Dictionary<string, object>();
 		sceneLoadData.Add("PuzzleStart", puzzleStart);
-		Scene0Controller.SwitchScene(5, sceneLoadData);
+		Scene0Controller.SwitchScene((int)ControllerType.PuzzleController, sceneLoadData);
 	}
 
 	public void OnNewGameCreationResponse(NewGameCreationResponse response)
@@ -209,13 +209,13 @@ public class LobbyController : BaseController
 
 			Dictionary<string, object> sceneLoadData = new Dictionary<string, object>();
 			sceneLoadData.Add("ChatGroupID", chatGroup.groupId);
-			Scene0Controller.SwitchScene(4, sceneLoadData);
+			Scene0Controller.SwitchScene((int)ControllerType.ChatController, sceneLoadData);
 		}
 		else if(initiateSingleChatPlayerID > 0)
 		{
 			Dictionary<string, object> sceneLoadData = new Dictionary<string, object>();
 			sceneLoadData.Add("ChatGroupID", chatGroup.groupId);
-			Scene0Controller.SwitchScene(4, sceneLoadData);
+			Scene0Controller.SwitchScene((int)ControllerType.ChatController, sceneLoadData);
 		}
 
 		base.handleChatGroup(chatGroup);
@@ -238,9 +238,9 @@ public class LobbyController : BaseController
 			{
 				if(singleChat != null)
 				{
-					// Chat type 9 updates the war zone badge, not the chat badge. With no chat
+					// A game link updates the war zone badge, not the chat badge. With no chat
 					// given, both badges are refreshed.
-					if(singleChat.chatType != 9)
+					if(singleChat.chatType != MessageDataConstants.CHAT_TYPE_GAME_LINK)
 					{
 						playButtons.UpdateChatNotif();
 					}
@@ -304,12 +304,12 @@ public class LobbyController : BaseController
 			bool								 areYouAlreadyAMemberOfThisGroup = false;
 			if(fetchUser.playerProfile != null)
 			{
-				List<int> instructorsList = fetchUser.playerProfile.institutions;
-				if(instructorsList != null)
+				List<int> institutionsList = fetchUser.playerProfile.institutions;
+				if(institutionsList != null)
 				{
-					for(int i = 0; i < instructorsList.Count; i++)
+					for(int i = 0; i < institutionsList.Count; i++)
 					{
-						if(instructorsList[i] == GlobalData.Instance.CurrentInstitutionID)
+						if(institutionsList[i] == GlobalData.Instance.CurrentInstitutionID)
 						{
 							areYouAlreadyAMemberOfThisGroup = true;
 							break;

@@ -193,20 +193,20 @@ public class PairingLink : MonoBehaviour
                 textPositions = TWO_TEXTS;
                 resultText.gameObject.SetActive(true);
                 winIcon.gameObject.SetActive(true);
-                float posX = Mathf.Abs(resultText.transform.localPosition.x);
-                float posX1 = Mathf.Abs(winIcon.transform.localPosition.x);
+                float resultXPos = Mathf.Abs(resultText.transform.localPosition.x);
+                float winIconXPos = Mathf.Abs(winIcon.transform.localPosition.x);
                 if (pairingItem.gameStatus == (int)MessageDataConstants.PairingLinkStatus.TeamAWon)
                 {
                     resultText.text = "1  -  0";
-                    posX1 = -posX1;
+                    winIconXPos = -winIconXPos;
                 }
                 else
                 {
                     resultText.text = "0  -  1";
-                    posX = -posX;
+                    resultXPos = -resultXPos;
                 }
-                ViewUtils.SetXPos(winIcon.transform, posX1);
-                ViewUtils.SetXPos(resultText.transform, posX);
+                ViewUtils.SetXPos(winIcon.transform, winIconXPos);
+                ViewUtils.SetXPos(resultText.transform, resultXPos);
                 completedGamesButton.gameObject.SetActive(true);
                 break;
         }
@@ -267,19 +267,19 @@ public class PairingLink : MonoBehaviour
     {
         List<TournamentPlayer> teamPlayers;
         List<PlayerViewNonGame> playerList;
-        Transform tranParent;
+        Transform profilesHolder;
         GameObject byeObj;
         if (isTeamA == true)
         {
             teamPlayers = pairingItem.teamAPlayers;
-            tranParent = leftProfilesHolder;
+            profilesHolder = leftProfilesHolder;
             playerList = playerAList;
             byeObj = teamABye;
         }
         else
         {
             teamPlayers = pairingItem.teamBPlayers;
-            tranParent = rightProfilesHolder;
+            profilesHolder = rightProfilesHolder;
             playerList = playerBList;
             byeObj = teamBBye;
         }
@@ -292,7 +292,7 @@ public class PairingLink : MonoBehaviour
             PlayerViewNonGame view;
             for (int i = 0; i < teamCount; i++)
             {
-                view = GetPlayerView(playerList, tranParent);
+                view = GetPlayerView(playerList, profilesHolder);
                 view.ClearPlayer();
                 if (i < playerCount)
                 {

@@ -25,7 +25,7 @@ public class TimeSelectionPanel : MonoBehaviour
 	private const string SEC = " sec";
 	private  GameTypeData  gameTypeData;
 	private List<GameTime> gameTimeList;
-	private string seletedTimeType = string.Empty;
+	private string selectedTimeType = string.Empty;
 	private int selectedTimeTypeIndex=0;
 	private long selectedDuration=0,selectedIncrement=0;
 	private int selectedSubVariation=0;
@@ -34,10 +34,10 @@ public class TimeSelectionPanel : MonoBehaviour
 	private void Awake()
 	{
 		// if daily game not enabled then adjust x pos of both time panel
-		ABFeatures ab = GlobalData.Instance.GetStoredSocketMessage<ABFeatures>();
+		ABFeatures abFeatures = GlobalData.Instance.GetStoredSocketMessage<ABFeatures>();
 		// With daily games enabled the type and value scrollers sit side by side; otherwise the
 		// type scroller is pushed far left and the value scroller centred.
-		if(ab.dailyGameEnabled)
+		if(abFeatures.dailyGameEnabled)
 		{
 			ViewUtils.SetXPos(timeTypeScrollHolder, -175);
 			ViewUtils.SetXPos(timeValueScrollHolder, 125);
@@ -65,9 +65,9 @@ public class TimeSelectionPanel : MonoBehaviour
 	private void Start()
 	{
 		timeTypeScroller.SetData(timeTypeList, (String selectedItem, int selectedIndex)=>{
-			seletedTimeType = selectedItem;
+			selectedTimeType = selectedItem;
 			// Index is looked up by text, so the entries in timeTypeList must stay unique.
-			selectedTimeTypeIndex = timeTypeList.IndexOf(seletedTimeType);
+			selectedTimeTypeIndex = timeTypeList.IndexOf(selectedTimeType);
 			onTimeSelectionChange();
 		}, (scrollPosition)=>{
 			// set y pos for all panels
@@ -133,10 +133,10 @@ public class TimeSelectionPanel : MonoBehaviour
 					// least as many entries.
 					long increment = gameTime.incrementList[k];
                     string timeVal = string.Empty;
-					if(gameSubVariation==5)
+					if(gameSubVariation==(int)MessageDataConstants.GameSubVariation.DailyChess)
 					{
-						// Sub-variation 5 is daily chess; its durations are milliseconds turned
-						// into whole days. 172800000 gives "2 Days".
+						// Daily chess durations are milliseconds turned into whole days.
+						// 172800000 gives "2 Days".
 						duration = duration/1000/60/60/24;
 						timeVal = duration+" Day"+(duration>1?"s":string.Empty);
 						dailyTimeList.Add(timeVal);
@@ -220,14 +220,14 @@ public class TimeSelectionPanel : MonoBehaviour
 	/// </summary>
 	private void handleTimeSelection(int selectedTimeIndex,string selectedTimeText,bool isDailyChess)
 	{
-		int indicator = 0;
+		int timeIndex = 0;
 		List<int> gameSubVariations = gameTypeData.gameSubVariationList;
 		int subVariationCount = gameSubVariations.Count;
 		int gameTimeLength = gameTimeList.Count;
 		for(int i=0;i<subVariationCount;i++)
 		{
 			int gameSubVariation = gameSubVariations[i];
-			if(isDailyChess && gameSubVariation!=5 || !isDailyChess && gameSubVariation==5)
+			if(isDailyChess && gameSubVariation!=(int)MessageDataConstants.GameSubVariation.DailyChess || !isDailyChess && gameSubVariation==(int)MessageDataConstants.GameSubVariation.DailyChess)
 				continue;
 			for(int j=0;j<gameTimeLength;j++)
 			{
@@ -238,18 +238,18 @@ public class TimeSelectionPanel : MonoBehaviour
 				int durationLength = gameTime.durationList.Count;
 				for(int k=0;k < durationLength;k++)
 				{
-					long temp_Duration = gameTime.durationList[k];
-					long temp_Increment= gameTime.incrementList[k];
-					if(indicator == selectedTimeIndex)
+					long duration = gameTime.durationList[k];
+					long increment = gameTime.incrementList[k];
+					if(timeIndex == selectedTimeIndex)
 					{
-						selectedDuration = temp_Duration;
-						selectedIncrement = temp_Increment;
+						selectedDuration = duration;
+						selectedIncrement = increment;
 						selectedSubVariation = gameSubVariation;
 						if(onTimeChangeCallback!=null)
 							onTimeChangeCallback(selectedTimeText);
 						return;
 					}
-					indicator++;
+					timeIndex++;
 				}
 
 			}
@@ -258,42 +258,43 @@ public class TimeSelectionPanel : MonoBehaviour
 	private void handleCustomTimeSelection()
 	{
 		
-		string durTxt = customDurationScroller.SelectedItem;
-		string incTxt = customIncrementScroller.SelectedItem;
+		string durationText = customDurationScroller.SelectedItem;
+		string incrementText = customIncrementScroller.SelectedItem;
 		// Parses the number back out of the display text. "15 mins" becomes 15 * 60000 = 900000
 		// ms.
-		int minIndex = durTxt.IndexOf(MIN);
-		int secIndex = incTxt.IndexOf (SEC);
-		 selectedDuration = int.Parse(durTxt.Substring(0, minIndex))*60000L;
-		 selectedIncrement = int.Parse (incTxt.Substring(0, secIndex))*1000;
-		// Sorts the custom duration into a sub-variation bucket: up to 5 min is 1, up to 10 is 2,
-		// under 60 is 3, under a day is 4. With at most 120 min, bucket 5 is never reached here.
+		int minIndex = durationText.IndexOf(MIN);
+		int secIndex = incrementText.IndexOf (SEC);
+		 selectedDuration = int.Parse(durationText.Substring(0, minIndex))*60000L;
+		 selectedIncrement = int.Parse (incrementText.Substring(0, secIndex))*1000;
+		// Sorts the custom duration into a sub-variation: up to 5 min is bullet, up to 10 blitz,
+		// under 60 rapid, under a day classic. With at most 120 min, daily chess is never reached
+		// here.
 		if(selectedDuration<=5*60*1000)
 		{
-			selectedSubVariation = 1;
+			selectedSubVariation = (int)MessageDataConstants.GameSubVariation.Bullet;
 		}
 		else if(selectedDuration<=10*60*1000)
 		{
-			selectedSubVariation = 2;
+			selectedSubVariation = (int)MessageDataConstants.GameSubVariation.Blitz;
 		}
 		else if(selectedDuration<60*60*1000)
 		{
-			selectedSubVariation = 3;
+			selectedSubVariation = (int)MessageDataConstants.GameSubVariation.Rapid;
 		}
 		else if(selectedDuration<24*60*60*1000)
 		{
-			selectedSubVariation = 4;
+			selectedSubVariation = (int)MessageDataConstants.GameSubVariation.Classic;
 		}
 		else
 		{
-			selectedSubVariation = 5;
+			selectedSubVariation = (int)MessageDataConstants.GameSubVariation.DailyChess;
 		}
 		if(onTimeChangeCallback!=null)
 		{
-			string item = durTxt;
+			string item = durationText;
 			if(selectedIncrement>0)
 			{
-				item += " | "+incTxt;
+				item += " | "+incrementText;
 			}
 			onTimeChangeCallback(item);
 		}

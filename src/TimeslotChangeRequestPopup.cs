@@ -31,8 +31,8 @@ public class TimeslotChangeRequestPopup : BasePopup
         // Subtracts the milliseconds elapsed since the pairing list arrived, then the one-hour
         // margin. For example, 2 h left at receipt and 10 min elapsed gives 50 min left, and the
         // popup closes when that reaches zero.
-        long gameInProgressDiff = (System.DateTime.Now.Ticks - TournamentLobbyController.Instance.PairingReceivedTime) / System.TimeSpan.TicksPerMillisecond;
-        long timeLeft = this.myPairingItem.gameStartsIn - gameInProgressDiff - 3600000L;
+        long elapsedMillis = (System.DateTime.Now.Ticks - TournamentLobbyController.Instance.PairingReceivedTime) / System.TimeSpan.TicksPerMillisecond;
+        long timeLeft = this.myPairingItem.gameStartsIn - elapsedMillis - 3600000L;
         changeWithin.CountdownTimeInMilli = timeLeft;
         changeWithin.SetCallback(() =>
         {
@@ -56,7 +56,7 @@ public class TimeslotChangeRequestPopup : BasePopup
         int availableSlotCount = timeSlotResponse.timeSlotList.Count;
         PairingItem currentPairing = TournamentLobbyController.Instance.MyPairingItem;
 
-        int j = 0;
+        int viewIndex = 0;
         for (int i = 0; i < tournamentSlotsCount; i++)
         {
             if (tournamentSlots.timeSlotList[i].slotID != myPairingItem.selectedTimeSlot.slotID)
@@ -75,16 +75,16 @@ public class TimeslotChangeRequestPopup : BasePopup
                 }
                 if(canChoose == true && initialSelectedView == null)
                 {
-                    initialSelectedView = timeSlotViewList[j];
+                    initialSelectedView = timeSlotViewList[viewIndex];
                 }
-                timeSlotViewList[j++].SetTimeSlot(tournamentSlots.timeSlotList[i], canChoose, (data) => 
+                timeSlotViewList[viewIndex++].SetTimeSlot(tournamentSlots.timeSlotList[i], canChoose, (data) => 
                 {
                     // Single selection: every other view is deselected when one is picked.
                     selectedTimeSlot = (TimeSlotView)data;
                     int count = timeSlotViewList.Count;
                     for(int itr=0; itr < count; itr++)
                     {
-                        if(((object)selectedTimeSlot).Equals(timeSlotViewList[itr]) == false)
+                        if(selectedTimeSlot.Equals(timeSlotViewList[itr]) == false)
                         {
                             timeSlotViewList[itr].Deselect();
                         }

@@ -14,12 +14,12 @@ public class TimeslotChangeResponsePopup : BasePopup
     [SerializeField] private Text keepCurrentTimeSlotText;
     [SerializeField] private GameObject counterTimeButton;
     private TimeSlotChangeRequest slotChangeRequest;
-    private PairingItem myPairingtItem;
+    private PairingItem myPairingItem;
 
     public void SetData(TimeSlotChangeRequest slotChangeRequest, PairingItem myPairingItem)
     {
         this.slotChangeRequest = slotChangeRequest;
-        myPairingtItem = myPairingItem;
+        this.myPairingItem = myPairingItem;
         currentTimeSlotText.text = keepCurrentTimeSlotText.text = myPairingItem.selectedTimeSlot.slotName;
         AvailableTimeSlotResponse tournamentSlots = GlobalData.Instance.GetStoredSocketMessage<AvailableTimeSlotResponse>();
         int count = tournamentSlots.timeSlotList.Count;
@@ -35,8 +35,8 @@ public class TimeslotChangeResponsePopup : BasePopup
         }
         // Milliseconds before the one-hour cutoff, computed the same way as in the request popup.
         // Countering is offered only when more than 10 s remain.
-        long startsIn = (System.DateTime.Now.Ticks - TournamentLobbyController.Instance.PairingReceivedTime) / System.TimeSpan.TicksPerMillisecond;
-        long timeLeft = myPairingItem.gameStartsIn - startsIn - 3600000L;
+        long elapsedMillis = (System.DateTime.Now.Ticks - TournamentLobbyController.Instance.PairingReceivedTime) / System.TimeSpan.TicksPerMillisecond;
+        long timeLeft = myPairingItem.gameStartsIn - elapsedMillis - 3600000L;
         counterTimeButton.SetActive(timeLeft > 10000L);
     }
 
@@ -52,7 +52,7 @@ public class TimeslotChangeResponsePopup : BasePopup
         {
             if (slotChangeRequest.slotID == tournamentSlots.timeSlotList[i].slotID)
             {
-                myPairingtItem.selectedTimeSlot = tournamentSlots.timeSlotList[i];
+                myPairingItem.selectedTimeSlot = tournamentSlots.timeSlotList[i];
                 TournamentLobbyController.Instance.RequestNewPairingList();
                 break;
             }

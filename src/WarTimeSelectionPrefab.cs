@@ -46,8 +46,8 @@ public class WarTimeSelectionPrefab : MonoBehaviour
 
         // Each opponentsType entry is expected to look like "x_N"; N is parsed, and a missing or
         // non-numeric part throws.
-        string[] temp = this.gameTypeData.opponentsType[opponentsTypeIndex].Split('_');
-        opponentsTypeValue =  int.Parse(temp[1]);
+        string[] opponentsTypeParts = this.gameTypeData.opponentsType[opponentsTypeIndex].Split('_');
+        opponentsTypeValue =  int.Parse(opponentsTypeParts[1]);
 
         timeSelectionPanel.SetData(gameTypeData, gameTimes, onTimeChange);
         otherOptionsPanel.SetData(gameTypeData.gameVariationList, this.gameCreationRequest, gameVariationChangeCallback);
@@ -63,15 +63,15 @@ public class WarTimeSelectionPrefab : MonoBehaviour
     {
         // When the game type changes, the stored available-types data is reloaded and the time
         // panel is rebuilt for the matching type. If none matches, the panel keeps its old data.
-        AvailableGameTypesResponse avilableGameTypes = SocketMessageParser.Instance.GetMessage<AvailableGameTypesResponse>(LocalStorageUtils.getStringValue("availableGameTypeData"));
-        List<GameTypeData> gameTypeList = avilableGameTypes.availableGameTypeData;
+        AvailableGameTypesResponse availableGameTypes = SocketMessageParser.Instance.GetMessage<AvailableGameTypesResponse>(LocalStorageUtils.getStringValue("availableGameTypeData"));
+        List<GameTypeData> gameTypeList = availableGameTypes.availableGameTypeData;
         int gameTypeCount = gameTypeList.Count;
 
         for (int j = 0; j < gameTypeCount; j++)
         {
             if (gameCreationRequest.gameTemplate.gameType == gameTypeList[j].gameType)
             {
-                timeSelectionPanel.SetData(gameTypeList[j], avilableGameTypes.availableGameTime, onTimeChange);
+                timeSelectionPanel.SetData(gameTypeList[j], availableGameTypes.availableGameTime, onTimeChange);
                 timeSelectionPanel.ShowingView();
                 break;
             }
@@ -95,8 +95,8 @@ public class WarTimeSelectionPrefab : MonoBehaviour
         gameCreationRequest.gameTemplate.duration = timeSelectionPanel.SelectedDuration;
         gameCreationRequest.gameTemplate.incrementTime = timeSelectionPanel.SelectedIncrement;
         gameCreationRequest.gameTemplate.gameSubVariation = timeSelectionPanel.SelectedSubVariation;
-        // Only daily chess (sub-variation 5) marks move time as considered.
-        gameCreationRequest.gameTemplate.isMoveTimeConsidered = timeSelectionPanel.SelectedSubVariation == 5;
+        // Only daily chess marks move time as considered.
+        gameCreationRequest.gameTemplate.isMoveTimeConsidered = timeSelectionPanel.SelectedSubVariation == (int)MessageDataConstants.GameSubVariation.DailyChess;
         if (durationChangeCallback != null)
             durationChangeCallback(timeValue);
 	}

@@ -112,17 +112,17 @@ public class WarsScrollPanel : MonoBehaviour {
 	/// convert to List&lt;BaseGameLink&gt; without this.
 	/// </summary>
 	public void SetWarsList(List<GameLink> warDataList) {
-        var tmp = new List<BaseGameLink>();
+        var baseGameLinks = new List<BaseGameLink>();
         for (int i = 0, count = warDataList.Count; i < count; i++) {
-            tmp.Add(warDataList[i]);
+            baseGameLinks.Add(warDataList[i]);
         }
-        SetWarsList(tmp);
+        SetWarsList(baseGameLinks);
     }
 
     public void SetWarsList(List<BaseGameLink> warDataList) {
         // This is the end of the server round trip started in SendWarRequest.
         PopupLayer.Instance.HideBusyCursor();
-        int present = warDataList.Count;
+        int linkCount = warDataList.Count;
         int count = warList.Count;
 
         // Every view is hidden first, so links missing from the new data disappear while their
@@ -132,7 +132,7 @@ public class WarsScrollPanel : MonoBehaviour {
         }
         filteredList.Clear();
 
-        for (int i = 0; i < present; i++) {
+        for (int i = 0; i < linkCount; i++) {
             addGameLink(warDataList[i]);
         }
 
