@@ -26,7 +26,7 @@ public class DateSelectionPanel : BasePopup
     private List<string> yearList = new List<string>();
     private List<string> dayList = new List<string>();
 
-    private string seletedYear = string.Empty;
+    private string selectedYear = string.Empty;
     private string selectedMonth = string.Empty;
     private string selectedDate = string.Empty;
 
@@ -49,7 +49,7 @@ public class DateSelectionPanel : BasePopup
         yearScroller = PrefabHandler.Instance.getNewPrefab<SnapScroller>(yearSelectionParent, true);
         yearScroller.SetData(yearList, (selectedItem, selectedIndex) =>
          {
-             seletedYear = selectedItem;
+             selectedYear = selectedItem;
          }, null, 200);
 
         monthScroller = PrefabHandler.Instance.getNewPrefab<SnapScroller>(monthSelectionParent, true);
@@ -69,7 +69,7 @@ public class DateSelectionPanel : BasePopup
     {
         get
         {
-            return seletedYear;
+            return selectedYear;
         }
     }
 
