@@ -59,8 +59,8 @@ public class AndroidNativeCall : BaseNativeCall
 		else
 		{
 
-			string[] quryStrings = query.Split('&');
-			foreach(string str in quryStrings)
+			string[] queryStrings = query.Split('&');
+			foreach(string str in queryStrings)
 			{
 				string[] param = str.Split('=');
 				string value = param.Length > 1 && param[1] != null ? param[1] : string.Empty;
