@@ -151,8 +151,7 @@ public class AndroidNativeCall : BaseNativeCall
 	public override bool isPermissionGiven(string permissionType)
 	{
 		AndroidJavaClass androidJavaClass = new AndroidJavaClass ("com.priderex.utils.NativeUtility");
-		bool isAllowed = androidJavaClass.CallStatic<bool> ("isPermissionAllowed", permissionType);
-		return isAllowed;
+		return androidJavaClass.CallStatic<bool> ("isPermissionAllowed", permissionType);
 	}
 
 	public override void askSingleAndroidPermission(string permissionType)
