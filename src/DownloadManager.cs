@@ -46,7 +46,7 @@ public class DownloadManager : MonoBehaviour {
 			File.WriteAllBytes(localStorageURL + "/" + fileName, www.bytes);
 			onDownloadFinished();
 		} else {
-			Debug.LogError(www.error.ToString());
+			Debug.LogError(www.error);
 		}
 		www.Dispose();
 	}
