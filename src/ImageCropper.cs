@@ -96,7 +96,7 @@ public class ImageCropper : BasePopup {
             float leftSideOfImg = newX - xAdj;
             float rightSideOfImg = newX + xAdj;
             float topSideOfImg = newY + yAdj;
-            float bottomSSideOfImg = newY - yAdj;
+            float bottomSideOfImg = newY - yAdj;
 
             // The frame edges are pushed 10 units outward, so the image must overhang the frame by
             // 10 on every side. Example: a 200-wide holder at x 0 gives edges at -110 and +110.
@@ -115,7 +115,7 @@ public class ImageCropper : BasePopup {
             //check bottom
             if (topSideOfImg < topSideOfCropHolder) {
                 newY = topSideOfCropHolder - yAdj;
-            } else if (bottomSSideOfImg > bottomSideOfCropHolder) {
+            } else if (bottomSideOfImg > bottomSideOfCropHolder) {
                 newY = bottomSideOfCropHolder + yAdj;
             }
 
