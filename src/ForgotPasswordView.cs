@@ -35,9 +35,9 @@ public class ForgotPasswordView : MonoBehaviour {
 						LoginController.Instance.ShowLoginView();
 					}, null);
 				} else {
-					string id_reference = isEmail ? "Email ID" : "Mobile number";
+					string idReference = isEmail ? "Email ID" : "Mobile number";
 					popupTitle = "Failure";
-					popupMessage = @"<0> doesn't exist!!".Replace("<0>", id_reference);
+					popupMessage = @"<0> doesn't exist!!".Replace("<0>", idReference);
 				}
 				successPopup.SetMessage(popupTitle, popupMessage, buttonText);
 				successPopup.showPopup();
