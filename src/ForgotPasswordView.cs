@@ -19,7 +19,7 @@ public class ForgotPasswordView : MonoBehaviour {
 			sendDict.Add ("email", validatedLoginId);
 
 			HTTPCall.Instance.MakeHTTPCall (sendDict, "http://www.game-server.example:9090/admin-module/forgotpassword", (object response) => {
-				InformationPopup successPopup = PrefabHandler.Instance.getSingleTonPrefabs<InformationPopup>(PopupLayer.Instance.Layer2, true);
+				InformationPopup resultPopup = PrefabHandler.Instance.getSingleTonPrefabs<InformationPopup>(PopupLayer.Instance.Layer2, true);
 				string popupTitle = string.Empty;
 				string popupMessage = string.Empty;
 				string buttonText = "Okay";
@@ -30,8 +30,8 @@ public class ForgotPasswordView : MonoBehaviour {
 						popupMessage += "\nPlease check the 'Spam' folder if you do not see it in the mail box.";
 					}
 					buttonText = "Login";
-					successPopup.SetCallback(()=> {
-						successPopup.hidePopup();
+					resultPopup.SetCallback(()=> {
+						resultPopup.hidePopup();
 						LoginController.Instance.ShowLoginView();
 					}, null);
 				} else {
@@ -39,8 +39,8 @@ public class ForgotPasswordView : MonoBehaviour {
 					popupTitle = "Failure";
 					popupMessage = @"<0> doesn't exist!!".Replace("<0>", idReference);
 				}
-				successPopup.SetMessage(popupTitle, popupMessage, buttonText);
-				successPopup.showPopup();
+				resultPopup.SetMessage(popupTitle, popupMessage, buttonText);
+				resultPopup.showPopup();
 			});
 		} else {
 			errorMessage = validatedLoginId.Substring("Error".Length);
