@@ -103,7 +103,7 @@ public class ProfileViewPopUp : BasePopup {
 	}
 		
 	private void addStatistics () {
-		highLevelAcademyStatistics.SetData (profileResponse, OnShowFullDetials);
+		highLevelAcademyStatistics.SetData (profileResponse, onShowFullDetails);
 		List<GameFormatStatistics> academyStatistics = profileResponse.academyStatistics;
 		ABFeatures abfeatures = GlobalData.Instance.GetStoredSocketMessage<ABFeatures> ();
 		int academyStatisticsLength = academyStatistics.Count;
@@ -135,10 +135,10 @@ public class ProfileViewPopUp : BasePopup {
 		}
 		statisticsTableList[0].SetTotalData (totalWW, totalWB, totalLW, totalLB, totalDW, totalDB);
 
-		OnShowFullDetials (false);
+		onShowFullDetails (false);
 	}
 
-	private void OnShowFullDetials (object showFullDetails) {
+	private void onShowFullDetails (object showFullDetails) {
 		highLevelAcademyStatistics.gameObject.SetActive (!(bool)showFullDetails);
 		// GetDisplayCount + 1 covers the totals table as well as one table per chart vertex.
 		int size = highLevelAcademyStatistics.GetDisplayCount + 1;
