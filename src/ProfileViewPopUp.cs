@@ -22,9 +22,9 @@ public class ProfileViewPopUp : BasePopup {
 	private List<StatisticsTable> statisticsTableList = new List<StatisticsTable> ();
 
 	/// <summary>
-	/// Only position_increment is used in the code shown here.
+	/// Only POSITION_INCREMENT is used.
 	/// </summary>
-	private const int MAX_HEIGHT = 780, MIN_HEIGHT = 20, INCREMENT_HEIGHT = 360, PANEL_WIDTH = 630, position_increment = -30;
+	private const int MAX_HEIGHT = 780, MIN_HEIGHT = 20, INCREMENT_HEIGHT = 360, PANEL_WIDTH = 630, POSITION_INCREMENT = -30;
 
 	protected override void Awake () {
 		base.Awake ();
@@ -72,7 +72,7 @@ public class ProfileViewPopUp : BasePopup {
 		}
 
 		// Without a description the text block is shifted 35 units upward.
-		int beginPos = position_increment - 5;
+		int beginPos = POSITION_INCREMENT - 5;
 		if (response.myProfile.description != null && response.myProfile.description.Length > 0) {
 			userInfo.text = response.myProfile.description;
 			beginPos = 0;
