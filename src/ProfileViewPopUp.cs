@@ -202,7 +202,7 @@ public class ProfileViewPopUp : BasePopup {
 			} else {
 				Dictionary<string, object> values = new Dictionary<string, object> ();
 				values.Add ("ChatGroupID", chatGroup.groupId);
-				Scene0Controller.SwitchScene (4, values);
+				Scene0Controller.SwitchScene (GameConstants.CHAT_SCENE, values);
 			}
 			hidePopup ();
 		} else {
