@@ -51,11 +51,11 @@ public class LoginController : BaseController
         ViewUtils.SlidePanels(panelList, loginView.transform, false);
 
         // show multiple login popup
-        if (sceneLoadData != null && sceneLoadData.ContainsKey("MultipleLogin"))
+        if (sceneLoadData != null && sceneLoadData.ContainsKey(NameConstants.MULTIPLE_LOGIN))
         {
             // The value under this key is expected to be a MultipleLogin; any other type throws
             // here.
-            MultipleLogin multipleLogin = (MultipleLogin)sceneLoadData["MultipleLogin"];
+            MultipleLogin multipleLogin = (MultipleLogin)sceneLoadData[NameConstants.MULTIPLE_LOGIN];
             InformationPopup informationPopup = PrefabHandler.Instance.getSingleTonPrefabs<InformationPopup>(PopupLayer.Instance.Layer1);
             informationPopup.SetMessage(multipleLogin.header, multipleLogin.message, "Okay");
             informationPopup.SetCallback(new CommonUtils.GenericCallback(informationPopup.hidePopup));
