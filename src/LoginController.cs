@@ -58,7 +58,7 @@ public class LoginController : BaseController
             MultipleLogin multipleLogin = (MultipleLogin)sceneLoadData[NameConstants.MULTIPLE_LOGIN];
             InformationPopup informationPopup = PrefabHandler.Instance.getSingleTonPrefabs<InformationPopup>(PopupLayer.Instance.Layer1);
             informationPopup.SetMessage(multipleLogin.header, multipleLogin.message, "Okay");
-            informationPopup.SetCallback(new CommonUtils.GenericCallback(informationPopup.hidePopup));
+            informationPopup.SetCallback(informationPopup.hidePopup);
             informationPopup.showPopup(0);
         }
         ImageHandler.Instance.ClearCache();
