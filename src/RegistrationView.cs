@@ -15,8 +15,8 @@ public class RegistrationView : MonoBehaviour {
 		string errorMessage = string.Empty;
 		if(!validatedLoginId.Contains("Error")) {
 			bool isPasswordValid = Utilities.ValidatePassword(password.text);
-			bool isMinimumPasswordCharNotSatisfying = password.text.Length < 6;
-			if(!isMinimumPasswordCharNotSatisfying && isPasswordValid) {
+			bool isPasswordTooShort = password.text.Length < 6;
+			if(!isPasswordTooShort && isPasswordValid) {
 				if(password.text.Equals (confirmPassword.text)) {
 					PlayerInfo playerInfo = PlayerInfo.Instance;
 					playerInfo.ClearData();
@@ -32,7 +32,7 @@ public class RegistrationView : MonoBehaviour {
 					return;
 				}
 				errorMessage = "Password Mismatch";
-			} else if(isMinimumPasswordCharNotSatisfying) {
+			} else if(isPasswordTooShort) {
 				errorMessage = UserMessageConstants.MINIMUM_PASSWORD_LENGTH_ERROR;
 			} else {
 				errorMessage = UserMessageConstants.PASSWORD_RULES;
