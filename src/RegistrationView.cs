@@ -15,7 +15,7 @@ public class RegistrationView : MonoBehaviour {
 		string errorMessage = string.Empty;
 		if(!validatedLoginId.Contains("Error")) {
 			bool isPasswordValid = Utilities.ValidatePassword(password.text);
-			bool isPasswordTooShort = password.text.Length < 6;
+			bool isPasswordTooShort = password.text.Length < ValueConstants.MINIMUM_PASSWORD_LENGTH;
 			if(!isPasswordTooShort && isPasswordValid) {
 				if(password.text.Equals (confirmPassword.text)) {
 					PlayerInfo playerInfo = PlayerInfo.Instance;
