@@ -33,11 +33,10 @@ public class UpdatePasswordPopup : BasePopup {
         if (currentPassword.gameObject.activeSelf && (currentPassword.text.Length < 6)) {
             message = "Please enter a proper password.";
         } else {
-            bool passRuleCheck = Utilities.ValidatePassword(newPassword.text);
-            // True means too short, with six characters as the minimum. The length message takes
-            // priority over the rules message.
-            bool passLenCheck = newPassword.text.Length < 6;
-            if (!passLenCheck && passRuleCheck) {
+            bool isPasswordValid = Utilities.ValidatePassword(newPassword.text);
+            // The length message takes priority over the rules message.
+            bool isPasswordTooShort = newPassword.text.Length < 6;
+            if (!isPasswordTooShort && isPasswordValid) {
                 if (newPassword.text.Equals(confirmPassword.text)) {
                     UpdatePasswordRequest request = new UpdatePasswordRequest();
                     request.currPassword = currentPassword.text;
@@ -50,7 +49,7 @@ public class UpdatePasswordPopup : BasePopup {
                 } else {
                     message = "Password Mismatch";
                 }
-            } else if (passLenCheck) {
+            } else if (isPasswordTooShort) {
                 message = UserMessageConstants.MINIMUM_PASSWORD_LENGTH_ERROR;
             } else {
                 message = UserMessageConstants.PASSWORD_RULES;
