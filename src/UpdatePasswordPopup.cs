@@ -30,12 +30,12 @@ public class UpdatePasswordPopup : BasePopup {
         var message = string.Empty;
         // The current-password length check runs only while that field is visible, which Start
         // prevents, so this branch is normally skipped.
-        if (currentPassword.gameObject.activeSelf && (currentPassword.text.Length < 6)) {
+        if (currentPassword.gameObject.activeSelf && (currentPassword.text.Length < ValueConstants.MINIMUM_PASSWORD_LENGTH)) {
             message = "Please enter a proper password.";
         } else {
             bool isPasswordValid = Utilities.ValidatePassword(newPassword.text);
             // The length message takes priority over the rules message.
-            bool isPasswordTooShort = newPassword.text.Length < 6;
+            bool isPasswordTooShort = newPassword.text.Length < ValueConstants.MINIMUM_PASSWORD_LENGTH;
             if (!isPasswordTooShort && isPasswordValid) {
                 if (newPassword.text.Equals(confirmPassword.text)) {
                     UpdatePasswordRequest request = new UpdatePasswordRequest();
