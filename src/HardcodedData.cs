@@ -348,10 +348,9 @@ public class HardcodedData
           long dayDuration = 24 * 60 * 60 * 1000;
           long minuteDuration = 60 * 1000;   
           long increment = 1000;
-          // Despite their names, oneDayIncrement is three days and threeDayIncrement is one day.
-          long oneDayIncrement = 3 * dayDuration;
-          long twoDayIncrement = 2 * dayDuration;
-          long threeDayIncrement = dayDuration;
+          long threeDayDuration = 3 * dayDuration;
+          long twoDayDuration = 2 * dayDuration;
+          long oneDayDuration = dayDuration;
           long duration120min = 120 * minuteDuration;
           long duration90min = 90 * minuteDuration;
           long duration60min = 60 * minuteDuration;
@@ -400,7 +399,7 @@ public class HardcodedData
           GameTime gameTime5 = new GameTime()
           {
                gameSubVariation = duration3Days,
-               durationList = new List<long> { threeDayIncrement, twoDayIncrement, oneDayIncrement },
+               durationList = new List<long> { oneDayDuration, twoDayDuration, threeDayDuration },
                incrementList = new List<long> { 0, 0, 0 },
           };
 
