@@ -279,18 +279,18 @@ public class HardcodedData
           int totalChatCount = totalGroups + players.Count - 1;
           int count = totalChatCount * 20;
 
-          bool flag = true;
+          bool sentByMe = true;
 
           DateTime date = new DateTime(2014, 05, 03);
 
           for (int i = 0; i < count; i++)
           {
-               // mod 0 to 29 maps to groups 1 to 30. The flag flips once per full cycle, so
+               // mod 0 to 29 maps to groups 1 to 30. sentByMe flips once per full cycle, so
                // single-chat senders alternate between cycles.
                int mod = i % (totalChatCount);
                if (mod == 0)
                {
-                    flag = !flag;
+                    sentByMe = !sentByMe;
                }
                long chatGroupId = mod + 1;
                PlayerChat playerChat = players[i % 8];
@@ -299,7 +299,7 @@ public class HardcodedData
                     // chatGroupId 31 to 37 becomes index 1 to 7. groupId is then set to that
                     // player's id, matching the single-user groups built in SetChatData.
                     PlayerChat person = players[(int)(chatGroupId - totalGroups)];
-                    playerChat = flag ? players[0] : person;
+                    playerChat = sentByMe ? players[0] : person;
                     chatGroupId = person.playerId;
                }
 
