@@ -166,7 +166,7 @@ public class HardcodedData
                long gameDuration = 3 * 1000 * 60 * 60; // 3 hours
                BoardSetup boardSetup = new BoardSetup();
                boardSetup.boardId = BOARD_ID;
-               boardSetup.initialFen = "rnbqkbnr/pppppppp/8/8/8/8/PPPPPPPP/RNBQKBNR w KQkq - 0 1 - -";
+               boardSetup.initialFen = GameConstants.INITIAL_BOARD;
                // The time-control label says 10 minutes while gameTime holds 3 hours. The parser
                // receives both as given.
                boardSetup.gameSubVariation = (int)MessageDataConstants.GameSubVariation.Duration10Min;
