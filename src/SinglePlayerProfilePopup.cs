@@ -93,10 +93,10 @@ public class SinglePlayerProfilePopup : BasePopup
             // dob is expected as "year-month-day" followed by a space and a time part, which is
             // dropped. For example, "2001-03-15 00:00:00.0" shows day 15, MONTH_LIST[2] and year
             // 2001. A date without two dashes or with a non-numeric month throws here.
-            string[] dobNArr = myProfile.dob.Split(' ')[0].Split('-');
-            DOBday.text = dobNArr[2];
-            DOBmonth.text = ValueConstants.MONTH_LIST[int.Parse(dobNArr[1]) - 1];
-            DOByear.text = dobNArr[0];
+            string[] dobParts = myProfile.dob.Split(' ')[0].Split('-');
+            DOBday.text = dobParts[2];
+            DOBmonth.text = ValueConstants.MONTH_LIST[int.Parse(dobParts[1]) - 1];
+            DOByear.text = dobParts[0];
         }
         else
         {
