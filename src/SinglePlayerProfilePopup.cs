@@ -307,10 +307,10 @@ public class SinglePlayerProfilePopup : BasePopup
 
     public void onProfileImageClicked()
     {
-        UploadImagePopUp taPopup = PrefabHandler.Instance.getSingleTonPrefabs<UploadImagePopUp>(PopupLayer.Instance.Layer2);
+        UploadImagePopUp uploadImagePopUp = PrefabHandler.Instance.getSingleTonPrefabs<UploadImagePopUp>(PopupLayer.Instance.Layer2);
         // Type 0 reloads the Facebook picture. Any other type keeps the returned texture, and a
         // null texture means the picture was removed.
-        taPopup.SetData(this.profilePicType, playerData.fbID, (int profilePicType, Texture2D uploadedImage) =>
+        uploadImagePopUp.SetData(this.profilePicType, playerData.fbID, (int profilePicType, Texture2D uploadedImage) =>
         {
             this.profilePicType = profilePicType;
             if (profilePicType == 0)
@@ -335,7 +335,7 @@ public class SinglePlayerProfilePopup : BasePopup
                 }
             }
         });
-        taPopup.showPopup();
+        uploadImagePopUp.showPopup();
     }
 
     #endregion
