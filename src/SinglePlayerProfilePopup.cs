@@ -173,7 +173,6 @@ public class SinglePlayerProfilePopup : BasePopup
         string dobStr = dobYearStr + "-" + dobMonthStr + "-" + dobDay + " 00:00:00.0";
 
         playerData.fbID = fbID;
-        playerData.profile.playerId = playerData.profile.playerId;
         playerData.profile.name = firstName.text;
         playerData.profile.parentName = parentName.text;
         playerData.profile.language = language.text;
