@@ -372,7 +372,7 @@ public class SinglePlayerProfilePopup : BasePopup
         string year = DOByear.text;
         // An empty year opens the picker at 2000.
         if (year == null || year.Length <= 0)
-            year = ""+2000;
+            year = "2000";
         dobPanel.SetData(day, month, year);
         // The fields are rewritten from the panel every time it closes.
         dobPanel.PopupCloseCallback = delegate
