@@ -41,15 +41,15 @@ public class SupportPopup : BasePopup {
     /// </summary>
     private void blockFields() {
         string name = PlayerInfo.Instance.name;
-        string Mobile = PlayerInfo.Instance.mobile;
-        string Email = PlayerInfo.Instance.email;
+        string storedMobile = PlayerInfo.Instance.mobile;
+        string storedEmail = PlayerInfo.Instance.email;
 
-        emailBlocker.SetActive(Email != null && Email.Length > 0);
-        mobileBlocker.SetActive(Mobile != null && Mobile.Length > 0);
+        emailBlocker.SetActive(storedEmail != null && storedEmail.Length > 0);
+        mobileBlocker.SetActive(storedMobile != null && storedMobile.Length > 0);
 
         if (name == null || name.Length <= 0) {
             nameBlocker.SetActive(false);
-        } else if (mobileBlocker.activeSelf && name.Equals(Mobile.Substring(0, 5)) || emailBlocker.activeSelf && name.Equals(Email.Substring(0, Email.IndexOf("@", StringComparison.Ordinal)))) {
+        } else if (mobileBlocker.activeSelf && name.Equals(storedMobile.Substring(0, 5)) || emailBlocker.activeSelf && name.Equals(storedEmail.Substring(0, storedEmail.IndexOf("@", StringComparison.Ordinal)))) {
             nameBlocker.SetActive(false);
         }
 
