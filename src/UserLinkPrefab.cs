@@ -19,13 +19,13 @@ public class UserLinkPrefab : MonoBehaviour
 	{
 		this.playerProfile = playerProfile;
 
-		string email2 = this.playerProfile.email;
-		string mobile = this.playerProfile.mobile;
+		string profileEmail = this.playerProfile.email;
+		string profileMobile = this.playerProfile.mobile;
 
 		username.text = this.playerProfile.name;
 		// Null and empty values both show a labelled dash, so the row never renders blank.
-		email.text = "" + ((email2 != null && !email2.Equals(string.Empty)) ? email2 : "Email : -");
-		this.mobile.text = "" + ((mobile != null && !mobile.Equals(string.Empty)) ? mobile : "Mobile : -");
+		email.text = "" + ((profileEmail != null && !profileEmail.Equals(string.Empty)) ? profileEmail : "Email : -");
+		mobile.text = "" + ((profileMobile != null && !profileMobile.Equals(string.Empty)) ? profileMobile : "Mobile : -");
 
 		// All medals are cleared first so a reused row keeps no medal from an earlier profile. A
 		// package name outside the three cases leaves every medal hidden.
