@@ -27,14 +27,14 @@ public class UsersScrollPanel : MonoBehaviour
 			userList [i].gameObject.SetActive (false);
 
 		for (int i = 0; i < length; i++) {
-			var puzzleData = userDataList [i];
+			var userData = userDataList [i];
 
 			if (i >= oldLength) {
-				var puzzle = PrefabHandler.Instance.getNewPrefab<UserLinkPrefab>(listHolder.transform);
-				puzzle.SetUserLink (puzzleData);
-				userList.Add (puzzle);
+				var userLink = PrefabHandler.Instance.getNewPrefab<UserLinkPrefab>(listHolder.transform);
+				userLink.SetUserLink (userData);
+				userList.Add (userLink);
 			} else {
-				userList [i].SetUserLink (puzzleData);
+				userList [i].SetUserLink (userData);
 				userList [i].gameObject.SetActive (true);
 			}
 		}
