@@ -55,26 +55,25 @@ public class UserListPopup : BasePopup {
     /// cleared because the new lists are unfiltered.
     /// </summary>
     public void SetData(PlayerListResponse listResponse) {
-        List<BasicPlayerProfile> usersList = new List<BasicPlayerProfile>();
-        List<BasicPlayerProfile> coachesList = new List<BasicPlayerProfile>();
+        List<BasicPlayerProfile> memberProfiles = new List<BasicPlayerProfile>();
+        List<BasicPlayerProfile> coachProfiles = new List<BasicPlayerProfile>();
 
         int count = listResponse.playerList.Count;
 
         for (int i = 0; i < count; i++) {
             if (listResponse.playerList[i].playerId != PlayerInfo.Instance.playerId) {
                 if (listResponse.playerList[i].userType <= 1) {
-                    usersList.Add(listResponse.playerList[i]);
+                    memberProfiles.Add(listResponse.playerList[i]);
                 } else {
-                    coachesList.Add(listResponse.playerList[i]);
+                    coachProfiles.Add(listResponse.playerList[i]);
                 }
             }
         }
 
         searchInput.text = string.Empty;
 
-        membersList.SetUsersList(usersList);
-        // this. is required here because the local coachesList shadows the field.
-        this.coachesList.SetUsersList(coachesList);
+        membersList.SetUsersList(memberProfiles);
+        coachesList.SetUsersList(coachProfiles);
     }
 
     public void UpdateUserInfo(BasicPlayerProfile profile) {
