@@ -62,7 +62,7 @@ public class UserListPopup : BasePopup {
 
         for (int i = 0; i < count; i++) {
             if (listResponse.playerList[i].playerId != PlayerInfo.Instance.playerId) {
-                if (listResponse.playerList[i].userType <= 1) {
+                if (listResponse.playerList[i].userType <= (int)MessageDataConstants.UserType.NormalUser) {
                     memberProfiles.Add(listResponse.playerList[i]);
                 } else {
                     coachProfiles.Add(listResponse.playerList[i]);
@@ -78,7 +78,7 @@ public class UserListPopup : BasePopup {
 
     public void UpdateUserInfo(BasicPlayerProfile profile) {
         // Must use the same userType split as SetData, or the update goes to the wrong panel.
-        if(profile.userType > 1) {
+        if(profile.userType > (int)MessageDataConstants.UserType.NormalUser) {
             coachesList.UpdateUserInfo(profile);
         } else {
             membersList.UpdateUserInfo(profile);
@@ -87,7 +87,7 @@ public class UserListPopup : BasePopup {
 
 
     public void DeleteUser(long userId, int userType) {
-        if (userType > 1) {
+        if (userType > (int)MessageDataConstants.UserType.NormalUser) {
             coachesList.RemoveUser(userId);
         } else {
             membersList.RemoveUser(userId);
