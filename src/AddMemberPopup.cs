@@ -19,7 +19,7 @@ public class AddMemberPopup : SinglePlayerProfilePopup
         base.SetData(singlePlayerProfile);
         // A userType above 1 counts as coach, and that profile is offered only the coach-only add
         // button.
-        bool isCoach = singlePlayerProfile.userType > 1;
+        bool isCoach = singlePlayerProfile.userType > (int)MessageDataConstants.UserType.NormalUser;
         addMemberButton.SetActive(!isCoach);
         addCoachButton.SetActive(!isCoach);
         addCoachOnlyButton.SetActive(isCoach);
@@ -27,7 +27,7 @@ public class AddMemberPopup : SinglePlayerProfilePopup
 
     public void OnAddMember()
     {
-        addUser(1);
+        addUser((int)MessageDataConstants.UserType.NormalUser);
     }
 
     /// <summary>
@@ -36,9 +36,9 @@ public class AddMemberPopup : SinglePlayerProfilePopup
     public void OnAddCoach()
     {
         int userType = playerData.userType;
-        if (userType <= 1)
+        if (userType <= (int)MessageDataConstants.UserType.NormalUser)
         {
-            userType = 2;
+            userType = (int)MessageDataConstants.UserType.Coach;
         }
         addUser(userType);
     }
@@ -50,7 +50,7 @@ public class AddMemberPopup : SinglePlayerProfilePopup
         {
             createMyNewProfile();
             // Adding a coach needs confirmation first, while a plain member is sent right away.
-            if (userType > 1)
+            if (userType > (int)MessageDataConstants.UserType.NormalUser)
             {
                 string question = "Do you want to add '<0>' as a Coach?";
                 question = question.Replace("<0>", playerData.profile.name);
