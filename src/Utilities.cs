@@ -50,33 +50,33 @@ class Utilities {
     public static string ValidateLoginId(string loginId) {
         if (loginId.Length == 0)
             return loginId;
-        string errorMessage = string.Empty;
+        string result = string.Empty;
         loginId = loginId.Replace(" ", string.Empty);
         if (loginId.Contains("@")) {
             if (Regex.Match(loginId, @"^[a-zA-Z0-9._%+-]+@[a-zA-Z0-9.-]+\.[a-zA-Z]{2,6}$").Success) {
-                errorMessage = loginId;
+                result = loginId;
             } else {
-                errorMessage = "ErrorPlease enter a valid Email Address";
+                result = "ErrorPlease enter a valid Email Address";
             }
         } else if (Regex.Match(loginId, @"^(\+)?[0-9\-]*$").Success) {
             loginId = loginId.Replace("-", string.Empty);
             loginId = loginId.Replace("+", string.Empty);
             if (loginId.Length < 10) {
-                errorMessage = "ErrorPlease enter a valid Mobile Number";
+                result = "ErrorPlease enter a valid Mobile Number";
             } else {
                 // Keeps the last ten digits, dropping any country code, e.g. "+919876543210"
                 // becomes "9876543210".
                 loginId = loginId.Substring(loginId.Length - 10);
                 if (Regex.Match(loginId, @"^[6789]\d{9}$").Success) {
-                    errorMessage = loginId;
+                    result = loginId;
                 } else {
-                    errorMessage = "ErrorPlease enter a valid Mobile Number";
+                    result = "ErrorPlease enter a valid Mobile Number";
                 }
             }
         } else {
-            errorMessage = "ErrorPlease enter a valid\nEmail Address or Mobile Number";
+            result = "ErrorPlease enter a valid\nEmail Address or Mobile Number";
         }
-        return errorMessage;
+        return result;
     }
 
     public static bool ValidatePassword(string password) {
