@@ -166,7 +166,7 @@ class Utilities {
         } else if (showFullCountdown || countdownTimeInSecs <= (3 * 60 * 60)) {
             var hours = (int) (countdownTimeInSecs / 3600);
             int leftOverSecs = (int) (countdownTimeInSecs % 3600);
-            var mins = (int) (leftOverSecs / 60);
+            var mins = leftOverSecs / 60;
             var secs = leftOverSecs % 60;
 
             string hourString = (hours < 10 ? "0" : string.Empty) + hours;
