@@ -95,7 +95,7 @@ class Utilities {
         // Compares against local DateTime.Now, so the one-day test assumes the device clock runs
         // at the same offset.
         long diffTime = (DateTime.Now.Ticks - converted.Ticks) / TimeSpan.TicksPerMillisecond;
-        if (diffTime > 24 * 60 * 60 * 1000) {// more than oneday
+        if (diffTime > ValueConstants.ONE_DAY_MILLI) {// more than oneday
             timeInFormat = converted.ToString("dd-MMM-yyyy") + " " + timeInFormat;
         }
         return timeInFormat;
