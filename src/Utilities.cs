@@ -81,7 +81,7 @@ class Utilities {
 
     public static bool ValidatePassword(string password) {
         // Atleast Six Any Visible Characters
-        string validateRegEx = "^[A-Za-z\\d" + " @ $ ! % * ? & # - + . < > [ ] { } ( ) ~ ^_ = ; : ,".Replace(" ", "\\") + "]{6,}$";
+        string validateRegEx = "^[A-Za-z\\d" + ValueConstants.PASSWORD_SPECIAL_CHARACTERS.Replace(" ", "\\") + "]{6,}$";
         return Regex.Match(password, validateRegEx).Success;
     }
 
