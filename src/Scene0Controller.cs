@@ -226,7 +226,7 @@ public class Scene0Controller : MonoBehaviour
         for (int index = requestCount - 1; index >= 0; index--)
         {
             BaseGameLink requestLink = gameRequests[index];
-            if ((requestLink.gameTemplate.gameSubVariation != MessageDataConstants.GameType.FriendZone.GetHashCode()) && (requestLink.linkStatus < GameStatus.Completed.GetHashCode()))
+            if ((requestLink.gameTemplate.gameSubVariation != (int)MessageDataConstants.GameType.FriendZone) && (requestLink.linkStatus < (int)GameStatus.Completed))
             {
                 // The first team-A player is treated as the request's creator: the creator cancels
                 // the request, and any other participant withdraws from it.
