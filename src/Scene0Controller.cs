@@ -117,8 +117,7 @@ public class Scene0Controller : MonoBehaviour
         if (LocalStorageUtils.hasEntry("loggedInUser"))
         {
             string loggedInUser = LocalStorageUtils.getStringValue("loggedInUser");
-            // A stored empty string for fbID is replaced with 0, presumably so it parses as a
-            // number.
+            // A stored empty string for fbID is replaced with 0, so it parses as a number.
             loggedInUser = loggedInUser.Replace("\"fbID\":\"\"", "\"fbID\":0");
             PlayerInfo.FromJSON(loggedInUser);
         }
