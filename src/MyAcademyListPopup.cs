@@ -44,8 +44,8 @@ public class MyAcademyListPopup : BasePopup
 
         // Each row adds its own height plus a 10-unit gap. For example, 3 rows of height 100 give
         // 120 + 3 × 110 = 450, capped at 1206.
-        float addition = academyView.transform.GetComponent<RectTransform>().sizeDelta.y + 10f;
-        int height = (int)(MIN_HEIGHT + dataCount * addition);
+        float rowHeight = academyView.transform.GetComponent<RectTransform>().sizeDelta.y + 10f;
+        int height = (int)(MIN_HEIGHT + dataCount * rowHeight);
         if (height > MAX_HEIGHT)
         {
             height = MAX_HEIGHT;
