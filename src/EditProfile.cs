@@ -241,8 +241,8 @@ public class EditProfile : BasePopup {
 	public void onProfileImageClicked () {
 		AudioObject.Instance.PlayButtonClick ();
 		long timeDifference = Utilities.GetTimeDifference ("PhotoChangeTime");
-		// 3600000 ms * 24 * 7 is one week (604,800,000 ms).
-		if (timeDifference > (long)3600000 * 24 * 7 || PlayerInfo.Instance.userType > (int)PlayerInfo.UserMemberType.USER_MEMBER) {
+		// ONE_HOUR_MILLI * 24 * 7 is one week (604,800,000 ms).
+		if (timeDifference > ValueConstants.ONE_HOUR_MILLI * 24 * 7 || PlayerInfo.Instance.userType > (int)PlayerInfo.UserMemberType.USER_MEMBER) {
 			UploadImagePopUp uploadImagePopUp = PrefabHandler.Instance.getSingleTonPrefabs<UploadImagePopUp> (PopupLayer.Instance.Layer2, true);
 			uploadImagePopUp.SetData (profileImageType, myOldProfile.fbID, (profilePicType, uploadedImage) => {
 				// Type 0 restores the default remote picture. Any other type uses the picked
@@ -265,7 +265,7 @@ public class EditProfile : BasePopup {
 			});
 			uploadImagePopUp.showPopup ();
 		} else {
-			string message = Utilities.GetLeftOverTimeDisplay ((long)3600000 * 24 * 7 - timeDifference, false);
+			string message = Utilities.GetLeftOverTimeDisplay (ValueConstants.ONE_HOUR_MILLI * 24 * 7 - timeDifference, false);
 
 			InformationPopup informationPopup = PrefabHandler.Instance.getSingleTonPrefabs<InformationPopup> (PopupLayer.Instance.Layer2, true);
 			informationPopup.SetMessage ("Error", "You cannot change your photo for <0>.\nContact your Coach or write us at support@academyapp.example for more information.".Replace ("<0>", message), "Support");
