@@ -543,7 +543,7 @@ public class SQLiteConnection
 	/// </summary>
 	private static bool isShownInWarZone(BaseGameLink link)
 	{
-		return link.institutionId == 0 || link.institutionId == GlobalData.Instance.CurrentInstitutionID;
+		return link.institutionId == ValueConstants.GLOBAL_INSTITUTION_ID || link.institutionId == GlobalData.Instance.CurrentInstitutionID;
 	}
 
 	private static bool hasMember(ChatGroup group, long playerId)
