@@ -246,9 +246,9 @@ public class ImageHandler : MonoBehaviour {
 			{
 				debugMessage += "Got Response \n \n";
 				debugMessage += string.Format("deleted objects \n");
-				responseObj.Response.DeletedObjects.ForEach((dObj) =>
+				responseObj.Response.DeletedObjects.ForEach((deletedObject) =>
 				{
-					debugMessage += dObj.Key;
+					debugMessage += deletedObject.Key;
 				});
 
 			}
