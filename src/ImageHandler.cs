@@ -387,9 +387,9 @@ public class ImageHandler : MonoBehaviour {
 	/// Checks the comma-separated ID list and records the ID when missing, so the first call
 	/// returns false and every later call returns true, even if the download that followed failed.
 	/// </summary>
-	private bool hasImageCached(string localStorageUtilName, long id) {
+	private bool hasImageCached(string cacheListKey, long id) {
 
-		string playerIDs = LocalStorageUtils.getStringValue (localStorageUtilName);
+		string playerIDs = LocalStorageUtils.getStringValue (cacheListKey);
 		string[] ids = playerIDs.Split (',');
 		int length = ids.Length;
 		for (int index = 0; index < length; index++) {
@@ -406,7 +406,7 @@ public class ImageHandler : MonoBehaviour {
 			playerIDs = string.Empty;
 		}
 		playerIDs += id;
-		LocalStorageUtils.storeLocally (localStorageUtilName, playerIDs);
+		LocalStorageUtils.storeLocally (cacheListKey, playerIDs);
 		return false;
 	}
 
