@@ -389,8 +389,8 @@ public class ImageHandler : MonoBehaviour {
 	/// </summary>
 	private bool hasImageCached(string cacheListKey, long id) {
 
-		string playerIDs = LocalStorageUtils.getStringValue (cacheListKey);
-		string[] ids = playerIDs.Split (',');
+		string cachedIds = LocalStorageUtils.getStringValue (cacheListKey);
+		string[] ids = cachedIds.Split (',');
 		int length = ids.Length;
 		for (int index = 0; index < length; index++) {
 			if (ids [index].Equals ("" + id)) {
@@ -401,12 +401,12 @@ public class ImageHandler : MonoBehaviour {
 		// Split always gives at least one element, so a comma is always added; with an empty
 		// stored list the result is ",7".
 		if(length > 0) {
-			playerIDs += ",";
+			cachedIds += ",";
 		} else {
-			playerIDs = string.Empty;
+			cachedIds = string.Empty;
 		}
-		playerIDs += id;
-		LocalStorageUtils.storeLocally (cacheListKey, playerIDs);
+		cachedIds += id;
+		LocalStorageUtils.storeLocally (cacheListKey, cachedIds);
 		return false;
 	}
 
