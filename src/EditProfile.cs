@@ -134,7 +134,7 @@ public class EditProfile : BasePopup {
 			string dob = year + "-" + monthString + "-" + day + " 00:00:00.0";
 
 			// Clears the image cache only when switching to type 0 from another type.
-			if (profileImageType == 0 && myOldProfile.profileImageType != profileImageType) {
+			if (profileImageType == (int)PlayerInfo.ProfilePicType.DEFAULT && myOldProfile.profileImageType != profileImageType) {
 				ImageHandler.Instance.ClearCache ();
 			}
 
@@ -249,7 +249,7 @@ public class EditProfile : BasePopup {
 				// texture, and a null texture means the photo was removed, so the server copy is
 				// deleted when the profile is saved.
 				profileImageType = profilePicType;
-				if (profilePicType == 0) {
+				if (profilePicType == (int)PlayerInfo.ProfilePicType.DEFAULT) {
 					ImageHandler.Instance.DownloadProfilePic (myOldProfile.playerId, myOldProfile.fbID, profileImageType, profileImage, true, false);
 					uploadedPic = null;
 				} else {

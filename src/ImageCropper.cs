@@ -3,7 +3,7 @@ using UnityEngine.UI;
 
 /// <summary>
 /// Popup with two modes: a live camera view, or an uploaded image the user drags behind a fixed
-/// crop frame. Both modes hand their result to captureCallback with -1 as the first argument and
+/// crop frame. Both modes hand their result to captureCallback with UPLOADED_IMAGE as the type and
 /// then close.
 /// </summary>
 public class ImageCropper : BasePopup {
@@ -44,7 +44,7 @@ public class ImageCropper : BasePopup {
         Texture2D snap = new Texture2D(webCamTexture.width, webCamTexture.height);
         snap.SetPixels(webCamTexture.GetPixels());
         snap.Apply();
-        captureCallback(-1, snap);
+        captureCallback((int)CommonLib.PlayerInfo.ProfilePicType.UPLOADED_IMAGE, snap);
         hidePopup();
     }
 
@@ -133,7 +133,7 @@ public class ImageCropper : BasePopup {
     public void OnCropClick() {
         var croppedImageTexture = cropImage(actualImageTransform, actualImageTexture);
         actualImage.gameObject.SetActive(false);
-        captureCallback(-1, croppedImageTexture);
+        captureCallback((int)CommonLib.PlayerInfo.ProfilePicType.UPLOADED_IMAGE, croppedImageTexture);
         hidePopup();
     }
 

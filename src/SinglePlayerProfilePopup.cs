@@ -157,7 +157,7 @@ public class SinglePlayerProfilePopup : BasePopup
         // The image cache is cleared only when the signed-in player's own profile switches to type
         // 0 from another type.
         if (playerData.profile.playerId == PlayerInfo.Instance.playerId &&
-            profilePicType == 0 &&
+            profilePicType == (int)PlayerInfo.ProfilePicType.DEFAULT &&
             playerData.profile.profileImageType != profilePicType)
         {
             ImageHandler.Instance.ClearCache();
@@ -312,7 +312,7 @@ public class SinglePlayerProfilePopup : BasePopup
         uploadImagePopUp.SetData(this.profilePicType, playerData.fbID, (int profilePicType, Texture2D uploadedImage) =>
         {
             this.profilePicType = profilePicType;
-            if (profilePicType == 0)
+            if (profilePicType == (int)PlayerInfo.ProfilePicType.DEFAULT)
             {
                 ImageHandler.Instance.DownloadProfilePic(playerData.profile.playerId, playerData.fbID, this.profilePicType, profileImage, true,false);
                 uploadedPic = null;

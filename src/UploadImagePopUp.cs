@@ -53,7 +53,7 @@ public class UploadImagePopUp : BasePopup
     public void SetData(int profilePicType, long fbID, ImageHandler.UploadImageCallback callback)
     {
         // Offered only when fbID is above 1000 and the Facebook picture is not already in use.
-        fbPicButton.SetActive(fbID > 1000 && profilePicType != 0);
+        fbPicButton.SetActive(fbID > 1000 && profilePicType != (int)PlayerInfo.ProfilePicType.DEFAULT);
         this.profilePicType = profilePicType;
         uploadCallback = callback;
     }
@@ -68,8 +68,8 @@ public class UploadImagePopUp : BasePopup
     {
         if (uploadCallback != null)
         {
-            // Type 0 with no texture means "use the Facebook picture".
-            uploadCallback(0, null);
+            // DEFAULT with no texture means "use the Facebook picture".
+            uploadCallback((int)PlayerInfo.ProfilePicType.DEFAULT, null);
         }
 
         hidePopup();
@@ -107,8 +107,8 @@ public class UploadImagePopUp : BasePopup
     {
         if (uploadCallback != null)
         {
-            // -1 with no texture means the picture is removed.
-            uploadCallback(-1, null);
+            // UPLOADED_IMAGE with no texture means the picture is removed.
+            uploadCallback((int)PlayerInfo.ProfilePicType.UPLOADED_IMAGE, null);
         }
         hidePopup();
     }
