@@ -78,13 +78,13 @@ public class ProfileViewPopUp : BasePopup {
 			beginPos = 0;
 		}
 
-		int positionIncrement = 35;
+		int lineSpacing = 35;
 		// Centres the lines: 3 lines at a 35-unit pitch with beginPos 0 start at y = 35, then 0,
 		// then -35.
-		int yPos = ((textHolderList.Count - 1) * positionIncrement) / 2 + beginPos;
+		int yPos = ((textHolderList.Count - 1) * lineSpacing) / 2 + beginPos;
 		for (int index = 0; index < textHolderList.Count; index++) {
 			ViewUtils.SetYPos (textHolderList[index].transform, yPos);
-			yPos -= positionIncrement;
+			yPos -= lineSpacing;
 		}
 
 		if (!(BaseController.Instance is GameTableController)) {
