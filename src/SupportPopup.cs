@@ -62,13 +62,11 @@ public class SupportPopup : BasePopup {
     public void OnSendClick() {
         AudioObject.Instance.PlayButtonClick();
         if (validateInputs()) {
-            string subject = "Support: " + this.subject.text + ": " + username.text + "/" + PlayerInfo.Instance.playerId;
-
             Dictionary<string, object> dataDict = new Dictionary<string, object>();
             dataDict.Add("playerID", PlayerInfo.Instance.playerId);
             dataDict.Add("email", email.text);
             dataDict.Add("mobile", mobile.text);
-            dataDict.Add("subject", this.subject.text);
+            dataDict.Add("subject", subject.text);
             dataDict.Add("message", description.text);
             // The third argument is null, so the result of the call is not handled here and the
             // success popup appears without waiting for it.
