@@ -10,10 +10,6 @@ public class BaseNativeCall
 
 	protected BaseNativeCall(){}
 	
-	static BaseNativeCall()
-	{
-	}
-	
 	public static BaseNativeCall Instance
 	{
 		get
