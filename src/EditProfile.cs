@@ -25,20 +25,20 @@ public class EditProfile : BasePopup {
 	/// Loads a profile into the form and keeps it as the baseline that hidePopup compares against
 	/// to detect unsaved changes.
 	/// </summary>
-	public void setData (Messages.MyProfile myprofileresponse) {
-		myOldProfile = myprofileresponse;
-		firstName.text = myprofileresponse.name;
-		parentName.text = myprofileresponse.parentName;
-		language.text = myprofileresponse.language;
-		fideRating.text = myprofileresponse.fideRating.ToString ();
-		country.text = myprofileresponse.country;
-		email.text = myprofileresponse.email;
-		place.text = myprofileresponse.place;
-		description.text = myprofileresponse.description;
-		mobile.text = myprofileresponse.mobile;
-		profileImageType = myprofileresponse.profileImageType;
+	public void setData (Messages.MyProfile myProfile) {
+		myOldProfile = myProfile;
+		firstName.text = myProfile.name;
+		parentName.text = myProfile.parentName;
+		language.text = myProfile.language;
+		fideRating.text = myProfile.fideRating.ToString ();
+		country.text = myProfile.country;
+		email.text = myProfile.email;
+		place.text = myProfile.place;
+		description.text = myProfile.description;
+		mobile.text = myProfile.mobile;
+		profileImageType = myProfile.profileImageType;
 
-		if (myprofileresponse.gender == null || myprofileresponse.gender.Length <= 0) {
+		if (myProfile.gender == null || myProfile.gender.Length <= 0) {
 			maleButton.isOn = false;
 			femaleButton.isOn = false;
 			maleButton.interactable = true;
@@ -46,19 +46,19 @@ public class EditProfile : BasePopup {
 		} else {
 			// A gender string that matches neither label falls back to male, so one toggle is
 			// always on once any gender is stored.
-			if (myprofileresponse.gender.Equals (maleText.text)) {
+			if (myProfile.gender.Equals (maleText.text)) {
 				genderSelected (maleButton);
-			} else if (myprofileresponse.gender.Equals (femaleText.text)) {
+			} else if (myProfile.gender.Equals (femaleText.text)) {
 				genderSelected (femaleButton);
 			} else {
 				genderSelected (maleButton);
 			}
 		}
 			
-		if (myprofileresponse.dob != null && myprofileresponse.dob.Length > 0) {
+		if (myProfile.dob != null && myProfile.dob.Length > 0) {
 			// Expects dob as "yyyy-MM-dd ..." with a numeric month from 1 to 12; anything else
 			// throws here.
-			string[] dateArr = myprofileresponse.dob.Split (' ') [0].Split ('-');
+			string[] dateArr = myProfile.dob.Split (' ') [0].Split ('-');
 			DOBday.text = dateArr [2];
 			DOBmonth.text = ValueConstants.MONTH_LIST [int.Parse (dateArr [1]) - 1];
 			DOByear.text = dateArr [0];
@@ -68,9 +68,9 @@ public class EditProfile : BasePopup {
 			DOByear.text = string.Empty;
 		}
 
-		ImageHandler.Instance.DownloadProfilePic (myprofileresponse.playerId, myprofileresponse.fbID, profileImageType, profileImage);
+		ImageHandler.Instance.DownloadProfilePic (myProfile.playerId, myProfile.fbID, profileImageType, profileImage);
 
-		blockFields (myprofileresponse);
+		blockFields (myProfile);
 	}
 
 	/// <summary>
