@@ -28,7 +28,7 @@ public class DateSelectionPanel : BasePopup
 
     private string selectedYear = string.Empty;
     private string selectedMonth = string.Empty;
-    private string selectedDate = string.Empty;
+    private string selectedDay = string.Empty;
 
     protected override void Awake()
     {
@@ -61,7 +61,7 @@ public class DateSelectionPanel : BasePopup
         dayScroller = PrefabHandler.Instance.getNewPrefab<SnapScroller>(daySelectionParent, true);
         dayScroller.SetData(dayList, (selectedItem, selectedIndex) =>
         {
-            selectedDate = selectedItem;
+            selectedDay = selectedItem;
         }, null, 200);
     }
 
@@ -85,7 +85,7 @@ public class DateSelectionPanel : BasePopup
     {
         get
         {
-            return selectedDate;
+            return selectedDay;
         }
     }
 
