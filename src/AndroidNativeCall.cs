@@ -59,8 +59,8 @@ public class AndroidNativeCall : BaseNativeCall
 		else
 		{
 
-			string[] quryStrings = query.Split('&');
-			foreach(string str in quryStrings)
+			string[] queryStrings = query.Split('&');
+			foreach(string str in queryStrings)
 			{
 				string[] param = str.Split('=');
 				string value = param.Length > 1 && param[1] != null ? param[1] : string.Empty;
@@ -151,8 +151,7 @@ public class AndroidNativeCall : BaseNativeCall
 	public override bool isPermissionGiven(string permissionType)
 	{
 		AndroidJavaClass androidJavaClass = new AndroidJavaClass ("com.priderex.utils.NativeUtility");
-		bool isAllowed = androidJavaClass.CallStatic<bool> ("isPermissionAllowed", permissionType);
-		return isAllowed;
+		return androidJavaClass.CallStatic<bool> ("isPermissionAllowed", permissionType);
 	}
 
 	public override void askSingleAndroidPermission(string permissionType)

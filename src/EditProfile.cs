@@ -25,20 +25,20 @@ public class EditProfile : BasePopup {
 	/// Loads a profile into the form and keeps it as the baseline that hidePopup compares against
 	/// to detect unsaved changes.
 	/// </summary>
-	public void setData (Messages.MyProfile myprofileresponse) {
-		myOldProfile = myprofileresponse;
-		firstName.text = myprofileresponse.name;
-		parentName.text = myprofileresponse.parentName;
-		language.text = myprofileresponse.language;
-		fideRating.text = myprofileresponse.fideRating.ToString ();
-		country.text = myprofileresponse.country;
-		email.text = myprofileresponse.email;
-		place.text = myprofileresponse.place;
-		description.text = myprofileresponse.description;
-		mobile.text = myprofileresponse.mobile;
-		profileImageType = myprofileresponse.profileImageType;
+	public void setData (Messages.MyProfile myProfile) {
+		myOldProfile = myProfile;
+		firstName.text = myProfile.name;
+		parentName.text = myProfile.parentName;
+		language.text = myProfile.language;
+		fideRating.text = myProfile.fideRating.ToString ();
+		country.text = myProfile.country;
+		email.text = myProfile.email;
+		place.text = myProfile.place;
+		description.text = myProfile.description;
+		mobile.text = myProfile.mobile;
+		profileImageType = myProfile.profileImageType;
 
-		if (myprofileresponse.gender == null || myprofileresponse.gender.Length <= 0) {
+		if (myProfile.gender == null || myProfile.gender.Length <= 0) {
 			maleButton.isOn = false;
 			femaleButton.isOn = false;
 			maleButton.interactable = true;
@@ -46,19 +46,19 @@ public class EditProfile : BasePopup {
 		} else {
 			// A gender string that matches neither label falls back to male, so one toggle is
 			// always on once any gender is stored.
-			if (myprofileresponse.gender.Equals (maleText.text)) {
+			if (myProfile.gender.Equals (maleText.text)) {
 				genderSelected (maleButton);
-			} else if (myprofileresponse.gender.Equals (femaleText.text)) {
+			} else if (myProfile.gender.Equals (femaleText.text)) {
 				genderSelected (femaleButton);
 			} else {
 				genderSelected (maleButton);
 			}
 		}
 			
-		if (myprofileresponse.dob != null && myprofileresponse.dob.Length > 0) {
+		if (myProfile.dob != null && myProfile.dob.Length > 0) {
 			// Expects dob as "yyyy-MM-dd ..." with a numeric month from 1 to 12; anything else
 			// throws here.
-			string[] dateArr = myprofileresponse.dob.Split (' ') [0].Split ('-');
+			string[] dateArr = myProfile.dob.Split (' ') [0].Split ('-');
 			DOBday.text = dateArr [2];
 			DOBmonth.text = ValueConstants.MONTH_LIST [int.Parse (dateArr [1]) - 1];
 			DOByear.text = dateArr [0];
@@ -68,9 +68,9 @@ public class EditProfile : BasePopup {
 			DOByear.text = string.Empty;
 		}
 
-		ImageHandler.Instance.DownloadProfilePic (myprofileresponse.playerId, myprofileresponse.fbID, profileImageType, profileImage);
+		ImageHandler.Instance.DownloadProfilePic (myProfile.playerId, myProfile.fbID, profileImageType, profileImage);
 
-		blockFields (myprofileresponse);
+		blockFields (myProfile);
 	}
 
 	/// <summary>
@@ -134,7 +134,7 @@ public class EditProfile : BasePopup {
 			string dob = year + "-" + monthString + "-" + day + " 00:00:00.0";
 
 			// Clears the image cache only when switching to type 0 from another type.
-			if (profileImageType == 0 && myOldProfile.profileImageType != profileImageType) {
+			if (profileImageType == (int)PlayerInfo.ProfilePicType.DEFAULT && myOldProfile.profileImageType != profileImageType) {
 				ImageHandler.Instance.ClearCache ();
 			}
 
@@ -241,15 +241,15 @@ public class EditProfile : BasePopup {
 	public void onProfileImageClicked () {
 		AudioObject.Instance.PlayButtonClick ();
 		long timeDifference = Utilities.GetTimeDifference ("PhotoChangeTime");
-		// 3600000 ms * 24 * 7 is one week (604,800,000 ms).
-		if (timeDifference > (long)3600000 * 24 * 7 || PlayerInfo.Instance.userType > (int)PlayerInfo.UserMemberType.USER_MEMBER) {
+		// ONE_HOUR_MILLI * 24 * 7 is one week (604,800,000 ms).
+		if (timeDifference > ValueConstants.ONE_HOUR_MILLI * 24 * 7 || PlayerInfo.Instance.userType > (int)PlayerInfo.UserMemberType.USER_MEMBER) {
 			UploadImagePopUp uploadImagePopUp = PrefabHandler.Instance.getSingleTonPrefabs<UploadImagePopUp> (PopupLayer.Instance.Layer2, true);
 			uploadImagePopUp.SetData (profileImageType, myOldProfile.fbID, (profilePicType, uploadedImage) => {
 				// Type 0 restores the default remote picture. Any other type uses the picked
 				// texture, and a null texture means the photo was removed, so the server copy is
 				// deleted when the profile is saved.
 				profileImageType = profilePicType;
-				if (profilePicType == 0) {
+				if (profilePicType == (int)PlayerInfo.ProfilePicType.DEFAULT) {
 					ImageHandler.Instance.DownloadProfilePic (myOldProfile.playerId, myOldProfile.fbID, profileImageType, profileImage, true, false);
 					uploadedPic = null;
 				} else {
@@ -265,7 +265,7 @@ public class EditProfile : BasePopup {
 			});
 			uploadImagePopUp.showPopup ();
 		} else {
-			string message = Utilities.GetLeftOverTimeDisplay ((long)3600000 * 24 * 7 - timeDifference, false);
+			string message = Utilities.GetLeftOverTimeDisplay (ValueConstants.ONE_HOUR_MILLI * 24 * 7 - timeDifference, false);
 
 			InformationPopup informationPopup = PrefabHandler.Instance.getSingleTonPrefabs<InformationPopup> (PopupLayer.Instance.Layer2, true);
 			informationPopup.SetMessage ("Error", "You cannot change your photo for <0>.\nContact your Coach or write us at support@academyapp.example for more information.".Replace ("<0>", message), "Support");

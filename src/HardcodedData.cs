@@ -166,7 +166,7 @@ public class HardcodedData
                long gameDuration = 3 * 1000 * 60 * 60; // 3 hours
                BoardSetup boardSetup = new BoardSetup();
                boardSetup.boardId = BOARD_ID;
-               boardSetup.initialFen = "rnbqkbnr/pppppppp/8/8/8/8/PPPPPPPP/RNBQKBNR w KQkq - 0 1 - -";
+               boardSetup.initialFen = GameConstants.INITIAL_BOARD;
                // The time-control label says 10 minutes while gameTime holds 3 hours. The parser
                // receives both as given.
                boardSetup.gameSubVariation = (int)MessageDataConstants.GameSubVariation.Duration10Min;
@@ -279,18 +279,18 @@ public class HardcodedData
           int totalChatCount = totalGroups + players.Count - 1;
           int count = totalChatCount * 20;
 
-          bool flag = true;
+          bool sentByMe = true;
 
           DateTime date = new DateTime(2014, 05, 03);
 
           for (int i = 0; i < count; i++)
           {
-               // mod 0 to 29 maps to groups 1 to 30. The flag flips once per full cycle, so
+               // mod 0 to 29 maps to groups 1 to 30. sentByMe flips once per full cycle, so
                // single-chat senders alternate between cycles.
                int mod = i % (totalChatCount);
                if (mod == 0)
                {
-                    flag = !flag;
+                    sentByMe = !sentByMe;
                }
                long chatGroupId = mod + 1;
                PlayerChat playerChat = players[i % 8];
@@ -299,7 +299,7 @@ public class HardcodedData
                     // chatGroupId 31 to 37 becomes index 1 to 7. groupId is then set to that
                     // player's id, matching the single-user groups built in SetChatData.
                     PlayerChat person = players[(int)(chatGroupId - totalGroups)];
-                    playerChat = flag ? players[0] : person;
+                    playerChat = sentByMe ? players[0] : person;
                     chatGroupId = person.playerId;
                }
 
@@ -348,10 +348,9 @@ public class HardcodedData
           long dayDuration = 24 * 60 * 60 * 1000;
           long minuteDuration = 60 * 1000;   
           long increment = 1000;
-          // Despite their names, oneDayIncrement is three days and threeDayIncrement is one day.
-          long oneDayIncrement = 3 * dayDuration;
-          long twoDayIncrement = 2 * dayDuration;
-          long threeDayIncrement = dayDuration;
+          long threeDayDuration = 3 * dayDuration;
+          long twoDayDuration = 2 * dayDuration;
+          long oneDayDuration = dayDuration;
           long duration120min = 120 * minuteDuration;
           long duration90min = 90 * minuteDuration;
           long duration60min = 60 * minuteDuration;
@@ -400,7 +399,7 @@ public class HardcodedData
           GameTime gameTime5 = new GameTime()
           {
                gameSubVariation = duration3Days,
-               durationList = new List<long> { threeDayIncrement, twoDayIncrement, oneDayIncrement },
+               durationList = new List<long> { oneDayDuration, twoDayDuration, threeDayDuration },
                incrementList = new List<long> { 0, 0, 0 },
           };
 

@@ -3,7 +3,7 @@ using UnityEngine.UI;
 
 /// <summary>
 /// Popup with two modes: a live camera view, or an uploaded image the user drags behind a fixed
-/// crop frame. Both modes hand their result to captureCallback with -1 as the first argument and
+/// crop frame. Both modes hand their result to captureCallback with UPLOADED_IMAGE as the type and
 /// then close.
 /// </summary>
 public class ImageCropper : BasePopup {
@@ -44,7 +44,7 @@ public class ImageCropper : BasePopup {
         Texture2D snap = new Texture2D(webCamTexture.width, webCamTexture.height);
         snap.SetPixels(webCamTexture.GetPixels());
         snap.Apply();
-        captureCallback(-1, snap);
+        captureCallback((int)CommonLib.PlayerInfo.ProfilePicType.UPLOADED_IMAGE, snap);
         hidePopup();
     }
 
@@ -96,7 +96,7 @@ public class ImageCropper : BasePopup {
             float leftSideOfImg = newX - xAdj;
             float rightSideOfImg = newX + xAdj;
             float topSideOfImg = newY + yAdj;
-            float bottomSSideOfImg = newY - yAdj;
+            float bottomSideOfImg = newY - yAdj;
 
             // The frame edges are pushed 10 units outward, so the image must overhang the frame by
             // 10 on every side. Example: a 200-wide holder at x 0 gives edges at -110 and +110.
@@ -115,7 +115,7 @@ public class ImageCropper : BasePopup {
             //check bottom
             if (topSideOfImg < topSideOfCropHolder) {
                 newY = topSideOfCropHolder - yAdj;
-            } else if (bottomSSideOfImg > bottomSideOfCropHolder) {
+            } else if (bottomSideOfImg > bottomSideOfCropHolder) {
                 newY = bottomSideOfCropHolder + yAdj;
             }
 
@@ -133,7 +133,7 @@ public class ImageCropper : BasePopup {
     public void OnCropClick() {
         var croppedImageTexture = cropImage(actualImageTransform, actualImageTexture);
         actualImage.gameObject.SetActive(false);
-        captureCallback(-1, croppedImageTexture);
+        captureCallback((int)CommonLib.PlayerInfo.ProfilePicType.UPLOADED_IMAGE, croppedImageTexture);
         hidePopup();
     }
 

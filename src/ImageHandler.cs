@@ -246,9 +246,9 @@ public class ImageHandler : MonoBehaviour {
 			{
 				debugMessage += "Got Response \n \n";
 				debugMessage += string.Format("deleted objects \n");
-				responseObj.Response.DeletedObjects.ForEach((dObj) =>
+				responseObj.Response.DeletedObjects.ForEach((deletedObject) =>
 				{
-					debugMessage += dObj.Key;
+					debugMessage += deletedObject.Key;
 				});
 
 			}
@@ -387,10 +387,10 @@ public class ImageHandler : MonoBehaviour {
 	/// Checks the comma-separated ID list and records the ID when missing, so the first call
 	/// returns false and every later call returns true, even if the download that followed failed.
 	/// </summary>
-	private bool hasImageCached(string localStorageUtilName, long id) {
+	private bool hasImageCached(string cacheListKey, long id) {
 
-		string playerIDs = LocalStorageUtils.getStringValue (localStorageUtilName);
-		string[] ids = playerIDs.Split (',');
+		string cachedIds = LocalStorageUtils.getStringValue (cacheListKey);
+		string[] ids = cachedIds.Split (',');
 		int length = ids.Length;
 		for (int index = 0; index < length; index++) {
 			if (ids [index].Equals ("" + id)) {
@@ -401,12 +401,12 @@ public class ImageHandler : MonoBehaviour {
 		// Split always gives at least one element, so a comma is always added; with an empty
 		// stored list the result is ",7".
 		if(length > 0) {
-			playerIDs += ",";
+			cachedIds += ",";
 		} else {
-			playerIDs = string.Empty;
+			cachedIds = string.Empty;
 		}
-		playerIDs += id;
-		LocalStorageUtils.storeLocally (localStorageUtilName, playerIDs);
+		cachedIds += id;
+		LocalStorageUtils.storeLocally (cacheListKey, cachedIds);
 		return false;
 	}
 

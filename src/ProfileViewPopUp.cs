@@ -22,9 +22,9 @@ public class ProfileViewPopUp : BasePopup {
 	private List<StatisticsTable> statisticsTableList = new List<StatisticsTable> ();
 
 	/// <summary>
-	/// Only position_increment is used in the code shown here.
+	/// Only POSITION_INCREMENT is used.
 	/// </summary>
-	private const int MAX_HEIGHT = 780, MIN_HEIGHT = 20, INCREMENT_HEIGHT = 360, PANEL_WIDTH = 630, position_increment = -30;
+	private const int MAX_HEIGHT = 780, MIN_HEIGHT = 20, INCREMENT_HEIGHT = 360, PANEL_WIDTH = 630, POSITION_INCREMENT = -30;
 
 	protected override void Awake () {
 		base.Awake ();
@@ -72,19 +72,19 @@ public class ProfileViewPopUp : BasePopup {
 		}
 
 		// Without a description the text block is shifted 35 units upward.
-		int beginPos = position_increment - 5;
+		int beginPos = POSITION_INCREMENT - 5;
 		if (response.myProfile.description != null && response.myProfile.description.Length > 0) {
 			userInfo.text = response.myProfile.description;
 			beginPos = 0;
 		}
 
-		int positionIncrement = 35;
+		int lineSpacing = 35;
 		// Centres the lines: 3 lines at a 35-unit pitch with beginPos 0 start at y = 35, then 0,
 		// then -35.
-		int yPos = ((textHolderList.Count - 1) * positionIncrement) / 2 + beginPos;
+		int yPos = ((textHolderList.Count - 1) * lineSpacing) / 2 + beginPos;
 		for (int index = 0; index < textHolderList.Count; index++) {
 			ViewUtils.SetYPos (textHolderList[index].transform, yPos);
-			yPos -= positionIncrement;
+			yPos -= lineSpacing;
 		}
 
 		if (!(BaseController.Instance is GameTableController)) {
@@ -103,7 +103,7 @@ public class ProfileViewPopUp : BasePopup {
 	}
 		
 	private void addStatistics () {
-		highLevelAcademyStatistics.SetData (profileResponse, OnShowFullDetials);
+		highLevelAcademyStatistics.SetData (profileResponse, onShowFullDetails);
 		List<GameFormatStatistics> academyStatistics = profileResponse.academyStatistics;
 		ABFeatures abfeatures = GlobalData.Instance.GetStoredSocketMessage<ABFeatures> ();
 		int academyStatisticsLength = academyStatistics.Count;
@@ -135,10 +135,10 @@ public class ProfileViewPopUp : BasePopup {
 		}
 		statisticsTableList[0].SetTotalData (totalWW, totalWB, totalLW, totalLB, totalDW, totalDB);
 
-		OnShowFullDetials (false);
+		onShowFullDetails (false);
 	}
 
-	private void OnShowFullDetials (object showFullDetails) {
+	private void onShowFullDetails (object showFullDetails) {
 		highLevelAcademyStatistics.gameObject.SetActive (!(bool)showFullDetails);
 		// GetDisplayCount + 1 covers the totals table as well as one table per chart vertex.
 		int size = highLevelAcademyStatistics.GetDisplayCount + 1;
@@ -202,7 +202,7 @@ public class ProfileViewPopUp : BasePopup {
 			} else {
 				Dictionary<string, object> values = new Dictionary<string, object> ();
 				values.Add ("ChatGroupID", chatGroup.groupId);
-				Scene0Controller.SwitchScene (4, values);
+				Scene0Controller.SwitchScene (GameConstants.CHAT_SCENE, values);
 			}
 			hidePopup ();
 		} else {

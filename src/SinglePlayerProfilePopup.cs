@@ -93,10 +93,10 @@ public class SinglePlayerProfilePopup : BasePopup
             // dob is expected as "year-month-day" followed by a space and a time part, which is
             // dropped. For example, "2001-03-15 00:00:00.0" shows day 15, MONTH_LIST[2] and year
             // 2001. A date without two dashes or with a non-numeric month throws here.
-            string[] dobNArr = myProfile.dob.Split(' ')[0].Split('-');
-            DOBday.text = dobNArr[2];
-            DOBmonth.text = ValueConstants.MONTH_LIST[int.Parse(dobNArr[1]) - 1];
-            DOByear.text = dobNArr[0];
+            string[] dobParts = myProfile.dob.Split(' ')[0].Split('-');
+            DOBday.text = dobParts[2];
+            DOBmonth.text = ValueConstants.MONTH_LIST[int.Parse(dobParts[1]) - 1];
+            DOByear.text = dobParts[0];
         }
         else
         {
@@ -157,7 +157,7 @@ public class SinglePlayerProfilePopup : BasePopup
         // The image cache is cleared only when the signed-in player's own profile switches to type
         // 0 from another type.
         if (playerData.profile.playerId == PlayerInfo.Instance.playerId &&
-            profilePicType == 0 &&
+            profilePicType == (int)PlayerInfo.ProfilePicType.DEFAULT &&
             playerData.profile.profileImageType != profilePicType)
         {
             ImageHandler.Instance.ClearCache();
@@ -173,7 +173,6 @@ public class SinglePlayerProfilePopup : BasePopup
         string dobStr = dobYearStr + "-" + dobMonthStr + "-" + dobDay + " 00:00:00.0";
 
         playerData.fbID = fbID;
-        playerData.profile.playerId = playerData.profile.playerId;
         playerData.profile.name = firstName.text;
         playerData.profile.parentName = parentName.text;
         playerData.profile.language = language.text;
@@ -307,13 +306,13 @@ public class SinglePlayerProfilePopup : BasePopup
 
     public void onProfileImageClicked()
     {
-        UploadImagePopUp taPopup = PrefabHandler.Instance.getSingleTonPrefabs<UploadImagePopUp>(PopupLayer.Instance.Layer2);
+        UploadImagePopUp uploadImagePopUp = PrefabHandler.Instance.getSingleTonPrefabs<UploadImagePopUp>(PopupLayer.Instance.Layer2);
         // Type 0 reloads the Facebook picture. Any other type keeps the returned texture, and a
         // null texture means the picture was removed.
-        taPopup.SetData(this.profilePicType, playerData.fbID, (int profilePicType, Texture2D uploadedImage) =>
+        uploadImagePopUp.SetData(this.profilePicType, playerData.fbID, (int profilePicType, Texture2D uploadedImage) =>
         {
             this.profilePicType = profilePicType;
-            if (profilePicType == 0)
+            if (profilePicType == (int)PlayerInfo.ProfilePicType.DEFAULT)
             {
                 ImageHandler.Instance.DownloadProfilePic(playerData.profile.playerId, playerData.fbID, this.profilePicType, profileImage, true,false);
                 uploadedPic = null;
@@ -335,7 +334,7 @@ public class SinglePlayerProfilePopup : BasePopup
                 }
             }
         });
-        taPopup.showPopup();
+        uploadImagePopUp.showPopup();
     }
 
     #endregion
@@ -373,7 +372,7 @@ public class SinglePlayerProfilePopup : BasePopup
         string year = DOByear.text;
         // An empty year opens the picker at 2000.
         if (year == null || year.Length <= 0)
-            year = ""+2000;
+            year = "2000";
         dobPanel.SetData(day, month, year);
         // The fields are rewritten from the panel every time it closes.
         dobPanel.PopupCloseCallback = delegate

@@ -30,14 +30,13 @@ public class UpdatePasswordPopup : BasePopup {
         var message = string.Empty;
         // The current-password length check runs only while that field is visible, which Start
         // prevents, so this branch is normally skipped.
-        if (currentPassword.gameObject.activeSelf && (currentPassword.text.Length < 6)) {
+        if (currentPassword.gameObject.activeSelf && (currentPassword.text.Length < ValueConstants.MINIMUM_PASSWORD_LENGTH)) {
             message = "Please enter a proper password.";
         } else {
-            bool passRuleCheck = Utilities.ValidatePassword(newPassword.text);
-            // True means too short, with six characters as the minimum. The length message takes
-            // priority over the rules message.
-            bool passLenCheck = newPassword.text.Length < 6;
-            if (!passLenCheck && passRuleCheck) {
+            bool isPasswordValid = Utilities.ValidatePassword(newPassword.text);
+            // The length message takes priority over the rules message.
+            bool isPasswordTooShort = newPassword.text.Length < ValueConstants.MINIMUM_PASSWORD_LENGTH;
+            if (!isPasswordTooShort && isPasswordValid) {
                 if (newPassword.text.Equals(confirmPassword.text)) {
                     UpdatePasswordRequest request = new UpdatePasswordRequest();
                     request.currPassword = currentPassword.text;
@@ -50,7 +49,7 @@ public class UpdatePasswordPopup : BasePopup {
                 } else {
                     message = "Password Mismatch";
                 }
-            } else if (passLenCheck) {
+            } else if (isPasswordTooShort) {
                 message = UserMessageConstants.MINIMUM_PASSWORD_LENGTH_ERROR;
             } else {
                 message = UserMessageConstants.PASSWORD_RULES;

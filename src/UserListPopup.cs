@@ -55,31 +55,30 @@ public class UserListPopup : BasePopup {
     /// cleared because the new lists are unfiltered.
     /// </summary>
     public void SetData(PlayerListResponse listResponse) {
-        List<BasicPlayerProfile> usersList = new List<BasicPlayerProfile>();
-        List<BasicPlayerProfile> coachesList = new List<BasicPlayerProfile>();
+        List<BasicPlayerProfile> memberProfiles = new List<BasicPlayerProfile>();
+        List<BasicPlayerProfile> coachProfiles = new List<BasicPlayerProfile>();
 
         int count = listResponse.playerList.Count;
 
         for (int i = 0; i < count; i++) {
             if (listResponse.playerList[i].playerId != PlayerInfo.Instance.playerId) {
-                if (listResponse.playerList[i].userType <= 1) {
-                    usersList.Add(listResponse.playerList[i]);
+                if (listResponse.playerList[i].userType <= (int)MessageDataConstants.UserType.NormalUser) {
+                    memberProfiles.Add(listResponse.playerList[i]);
                 } else {
-                    coachesList.Add(listResponse.playerList[i]);
+                    coachProfiles.Add(listResponse.playerList[i]);
                 }
             }
         }
 
         searchInput.text = string.Empty;
 
-        membersList.SetUsersList(usersList);
-        // this. is required here because the local coachesList shadows the field.
-        this.coachesList.SetUsersList(coachesList);
+        membersList.SetUsersList(memberProfiles);
+        coachesList.SetUsersList(coachProfiles);
     }
 
     public void UpdateUserInfo(BasicPlayerProfile profile) {
         // Must use the same userType split as SetData, or the update goes to the wrong panel.
-        if(profile.userType > 1) {
+        if(profile.userType > (int)MessageDataConstants.UserType.NormalUser) {
             coachesList.UpdateUserInfo(profile);
         } else {
             membersList.UpdateUserInfo(profile);
@@ -88,7 +87,7 @@ public class UserListPopup : BasePopup {
 
 
     public void DeleteUser(long userId, int userType) {
-        if (userType > 1) {
+        if (userType > (int)MessageDataConstants.UserType.NormalUser) {
             coachesList.RemoveUser(userId);
         } else {
             membersList.RemoveUser(userId);

@@ -50,38 +50,38 @@ class Utilities {
     public static string ValidateLoginId(string loginId) {
         if (loginId.Length == 0)
             return loginId;
-        string errorMessage = string.Empty;
+        string result = string.Empty;
         loginId = loginId.Replace(" ", string.Empty);
         if (loginId.Contains("@")) {
             if (Regex.Match(loginId, @"^[a-zA-Z0-9._%+-]+@[a-zA-Z0-9.-]+\.[a-zA-Z]{2,6}$").Success) {
-                errorMessage = loginId;
+                result = loginId;
             } else {
-                errorMessage = "ErrorPlease enter a valid Email Address";
+                result = "ErrorPlease enter a valid Email Address";
             }
         } else if (Regex.Match(loginId, @"^(\+)?[0-9\-]*$").Success) {
             loginId = loginId.Replace("-", string.Empty);
             loginId = loginId.Replace("+", string.Empty);
             if (loginId.Length < 10) {
-                errorMessage = "ErrorPlease enter a valid Mobile Number";
+                result = "ErrorPlease enter a valid Mobile Number";
             } else {
                 // Keeps the last ten digits, dropping any country code, e.g. "+919876543210"
                 // becomes "9876543210".
                 loginId = loginId.Substring(loginId.Length - 10);
                 if (Regex.Match(loginId, @"^[6789]\d{9}$").Success) {
-                    errorMessage = loginId;
+                    result = loginId;
                 } else {
-                    errorMessage = "ErrorPlease enter a valid Mobile Number";
+                    result = "ErrorPlease enter a valid Mobile Number";
                 }
             }
         } else {
-            errorMessage = "ErrorPlease enter a valid\nEmail Address or Mobile Number";
+            result = "ErrorPlease enter a valid\nEmail Address or Mobile Number";
         }
-        return errorMessage;
+        return result;
     }
 
     public static bool ValidatePassword(string password) {
         // Atleast Six Any Visible Characters
-        string validateRegEx = "^[A-Za-z\\d" + " @ $ ! % * ? & # - + . < > [ ] { } ( ) ~ ^_ = ; : ,".Replace(" ", "\\") + "]{6,}$";
+        string validateRegEx = "^[A-Za-z\\d" + ValueConstants.PASSWORD_SPECIAL_CHARACTERS.Replace(" ", "\\") + "]{6,}$";
         return Regex.Match(password, validateRegEx).Success;
     }
 
@@ -95,7 +95,7 @@ class Utilities {
         // Compares against local DateTime.Now, so the one-day test assumes the device clock runs
         // at the same offset.
         long diffTime = (DateTime.Now.Ticks - converted.Ticks) / TimeSpan.TicksPerMillisecond;
-        if (diffTime > 24 * 60 * 60 * 1000) {// more than oneday
+        if (diffTime > ValueConstants.ONE_DAY_MILLI) {// more than oneday
             timeInFormat = converted.ToString("dd-MMM-yyyy") + " " + timeInFormat;
         }
         return timeInFormat;
@@ -103,12 +103,12 @@ class Utilities {
 
 
     /// <summary>
-    /// Sub-variation 5 shows whole days; others show whole minutes plus increment in seconds, e.g.
+    /// Duration3Days shows whole days; others show whole minutes plus increment in seconds, e.g.
     /// 600000 and 5000 give "10mins | 5secs".
     /// </summary>
     public static string GetGameTimeDisplay(long duration, long increment, int gameSubVariation) {
         string displayTime = string.Empty;
-        if (gameSubVariation == 5) {
+        if (gameSubVariation == (int)Messages.MessageDataConstants.GameSubVariation.Duration3Days) {
             duration = duration / 1000 / (24 * 60 * 60);
             displayTime = duration + " Day" + (duration > 1 ? "s" : string.Empty);
         } else {
@@ -166,7 +166,7 @@ class Utilities {
         } else if (showFullCountdown || countdownTimeInSecs <= (3 * 60 * 60)) {
             var hours = (int) (countdownTimeInSecs / 3600);
             int leftOverSecs = (int) (countdownTimeInSecs % 3600);
-            var mins = (int) (leftOverSecs / 60);
+            var mins = leftOverSecs / 60;
             var secs = leftOverSecs % 60;
 
             string hourString = (hours < 10 ? "0" : string.Empty) + hours;
