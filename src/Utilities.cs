@@ -103,12 +103,12 @@ class Utilities {
 
 
     /// <summary>
-    /// Duration3Days shows whole days; others show whole minutes plus increment in seconds, e.g.
+    /// Daily chess shows whole days; others show whole minutes plus increment in seconds, e.g.
     /// 600000 and 5000 give "10mins | 5secs".
     /// </summary>
     public static string GetGameTimeDisplay(long duration, long increment, int gameSubVariation) {
         string displayTime = string.Empty;
-        if (gameSubVariation == (int)Messages.MessageDataConstants.GameSubVariation.Duration3Days) {
+        if (gameSubVariation == (int)Messages.MessageDataConstants.GameSubVariation.DailyChess) {
             duration = duration / 1000 / (24 * 60 * 60);
             displayTime = duration + " Day" + (duration > 1 ? "s" : string.Empty);
         } else {
