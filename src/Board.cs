@@ -979,9 +979,9 @@ public class Board : MonoBehaviour {
 		whiteTimer.gameObject.SetActive (false);
 		blackTimer.gameObject.SetActive (false);
 
-		// winState 2 marks a draw; any other result gives a trophy to the side whose team id
-		// matches winnerId.
-		if (gameEndMessage.winState == 2) {				// DRAW
+		// A drawn game gives both sides a draw trophy; any other result gives a trophy to the side
+		// whose team id matches winnerId.
+		if (gameEndMessage.winState == (int)MessageDataConstants.GameResults.Draw) {
 			whiteDrawTrophy.gameObject.SetActive (true);
 			blackDrawTrophy.gameObject.SetActive (true);
 		} else {

@@ -64,9 +64,9 @@ public class DrawPopup : BaseGameEndPopup
             }
         }
         }
-		// For a spectator viewing a result other than winState 2, the layout switches to
+		// For a spectator viewing a result other than a draw, the layout switches to
 		// winner/loser labels, and the labels swap places when my side lost.
-		if(GameTableController.Instance.IsSpectator && gameEndMessage.winState!=2)
+		if(GameTableController.Instance.IsSpectator && gameEndMessage.winState != (int)MessageDataConstants.GameResults.Draw)
 		{
 			ViewUtils.SetYPos (myTeamLayer, 155);
 			ViewUtils.SetYPos (opponentsTeamLayer, -125);
