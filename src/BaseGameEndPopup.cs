@@ -18,7 +18,7 @@ public class BaseGameEndPopup : BasePopup
     {
 		Dictionary<string, object> sceneMetaData = new  Dictionary<string, object>();
 		sceneMetaData.Add("OpenCreateWar",true);
-		Scene0Controller.SwitchScene(3, sceneMetaData);
+		Scene0Controller.SwitchScene((int)GlobalData.ScenesIndex.MAIN_MENU_SCENE, sceneMetaData);
     }
 
     public void OnToLobbyClick()

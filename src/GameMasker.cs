@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Overlay with a button that leaves the game scene and switches to scene 3.
+/// Overlay with a button that leaves the game scene and switches to the main menu scene.
 /// </summary>
 public class GameMasker : MonoBehaviour
 {
@@ -16,6 +16,6 @@ public class GameMasker : MonoBehaviour
 
     public void OnBackToLobbyClicked()
     {
-        Scene0Controller.SwitchScene(3);
+        Scene0Controller.SwitchScene((int)GlobalData.ScenesIndex.MAIN_MENU_SCENE);
     }
 }

@@ -593,7 +593,7 @@ public class GameTableController : BaseController
 				{
 					Dictionary<string, object> sceneLoadData = new Dictionary<string, object>();
 					sceneLoadData.Add("PuzzlePopup", MessageDataConstants.PuzzleListType.MyPuzzles);
-					Scene0Controller.SwitchScene(3, sceneLoadData);
+					Scene0Controller.SwitchScene((int)GlobalData.ScenesIndex.MAIN_MENU_SCENE, sceneLoadData);
 				};
 				information.SetMessage(title, message, "Okay");
 				information.showPopup();
@@ -602,7 +602,7 @@ public class GameTableController : BaseController
 			{
 				Dictionary<string, object> sceneLoadData = new Dictionary<string, object>();
 				sceneLoadData.Add("PuzzlePopup", MessageDataConstants.PuzzleListType.MyPuzzles);
-				Scene0Controller.SwitchScene(3, sceneLoadData);
+				Scene0Controller.SwitchScene((int)GlobalData.ScenesIndex.MAIN_MENU_SCENE, sceneLoadData);
 			}
 		}
 	}
