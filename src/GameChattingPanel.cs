@@ -44,7 +44,7 @@ public class GameChattingPanel : BasePopup
                 GameTableController.Instance.OnSendGameChat(chatMessage + string.Empty);
                 predefinedChat.hidePopup();
             });
-            predefinedChat.SlidePopup(3);
+            predefinedChat.SlidePopup(SLIDE_FROM_BOTTOM);
             predefinedChat.showPopup();
         }
     }

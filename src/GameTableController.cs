@@ -268,7 +268,7 @@ public class GameTableController : BaseController
 	public void ShowGameMenu()
 	{
 		gameMenuPopup = PrefabHandler.Instance.getSingleTonPrefabs<GameMenuPopup>(PopupLayer.Instance.Layer1, true);
-		gameMenuPopup.SlidePopup(3);
+		gameMenuPopup.SlidePopup(BasePopup.SLIDE_FROM_BOTTOM);
 		gameMenuPopup.showPopup();
 	}
 
@@ -535,7 +535,7 @@ public class GameTableController : BaseController
 	public void ShowOpponentsChatWindow()
 	{
 		GameChattingPanel chatWindow = PrefabHandler.Instance.getSingleTonPrefabs<GameChattingPanel>(PopupLayer.Instance.Layer2, true);
-		chatWindow.SlidePopup(3);
+		chatWindow.SlidePopup(BasePopup.SLIDE_FROM_BOTTOM);
 		chatWindow.showPopup();
 	}
 
