@@ -54,7 +54,7 @@ public class GameTableController : BaseController
 		{
 			topBG.Rotate(0, 0, 90);
 
-			ViewUtils.SetSize(topBG, new Vector2(GameConstants.TOTAL_SCREEN_HEIGHT, 1550));
+			ViewUtils.SetSize(topBG, new Vector2(GameConstants.TOTAL_SCREEN_HEIGHT, GameConstants.LANDSCAPE_TOP_BG_WIDTH));
 			ViewUtils.SetPosition(topBG, new Vector2(GameConstants.LEFT_END + topBG.sizeDelta.y * 0.5f, 0));
 
 			ViewUtils.SetSize(bottomBG, new Vector2(GameConstants.TOTAL_SCREEN_WIDTH - topBG.sizeDelta.y, GameConstants.TOTAL_SCREEN_HEIGHT));
@@ -64,7 +64,7 @@ public class GameTableController : BaseController
 		{
 			// In portrait the top panel is 844 units tall and docked at the top edge, and the
 			// bottom panel fills the rest of the height.
-			ViewUtils.SetSize(topBG, new Vector2(GameConstants.TOTAL_SCREEN_WIDTH, 844));
+			ViewUtils.SetSize(topBG, new Vector2(GameConstants.TOTAL_SCREEN_WIDTH, GameConstants.PORTRAIT_TOP_BG_WIDTH));
 			ViewUtils.SetPosition(topBG, new Vector2(0, GameConstants.TOP_END - topBG.sizeDelta.y * 0.5f));
 
 			ViewUtils.SetSize(bottomBG, new Vector2(GameConstants.TOTAL_SCREEN_WIDTH, GameConstants.TOTAL_SCREEN_HEIGHT - topBG.sizeDelta.y));
