@@ -17,11 +17,11 @@ public class BasePuzzleViewHandler : BaseGameViewHandler
         base.CreateBoardView();
         if (GlobalData.Instance.IsLandscape)
         {
-            ViewUtils.SetPosition(Board.Instance.transform, topBG.localPosition.x, 90F);
+            ViewUtils.SetPosition(Board.Instance.transform, topBG.localPosition.x, GameConstants.TEAM_GAME_BOARD_LANDSCAPE_Y);
         }
         else
         {
-            ViewUtils.SetYPos(Board.Instance.transform, GameConstants.TOP_END - 410);
+            ViewUtils.SetYPos(Board.Instance.transform, GameConstants.TOP_END - GameConstants.TEAM_GAME_BOARD_PORTRAIT_Y);
         }
     }
 

@@ -30,7 +30,7 @@ public class IndividualGameViewHandler : BaseGameViewHandler
     public override void CreateBoardView()
     {
         base.CreateBoardView();
-        ViewUtils.SetYPos(Board.Instance.transform, 100F);
+        ViewUtils.SetYPos(Board.Instance.transform, GameConstants.ONE_ON_ONE_GAME_BOARD_Y);
     }
 
     public override void CreateNotationsView()
@@ -41,11 +41,11 @@ public class IndividualGameViewHandler : BaseGameViewHandler
         ViewUtils.SetWidth(MovesNotation.Instance.transform, GameConstants.TOTAL_SCREEN_WIDTH);
         if (GlobalData.Instance.IsLandscape)
         {
-            ViewUtils.SetPosition(MovesNotation.Instance.transform, 0, -530f);
+            ViewUtils.SetPosition(MovesNotation.Instance.transform, 0, GameConstants.MOVE_NOTATION_Y_LANDSCAPE);
         }
         else
         {
-            ViewUtils.SetPosition(MovesNotation.Instance.transform, 0, -400f);
+            ViewUtils.SetPosition(MovesNotation.Instance.transform, 0, GameConstants.ONE_ON_ONE_MOVE_NOTATION_Y);
         }
     }
 
@@ -97,12 +97,12 @@ public class IndividualGameViewHandler : BaseGameViewHandler
         base.positionPlayers();
         if (myView != null || myTeam != null)
         {
-            float botWarPanelPos = GlobalData.Instance.IsLandscape ? -440 : -300;
-            float topWarPanelPos = GlobalData.Instance.IsLandscape ? 588 : 485;
+            float botWarPanelPos = GlobalData.Instance.IsLandscape ? GameConstants.ONE_ON_ONE_PLAYER_VIEW_BOTTOM_LANDSCAPE : GameConstants.ONE_ON_ONE_PLAYER_VIEW_BOTTOM;
+            float topWarPanelPos = GlobalData.Instance.IsLandscape ? GameConstants.ONE_ON_ONE_PLAYER_VIEW_TOP_LANDSCAPE : GameConstants.ONE_ON_ONE_PLAYER_VIEW_TOP;
             if (GameTableController.Instance.FlippedBoard)
             {
-                botWarPanelPos = GlobalData.Instance.IsLandscape ? 588 : 485;
-                topWarPanelPos = GlobalData.Instance.IsLandscape ? -440 : -300;
+                botWarPanelPos = GlobalData.Instance.IsLandscape ? GameConstants.ONE_ON_ONE_PLAYER_VIEW_TOP_LANDSCAPE : GameConstants.ONE_ON_ONE_PLAYER_VIEW_TOP;
+                topWarPanelPos = GlobalData.Instance.IsLandscape ? GameConstants.ONE_ON_ONE_PLAYER_VIEW_BOTTOM_LANDSCAPE : GameConstants.ONE_ON_ONE_PLAYER_VIEW_BOTTOM;
             }
             if (myTeam != null)
             {
@@ -112,11 +112,11 @@ public class IndividualGameViewHandler : BaseGameViewHandler
             {
                 if (GlobalData.Instance.IsLandscape)
                 {
-                    ViewUtils.SetPosition(myView.transform, 350f, botWarPanelPos);
+                    ViewUtils.SetPosition(myView.transform, GameConstants.SINGLE_PLAYER_XPOS_LANDSCAPE, botWarPanelPos);
                 }
                 else
                 {
-                    ViewUtils.SetPosition(myView.transform, GameConstants.RIGHT_END - 150, botWarPanelPos);
+                    ViewUtils.SetPosition(myView.transform, GameConstants.RIGHT_END - GameConstants.SINGLE_PLAYER_XPOS, botWarPanelPos);
                 }
             }
 
@@ -137,11 +137,11 @@ public class IndividualGameViewHandler : BaseGameViewHandler
                 }
                 if (GlobalData.Instance.IsLandscape)
                 {
-                    ViewUtils.SetPosition(opponentTransform, 350f, topWarPanelPos);
+                    ViewUtils.SetPosition(opponentTransform, GameConstants.SINGLE_PLAYER_XPOS_LANDSCAPE, topWarPanelPos);
                 }
                 else
                 {
-                    ViewUtils.SetPosition(opponentTransform, GameConstants.RIGHT_END - 150, topWarPanelPos);
+                    ViewUtils.SetPosition(opponentTransform, GameConstants.RIGHT_END - GameConstants.SINGLE_PLAYER_XPOS, topWarPanelPos);
                 }
             }
         }

@@ -27,9 +27,9 @@ public class TeamGameViewHandler : BaseGameViewHandler
     {
         base.CreateBoardView();
         if (GlobalData.Instance.IsLandscape)
-            ViewUtils.SetPosition(Board.Instance.transform, (topBG.localPosition.x), 90f);
+            ViewUtils.SetPosition(Board.Instance.transform, (topBG.localPosition.x), GameConstants.TEAM_GAME_BOARD_LANDSCAPE_Y);
         else
-            ViewUtils.SetYPos(Board.Instance.transform, GameConstants.TOP_END - 410);
+            ViewUtils.SetYPos(Board.Instance.transform, GameConstants.TOP_END - GameConstants.TEAM_GAME_BOARD_PORTRAIT_Y);
     }
 
     public override void CreateNotationsView()
@@ -40,12 +40,12 @@ public class TeamGameViewHandler : BaseGameViewHandler
             // In landscape the move list's width is taken from TopBG's height (sizeDelta.y), so it
             // matches the panel's vertical extent.
             ViewUtils.SetWidth(MovesNotation.Instance.transform, (GameTableController.Instance.TopBG.sizeDelta.y));
-            ViewUtils.SetPosition(MovesNotation.Instance.transform, GameTableController.Instance.TopBG.localPosition.x, -530f);
+            ViewUtils.SetPosition(MovesNotation.Instance.transform, GameTableController.Instance.TopBG.localPosition.x, GameConstants.MOVE_NOTATION_Y_LANDSCAPE);
         }
         else
         {
             ViewUtils.SetWidth(MovesNotation.Instance.transform, (GameConstants.TOTAL_SCREEN_WIDTH));
-            ViewUtils.SetPosition(MovesNotation.Instance.transform, 0f, GameConstants.TOP_END - 845);
+            ViewUtils.SetPosition(MovesNotation.Instance.transform, 0f, GameConstants.TOP_END - GameConstants.TEAM_GAME_MOVE_NOTATION_Y);
         }
     }
 
@@ -89,14 +89,14 @@ public class TeamGameViewHandler : BaseGameViewHandler
         base.positionPlayers();
         if (myTeam != null)
         {
-            float myTeamYPos = GlobalData.Instance.IsLandscape ? -420 : GameConstants.TOP_END - 785;
-            float oppTeamYPos = GlobalData.Instance.IsLandscape ? 580 : GameConstants.TOP_END - 48;
+            float myTeamYPos = GlobalData.Instance.IsLandscape ? GameConstants.TEAM_GAME_PLAYER_VIEW_BOTTOM_LANDSCAPE : GameConstants.TOP_END - GameConstants.TEAM_GAME_PLAYER_VIEW_BOTTOM;
+            float oppTeamYPos = GlobalData.Instance.IsLandscape ? GameConstants.TEAM_GAME_PLAYER_VIEW_TOP_LANDSCAPE : GameConstants.TOP_END - GameConstants.TEAM_GAME_PLAYER_VIEW_TOP;
             // A flipped board swaps the two Y positions, so my team always sits on the side
             // nearest its own pieces.
             if (GameTableController.Instance.FlippedBoard)
             {
-                myTeamYPos = GlobalData.Instance.IsLandscape ? 580 : GameConstants.TOP_END - 48;
-                oppTeamYPos = GlobalData.Instance.IsLandscape ? -420 : GameConstants.TOP_END - 785;
+                myTeamYPos = GlobalData.Instance.IsLandscape ? GameConstants.TEAM_GAME_PLAYER_VIEW_TOP_LANDSCAPE : GameConstants.TOP_END - GameConstants.TEAM_GAME_PLAYER_VIEW_TOP;
+                oppTeamYPos = GlobalData.Instance.IsLandscape ? GameConstants.TEAM_GAME_PLAYER_VIEW_BOTTOM_LANDSCAPE : GameConstants.TOP_END - GameConstants.TEAM_GAME_PLAYER_VIEW_BOTTOM;
             }
 
             ViewUtils.SetYPos(myTeam.transform, myTeamYPos);
@@ -111,9 +111,9 @@ public class TeamGameViewHandler : BaseGameViewHandler
                 // In landscape the single opponent sits 150 units inside the right edge of topBG,
                 // whose width is taken from sizeDelta.y; in portrait it sits 150 inside RIGHT_END.
                 if (GlobalData.Instance.IsLandscape)
-                    ViewUtils.SetPosition(oppTransform, topBG.localPosition.x + (topBG.sizeDelta.y * 0.5f) - 150f, oppTeamYPos);
+                    ViewUtils.SetPosition(oppTransform, topBG.localPosition.x + (topBG.sizeDelta.y * 0.5f) - GameConstants.SINGLE_PLAYER_XPOS, oppTeamYPos);
                 else
-                    ViewUtils.SetPosition(oppTransform, GameConstants.RIGHT_END - 150, oppTeamYPos);
+                    ViewUtils.SetPosition(oppTransform, GameConstants.RIGHT_END - GameConstants.SINGLE_PLAYER_XPOS, oppTeamYPos);
             }
             else
             {
