@@ -135,25 +135,25 @@ public class Board : MonoBehaviour {
 		Square prevSquare 		= null;
 		float multiplier 		= 1;
 		float notationPadding 	= 25;
-		float whiteYPos 		= 362;
-		float blackYPos 		= -375;
-		Vector2 capturedPieceOne= new Vector2(-300, 362);
-		Vector2 capturedPieceTwo= new Vector2(-300, -375);
+		float whiteYPos 		= GameConstants.TEAM_GAME_TIMER_TOP_Y;
+		float blackYPos 		= GameConstants.TEAM_GAME_TIMER_BOTTOM_Y;
+		Vector2 capturedPieceOne= new Vector2(GameConstants.TEAM_GAME_CAPTURED_PIECES_TOP_X, GameConstants.TEAM_GAME_CAPTURED_PIECES_TOP_Y);
+		Vector2 capturedPieceTwo= new Vector2(GameConstants.TEAM_GAME_CAPTURED_PIECES_BOTTOM_X, GameConstants.TEAM_GAME_CAPTURED_PIECES_BOTTOM_Y);
 
 		if (GameTableController.Instance.IsOneOnOne) {
 			notationPadding = 30;
 
 			if (!GlobalData.Instance.IsLandscape) {
-				whiteYPos = 385;
-				capturedPieceOne.y = 385;
+				whiteYPos = GameConstants.ONE_ON_ONE_TIMER_TOP_Y;
+				capturedPieceOne.y = GameConstants.ONE_ON_ONE_CAPTURED_PIECES_TOP_Y;
 			}
 
-			blackYPos = -400;
+			blackYPos = GameConstants.ONE_ON_ONE_TIMER_BOTTOM_Y;
 
-			capturedPieceOne.x = -300;
+			capturedPieceOne.x = GameConstants.ONE_ON_ONE_CAPTURED_PIECES_TOP_X;
 			capturedPieceTwo.y = -300;
 
-			capturedPieceTwo.y = -400;
+			capturedPieceTwo.y = GameConstants.ONE_ON_ONE_CAPTURED_PIECES_BOTTOM_Y;
 		}
 
 		float activeTimerYPos = blackYPos;
