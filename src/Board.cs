@@ -151,7 +151,7 @@ public class Board : MonoBehaviour {
 			blackYPos = GameConstants.ONE_ON_ONE_TIMER_BOTTOM_Y;
 
 			capturedPieceOne.x = GameConstants.ONE_ON_ONE_CAPTURED_PIECES_TOP_X;
-			capturedPieceTwo.y = -300;
+			capturedPieceTwo.x = GameConstants.ONE_ON_ONE_CAPTURED_PIECES_BOTTOM_X;
 
 			capturedPieceTwo.y = GameConstants.ONE_ON_ONE_CAPTURED_PIECES_BOTTOM_Y;
 		}
