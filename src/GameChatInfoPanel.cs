@@ -23,8 +23,8 @@ public class GameChatInfoPanel : MonoBehaviour {
 		senderName.text = infoChat.chatOwner.name;
 		message.text = infoChat.chatMessage;
 
-		vacationIcon.enabled = infoChat.chatType == 5;
-		iAmbackIcon.enabled = infoChat.chatType == 4;
+		vacationIcon.enabled = infoChat.chatType == (int)MessageDataConstants.GameChatType.OnVacation;
+		iAmbackIcon.enabled = infoChat.chatType == (int)MessageDataConstants.GameChatType.Available;
 
 		RectTransform myPanel = (RectTransform)transform;
 

@@ -31,9 +31,9 @@ public class GameEndSuggestionPanel : MonoBehaviour
         suggestionChat = chat;
         senderName.text = suggestionChat.chatOwner.name;
         message.text = suggestionChat.chatMessage;
-        // Chat types 2 and 8 show the draw icon and type 3 shows the resign icon.
-        drawIcon.gameObject.SetActive(chat.chatType == 2 || chat.chatType == 8);
-        resignIcon.gameObject.SetActive(chat.chatType == 3);
+        // Draw offers and accepted draws show the draw icon; resignations show the resign icon.
+        drawIcon.gameObject.SetActive(chat.chatType == (int)MessageDataConstants.GameChatType.Draw || chat.chatType == (int)MessageDataConstants.GameChatType.DrawAccept);
+        resignIcon.gameObject.SetActive(chat.chatType == (int)MessageDataConstants.GameChatType.Resign);
 
         RefreshVote();
 

@@ -76,8 +76,8 @@ public class TeamGameChat : MonoBehaviour
 
     public void ReceivedGameChat(GameChat gameChat)
     {
-        // Chat type 7 closes the move recorder before the chat is shown.
-        if (gameChat.chatType == 7)
+        // A move display chat closes the move recorder before the chat is shown.
+        if (gameChat.chatType == (int)MessageDataConstants.GameChatType.MoveDisplay)
         {
             moveRecorder.OnCloseClick();
         }

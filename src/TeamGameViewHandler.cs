@@ -208,9 +208,9 @@ public class TeamGameViewHandler : BaseGameViewHandler
     public override void OnGameChat(GameChat gameChat)
     {
         base.OnGameChat(gameChat);
-        // A chat of type 6 with a negative teamId is an opponent-to-opponent message and goes to
+        // A public chat with a negative teamId is an opponent-to-opponent message and goes to
         // the shared chatting panel; everything else goes to the team chat.
-        if (gameChat.chatType == 6 && gameChat.teamId < 0)
+        if (gameChat.chatType == (int)MessageDataConstants.GameChatTypes.Public && gameChat.teamId < 0)
         {
             GameChattingPanel gamechatPanel = PrefabHandler.Instance.getSingleTonPrefabs<GameChattingPanel>();
             gamechatPanel.AddChat(gameChat);
