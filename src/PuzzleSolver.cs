@@ -129,9 +129,9 @@ public class PuzzleSolver : MonoBehaviour
     /// </summary>
     public void SetSavedData(List<PuzzleVariation> puzzleVariations, int puzzleStatus)
     {
-        // A status of 2 or below counts as open and still editable. A higher status hides the
-        // recording panel and locks the board.
-        bool isOpened = puzzleStatus <= 2;
+        // Open and Solving count as still editable. A later status hides the recording panel and
+        // locks the board.
+        bool isOpened = puzzleStatus <= (int)MessageDataConstants.PuzzleStatus.Solving;
         var list = puzzleVariations;
         for (int i = 0, count = list.Count; i < count; i++)
         {
