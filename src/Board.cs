@@ -278,8 +278,8 @@ public class Board : MonoBehaviour {
 		positionSquares ();
 
 		currentBoardSetup 	= initialFEN.Split(' ');
-		firstMoveColor = currentBoardSetup [1];
-		setupBoard (currentBoardSetup[0]);
+		firstMoveColor = currentBoardSetup [GameConstants.MOVE_COLOR_INDEX];
+		setupBoard (currentBoardSetup[GameConstants.BOARD_SETUP_INDEX]);
 
 		whiteTimer.SetCallback (() => {
 		});
@@ -354,12 +354,12 @@ public class Board : MonoBehaviour {
 			currentBoardSetup = boardSetup;
 		}
 
-		setupBoard (currentBoardSetup [0]);
+		setupBoard (currentBoardSetup [GameConstants.BOARD_SETUP_INDEX]);
 		boardUtils.setForNextMove (currentBoardSetup);
 		// The side to move comes from the list that matches the mode and overwrites field 1, so
 		// field 1 of a stored FEN is never used as the turn.
 		moveColor = isRecording ? NextRecordMoveColor : (isAnalysis ? NextAnalysisMoveColor : NextMoveColor);
-		currentBoardSetup [1] = moveColor;
+		currentBoardSetup [GameConstants.MOVE_COLOR_INDEX] = moveColor;
 
 		// Captured pieces are redrawn from the live-game list, which drops any pieces captured
 		// while recording, analysing or replaying.
@@ -372,11 +372,11 @@ public class Board : MonoBehaviour {
 		// they lack stay null.
 		if (currentBoardSetup.Length > 7) {
 			// Indicates previous move
-			if (currentBoardSetup [7].Length > 2) {
-				boardUtils.HighlightMove (currentBoardSetup[7]);
+			if (currentBoardSetup [GameConstants.MOVE_VALUE_INDEX].Length > 2) {
+				boardUtils.HighlightMove (currentBoardSetup[GameConstants.MOVE_VALUE_INDEX]);
 			}
 
-			string tempMoveColor = currentBoardSetup [1];
+			string tempMoveColor = currentBoardSetup [GameConstants.MOVE_COLOR_INDEX];
 			string opMoveColor = ("w".Equals (tempMoveColor)) ? "b" : "w";
 			validateCheck (tempMoveColor);
 			validateCheck (opMoveColor);
@@ -495,13 +495,13 @@ public class Board : MonoBehaviour {
 	public string GetPuzzleError(string[] boardSetup) {
 		string validateMessage = ValidateBoardSetup.ValidateBoard (ActivePawnsList);
 		if (validateMessage.Length == 0) {
-			string tempMoveColor = boardSetup [1];
+			string tempMoveColor = boardSetup [GameConstants.MOVE_COLOR_INDEX];
 			string opMoveColor = ("w".Equals (tempMoveColor)) ? "b" : "w";
-			boardSetup [1] = opMoveColor;
+			boardSetup [GameConstants.MOVE_COLOR_INDEX] = opMoveColor;
 
 			// Check if opponent can make a move
 			bool opMoveAvailable = boardUtils.OpponentHasMove(boardSetup);
-			boardSetup [1] = tempMoveColor;
+			boardSetup [GameConstants.MOVE_COLOR_INDEX] = tempMoveColor;
 			if (!opMoveAvailable) {
 				return "<0> cannot move any pawn".Replace("<0>", (("w".Equals (tempMoveColor)) ? "White" : "Black"));
 			} else if (validateCheck (tempMoveColor)) {
@@ -607,7 +607,7 @@ public class Board : MonoBehaviour {
 				
 			// When nothing has been recorded, analysis continues with the side opposite the one in
 			// field 1.
-			if ("w".Equals (currentBoardSetup [1]))
+			if ("w".Equals (currentBoardSetup [GameConstants.MOVE_COLOR_INDEX]))
 				return "b";
 
 			return "w";
@@ -850,7 +850,7 @@ public class Board : MonoBehaviour {
 		playColor 				= ("w".Equals (moveColor) ? 0 : 1);
 		playMoveIndex 			= 0;
 		// Field 5 is the FEN fullmove number, used to number the replayed notation lines.
-		playMoveCount 			= int.Parse(currentBoardSetup[5]);
+		playMoveCount 			= int.Parse(currentBoardSetup[GameConstants.MOVE_COUNT_INDEX]);
 		if (moveList.Count > 0 || (GameTableController.Instance.IsPuzzleView && playColor == 1))
 			playMoveCount++;
 		playList.Clear ();

@@ -75,11 +75,11 @@ public class BoardUtils {
 
         // The old en passant square is kept to recognise an en passant capture now. It is reset at
         // once because it is valid for one reply only.
-        string notEnPassant = currentBoardSetup[3];
-        currentBoardSetup[3] = "-";
+        string notEnPassant = currentBoardSetup[GameConstants.EN_PASSANT_INDEX];
+        currentBoardSetup[GameConstants.EN_PASSANT_INDEX] = "-";
 
         // The halfmove counter goes up by default; a capture resets it here and a pawn move below.
-        int noOfMovesWOCaptureOrPawnAdvance = notationIsCapturedPiece ? 0 : int.Parse (currentBoardSetup[4]) + 1;
+        int noOfMovesWOCaptureOrPawnAdvance = notationIsCapturedPiece ? 0 : int.Parse (currentBoardSetup[GameConstants.HALF_MOVE_INDEX]) + 1;
 
         s.moveTo (endSq, animate);
 
@@ -125,14 +125,14 @@ public class BoardUtils {
                 // landing square and could take it. Otherwise the field stays "-".
                 if ((adjacentSquare1 != null && adjacentSquare1.CurrentPawn != null && adjacentSquare1.CurrentPawn.PawnName.Equals (twinPawnName))
                     || (adjacentSquare2 != null && adjacentSquare2.CurrentPawn != null && adjacentSquare2.CurrentPawn.PawnName.Equals (twinPawnName))) {
-                    currentBoardSetup[3] = startSquareColumnName.ToLower () + epRow;
+                    currentBoardSetup[GameConstants.EN_PASSANT_INDEX] = startSquareColumnName.ToLower () + epRow;
                 }
             }
 
         } else if (s.PawnName.ToUpper ().Equals ("K")) {
 
             // Castling tokens follow the board-string convention: K/Q for white, k/q for black.
-            string castleRightsString = currentBoardSetup[2];
+            string castleRightsString = currentBoardSetup[GameConstants.CASTLING_INDEX];
             string kingSideToken = "K";
             string queenSideToken = "Q";
             bool kingSideCastleRightAvailable = castleRightsString.Contains (kingSideToken);
@@ -280,14 +280,14 @@ public class BoardUtils {
                 castleRightsString = "-";
             }
 
-            currentBoardSetup[2] = castleRightsString;
+            currentBoardSetup[GameConstants.CASTLING_INDEX] = castleRightsString;
         } else {
 
             // get the twin pawns if available
             List<SinglePawn> twinPawns = GetAllTwinPawns (s);
 
             if (s.PawnName.ToUpper ().Equals ("R")) {
-                string castleRightsString = currentBoardSetup[2];
+                string castleRightsString = currentBoardSetup[GameConstants.CASTLING_INDEX];
                 string kingName = "K";
                 string queenName = "Q";
                 if (!s.IsWhitePawn) {
@@ -317,7 +317,7 @@ public class BoardUtils {
                     castleRightsString = "-";
                 }
 
-                currentBoardSetup[2] = castleRightsString;
+                currentBoardSetup[GameConstants.CASTLING_INDEX] = castleRightsString;
 
                 // If one twin could reach the target, the result is a file, or a rank when they
                 // share the file. If a second twin could also reach it, the full start square is
@@ -374,15 +374,15 @@ public class BoardUtils {
 
         // The halfmove count is stored only after both the capture and pawn branches have had
         // their say.
-        currentBoardSetup[4] = noOfMovesWOCaptureOrPawnAdvance + string.Empty;
+        currentBoardSetup[GameConstants.HALF_MOVE_INDEX] = noOfMovesWOCaptureOrPawnAdvance + string.Empty;
 
         // identify opponent's next move
         bool opponentCanMove = OpponentHasMove (currentBoardSetup);
 
 
-        List<SinglePawn> attackingPawns = HasCheck(currentBoardSetup[1]);
+        List<SinglePawn> attackingPawns = HasCheck(currentBoardSetup[GameConstants.MOVE_COLOR_INDEX]);
         if (attackingPawns.Count > 0) {
-            string kingName = currentBoardSetup[1].Equals ("w") ? "k" : "K";
+            string kingName = currentBoardSetup[GameConstants.MOVE_COLOR_INDEX].Equals ("w") ? "k" : "K";
             Square kingSquare = GetPawnByName(kingName).MySquare;
             kingSquare.HighlightCheck ();
         }
@@ -396,8 +396,8 @@ public class BoardUtils {
         }
 
         string currentMoveNotation = notation + notationConflictResolver + (notationIsCapturedPiece ? "x" : string.Empty) + notationMove + mate;
-        currentBoardSetup[6] = currentMoveNotation;
-        currentBoardSetup[7] = moveName;
+        currentBoardSetup[GameConstants.MOVE_NOTATION_INDEX] = currentMoveNotation;
+        currentBoardSetup[GameConstants.MOVE_VALUE_INDEX] = moveName;
 
         // The stored string is the new placement plus fields 1..7. Field 1 here is still the
         // colour that just moved, because it is flipped only below.
@@ -407,10 +407,10 @@ public class BoardUtils {
         }
 
         // store fen to the movelist array
-        if (currentBoardSetup[1].Equals ("b")) {
-            int moveCount = int.Parse (currentBoardSetup[5]);
-            currentBoardSetup[5] = (moveCount + 1) + string.Empty;
-            currentBoardSetup[1] = "w";
+        if (currentBoardSetup[GameConstants.MOVE_COLOR_INDEX].Equals ("b")) {
+            int moveCount = int.Parse (currentBoardSetup[GameConstants.MOVE_COUNT_INDEX]);
+            currentBoardSetup[GameConstants.MOVE_COUNT_INDEX] = (moveCount + 1) + string.Empty;
+            currentBoardSetup[GameConstants.MOVE_COLOR_INDEX] = "w";
 
             // If black moves first and the list is empty, a "..." placeholder stands in for
             // white's half of the pair.
@@ -425,7 +425,7 @@ public class BoardUtils {
             moveList[moveList.Count - 1][1] = currentMove;
         } else {
             moveList.Add (new string[] { currentMove, null });
-            currentBoardSetup[1] = "b";
+            currentBoardSetup[GameConstants.MOVE_COLOR_INDEX] = "b";
         }
 
         updateMoveNotation (moveList);
@@ -438,7 +438,7 @@ public class BoardUtils {
     /// driven in live play, not while recording, replaying or analysing.
     /// </summary>
     public void setForNextMove (string[] currentBoardSetup) {
-        Board.Instance.MoveColor = currentBoardSetup[1];
+        Board.Instance.MoveColor = currentBoardSetup[GameConstants.MOVE_COLOR_INDEX];
 
         Board.Instance.EnableBoardAccess = true; // enable move only after previous animations are over
 
@@ -649,7 +649,7 @@ public class BoardUtils {
         }
 
         // highlight adjacent squares as well if pawn is available to get killed
-        string enpassantSq = boardSetup[3];
+        string enpassantSq = boardSetup[GameConstants.EN_PASSANT_INDEX];
         // Diagonal targets are offered only for a capture or for the current en passant square.
         // Own pieces are filtered out later by validateSquareAndHighlight.
         if (currentColIndex > 0) {
@@ -794,7 +794,7 @@ public class BoardUtils {
         string currentColor = moveColor.Equals ("w") ? "b" : "w";
 
         if (HasCheck (currentColor, selectedPawn.MySquare).Count == 0) {
-            string castleRightsString = boardSetup[2];
+            string castleRightsString = boardSetup[GameConstants.CASTLING_INDEX];
             bool kingSideCastleAvailable = castleRightsString.Contains ("K");
             bool queenSideCastleAvailable = castleRightsString.Contains ("Q");
             string rookName = "R";
@@ -1067,7 +1067,7 @@ public class BoardUtils {
     public bool OpponentHasMove (string[] currentBoardSetup) {
         bool hasMove = false;
 
-        string moveColor = "w".Equals (currentBoardSetup[1]) ? "b" : "w";
+        string moveColor = "w".Equals (currentBoardSetup[GameConstants.MOVE_COLOR_INDEX]) ? "b" : "w";
         List<SinglePawn> pawnsList = Board.Instance.ActivePawnsList;
         int pawnsListCount = pawnsList.Count;
         for (int i = 0; i < pawnsListCount; i++) {
@@ -1337,7 +1337,7 @@ public class BoardUtils {
         string[] moves = moveNames.Split (' ');
         string[] moveNotationsArray = moveNotations.Split (' ');
         string[, ] boardSetup = new string[GameConstants.TOTAL_ROWS, GameConstants.TOTAL_COLUMNS];
-        string[] initialBoardSetup = fen[0].Split ('/');
+        string[] initialBoardSetup = fen[GameConstants.BOARD_SETUP_INDEX].Split ('/');
 
         for (int row = GameConstants.TOTAL_ROWS - 1, rowCount = 0; row >= 0; row--, rowCount++) {
             char[] columns = initialBoardSetup[rowCount].ToCharArray ();
@@ -1370,9 +1370,9 @@ public class BoardUtils {
         // The move number resumes from the stored value; the start position's value is already the
         // first move's. A stored "w" in an existing list means black's half comes first, so the
         // first pair opens with "..." and keeps the same number.
-        int moveCount = int.Parse (fen[5]) + (appendFromExisting && moveList.Count > 0 ? 1 : 0);
+        int moveCount = int.Parse (fen[GameConstants.MOVE_COUNT_INDEX]) + (appendFromExisting && moveList.Count > 0 ? 1 : 0);
 
-        if (appendFromExisting && moveList.Count > 0 && "w".Equals (fen[1])) {
+        if (appendFromExisting && moveList.Count > 0 && "w".Equals (fen[GameConstants.MOVE_COLOR_INDEX])) {
             moveColor = "b";
             moveCount--;
         }
@@ -1520,13 +1520,13 @@ public class BoardUtils {
         // the strings built in movePawn.
         int fenLength = "rnbqkbnr/pppppppp/8/8/8/8/PPPPPPPP/RNBQKBNR w KQkq - 0 1 - -".Split (' ').Length;
         string[] remainingFenTokens = new string[fenLength];
-        remainingFenTokens[1] = moveColor;
-        remainingFenTokens[5] = moveCount + string.Empty;
-        remainingFenTokens[6] = moveNotation;
-        remainingFenTokens[7] = moveName;
-        remainingFenTokens[2] = "-";
-        remainingFenTokens[3] = "-";
-        remainingFenTokens[4] = "0";
+        remainingFenTokens[GameConstants.MOVE_COLOR_INDEX] = moveColor;
+        remainingFenTokens[GameConstants.MOVE_COUNT_INDEX] = moveCount + string.Empty;
+        remainingFenTokens[GameConstants.MOVE_NOTATION_INDEX] = moveNotation;
+        remainingFenTokens[GameConstants.MOVE_VALUE_INDEX] = moveName;
+        remainingFenTokens[GameConstants.CASTLING_INDEX] = "-";
+        remainingFenTokens[GameConstants.EN_PASSANT_INDEX] = "-";
+        remainingFenTokens[GameConstants.HALF_MOVE_INDEX] = "0";
 
         for (int i = 1; i < fenLength; i++) {
             currentFen = currentFen + " " + remainingFenTokens[i];

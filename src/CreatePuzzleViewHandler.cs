@@ -67,7 +67,7 @@ public class CreatePuzzleViewHandler : BasePuzzleViewHandler
         Board.Instance.RemovePuzzleCreatorView();
         // Rejoins the FEN fields with single spaces. For example, ["8/8/8/8/8/8/8/K6k","w"]
         // becomes "8/8/8/8/8/8/8/K6k w".
-        string fenToSend = currentFen[0];
+        string fenToSend = currentFen[GameConstants.BOARD_SETUP_INDEX];
         int strFenLength = currentFen.Length;
         for(int i = 1; i < strFenLength; i++)
         {

@@ -203,8 +203,8 @@ public class MoveRecorder : MonoBehaviour
                 nextMove = moveList[i][0];
                 string[] moveParts = nextMove.Split(' ');
 
-                whiteMoves += moveParts[7] + " ";
-                blackMoves += moveParts[6] + " ";
+                whiteMoves += moveParts[GameConstants.MOVE_VALUE_INDEX] + " ";
+                blackMoves += moveParts[GameConstants.MOVE_NOTATION_INDEX] + " ";
             }
             // The final entry's black half is skipped while it is null.
             if (i < count - 1 || moveList[i][1] != null)
@@ -212,8 +212,8 @@ public class MoveRecorder : MonoBehaviour
                 nextMove = moveList[i][1];
                 string[] moveParts = nextMove.Split(' ');
 
-                whiteMoves += moveParts[7] + " ";
-                blackMoves += moveParts[6] + " ";
+                whiteMoves += moveParts[GameConstants.MOVE_VALUE_INDEX] + " ";
+                blackMoves += moveParts[GameConstants.MOVE_NOTATION_INDEX] + " ";
             }
         }
         // This drops the trailing space, and it fails if no move was added.

@@ -19,7 +19,7 @@ public class NotationText : MonoBehaviour
         string[] fenArr = fenString.Split(' ');
         // The text is sized to its preferred size so the horizontal layout spaces the entries by
         // their content.
-        textView.text = this.prefix + fenArr[6];
+        textView.text = this.prefix + fenArr[GameConstants.MOVE_NOTATION_INDEX];
         gameObject.SetActive(true);
         transform.SetAsLastSibling();
         textView.rectTransform.sizeDelta = new Vector2(textView.preferredWidth, textView.preferredHeight);

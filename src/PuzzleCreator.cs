@@ -158,9 +158,9 @@ public class PuzzleCreator : MonoBehaviour
         // Template for the six FEN fields; only placement, side and castling are replaced, the
         // rest keep the starting values.
         string[] fen = "rnbqkbnr/pppppppp/8/8/8/8/PPPPPPPP/RNBQKBNR w KQkq - 0 1 - -".Split(' ');
-        fen[0] = fenStr;
-        fen[1] = amIWhite ? "w" : "b";
-        fen[2] = CastlingString;
+        fen[GameConstants.BOARD_SETUP_INDEX] = fenStr;
+        fen[GameConstants.MOVE_COLOR_INDEX] = amIWhite ? "w" : "b";
+        fen[GameConstants.CASTLING_INDEX] = CastlingString;
 
         string error = Board.Instance.GetPuzzleError(fen);
 
@@ -168,7 +168,7 @@ public class PuzzleCreator : MonoBehaviour
         {
             if (uploadSolutionCallback != null)
             {
-                string updatedFenString = fen[0];
+                string updatedFenString = fen[GameConstants.BOARD_SETUP_INDEX];
                 // Joins the first six fields only, dropping the two trailing "-" fields of the
                 // template.
                 for (int i = 1; i < 6; i++)

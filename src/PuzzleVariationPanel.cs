@@ -346,15 +346,15 @@ public class PuzzleVariationPanel : MonoBehaviour
             if (i > 0 || !"...".Equals(moveList[0][0]))
             {
                 moveValue = moveList[i][0];
-                moveNameList += moveValue.Split(' ')[7] + " ";
-                moveNotationList += moveValue.Split(' ')[6] + " ";
+                moveNameList += moveValue.Split(' ')[GameConstants.MOVE_VALUE_INDEX] + " ";
+                moveNotationList += moveValue.Split(' ')[GameConstants.MOVE_NOTATION_INDEX] + " ";
             }
 
             if (i < moveListCount - 1 || moveList[i][1] != null)
             {
                 moveValue = moveList[i][1];
-                moveNameList += moveValue.Split(' ')[7] + " ";
-                moveNotationList += moveValue.Split(' ')[6] + " ";
+                moveNameList += moveValue.Split(' ')[GameConstants.MOVE_VALUE_INDEX] + " ";
+                moveNotationList += moveValue.Split(' ')[GameConstants.MOVE_NOTATION_INDEX] + " ";
             }
         }
 
@@ -417,7 +417,7 @@ public class PuzzleVariationPanel : MonoBehaviour
 
         if (puzzle.result == 2)
         {
-            if (!lastPly[6].Contains("#")) //should be a checkmate
+            if (!lastPly[GameConstants.MOVE_NOTATION_INDEX].Contains("#")) //should be a checkmate
             {
                 return "A solution should end with Checkmate";
             }
@@ -433,7 +433,7 @@ public class PuzzleVariationPanel : MonoBehaviour
 
             // A checkmate ends the check, so the material sign is ignored. A positive value
             // favours White and a negative one favours Black.
-            if (!lastPly[6].Contains("#")) //dont check 'WinLoose score' when checkmate
+            if (!lastPly[GameConstants.MOVE_NOTATION_INDEX].Contains("#")) //dont check 'WinLoose score' when checkmate
             {
                 if (puzzle.result == 1) //white WIN
                 {
