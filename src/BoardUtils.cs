@@ -1331,7 +1331,7 @@ public class BoardUtils {
         } else {
             // The start position has eight fields, the two extra "-" being notation and move name,
             // so indexes match currentBoardSetup.
-            fen = "rnbqkbnr/pppppppp/8/8/8/8/PPPPPPPP/RNBQKBNR w KQkq - 0 1 - -".Split (' ');
+            fen = GameConstants.INITIAL_BOARD.Split (' ');
         }
 
         string[] moves = moveNames.Split (' ');
@@ -1518,7 +1518,7 @@ public class BoardUtils {
 
         // The field count is taken from the start position (8), so the layout stays the same as
         // the strings built in movePawn.
-        int fenLength = "rnbqkbnr/pppppppp/8/8/8/8/PPPPPPPP/RNBQKBNR w KQkq - 0 1 - -".Split (' ').Length;
+        int fenLength = GameConstants.INITIAL_BOARD.Split (' ').Length;
         string[] remainingFenTokens = new string[fenLength];
         remainingFenTokens[GameConstants.MOVE_COLOR_INDEX] = moveColor;
         remainingFenTokens[GameConstants.MOVE_COUNT_INDEX] = moveCount + string.Empty;

@@ -157,7 +157,7 @@ public class PuzzleCreator : MonoBehaviour
 
         // Template for the six FEN fields; only placement, side and castling are replaced, the
         // rest keep the starting values.
-        string[] fen = "rnbqkbnr/pppppppp/8/8/8/8/PPPPPPPP/RNBQKBNR w KQkq - 0 1 - -".Split(' ');
+        string[] fen = GameConstants.INITIAL_BOARD.Split(' ');
         fen[GameConstants.BOARD_SETUP_INDEX] = fenStr;
         fen[GameConstants.MOVE_COLOR_INDEX] = amIWhite ? "w" : "b";
         fen[GameConstants.CASTLING_INDEX] = CastlingString;
