@@ -719,10 +719,10 @@ public class BoardUtils {
         string currentColName = selectedPawn.MySquare.SquareName.Substring (0, 1);
         int currentColIndex = GetColumnIndex (currentColName);
 
-        // The position array holds column and row offsets, one pair per row. The 8 is the number
-        // of rows that are read.
+        // The position array holds column and row offsets, one pair per row, and all of its rows
+        // are read.
         highlightWithPositionArray (moveColor, currentColIndex, currentRow
-            , GameConstants.POSSIBLE_KNIGHT_SQUARES, 8, kingSquare, selectedPawn.MySquare);
+            , GameConstants.POSSIBLE_KNIGHT_SQUARES, GameConstants.TOTAL_POSSIBLE_KNIGHT_SQUARES, kingSquare, selectedPawn.MySquare);
     }
 
     private void checkBishopMove(SinglePawn selectedPawn, string[] boardSetup, string moveColor, Square kingSquare) {
@@ -788,7 +788,7 @@ public class BoardUtils {
         // The king's own square is passed as the king square. highlightWithPositionArray swaps in
         // each target square, so the test is whether the king would be attacked there.
         highlightWithPositionArray (moveColor, currentColIndex, currentRow
-            , GameConstants.POSSIBLE_KING_SQUARES, 8, selectedPawn.MySquare, selectedPawn.MySquare);
+            , GameConstants.POSSIBLE_KING_SQUARES, GameConstants.TOTAL_POSSIBLE_KING_SQUARES, selectedPawn.MySquare, selectedPawn.MySquare);
 
         // castling conditions
         string currentColor = moveColor.Equals ("w") ? "b" : "w";
