@@ -141,7 +141,7 @@ public class BoardUtils {
             string rookName = "R";
             string kingName = "K";
 
-            int initialKingSquareRow = 1;
+            int initialKingSquareRow = GameConstants.WHITE_ROW;
             if (!s.IsWhitePawn) {
                 kingSideToken = "k";
                 queenSideToken = "q";
@@ -157,7 +157,7 @@ public class BoardUtils {
             if (initialKingSquareRow == endSquareRow) {
                 // castling logic
                 List<Square> tempSqList = Board.Instance.SquaresList;
-                if (endSquareColumn == 6 && kingSideCastleRightAvailable) {
+                if (endSquareColumn == GameConstants.KING_SIDE_CASTLE_COL_INDEX && kingSideCastleRightAvailable) {
                     // check for kingside castling
                     Square rookSq = null;
                     int initialRookSquareColumn = 5;
@@ -211,7 +211,7 @@ public class BoardUtils {
 
                     }
 
-                } else if (endSquareColumn == 2 && queenSideCastleRightAvailable) {
+                } else if (endSquareColumn == GameConstants.QUEEN_SIDE_CASTLE_COL_INDEX && queenSideCastleRightAvailable) {
                     // check for queenside castling
                     Square rookSq = null;
                     int initialRookSquareColumn = 3;
@@ -800,7 +800,7 @@ public class BoardUtils {
             string rookName = "R";
             string kingName = "K";
 
-            int initialKingSquareRow = 1;
+            int initialKingSquareRow = GameConstants.WHITE_ROW;
 
             if (moveColor.Equals ("b")) {
                 kingSideCastleAvailable = castleRightsString.Contains ("k");
@@ -815,7 +815,7 @@ public class BoardUtils {
             if (kingSideCastleAvailable) {
                 // check for kingside castling
 
-                Square pawnSquare = GetSquareByName (GameConstants.COLUMN_NAMES[6] + currentRow);
+                Square pawnSquare = GetSquareByName (GameConstants.COLUMN_NAMES[GameConstants.KING_SIDE_CASTLE_COL_INDEX] + currentRow);
                 Square emptySquare = GetSquareByName (GameConstants.COLUMN_NAMES[5] + currentRow);
 
                 int initialRookSquareColumn = GetColumnIndex (emptySquare.SquareName[0] + string.Empty);
@@ -859,7 +859,7 @@ public class BoardUtils {
 
                     if (castleReachable) {
                         int kingStartRow = currentColIndex;
-                        int kingEndRow = 6;
+                        int kingEndRow = GameConstants.KING_SIDE_CASTLE_COL_INDEX;
 
                         if (kingStartRow > kingEndRow) {
                             kingStartRow = 5;
@@ -893,7 +893,7 @@ public class BoardUtils {
 
             if (queenSideCastleAvailable) {
                 // check for queenside castling
-                Square pawnSquare = GetSquareByName (GameConstants.COLUMN_NAMES[2] + currentRow);
+                Square pawnSquare = GetSquareByName (GameConstants.COLUMN_NAMES[GameConstants.QUEEN_SIDE_CASTLE_COL_INDEX] + currentRow);
                 Square emptySquare = GetSquareByName (GameConstants.COLUMN_NAMES[3] + currentRow);
 
                 int initialRookSquareColumn = GetColumnIndex (emptySquare.SquareName[0] + string.Empty);
@@ -934,7 +934,7 @@ public class BoardUtils {
 
                     if (castleReachable) {
                         int kingStartRow = currentColIndex;
-                        int kingEndRow = 2;
+                        int kingEndRow = GameConstants.QUEEN_SIDE_CASTLE_COL_INDEX;
 
                         if (kingStartRow > kingEndRow) {
                             kingStartRow = 1;
