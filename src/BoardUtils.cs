@@ -838,16 +838,16 @@ public class BoardUtils {
                 }
 
                 if (rookSq != null) {
-                    int rookStartRow = GetColumnIndex (rookSq.SquareName[0] + string.Empty);
-                    int rookEndRow = 5;
-                    if (rookStartRow > rookEndRow) {
-                        rookStartRow = 4;
-                        rookEndRow = GetColumnIndex (rookSq.SquareName[0] + string.Empty) - 1;
+                    int rookStartColumn = GetColumnIndex (rookSq.SquareName[0] + string.Empty);
+                    int rookEndColumn = 5;
+                    if (rookStartColumn > rookEndColumn) {
+                        rookStartColumn = 4;
+                        rookEndColumn = GetColumnIndex (rookSq.SquareName[0] + string.Empty) - 1;
                     }
 
                     bool castleReachable = true;
 
-                    for (int i = rookStartRow + 1; i < rookEndRow; i++) {
+                    for (int i = rookStartColumn + 1; i < rookEndColumn; i++) {
                         SinglePawn pawn = tempSqList[(currentRow - 1) * GameConstants.TOTAL_COLUMNS + i].CurrentPawn;
                         // Only the king may sit between the rook and its castling file.
                         if (pawn != null && !pawn.PawnName.Equals (kingName)) {
@@ -858,12 +858,12 @@ public class BoardUtils {
                     }
 
                     if (castleReachable) {
-                        int kingStartRow = currentColIndex;
-                        int kingEndRow = GameConstants.KING_SIDE_CASTLE_COL_INDEX;
+                        int kingStartColumn = currentColIndex;
+                        int kingEndColumn = GameConstants.KING_SIDE_CASTLE_COL_INDEX;
 
-                        if (kingStartRow > kingEndRow) {
-                            kingStartRow = 5;
-                            kingEndRow = currentColIndex - 1;
+                        if (kingStartColumn > kingEndColumn) {
+                            kingStartColumn = 5;
+                            kingEndColumn = currentColIndex - 1;
                         }
 
                         bool underCheck = true;
@@ -871,7 +871,7 @@ public class BoardUtils {
                         // Every file the king crosses up to its target must be empty of other
                         // pieces and not attacked. The variable underCheck ends up true when the
                         // path is usable.
-                        for (int i = kingStartRow + 1; i <= kingEndRow; i++) {
+                        for (int i = kingStartColumn + 1; i <= kingEndColumn; i++) {
                             Square tempSq = GetSquareByName (GameConstants.COLUMN_NAMES[i] + currentRow);
 
                             if (tempSq.CurrentPawn != null
@@ -914,16 +914,16 @@ public class BoardUtils {
                 }
 
                 if (rookSq != null) {
-                    int rookStartRow = GetColumnIndex (rookSq.SquareName[0] + string.Empty);
-                    int rookEndRow = 3;
-                    if (rookStartRow > rookEndRow) {
-                        rookStartRow = 2;
-                        rookEndRow = GetColumnIndex (rookSq.SquareName[0] + string.Empty) - 1;
+                    int rookStartColumn = GetColumnIndex (rookSq.SquareName[0] + string.Empty);
+                    int rookEndColumn = 3;
+                    if (rookStartColumn > rookEndColumn) {
+                        rookStartColumn = 2;
+                        rookEndColumn = GetColumnIndex (rookSq.SquareName[0] + string.Empty) - 1;
                     }
 
                     bool castleReachable = true;
 
-                    for (int i = rookStartRow + 1; i <= rookEndRow; i++) {
+                    for (int i = rookStartColumn + 1; i <= rookEndColumn; i++) {
                         SinglePawn pawn = tempSqList[(currentRow - 1) * GameConstants.TOTAL_COLUMNS + i].CurrentPawn;
                         if (pawn != null && !pawn.PawnName.Equals (kingName)) {
                             // unallowed pawn is between source and dest baord squares
@@ -933,17 +933,17 @@ public class BoardUtils {
                     }
 
                     if (castleReachable) {
-                        int kingStartRow = currentColIndex;
-                        int kingEndRow = GameConstants.QUEEN_SIDE_CASTLE_COL_INDEX;
+                        int kingStartColumn = currentColIndex;
+                        int kingEndColumn = GameConstants.QUEEN_SIDE_CASTLE_COL_INDEX;
 
-                        if (kingStartRow > kingEndRow) {
-                            kingStartRow = 1;
-                            kingEndRow = currentColIndex - 1;
+                        if (kingStartColumn > kingEndColumn) {
+                            kingStartColumn = 1;
+                            kingEndColumn = currentColIndex - 1;
                         }
 
                         bool underCheck = true;
 
-                        for (int i = kingStartRow + 1; i <= kingEndRow; i++) {
+                        for (int i = kingStartColumn + 1; i <= kingEndColumn; i++) {
                             Square tempSq = GetSquareByName (GameConstants.COLUMN_NAMES[i] + currentRow);
 
                             if (tempSq.CurrentPawn != null
