@@ -32,9 +32,9 @@ public class BoardUtils {
         string endSquare = moveName.Substring (2, 2);
         // Only the fifth character is read, so anything after it is ignored.
         string promotionPiece = moveName.Length > 4 ? moveName.Substring (4, 1) : string.Empty;
-        SinglePawn  s = GetSquareByName (startSquare).CurrentPawn;
+        SinglePawn  movingPawn = GetSquareByName (startSquare).CurrentPawn;
 
-        if (s == null) {
+        if (movingPawn == null) {
             return;
         }
         HighlightMove (moveName);
@@ -42,19 +42,19 @@ public class BoardUtils {
         // below sets one again.
         ClearCheckHighlights (Board.Instance.SquaresList);
 
-        Board.Instance.SelectedPawn = s;
+        Board.Instance.SelectedPawn = movingPawn;
 
         Square endSq = GetSquareByName (endSquare);
 
         // Promotion letters arrive in either case. White pieces are upper case, so the letter must
         // match the mover's colour before it becomes the piece name.
-        if (s.IsWhitePawn) {
+        if (movingPawn.IsWhitePawn) {
             promotionPiece = promotionPiece.ToUpper ();
         } else {
             promotionPiece = promotionPiece.ToLower ();
         }
 
-        string notation = s.PawnName.ToUpper ();
+        string notation = movingPawn.PawnName.ToUpper ();
         string notationMove = endSq.SquareName.ToLower ();
         string notationConflictResolver = string.Empty;
         // A piece on the target square counts as a capture, except a king.
@@ -65,9 +65,9 @@ public class BoardUtils {
         }
 
         // Coordinates are read from the piece's own square before moveTo changes it.
-        Square notSq = s.MySquare;
-        int startSquareRow = int.Parse (notSq.SquareName.Substring (1));
-        string startSquareColumnName = notSq.SquareName.Substring (0, 1);
+        Square startSq = movingPawn.MySquare;
+        int startSquareRow = int.Parse (startSq.SquareName.Substring (1));
+        string startSquareColumnName = startSq.SquareName.Substring (0, 1);
         int startSquareColumn = GetColumnIndex (startSquareColumnName);
         int endSquareRow = int.Parse (endSq.SquareName.Substring (1));
         string endSquareColumnName = endSq.SquareName.Substring (0, 1);
@@ -75,17 +75,17 @@ public class BoardUtils {
 
         // The old en passant square is kept to recognise an en passant capture now. It is reset at
         // once because it is valid for one reply only.
-        string notEnPassant = currentBoardSetup[GameConstants.EN_PASSANT_INDEX];
+        string previousEnPassant = currentBoardSetup[GameConstants.EN_PASSANT_INDEX];
         currentBoardSetup[GameConstants.EN_PASSANT_INDEX] = "-";
 
         // The halfmove counter goes up by default; a capture resets it here and a pawn move below.
         int noOfMovesWOCaptureOrPawnAdvance = notationIsCapturedPiece ? 0 : int.Parse (currentBoardSetup[GameConstants.HALF_MOVE_INDEX]) + 1;
 
-        s.moveTo (endSq, animate);
+        movingPawn.moveTo (endSq, animate);
 
         // Pawn notation has no piece letter. A capture is written with the start file instead,
         // e.g. "exd5".
-        if (s.PawnName.ToUpper ().Equals ("P")) {
+        if (movingPawn.PawnName.ToUpper ().Equals ("P")) {
 
             noOfMovesWOCaptureOrPawnAdvance = 0;
 
@@ -96,9 +96,9 @@ public class BoardUtils {
             }
 
             if (promotionPiece.Length > 0) {
-                s.PawnName = promotionPiece;
+                movingPawn.PawnName = promotionPiece;
                 notationMove = notationMove + "=" + promotionPiece.ToUpper ();
-            } else if (!notEnPassant.Equals ("-") && endSq.SquareName.Equals (notEnPassant)) {
+            } else if (!previousEnPassant.Equals ("-") && endSq.SquareName.Equals (previousEnPassant)) {
                 Square epSq = GetSquareByName (endSq.SquareName.Substring (0, 1) + (startSquareRow));
                 epSq.CurrentPawn.remove (); // remove the captured pawn
                 notation = startSquareColumnName.ToLower ();
@@ -106,7 +106,7 @@ public class BoardUtils {
             } else if (Mathf.Abs (startSquareRow - endSquareRow) == 2) {
                 int epRow = endSquareRow - 1;
                 string twinPawnName = "p";
-                if (!s.IsWhitePawn) {
+                if (!movingPawn.IsWhitePawn) {
                     epRow = endSquareRow + 1;
                     twinPawnName = "P";
                 }
@@ -129,7 +129,7 @@ public class BoardUtils {
                 }
             }
 
-        } else if (s.PawnName.ToUpper ().Equals ("K")) {
+        } else if (movingPawn.PawnName.ToUpper ().Equals ("K")) {
 
             // Castling tokens follow the board-string convention: K/Q for white, k/q for black.
             string castleRightsString = currentBoardSetup[GameConstants.CASTLING_INDEX];
@@ -142,7 +142,7 @@ public class BoardUtils {
             string kingName = "K";
 
             int initialKingSquareRow = GameConstants.WHITE_ROW;
-            if (!s.IsWhitePawn) {
+            if (!movingPawn.IsWhitePawn) {
                 kingSideToken = "k";
                 queenSideToken = "q";
                 kingSideCastleRightAvailable = castleRightsString.Contains (kingSideToken);
@@ -284,13 +284,13 @@ public class BoardUtils {
         } else {
 
             // get the twin pawns if available
-            List<SinglePawn> twinPawns = GetAllTwinPawns (s);
+            List<SinglePawn> twinPawns = GetAllTwinPawns (movingPawn);
 
-            if (s.PawnName.ToUpper ().Equals ("R")) {
+            if (movingPawn.PawnName.ToUpper ().Equals ("R")) {
                 string castleRightsString = currentBoardSetup[GameConstants.CASTLING_INDEX];
                 string kingName = "K";
                 string queenName = "Q";
-                if (!s.IsWhitePawn) {
+                if (!movingPawn.IsWhitePawn) {
                     kingName = "k";
                     queenName = "q";
                 }
@@ -323,9 +323,9 @@ public class BoardUtils {
                 // share the file. If a second twin could also reach it, the full start square is
                 // used, e.g. "Qd1xd4" style with "d1".
                 foreach (SinglePawn twinPawn in twinPawns) {
-                    // notSq is passed as the square to ignore, so the moving piece's old square
+                    // startSq is passed as the square to ignore, so the moving piece's old square
                     // does not block the twin's line.
-                    if (canRookAttackSquare (twinPawn, endSq, notSq)) {
+                    if (canRookAttackSquare (twinPawn, endSq, startSq)) {
                         if (notationConflictResolver.Length > 0) {
                             notationConflictResolver = startSquareColumnName.ToLower () + startSquareRow;
                             break;
@@ -334,9 +334,9 @@ public class BoardUtils {
                         }
                     }
                 }
-            } else if (s.PawnName.ToUpper ().Equals ("B")) {
+            } else if (movingPawn.PawnName.ToUpper ().Equals ("B")) {
                 foreach (SinglePawn twinPawn in twinPawns) {
-                    if (canBishopAttackSquare (twinPawn, endSq, notSq)) {
+                    if (canBishopAttackSquare (twinPawn, endSq, startSq)) {
                         if (notationConflictResolver.Length > 0) {
                             notationConflictResolver = startSquareColumnName.ToLower () + startSquareRow;
                             break;
@@ -345,7 +345,7 @@ public class BoardUtils {
                         }
                     }
                 }
-            } else if (s.PawnName.ToUpper ().Equals ("N")) {
+            } else if (movingPawn.PawnName.ToUpper ().Equals ("N")) {
                 foreach (SinglePawn twinPawn in twinPawns) {
                     if (canKnightAttackSquare (twinPawn, endSq)) {
                         if (notationConflictResolver.Length > 0) {
@@ -356,9 +356,9 @@ public class BoardUtils {
                         }
                     }
                 }
-            } else if (s.PawnName.ToUpper ().Equals ("Q")) {
+            } else if (movingPawn.PawnName.ToUpper ().Equals ("Q")) {
                 foreach (SinglePawn twinPawn in twinPawns) {
-                    if (canQueenAttackSquare (twinPawn, endSq, notSq)) {
+                    if (canQueenAttackSquare (twinPawn, endSq, startSq)) {
                         if (notationConflictResolver.Length > 0) {
                             notationConflictResolver = startSquareColumnName.ToLower () + startSquareRow;
                             break;
@@ -370,7 +370,7 @@ public class BoardUtils {
             }
         }
 
-        s = null;
+        movingPawn = null;
 
         // The halfmove count is stored only after both the capture and pawn branches have had
         // their say.
