@@ -7,8 +7,6 @@ using UnityEngine;
 /// </summary>
 public class BoardUtils {
 
-    private static Dictionary<string, int> dd;
-
     /// <summary>
     /// Squares marked as legal targets by the last highlight pass. OpponentHasMove reads its count
     /// to tell whether a piece has any legal move, so every highlight must also be added here, and
