@@ -469,10 +469,9 @@ public class BoardUtils {
     /// </summary>
     public string GetCurrentBoardSetup () {
         string currentMove = string.Empty;
-        for (int row = GameConstants.TOTAL_ROWS - 1, rowCount = 0; row >= 0; row--, rowCount++) {
+        for (int row = GameConstants.TOTAL_ROWS - 1; row >= 0; row--) {
             int noPawnsCount = 0;
             int count = 0;
-            int colCount = 0;
 
             while (count < GameConstants.TOTAL_COLUMNS) {
                 SinglePawn tempPawn = Board.Instance.SquaresList[row * GameConstants.TOTAL_COLUMNS + count].CurrentPawn;
@@ -487,7 +486,6 @@ public class BoardUtils {
                     currentMove += tempPawn.PawnName;
                 }
                 count++;
-                colCount++;
             }
             if (noPawnsCount > 0) {
                 currentMove += noPawnsCount;
@@ -1486,10 +1484,9 @@ public class BoardUtils {
             }
         }
 
-        for (int row = GameConstants.TOTAL_ROWS - 1, rowCount = 0; row >= 0; row--, rowCount++) {
+        for (int row = GameConstants.TOTAL_ROWS - 1; row >= 0; row--) {
             int noPawnsCount = 0;
             int count = 0;
-            int colCount = 0;
 
             while (count < GameConstants.TOTAL_COLUMNS) {
                 string currentPawn = boardSetup[row, count];
@@ -1504,7 +1501,6 @@ public class BoardUtils {
                     currentFen += currentPawn;
                 }
                 count++;
-                colCount++;
             }
             if (noPawnsCount > 0) {
                 currentFen += noPawnsCount;
