@@ -451,7 +451,7 @@ public class BoardUtils {
     /// different table calls.
     /// </summary>
     private void updateMoveNotation (List<string[]> moveList) {
-        // C# : Update move notation table in Games Table screen
+        // Update move notation table in Games Table screen
         if (!Board.Instance.IsPlayingMove && !Board.Instance.IsAnalysis) {
             if (Board.Instance.IsRecording) {
                 GameTableController.Instance.RecordMove (moveList);
@@ -498,7 +498,7 @@ public class BoardUtils {
         return currentMove;
     }
 
-    //  C#: Remove pawns/queens/rooks/knights/bishops/kings that may be generated at run time while the game is played
+    // Remove pawns/queens/rooks/knights/bishops/kings that may be generated at run time while the game is played
 
     public void clearAllPawns (List<SinglePawn> pawnsList) {
         // The count is taken once, so this walk assumes remove() does not shrink pawnsList during
