@@ -105,18 +105,18 @@ public class PuzzleCreator : MonoBehaviour
 
         // Spreads the four scrollers with five equal gaps across the bar. Example: bar 1000 wide,
         // widths summing to 800, gives gap 40 and the first centre at -500 + 40 + half its width.
-        float whitBlacktWidth = whomToPlay.MaxWidth;
+        float whomToPlayWidth = whomToPlay.MaxWidth;
         float resultWidth = result.MaxWidth;
         float moveWidth = moveNumber.MaxWidth;
         float difficultyWidth = difficulty.MaxWidth;
-        float maxWidth = whitBlacktWidth + resultWidth + moveWidth + difficultyWidth;
+        float maxWidth = whomToPlayWidth + resultWidth + moveWidth + difficultyWidth;
 
         float popupWidth = transform.GetComponent<RectTransform>().sizeDelta.x;
         float gap = (popupWidth - maxWidth) / 5f;
         float startPosition = -popupWidth * 0.5f + gap;
 
-        ViewUtils.SetXPos(whomToPlay.transform, startPosition + (whitBlacktWidth * 0.5f));
-        startPosition += whitBlacktWidth + gap;
+        ViewUtils.SetXPos(whomToPlay.transform, startPosition + (whomToPlayWidth * 0.5f));
+        startPosition += whomToPlayWidth + gap;
         ViewUtils.SetXPos(result.transform, startPosition + (resultWidth * 0.5f));
         startPosition += resultWidth + gap;
         ViewUtils.SetXPos(moveNumber.transform, startPosition + (moveWidth * 0.5f));
