@@ -143,16 +143,16 @@ public class PuzzleCreator : MonoBehaviour
         bool amIWhite = whomToPlayText.Equals("White");
         string fenStr = Board.Instance.GetCurrentBoardSetup();
 
-        string CastlingString = string.Empty;
+        string castlingString = string.Empty;
         // FEN ranks run from rank 8 down, so index 7 is White's back rank and index 0 is Black's.
-        string[] sArr = fenStr.Split('/');
+        string[] ranks = fenStr.Split('/');
 
-        CastlingString += getCastlingString(sArr[7], "K", "Q", "R");
-        CastlingString += getCastlingString(sArr[0], "k", "q", "r");
+        castlingString += getCastlingString(ranks[7], "K", "Q", "R");
+        castlingString += getCastlingString(ranks[0], "k", "q", "r");
 
-        if (CastlingString.Length == 0)
+        if (castlingString.Length == 0)
         {
-            CastlingString = "-";
+            castlingString = "-";
         }
 
         // Template for the six FEN fields; only placement, side and castling are replaced, the
@@ -160,7 +160,7 @@ public class PuzzleCreator : MonoBehaviour
         string[] fen = GameConstants.INITIAL_BOARD.Split(' ');
         fen[GameConstants.BOARD_SETUP_INDEX] = fenStr;
         fen[GameConstants.MOVE_COLOR_INDEX] = amIWhite ? "w" : "b";
-        fen[GameConstants.CASTLING_INDEX] = CastlingString;
+        fen[GameConstants.CASTLING_INDEX] = castlingString;
 
         string error = Board.Instance.GetPuzzleError(fen);
 
@@ -194,10 +194,10 @@ public class PuzzleCreator : MonoBehaviour
         }
         else
         {
-            InformationPopup ePopup = PrefabHandler.Instance.getSingleTonPrefabs<InformationPopup>(PopupLayer.Instance.Layer1);
-            ePopup.SetMessage("Improper Puzzle", error, "Okay");
-            ePopup.SetCallback(new CommonLib.CommonUtils.GenericCallback(ePopup.hidePopup), null);
-            ePopup.showPopup();
+            InformationPopup errorPopup = PrefabHandler.Instance.getSingleTonPrefabs<InformationPopup>(PopupLayer.Instance.Layer1);
+            errorPopup.SetMessage("Improper Puzzle", error, "Okay");
+            errorPopup.SetCallback(new CommonLib.CommonUtils.GenericCallback(errorPopup.hidePopup), null);
+            errorPopup.showPopup();
         }
     }
 
