@@ -214,7 +214,7 @@ public class PuzzleCreator : MonoBehaviour
         {
             int length = row.Length;
 
-            bool nonAvailability = false;
+            bool kingOnStartSquare = false;
             int tileCount = 0;
             for (int i = 0; i < length; i++)
             {
@@ -222,7 +222,7 @@ public class PuzzleCreator : MonoBehaviour
                 {
                     if (tileCount == 4 && king.Equals(row[i] + string.Empty))
                     {
-                        nonAvailability = true;
+                        kingOnStartSquare = true;
                         break;
                     }
                     tileCount++;
@@ -232,7 +232,7 @@ public class PuzzleCreator : MonoBehaviour
                     tileCount += int.Parse(row[i] + string.Empty);
                 }
             }
-            if (nonAvailability)
+            if (kingOnStartSquare)
             {
                 if (rook.Equals(row[row.Length - 1] + string.Empty))
                 {
