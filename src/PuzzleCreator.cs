@@ -76,12 +76,11 @@ public class PuzzleCreator : MonoBehaviour
         // change flips it.
         whomToPlay.SetData(new List<string>() { "White", "Black" }, (string selectedItem, int selectedIndex) =>
         {
-            string data = selectedItem;
-            if (!whomToPlayText.Equals(data))
+            if (!whomToPlayText.Equals(selectedItem))
             {
                 GameTableController.Instance.OnFlipBoardClick();
             }
-            whomToPlayText = data;
+            whomToPlayText = selectedItem;
             createDisplayText();
         });
 
@@ -196,7 +195,7 @@ public class PuzzleCreator : MonoBehaviour
         {
             InformationPopup errorPopup = PrefabHandler.Instance.getSingleTonPrefabs<InformationPopup>(PopupLayer.Instance.Layer1);
             errorPopup.SetMessage("Improper Puzzle", error, "Okay");
-            errorPopup.SetCallback(new CommonLib.CommonUtils.GenericCallback(errorPopup.hidePopup), null);
+            errorPopup.SetCallback(errorPopup.hidePopup, null);
             errorPopup.showPopup();
         }
     }
