@@ -11,7 +11,7 @@ public class ValidateBoardSetup {
 		int pawnLen = pawnsList.Count;
 		bool wKing = false;
 		bool bKing = false;
-		List<SinglePawn> wPawn = new List<SinglePawn>();
+		List<SinglePawn> pawns = new List<SinglePawn>();
 		List<SinglePawn> wBishop = new List<SinglePawn>();
 		List<SinglePawn> bBishop = new List<SinglePawn>();
 		int wRookCount = 0;
@@ -30,10 +30,10 @@ public class ValidateBoardSetup {
 			SinglePawn pawn = pawnsList[i];
 			if(pawn.MySquare != null){
 				switch (pawn.PawnName) {
-					case "P": wPawnCount ++; wPawn.Add(pawn); break;
-					// Black pawns also go into wPawn, because the rank check below covers pawns of
+					case "P": wPawnCount ++; pawns.Add(pawn); break;
+					// Black pawns go into the same list, because the rank check below covers pawns of
 					// both colours.
-					case "p": bPawnCount ++; wPawn.Add(pawn); break;
+					case "p": bPawnCount ++; pawns.Add(pawn); break;
 					case "R": wRookCount ++; break;
 					case "r": bRookCount ++; break;
 					case "N": wKnightCount ++; break;
@@ -74,7 +74,7 @@ public class ValidateBoardSetup {
 		for(int i=0; i<pawnLen; i++){
 			// The square name is read as file letter then rank number, for example "e4" gives rank
 			// 4.
-			int rank = int.Parse(wPawn[i].MySquare.SquareName.Substring(1));
+			int rank = int.Parse(pawns[i].MySquare.SquareName.Substring(1));
 			if(rank == 1 || rank == 8  ){
 				string tRank = rank == 1?"1st" :"8th";
 				return "Pawns cannot be placed in <0> Rank".Replace("<0>" ,tRank);
