@@ -118,7 +118,7 @@ public class SinglePawn : MonoBehaviour {
 
 		string moveColor = Board.Instance.MoveColor;
 		
-		bool ownMove = Board.Instance.AmIWhite;
+		bool amIWhite = Board.Instance.AmIWhite;
 		bool isRecording = Board.Instance.IsRecording;
 		bool isAnalysis = Board.Instance.IsAnalysis;
 
@@ -134,8 +134,8 @@ public class SinglePawn : MonoBehaviour {
 		}
 		// Picks the piece only if it is its colour's turn, and the player plays that colour or is
 		// recording or analysing.
-		if( (isWhitePawn && moveColor.Equals("w") && (ownMove || isRecording || isAnalysis) ) 
-			||( !isWhitePawn && moveColor.Equals("b") && (!ownMove || isRecording || isAnalysis) ) )
+		if( (isWhitePawn && moveColor.Equals("w") && (amIWhite || isRecording || isAnalysis) ) 
+			||( !isWhitePawn && moveColor.Equals("b") && (!amIWhite || isRecording || isAnalysis) ) )
 		{
 			selectedMe = true;
 			Board.Instance.SelectedPawn = this;
@@ -174,10 +174,10 @@ public class SinglePawn : MonoBehaviour {
 			}
 			else if(initialMousePosition.magnitude > 0)
 			{
-				float magni = Vector2.Distance(initialMousePosition, transform.parent.InverseTransformPoint(Input.mousePosition));
+				float dragDistance = Vector2.Distance(initialMousePosition, transform.parent.InverseTransformPoint(Input.mousePosition));
 				// The pointer has to move more than 0.25 local units before dragging starts, so a
 				// tap is not taken as a drag.
-				if(magni > 0.25)
+				if(dragDistance > 0.25)
 				{
 					// Dragging a palette piece leaves a new copy in the palette, and this one
 					// becomes a board piece.
