@@ -53,19 +53,19 @@ public class PuzzleParticipantsSelectionPopup : BasePopup
         int totalRowCount = groupsCount + playerCount;
         int currentCount = groupsList.Count;
 
-        int groupCount = 0;
-        int count = 0;
+        int rowIndex = 0;
+        int playerIndex = 0;
 
-        for (; groupCount < currentCount && groupCount < totalRowCount; groupCount++)
+        for (; rowIndex < currentCount && rowIndex < totalRowCount; rowIndex++)
         {
-            groupsList[groupCount].gameObject.SetActive(true);
-            if (groupCount < groupsCount)
+            groupsList[rowIndex].gameObject.SetActive(true);
+            if (rowIndex < groupsCount)
             {
-                groupsList[groupCount].SetData(groupDataList[groupCount], onRowSelection);
+                groupsList[rowIndex].SetData(groupDataList[rowIndex], onRowSelection);
             }
             else
             {
-                groupsList[groupCount].SetData(playerDataList[count++], onRowSelection);
+                groupsList[rowIndex].SetData(playerDataList[playerIndex++], onRowSelection);
             }
         }
 
@@ -74,32 +74,32 @@ public class PuzzleParticipantsSelectionPopup : BasePopup
         if (remainingDataCount > 0)
         {
             List<GroupSelectionRow> playerRows = PrefabHandler.Instance.getPrefabList<GroupSelectionRow>(remainingDataCount, groupHolder);
-            groupCount = currentCount;
-            for (; groupCount < totalRowCount; groupCount++)
+            rowIndex = currentCount;
+            for (; rowIndex < totalRowCount; rowIndex++)
             {
                 // New rows are indexed from zero, so the offset is subtracted from the overall
                 // position.
-                GroupSelectionRow item = playerRows[groupCount - currentCount];
+                GroupSelectionRow item = playerRows[rowIndex - currentCount];
                 item.transform.SetParent(groupHolder, false);
 
-                if (groupCount < groupsCount)
+                if (rowIndex < groupsCount)
                 {
-                    item.SetData(groupDataList[groupCount], onRowSelection);
+                    item.SetData(groupDataList[rowIndex], onRowSelection);
                 }
                 else
                 {
-                    item.SetData(playerDataList[count++], onRowSelection);
+                    item.SetData(playerDataList[playerIndex++], onRowSelection);
                 }
                 groupsList.Add(item);
             }
         }
         else
         {
-            groupCount = totalRowCount;
+            rowIndex = totalRowCount;
             // Hidden rows stay in the list for reuse; refilling makes them visible again.
-            for (; groupCount < currentCount; groupCount++)
+            for (; rowIndex < currentCount; rowIndex++)
             {
-                groupsList[groupCount].gameObject.SetActive(false);
+                groupsList[rowIndex].gameObject.SetActive(false);
             }
         }
     }
