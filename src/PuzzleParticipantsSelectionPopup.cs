@@ -33,7 +33,7 @@ public class PuzzleParticipantsSelectionPopup : BasePopup
             int membersCount = defaultGroup.membersList.Count;
             for (int i = 0; i < membersCount; i++)
             {
-                playerDataList.Add((BasePlayer)defaultGroup.membersList[i]);
+                playerDataList.Add(defaultGroup.membersList[i]);
             }
         }
         else
