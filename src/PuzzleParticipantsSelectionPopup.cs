@@ -135,9 +135,9 @@ public class PuzzleParticipantsSelectionPopup : BasePopup
     {
         if (selectedGroupList.Count == 0)
         {
-            InformationPopup ePopup = PrefabHandler.Instance.getSingleTonPrefabs<InformationPopup>(PopupLayer.Instance.Layer2);
-            ePopup.SetMessage("Error", "Please select at least one group or friend.", "Okay");
-            ePopup.showPopup();
+            InformationPopup errorPopup = PrefabHandler.Instance.getSingleTonPrefabs<InformationPopup>(PopupLayer.Instance.Layer2);
+            errorPopup.SetMessage("Error", "Please select at least one group or friend.", "Okay");
+            errorPopup.showPopup();
         }
         else
         {

@@ -171,9 +171,9 @@ public class PuzzlePopup : BasePopup, AcademyGlobalSwitch.SwitchChanged
         }
         else
         {
-            InformationPopup ePopup = PrefabHandler.Instance.getSingleTonPrefabs<InformationPopup>(PopupLayer.Instance.Layer2);
-            ePopup.SetMessage("No Friends", "You do not have any friends to share the puzzle with. Please make some friends by playing games and chatting with them.", "Okay");
-            ePopup.showPopup();
+            InformationPopup informationPopup = PrefabHandler.Instance.getSingleTonPrefabs<InformationPopup>(PopupLayer.Instance.Layer2);
+            informationPopup.SetMessage("No Friends", "You do not have any friends to share the puzzle with. Please make some friends by playing games and chatting with them.", "Okay");
+            informationPopup.showPopup();
         }
     }
 
