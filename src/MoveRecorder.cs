@@ -190,12 +190,12 @@ public class MoveRecorder : MonoBehaviour
 
     public void OnPostClick()
     {
-        string whiteMoves = string.Empty;
-        string blackMoves = string.Empty;
+        string moveNames = string.Empty;
+        string moveNotations = string.Empty;
         int count = moveList.Count;
         string nextMove = string.Empty;
-        // Each board string is split on spaces; field 7 goes into the white list and field 6 into
-        // the black list.
+        // Each board string is split on spaces; field 7 goes into the move names and field 6 into
+        // the notations.
         for (int i = 0; i < count; i++)
         {
             if (i > 0 || !"...".Equals(moveList[0][0]))
@@ -203,8 +203,8 @@ public class MoveRecorder : MonoBehaviour
                 nextMove = moveList[i][0];
                 string[] moveParts = nextMove.Split(' ');
 
-                whiteMoves += moveParts[GameConstants.MOVE_VALUE_INDEX] + " ";
-                blackMoves += moveParts[GameConstants.MOVE_NOTATION_INDEX] + " ";
+                moveNames += moveParts[GameConstants.MOVE_VALUE_INDEX] + " ";
+                moveNotations += moveParts[GameConstants.MOVE_NOTATION_INDEX] + " ";
             }
             // The final entry's black half is skipped while it is null.
             if (i < count - 1 || moveList[i][1] != null)
@@ -212,18 +212,18 @@ public class MoveRecorder : MonoBehaviour
                 nextMove = moveList[i][1];
                 string[] moveParts = nextMove.Split(' ');
 
-                whiteMoves += moveParts[GameConstants.MOVE_VALUE_INDEX] + " ";
-                blackMoves += moveParts[GameConstants.MOVE_NOTATION_INDEX] + " ";
+                moveNames += moveParts[GameConstants.MOVE_VALUE_INDEX] + " ";
+                moveNotations += moveParts[GameConstants.MOVE_NOTATION_INDEX] + " ";
             }
         }
         // This drops the trailing space, and it fails if no move was added.
-        whiteMoves = whiteMoves.Substring(0, whiteMoves.Length - 1);
-        blackMoves = blackMoves.Substring(0, blackMoves.Length - 1);
+        moveNames = moveNames.Substring(0, moveNames.Length - 1);
+        moveNotations = moveNotations.Substring(0, moveNotations.Length - 1);
 
         bool isWhite = "w".Equals(Board.Instance.NextMoveColor);
         int moveCount = Board.Instance.MoveCount;
 
-        GameTableController.Instance.SendMoveSuggestion(0, whiteMoves, blackMoves, moveCount, isWhite);
+        GameTableController.Instance.SendMoveSuggestion(0, moveNames, moveNotations, moveCount, isWhite);
         OnCloseClick();
     }
 }
