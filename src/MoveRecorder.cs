@@ -46,9 +46,9 @@ public class MoveRecorder : MonoBehaviour
         moveList = recordList;
 
         // Index 0 holds move names and index 1 holds notations.
-        List<List<string>> both_notations = Utilities.GetMoveNameNotations(moveList);
+        List<List<string>> moveNameNotations = Utilities.GetMoveNameNotations(moveList);
 
-        ViewUtils.SetWhiteAndBlackMoves(both_notations[1], whiteNotationText, blackNotationText);
+        ViewUtils.SetWhiteAndBlackMoves(moveNameNotations[1], whiteNotationText, blackNotationText);
     }
 
     /// <summary>
@@ -73,9 +73,9 @@ public class MoveRecorder : MonoBehaviour
                 whiteNotationText.text = string.Empty;
                 blackNotationText.text = string.Empty;
 
-                List<List<string>> both_notations = Utilities.GetMoveNameNotations(moveList);
+                List<List<string>> moveNameNotations = Utilities.GetMoveNameNotations(moveList);
 
-                Board.Instance.PlayMoveList(both_notations[0], both_notations[1], (string whiteNotation, string blackNotation) =>
+                Board.Instance.PlayMoveList(moveNameNotations[0], moveNameNotations[1], (string whiteNotation, string blackNotation) =>
                 {
                     whiteNotationText.text += whiteNotation;
                     blackNotationText.text += blackNotation;
@@ -103,9 +103,9 @@ public class MoveRecorder : MonoBehaviour
 
         OnPlayClick(false);
 
-        List<List<string>> both_notations = Utilities.GetMoveNameNotations(moveList);
+        List<List<string>> moveNameNotations = Utilities.GetMoveNameNotations(moveList);
 
-        ViewUtils.SetWhiteAndBlackMoves(both_notations[1], whiteNotationText, blackNotationText);
+        ViewUtils.SetWhiteAndBlackMoves(moveNameNotations[1], whiteNotationText, blackNotationText);
 
         Board.Instance.StopMoveList();
 
@@ -113,7 +113,7 @@ public class MoveRecorder : MonoBehaviour
         Board.Instance.setupBoard(new string[0]);
         Board.Instance.IsRecording = true;
 
-        List<string> moveNames = both_notations[0];
+        List<string> moveNames = moveNameNotations[0];
 
         int count = moveNames.Count;
         for (int i = 0; i < count; i++)
