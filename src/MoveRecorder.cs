@@ -48,7 +48,7 @@ public class MoveRecorder : MonoBehaviour
         // Index 0 holds move names and index 1 holds notations.
         List<List<string>> moveNameNotations = Utilities.GetMoveNameNotations(moveList);
 
-        ViewUtils.SetWhiteAndBlackMoves(moveNameNotations[1], whiteNotationText, blackNotationText);
+        ViewUtils.SetWhiteAndBlackMoves(moveNameNotations[Utilities.MOVE_NOTATION_INDEX], whiteNotationText, blackNotationText);
     }
 
     /// <summary>
@@ -75,7 +75,7 @@ public class MoveRecorder : MonoBehaviour
 
                 List<List<string>> moveNameNotations = Utilities.GetMoveNameNotations(moveList);
 
-                Board.Instance.PlayMoveList(moveNameNotations[0], moveNameNotations[1], (string whiteNotation, string blackNotation) =>
+                Board.Instance.PlayMoveList(moveNameNotations[Utilities.MOVE_NAME_INDEX], moveNameNotations[Utilities.MOVE_NOTATION_INDEX], (string whiteNotation, string blackNotation) =>
                 {
                     whiteNotationText.text += whiteNotation;
                     blackNotationText.text += blackNotation;
@@ -105,7 +105,7 @@ public class MoveRecorder : MonoBehaviour
 
         List<List<string>> moveNameNotations = Utilities.GetMoveNameNotations(moveList);
 
-        ViewUtils.SetWhiteAndBlackMoves(moveNameNotations[1], whiteNotationText, blackNotationText);
+        ViewUtils.SetWhiteAndBlackMoves(moveNameNotations[Utilities.MOVE_NOTATION_INDEX], whiteNotationText, blackNotationText);
 
         Board.Instance.StopMoveList();
 
@@ -113,7 +113,7 @@ public class MoveRecorder : MonoBehaviour
         Board.Instance.setupBoard(new string[0]);
         Board.Instance.IsRecording = true;
 
-        List<string> moveNames = moveNameNotations[0];
+        List<string> moveNames = moveNameNotations[Utilities.MOVE_NAME_INDEX];
 
         int count = moveNames.Count;
         for (int i = 0; i < count; i++)

@@ -73,7 +73,7 @@ public class PuzzleVariationPanel : MonoBehaviour
 
         moveList = recordList;
         List<List<string>> moveNameNotations = Utilities.GetMoveNameNotations(moveList);
-        ViewUtils.SetWhiteAndBlackMoves(moveNameNotations[1], whiteNotationText, blackNotationText);
+        ViewUtils.SetWhiteAndBlackMoves(moveNameNotations[Utilities.MOVE_NOTATION_INDEX], whiteNotationText, blackNotationText);
         resizePanel();
     }
 
@@ -189,7 +189,7 @@ public class PuzzleVariationPanel : MonoBehaviour
                 whiteNotationText.text = string.Empty;
                 blackNotationText.text = string.Empty;
                 List<List<string>> moveNameNotations = Utilities.GetMoveNameNotations(moveList);
-                Board.Instance.PlayMoveList(moveNameNotations[0], moveNameNotations[1],
+                Board.Instance.PlayMoveList(moveNameNotations[Utilities.MOVE_NAME_INDEX], moveNameNotations[Utilities.MOVE_NOTATION_INDEX],
                     delegate(string whiteNotation, string blackNotation)
                     {
                         whiteNotationText.text += whiteNotation;
@@ -212,13 +212,13 @@ public class PuzzleVariationPanel : MonoBehaviour
         playImage.gameObject.SetActive(true);
         pauseImage.gameObject.SetActive(false);
         List<List<string>> moveNameNotations = Utilities.GetMoveNameNotations(moveList);
-        ViewUtils.SetWhiteAndBlackMoves(moveNameNotations[1], whiteNotationText, blackNotationText);
+        ViewUtils.SetWhiteAndBlackMoves(moveNameNotations[Utilities.MOVE_NOTATION_INDEX], whiteNotationText, blackNotationText);
         Board.Instance.StopMoveList();
 
         // Only the variation being edited restores the board to its own moves after stopping.
         if (Equals(PuzzleSolver.Instance.CurrentVariation))
         {
-            resetMoveNotations(moveNameNotations[0]);
+            resetMoveNotations(moveNameNotations[Utilities.MOVE_NAME_INDEX]);
         }
     }
 
