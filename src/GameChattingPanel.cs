@@ -124,9 +124,8 @@ public class GameChattingPanel : BasePopup
             }
         }
 
-        bool isFromMyTeam = (isChatOwnerFromWhiteTeam && GameTableController.Instance.MyTeamID == playerList.whiteTeamId) ||
+        return (isChatOwnerFromWhiteTeam && GameTableController.Instance.MyTeamID == playerList.whiteTeamId) ||
             !isChatOwnerFromWhiteTeam && GameTableController.Instance.MyTeamID == playerList.blackTeamId;
-        return isFromMyTeam;
     }
 
     private void addMyChatView(GameChat singleChat)
