@@ -86,10 +86,9 @@ public class PuzzleSolver : MonoBehaviour
         saveVariationMessage.SetActive(false);
         if (currVariation != null)
         {
-            var list = variationList;
-            for (int i = 0, count = list.Count; i < count; i++)
+            for (int i = 0, count = variationList.Count; i < count; i++)
             {
-                if (list[i].gameObject.activeSelf)
+                if (variationList[i].gameObject.activeSelf)
                 {
                     createVariationMessage.SetActive(false);
                     saveVariationMessage.SetActive(true);
@@ -132,11 +131,10 @@ public class PuzzleSolver : MonoBehaviour
         // Open and Solving count as still editable. A later status hides the recording panel and
         // locks the board.
         bool isOpened = puzzleStatus <= (int)MessageDataConstants.PuzzleStatus.Solving;
-        var list = puzzleVariations;
-        for (int i = 0, count = list.Count; i < count; i++)
+        for (int i = 0, count = puzzleVariations.Count; i < count; i++)
         {
             PuzzleVariationPanel pvp = getNewVariation();
-            pvp.SetData(list[i], isOpened);
+            pvp.SetData(puzzleVariations[i], isOpened);
         }
 
         if (!isOpened)
@@ -185,14 +183,13 @@ public class PuzzleSolver : MonoBehaviour
     private PuzzleVariationPanel getNewVariation()
     {
         PuzzleVariationPanel newVariation = null;
-        List<PuzzleVariationPanel> list = variationList;
-        int count = list.Count;
+        int count = variationList.Count;
         int variationNumber = 1;
         for (int i = 0; i < count; i++)
         {
-            if (!list[i].gameObject.activeSelf)
+            if (!variationList[i].gameObject.activeSelf)
             {
-                newVariation = list[i];
+                newVariation = variationList[i];
                 break;
             }
 
@@ -221,10 +218,9 @@ public class PuzzleSolver : MonoBehaviour
     /// </summary>
     public void StopAllOtherVariations(PuzzleVariationPanel exceptMe)
     {
-        var list = variationList;
-        for (int i = 0, count = list.Count; i < count; i++)
+        for (int i = 0, count = variationList.Count; i < count; i++)
         {
-            PuzzleVariationPanel pvp = list[i];
+            PuzzleVariationPanel pvp = variationList[i];
             if (pvp.gameObject.activeSelf && !pvp.Equals(exceptMe))
             {
                 pvp.OnStopClick();
@@ -234,10 +230,9 @@ public class PuzzleSolver : MonoBehaviour
 
     public void EnableButtonsOnPlay(bool isPlaying)
     {
-        var list = variationList;
-        for (int i = 0, count = list.Count; i < count; i++)
+        for (int i = 0, count = variationList.Count; i < count; i++)
         {
-            PuzzleVariationPanel pvp = list[i];
+            PuzzleVariationPanel pvp = variationList[i];
             if (pvp.gameObject.activeSelf)
             {
                 pvp.EnableButtonsOnPlay(isPlaying);
@@ -265,10 +260,9 @@ public class PuzzleSolver : MonoBehaviour
     {
         if (onSubmitCallback != null)
         {
-            var list = variationList;
-            for (int i = 0, count = list.Count; i < count; i++)
+            for (int i = 0, count = variationList.Count; i < count; i++)
             {
-                PuzzleVariationPanel pvp = list[i];
+                PuzzleVariationPanel pvp = variationList[i];
                 if (pvp.gameObject.activeSelf)
                 {
                     string msg = pvp.CheckValidity(puzzleQuestion);
@@ -308,10 +302,9 @@ public class PuzzleSolver : MonoBehaviour
     {
         List<PuzzleVariation> puzzleVariations = new List<PuzzleVariation>();
         List<string> uniqueVariations = new List<string>();
-        var list = variationList;
-        for (int i = 0, count = list.Count; i < count; i++)
+        for (int i = 0, count = variationList.Count; i < count; i++)
         {
-            PuzzleVariationPanel pvp = list[i];
+            PuzzleVariationPanel pvp = variationList[i];
             if (pvp.gameObject.activeSelf)
             {
                 string moveNames = pvp.MoveNames;
@@ -336,12 +329,11 @@ public class PuzzleSolver : MonoBehaviour
     {
         // Playback is stopped before removal so the board is not left replaying a removed line.
         StopAllOtherVariations(null);
-        var list = variationList;
-        for (int i = 0, count = list.Count; i < count; i++)
+        for (int i = 0, count = variationList.Count; i < count; i++)
         {
-            if (list[i].gameObject.activeSelf)
+            if (variationList[i].gameObject.activeSelf)
             {
-                list[i].RemoveMe();
+                variationList[i].RemoveMe();
             }
         }
     }
@@ -350,10 +342,9 @@ public class PuzzleSolver : MonoBehaviour
     {
         get
         {
-            var list = variationList;
-            for (int i = 0, count = list.Count; i < count; i++)
+            for (int i = 0, count = variationList.Count; i < count; i++)
             {
-                if (list[i].gameObject.activeSelf)
+                if (variationList[i].gameObject.activeSelf)
                 {
                     return true;
                 }
@@ -367,10 +358,9 @@ public class PuzzleSolver : MonoBehaviour
     {
         get
         {
-            var list = variationList;
-            for (int i = 0, count = list.Count; i < count; i++)
+            for (int i = 0, count = variationList.Count; i < count; i++)
             {
-                if (list[i].gameObject.activeSelf && !list[i].IsSaved)
+                if (variationList[i].gameObject.activeSelf && !variationList[i].IsSaved)
                 {
                     return true;
                 }

@@ -55,10 +55,9 @@ public class PuzzleSubmittedPlayersPopup : BasePopup
 
     private void clearAllPlayers()
     {
-        var list = playerList;
-        for (int i = 0, count = list.Count; i < count; i++)
+        for (int i = 0, count = playerList.Count; i < count; i++)
         {
-            list[i].gameObject.SetActive(false);
+            playerList[i].gameObject.SetActive(false);
         }
     }
 }
