@@ -94,7 +94,7 @@ public class WinnerPopup : BaseGameEndPopup
             col.a = 0;
 			DG.Tweening.Sequence sequence = DG.Tweening.DOTween.Sequence ();
 			sequence.SetDelay (3.0f);
-			sequence.Join(ShortcutExtensions46.DOColor(bigStarList [i], col, starMoveDuration).SetEase(Ease.InQuad));
+			sequence.Join(bigStarList [i].DOColor(col, starMoveDuration).SetEase(Ease.InQuad));
 			sequence.Join(bigStarList[i].transform.DOLocalMove(pos, starMoveDuration).SetEase(Ease.OutQuad));
 			sequence.SetLoops (-1);
         }
