@@ -53,7 +53,7 @@ public class SolvePuzzleViewHandler : BasePuzzleViewHandler
         puzzleSolver.SetCallbacks(onSubmitClick, onSaveClick);
     }
 
-    public override void RecordMove(System.Collections.Generic.List<string[]> recordList)
+    public override void RecordMove(List<string[]> recordList)
     {
         base.RecordMove(recordList);
         puzzleSolver.RecordMove(recordList);
@@ -66,19 +66,19 @@ public class SolvePuzzleViewHandler : BasePuzzleViewHandler
 
     private void onSaveClick(object puzzleVariationList)
     {
-        sendPuzzleSubmitRequest(PuzzleVariationSubmitType.Save, (System.Collections.Generic.List<PuzzleVariation>)puzzleVariationList);
+        sendPuzzleSubmitRequest(PuzzleVariationSubmitType.Save, (List<PuzzleVariation>)puzzleVariationList);
     }
 
     private void onSubmitClick(object puzzleVariationList)
     {
-        sendPuzzleSubmitRequest(PuzzleVariationSubmitType.Submit, (System.Collections.Generic.List<PuzzleVariation>)puzzleVariationList);
+        sendPuzzleSubmitRequest(PuzzleVariationSubmitType.Submit, (List<PuzzleVariation>)puzzleVariationList);
     }
 
     /// <summary>
     /// Save and Submit send the same request and differ only in submitType. The busy cursor shows
     /// until the response arrives.
     /// </summary>
-    private void sendPuzzleSubmitRequest(PuzzleVariationSubmitType submitType, System.Collections.Generic.List<PuzzleVariation> puzzleVariations)
+    private void sendPuzzleSubmitRequest(PuzzleVariationSubmitType submitType, List<PuzzleVariation> puzzleVariations)
     {
         PopupLayer.Instance.ShowBusyCursor(1f);
         PuzzleVariationSubmitRequest puzzleVariationSubmitRequest = new PuzzleVariationSubmitRequest();
