@@ -64,12 +64,12 @@ public class BaseGameEndPopup : BasePopup
         {
             if (i < playerListCount)
             {
-                int newRating = playerList[i].rating;
+                int oldRating = playerList[i].rating;
                 // The text shows the old rating and the delta, for example "(1500 + 12)". The
                 // stored rating is then set to the new value. Calling this twice would apply the
                 // delta twice.
-                string ratingChange = "(" + newRating.ToString() + " " + (teamRatingChange >= 0 ? "+" : "-") + " " + Mathf.Abs(teamRatingChange) + ")";
-                playerList[i].rating = newRating + teamRatingChange;
+                string ratingChange = "(" + oldRating.ToString() + " " + (teamRatingChange >= 0 ? "+" : "-") + " " + Mathf.Abs(teamRatingChange) + ")";
+                playerList[i].rating = oldRating + teamRatingChange;
                 winnerProfileList[i].SetPlayerData(playerList[i], ratingChange, true);
                 winnerProfileList[i].gameObject.SetActive(true);
             }

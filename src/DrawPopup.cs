@@ -52,9 +52,9 @@ public class DrawPopup : BaseGameEndPopup
         {
             if (i < playerListCount)
             {
-                int newRating = playerList[i].rating;
-                string ratingChange = "(" + newRating.ToString() + " " + (teamRatingChange >= 0 ? "+" : "-") + " " + Mathf.Abs(teamRatingChange) + ")";
-                playerList[i].rating = newRating + teamRatingChange;
+                int oldRating = playerList[i].rating;
+                string ratingChange = "(" + oldRating.ToString() + " " + (teamRatingChange >= 0 ? "+" : "-") + " " + Mathf.Abs(teamRatingChange) + ")";
+                playerList[i].rating = oldRating + teamRatingChange;
                 opponentProfileList[i].SetPlayerData(playerList[i], ratingChange, true);
                 opponentProfileList[i].gameObject.SetActive(true);
             }
