@@ -819,17 +819,17 @@ public class Board : MonoBehaviour {
 	}
 
 	public int GetMaterialValue() {
-		int i = 0;
+		int materialValue = 0;
 		int count = pawnsList.Count;
-		for (int cnt = 0; cnt < count; cnt++) {
-			if (pawnsList[cnt].gameObject.activeSelf && pawnsList[cnt].MySquare != null) {
+		for (int i = 0; i < count; i++) {
+			if (pawnsList[i].gameObject.activeSelf && pawnsList[i].MySquare != null) {
 				// Adds the PIECE_VALUE of every pawn on the board; a piece letter missing from
 				// that table throws.
-				i += GameConstants.PIECE_VALUE [pawnsList [cnt].PawnName];
+				materialValue += GameConstants.PIECE_VALUE [pawnsList [i].PawnName];
 			}
 		}
 
-		return i;
+		return materialValue;
 	}
 
 	public void PlayMoveList(List<string> moveNameList, List<string> moveNotationList, PlayCallback playCallback) {
