@@ -939,10 +939,10 @@ public class Board : MonoBehaviour {
 			Square square = squaresList [i];
 			Vector2 squarePos = square.transform.localPosition;
 
-			float xMin = Math.Abs(position.x - squarePos.x);
-			float yMin = Math.Abs(position.y - squarePos.y);
+			float xDistance = Math.Abs(position.x - squarePos.x);
+			float yDistance = Math.Abs(position.y - squarePos.y);
 
-			if (xMin <= limit && yMin <= limit) {
+			if (xDistance <= limit && yDistance <= limit) {
 				return square;
 			}
 		}
