@@ -714,8 +714,8 @@ public class Board : MonoBehaviour {
 		if (selectedPawn.PawnName.ToUpper().Equals ("P")) {
 			if (moveToRowNo == GameConstants.TOTAL_ROWS || moveToRowNo == 1) {
 				PawnPromotionPopup.Instance.ShowPawnPromotionPopup (selectedPawn.IsWhitePawn, (string promotedPawn) => {
-					string MoveName = selectedPawn.MySquare.SquareName + newSquare.SquareName + promotedPawn.ToLower();
-					makeMovePawnRequest(MoveName, true, true);
+					string promotionMoveName = selectedPawn.MySquare.SquareName + newSquare.SquareName + promotedPawn.ToLower();
+					makeMovePawnRequest(promotionMoveName, true, true);
 				});
 				return;
 			}
