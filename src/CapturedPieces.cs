@@ -115,7 +115,7 @@ public class CapturedPieces : MonoBehaviour {
             }
 
         }
-        cPiece = Instantiate(capturedPiece) as Image;
+        cPiece = Instantiate(capturedPiece);
         // Passing false keeps the prefab's local layout instead of its world position.
         cPiece.transform.SetParent(transform, false);
         capturedList.Add(cPiece);
