@@ -9,12 +9,12 @@ public class NotationText : MonoBehaviour
     private string prefix = string.Empty;
 
     /// <summary>
-    /// Field 6 of the split string is shown, so FEN must have at least 7 space-separated fields or
+    /// Field 6 of the split string is shown, so fen must have at least 7 space-separated fields or
     /// indexing throws.
     /// </summary>
-    public void SetData(string FEN, string prefix)
+    public void SetData(string fen, string prefix)
     {
-        fenString = FEN;
+        fenString = fen;
         this.prefix = prefix;
         string[] fenArr = fenString.Split(' ');
         // The text is sized to its preferred size so the horizontal layout spaces the entries by
