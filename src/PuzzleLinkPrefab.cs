@@ -175,14 +175,14 @@ public class PuzzleLinkPrefab : MonoBehaviour {
 
     private void Update() {
         if (isAnimating) {
-            var unityScale = innerPanel.transform.localScale;
+            var innerScale = innerPanel.transform.localScale;
             // Past 0.99 the size snaps to full and tracking stops. A shrink stays below that, so
             // it is tracked until the object is deactivated.
-            if (unityScale.x > 0.99) {
+            if (innerScale.x > 0.99) {
                 isAnimating = false;
                 GetComponent<RectTransform>().sizeDelta = panelSize;
             } else {
-                GetComponent<RectTransform>().sizeDelta = new Vector2(unityScale.x * panelSize.x, unityScale.y * panelSize.y);
+                GetComponent<RectTransform>().sizeDelta = new Vector2(innerScale.x * panelSize.x, innerScale.y * panelSize.y);
             }
         }
     }
