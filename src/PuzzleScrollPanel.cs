@@ -59,9 +59,9 @@ public class PuzzleScrollPanel : MonoBehaviour
 
                 if (i >= currentCount)
                 {
-                    PuzzleLinkPrefab pb = PrefabHandler.Instance.getNewPrefab<PuzzleLinkPrefab>(listHolder.transform, showThisPuzzle);
-                    pb.SetPuzzleLink(puzzleData);
-                    puzzleList.Add(pb);
+                    PuzzleLinkPrefab puzzleView = PrefabHandler.Instance.getNewPrefab<PuzzleLinkPrefab>(listHolder.transform, showThisPuzzle);
+                    puzzleView.SetPuzzleLink(puzzleData);
+                    puzzleList.Add(puzzleView);
                 }
                 else
                 {
