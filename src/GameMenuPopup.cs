@@ -29,7 +29,7 @@ public class GameMenuPopup : BasePopup {
 		Messages.BoardSetup boardSetup = GlobalData.Instance.GetStoredSocketMessage<Messages.BoardSetup>();
 		// Counts rows to size the popup. It starts at 1 for the row that is always there, and each
 		// row that gets turned on adds 1.
-		int pos = 1;
+		int rowCount = 1;
 		analyze.SetActive(false);
 		endDiscussion.SetActive(false);
 		if (GameTableController.Instance.IsPuzzleView) 
@@ -44,7 +44,7 @@ public class GameMenuPopup : BasePopup {
 			// If puzzle is created by me, let me end discussion for everyone
 			if (GameTableController.Instance.PuzzleQuestion.owner.playerId == CommonLib.PlayerInfo.Instance.playerId )
 			{
-				pos ++;
+				rowCount ++;
 				endDiscussion.SetActive(true);
 			}
 		} 
@@ -71,16 +71,16 @@ public class GameMenuPopup : BasePopup {
 			else 
 			{
 				// Game is not over yet, I can offer draw or resign
-				pos ++;
+				rowCount ++;
 				offerDraw.SetActive(true);
-				pos ++;
+				rowCount ++;
 				resign.SetActive(true);
 				iAmBack.SetActive(false);
 				onVacation.SetActive(false);
 			}
 			// A level of zero or less means a human opponent, so chat is offered only then.
 			if (GameTableController.Instance.ComputerLevel <= 0){
-				pos ++;
+				rowCount ++;
 				chatWithOpponents.SetActive(true);
 			}
 			else{
@@ -88,8 +88,8 @@ public class GameMenuPopup : BasePopup {
 			}
 		}
 		
-		// With draw, resign and chat shown, pos is 4, giving a height of 56 + 4 * 90 = 416.
-		popupSize.y = POPUP_HEIGHT + pos * INCREMENT;
+		// With draw, resign and chat shown, rowCount is 4, giving a height of 56 + 4 * 90 = 416.
+		popupSize.y = POPUP_HEIGHT + rowCount * INCREMENT;
 
 		// The height has to be set before the base slide runs, because the slide uses popupSize.
 		updateView ();
