@@ -148,8 +148,7 @@ public class CreatePuzzleViewHandler : BasePuzzleViewHandler
         postPuzzle.solutions = (List<PuzzleVariation>)puzzleVariationList;
         postPuzzle.selectedGroupIds = new List<long>();
         postPuzzle.selectedPlayerIds = new List<long>();
-        PuzzleParticipantsSelectionPopup participantSelection = null;
-        participantSelection = PrefabHandler.Instance.getSingleTonPrefabs<PuzzleParticipantsSelectionPopup>(PopupLayer.Instance.Layer2, true);
+        PuzzleParticipantsSelectionPopup participantSelection = PrefabHandler.Instance.getSingleTonPrefabs<PuzzleParticipantsSelectionPopup>(PopupLayer.Instance.Layer2, true);
         participantSelection.SetData(returnData =>
         {
             PopupLayer.Instance.ShowBusyCursor(1f);

@@ -262,7 +262,7 @@ public class GameTableController : BaseController
 	//////////////////////////////////////
 	public void ShowGameMasker()
 	{
-		GameMasker gameMasker = PrefabHandler.Instance.getNewPrefab<GameMasker>(layer3.transform, true);
+		PrefabHandler.Instance.getNewPrefab<GameMasker>(layer3.transform, true);
 	}
 
 	public void ShowGameMenu()
