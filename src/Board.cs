@@ -135,25 +135,25 @@ public class Board : MonoBehaviour {
 		Square prevSquare 		= null;
 		float multiplier 		= 1;
 		float notationPadding 	= 25;
-		float whiteYPos 		= 362;
-		float blackYPos 		= -375;
-		Vector2 capturedPieceOne= new Vector2(-300, 362);
-		Vector2 capturedPieceTwo= new Vector2(-300, -375);
+		float whiteYPos 		= GameConstants.TEAM_GAME_TIMER_TOP_Y;
+		float blackYPos 		= GameConstants.TEAM_GAME_TIMER_BOTTOM_Y;
+		Vector2 capturedPieceOne= new Vector2(GameConstants.TEAM_GAME_CAPTURED_PIECES_TOP_X, GameConstants.TEAM_GAME_CAPTURED_PIECES_TOP_Y);
+		Vector2 capturedPieceTwo= new Vector2(GameConstants.TEAM_GAME_CAPTURED_PIECES_BOTTOM_X, GameConstants.TEAM_GAME_CAPTURED_PIECES_BOTTOM_Y);
 
 		if (GameTableController.Instance.IsOneOnOne) {
 			notationPadding = 30;
 
 			if (!GlobalData.Instance.IsLandscape) {
-				whiteYPos = 385;
-				capturedPieceOne.y = 385;
+				whiteYPos = GameConstants.ONE_ON_ONE_TIMER_TOP_Y;
+				capturedPieceOne.y = GameConstants.ONE_ON_ONE_CAPTURED_PIECES_TOP_Y;
 			}
 
-			blackYPos = -400;
+			blackYPos = GameConstants.ONE_ON_ONE_TIMER_BOTTOM_Y;
 
-			capturedPieceOne.x = -300;
-			capturedPieceTwo.y = -300;
+			capturedPieceOne.x = GameConstants.ONE_ON_ONE_CAPTURED_PIECES_TOP_X;
+			capturedPieceTwo.x = GameConstants.ONE_ON_ONE_CAPTURED_PIECES_BOTTOM_X;
 
-			capturedPieceTwo.y = -400;
+			capturedPieceTwo.y = GameConstants.ONE_ON_ONE_CAPTURED_PIECES_BOTTOM_Y;
 		}
 
 		float activeTimerYPos = blackYPos;
@@ -278,8 +278,8 @@ public class Board : MonoBehaviour {
 		positionSquares ();
 
 		currentBoardSetup 	= initialFEN.Split(' ');
-		firstMoveColor = currentBoardSetup [1];
-		setupBoard (currentBoardSetup[0]);
+		firstMoveColor = currentBoardSetup [GameConstants.MOVE_COLOR_INDEX];
+		setupBoard (currentBoardSetup[GameConstants.BOARD_SETUP_INDEX]);
 
 		whiteTimer.SetCallback (() => {
 		});
@@ -354,12 +354,12 @@ public class Board : MonoBehaviour {
 			currentBoardSetup = boardSetup;
 		}
 
-		setupBoard (currentBoardSetup [0]);
+		setupBoard (currentBoardSetup [GameConstants.BOARD_SETUP_INDEX]);
 		boardUtils.setForNextMove (currentBoardSetup);
 		// The side to move comes from the list that matches the mode and overwrites field 1, so
 		// field 1 of a stored FEN is never used as the turn.
 		moveColor = isRecording ? NextRecordMoveColor : (isAnalysis ? NextAnalysisMoveColor : NextMoveColor);
-		currentBoardSetup [1] = moveColor;
+		currentBoardSetup [GameConstants.MOVE_COLOR_INDEX] = moveColor;
 
 		// Captured pieces are redrawn from the live-game list, which drops any pieces captured
 		// while recording, analysing or replaying.
@@ -372,11 +372,11 @@ public class Board : MonoBehaviour {
 		// they lack stay null.
 		if (currentBoardSetup.Length > 7) {
 			// Indicates previous move
-			if (currentBoardSetup [7].Length > 2) {
-				boardUtils.HighlightMove (currentBoardSetup[7]);
+			if (currentBoardSetup [GameConstants.MOVE_VALUE_INDEX].Length > 2) {
+				boardUtils.HighlightMove (currentBoardSetup[GameConstants.MOVE_VALUE_INDEX]);
 			}
 
-			string tempMoveColor = currentBoardSetup [1];
+			string tempMoveColor = currentBoardSetup [GameConstants.MOVE_COLOR_INDEX];
 			string opMoveColor = ("w".Equals (tempMoveColor)) ? "b" : "w";
 			validateCheck (tempMoveColor);
 			validateCheck (opMoveColor);
@@ -495,13 +495,13 @@ public class Board : MonoBehaviour {
 	public string GetPuzzleError(string[] boardSetup) {
 		string validateMessage = ValidateBoardSetup.ValidateBoard (ActivePawnsList);
 		if (validateMessage.Length == 0) {
-			string tempMoveColor = boardSetup [1];
+			string tempMoveColor = boardSetup [GameConstants.MOVE_COLOR_INDEX];
 			string opMoveColor = ("w".Equals (tempMoveColor)) ? "b" : "w";
-			boardSetup [1] = opMoveColor;
+			boardSetup [GameConstants.MOVE_COLOR_INDEX] = opMoveColor;
 
 			// Check if opponent can make a move
 			bool opMoveAvailable = boardUtils.OpponentHasMove(boardSetup);
-			boardSetup [1] = tempMoveColor;
+			boardSetup [GameConstants.MOVE_COLOR_INDEX] = tempMoveColor;
 			if (!opMoveAvailable) {
 				return "<0> cannot move any pawn".Replace("<0>", (("w".Equals (tempMoveColor)) ? "White" : "Black"));
 			} else if (validateCheck (tempMoveColor)) {
@@ -607,7 +607,7 @@ public class Board : MonoBehaviour {
 				
 			// When nothing has been recorded, analysis continues with the side opposite the one in
 			// field 1.
-			if ("w".Equals (currentBoardSetup [1]))
+			if ("w".Equals (currentBoardSetup [GameConstants.MOVE_COLOR_INDEX]))
 				return "b";
 
 			return "w";
@@ -714,8 +714,8 @@ public class Board : MonoBehaviour {
 		if (selectedPawn.PawnName.ToUpper().Equals ("P")) {
 			if (moveToRowNo == GameConstants.TOTAL_ROWS || moveToRowNo == 1) {
 				PawnPromotionPopup.Instance.ShowPawnPromotionPopup (selectedPawn.IsWhitePawn, (string promotedPawn) => {
-					string MoveName = selectedPawn.MySquare.SquareName + newSquare.SquareName + promotedPawn.ToLower();
-					makeMovePawnRequest(MoveName, true, true);
+					string promotionMoveName = selectedPawn.MySquare.SquareName + newSquare.SquareName + promotedPawn.ToLower();
+					makeMovePawnRequest(promotionMoveName, true, true);
 				});
 				return;
 			}
@@ -819,17 +819,17 @@ public class Board : MonoBehaviour {
 	}
 
 	public int GetMaterialValue() {
-		int i = 0;
+		int materialValue = 0;
 		int count = pawnsList.Count;
-		for (int cnt = 0; cnt < count; cnt++) {
-			if (pawnsList[cnt].gameObject.activeSelf && pawnsList[cnt].MySquare != null) {
+		for (int i = 0; i < count; i++) {
+			if (pawnsList[i].gameObject.activeSelf && pawnsList[i].MySquare != null) {
 				// Adds the PIECE_VALUE of every pawn on the board; a piece letter missing from
 				// that table throws.
-				i += GameConstants.PIECE_VALUE [pawnsList [cnt].PawnName];
+				materialValue += GameConstants.PIECE_VALUE [pawnsList [i].PawnName];
 			}
 		}
 
-		return i;
+		return materialValue;
 	}
 
 	public void PlayMoveList(List<string> moveNameList, List<string> moveNotationList, PlayCallback playCallback) {
@@ -850,7 +850,7 @@ public class Board : MonoBehaviour {
 		playColor 				= ("w".Equals (moveColor) ? 0 : 1);
 		playMoveIndex 			= 0;
 		// Field 5 is the FEN fullmove number, used to number the replayed notation lines.
-		playMoveCount 			= int.Parse(currentBoardSetup[5]);
+		playMoveCount 			= int.Parse(currentBoardSetup[GameConstants.MOVE_COUNT_INDEX]);
 		if (moveList.Count > 0 || (GameTableController.Instance.IsPuzzleView && playColor == 1))
 			playMoveCount++;
 		playList.Clear ();
@@ -939,10 +939,10 @@ public class Board : MonoBehaviour {
 			Square square = squaresList [i];
 			Vector2 squarePos = square.transform.localPosition;
 
-			float xMin = Math.Abs(position.x - squarePos.x);
-			float yMin = Math.Abs(position.y - squarePos.y);
+			float xDistance = Math.Abs(position.x - squarePos.x);
+			float yDistance = Math.Abs(position.y - squarePos.y);
 
-			if (xMin <= limit && yMin <= limit) {
+			if (xDistance <= limit && yDistance <= limit) {
 				return square;
 			}
 		}
@@ -979,9 +979,9 @@ public class Board : MonoBehaviour {
 		whiteTimer.gameObject.SetActive (false);
 		blackTimer.gameObject.SetActive (false);
 
-		// winState 2 marks a draw; any other result gives a trophy to the side whose team id
-		// matches winnerId.
-		if (gameEndMessage.winState == 2) {				// DRAW
+		// A drawn game gives both sides a draw trophy; any other result gives a trophy to the side
+		// whose team id matches winnerId.
+		if (gameEndMessage.winState == (int)MessageDataConstants.GameResults.Draw) {
 			whiteDrawTrophy.gameObject.SetActive (true);
 			blackDrawTrophy.gameObject.SetActive (true);
 		} else {

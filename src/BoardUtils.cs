@@ -7,8 +7,6 @@ using UnityEngine;
 /// </summary>
 public class BoardUtils {
 
-    private static Dictionary<string, int> dd;
-
     /// <summary>
     /// Squares marked as legal targets by the last highlight pass. OpponentHasMove reads its count
     /// to tell whether a piece has any legal move, so every highlight must also be added here, and
@@ -32,9 +30,9 @@ public class BoardUtils {
         string endSquare = moveName.Substring (2, 2);
         // Only the fifth character is read, so anything after it is ignored.
         string promotionPiece = moveName.Length > 4 ? moveName.Substring (4, 1) : string.Empty;
-        SinglePawn  s = GetSquareByName (startSquare).CurrentPawn;
+        SinglePawn  movingPawn = GetSquareByName (startSquare).CurrentPawn;
 
-        if (s == null) {
+        if (movingPawn == null) {
             return;
         }
         HighlightMove (moveName);
@@ -42,19 +40,19 @@ public class BoardUtils {
         // below sets one again.
         ClearCheckHighlights (Board.Instance.SquaresList);
 
-        Board.Instance.SelectedPawn = s;
+        Board.Instance.SelectedPawn = movingPawn;
 
         Square endSq = GetSquareByName (endSquare);
 
         // Promotion letters arrive in either case. White pieces are upper case, so the letter must
         // match the mover's colour before it becomes the piece name.
-        if (s.IsWhitePawn) {
+        if (movingPawn.IsWhitePawn) {
             promotionPiece = promotionPiece.ToUpper ();
         } else {
             promotionPiece = promotionPiece.ToLower ();
         }
 
-        string notation = s.PawnName.ToUpper ();
+        string notation = movingPawn.PawnName.ToUpper ();
         string notationMove = endSq.SquareName.ToLower ();
         string notationConflictResolver = string.Empty;
         // A piece on the target square counts as a capture, except a king.
@@ -65,9 +63,9 @@ public class BoardUtils {
         }
 
         // Coordinates are read from the piece's own square before moveTo changes it.
-        Square notSq = s.MySquare;
-        int startSquareRow = int.Parse (notSq.SquareName.Substring (1));
-        string startSquareColumnName = notSq.SquareName.Substring (0, 1);
+        Square startSq = movingPawn.MySquare;
+        int startSquareRow = int.Parse (startSq.SquareName.Substring (1));
+        string startSquareColumnName = startSq.SquareName.Substring (0, 1);
         int startSquareColumn = GetColumnIndex (startSquareColumnName);
         int endSquareRow = int.Parse (endSq.SquareName.Substring (1));
         string endSquareColumnName = endSq.SquareName.Substring (0, 1);
@@ -75,17 +73,17 @@ public class BoardUtils {
 
         // The old en passant square is kept to recognise an en passant capture now. It is reset at
         // once because it is valid for one reply only.
-        string notEnPassant = currentBoardSetup[3];
-        currentBoardSetup[3] = "-";
+        string previousEnPassant = currentBoardSetup[GameConstants.EN_PASSANT_INDEX];
+        currentBoardSetup[GameConstants.EN_PASSANT_INDEX] = "-";
 
         // The halfmove counter goes up by default; a capture resets it here and a pawn move below.
-        int noOfMovesWOCaptureOrPawnAdvance = notationIsCapturedPiece ? 0 : int.Parse (currentBoardSetup[4]) + 1;
+        int noOfMovesWOCaptureOrPawnAdvance = notationIsCapturedPiece ? 0 : int.Parse (currentBoardSetup[GameConstants.HALF_MOVE_INDEX]) + 1;
 
-        s.moveTo (endSq, animate);
+        movingPawn.moveTo (endSq, animate);
 
         // Pawn notation has no piece letter. A capture is written with the start file instead,
         // e.g. "exd5".
-        if (s.PawnName.ToUpper ().Equals ("P")) {
+        if (movingPawn.PawnName.ToUpper ().Equals ("P")) {
 
             noOfMovesWOCaptureOrPawnAdvance = 0;
 
@@ -96,9 +94,9 @@ public class BoardUtils {
             }
 
             if (promotionPiece.Length > 0) {
-                s.PawnName = promotionPiece;
+                movingPawn.PawnName = promotionPiece;
                 notationMove = notationMove + "=" + promotionPiece.ToUpper ();
-            } else if (!notEnPassant.Equals ("-") && endSq.SquareName.Equals (notEnPassant)) {
+            } else if (!previousEnPassant.Equals ("-") && endSq.SquareName.Equals (previousEnPassant)) {
                 Square epSq = GetSquareByName (endSq.SquareName.Substring (0, 1) + (startSquareRow));
                 epSq.CurrentPawn.remove (); // remove the captured pawn
                 notation = startSquareColumnName.ToLower ();
@@ -106,7 +104,7 @@ public class BoardUtils {
             } else if (Mathf.Abs (startSquareRow - endSquareRow) == 2) {
                 int epRow = endSquareRow - 1;
                 string twinPawnName = "p";
-                if (!s.IsWhitePawn) {
+                if (!movingPawn.IsWhitePawn) {
                     epRow = endSquareRow + 1;
                     twinPawnName = "P";
                 }
@@ -125,14 +123,14 @@ public class BoardUtils {
                 // landing square and could take it. Otherwise the field stays "-".
                 if ((adjacentSquare1 != null && adjacentSquare1.CurrentPawn != null && adjacentSquare1.CurrentPawn.PawnName.Equals (twinPawnName))
                     || (adjacentSquare2 != null && adjacentSquare2.CurrentPawn != null && adjacentSquare2.CurrentPawn.PawnName.Equals (twinPawnName))) {
-                    currentBoardSetup[3] = startSquareColumnName.ToLower () + epRow;
+                    currentBoardSetup[GameConstants.EN_PASSANT_INDEX] = startSquareColumnName.ToLower () + epRow;
                 }
             }
 
-        } else if (s.PawnName.ToUpper ().Equals ("K")) {
+        } else if (movingPawn.PawnName.ToUpper ().Equals ("K")) {
 
             // Castling tokens follow the board-string convention: K/Q for white, k/q for black.
-            string castleRightsString = currentBoardSetup[2];
+            string castleRightsString = currentBoardSetup[GameConstants.CASTLING_INDEX];
             string kingSideToken = "K";
             string queenSideToken = "Q";
             bool kingSideCastleRightAvailable = castleRightsString.Contains (kingSideToken);
@@ -141,8 +139,8 @@ public class BoardUtils {
             string rookName = "R";
             string kingName = "K";
 
-            int initialKingSquareRow = 1;
-            if (!s.IsWhitePawn) {
+            int initialKingSquareRow = GameConstants.WHITE_ROW;
+            if (!movingPawn.IsWhitePawn) {
                 kingSideToken = "k";
                 queenSideToken = "q";
                 kingSideCastleRightAvailable = castleRightsString.Contains (kingSideToken);
@@ -157,7 +155,7 @@ public class BoardUtils {
             if (initialKingSquareRow == endSquareRow) {
                 // castling logic
                 List<Square> tempSqList = Board.Instance.SquaresList;
-                if (endSquareColumn == 6 && kingSideCastleRightAvailable) {
+                if (endSquareColumn == GameConstants.KING_SIDE_CASTLE_COL_INDEX && kingSideCastleRightAvailable) {
                     // check for kingside castling
                     Square rookSq = null;
                     int initialRookSquareColumn = 5;
@@ -211,7 +209,7 @@ public class BoardUtils {
 
                     }
 
-                } else if (endSquareColumn == 2 && queenSideCastleRightAvailable) {
+                } else if (endSquareColumn == GameConstants.QUEEN_SIDE_CASTLE_COL_INDEX && queenSideCastleRightAvailable) {
                     // check for queenside castling
                     Square rookSq = null;
                     int initialRookSquareColumn = 3;
@@ -280,17 +278,17 @@ public class BoardUtils {
                 castleRightsString = "-";
             }
 
-            currentBoardSetup[2] = castleRightsString;
+            currentBoardSetup[GameConstants.CASTLING_INDEX] = castleRightsString;
         } else {
 
             // get the twin pawns if available
-            List<SinglePawn> twinPawns = GetAllTwinPawns (s);
+            List<SinglePawn> twinPawns = GetAllTwinPawns (movingPawn);
 
-            if (s.PawnName.ToUpper ().Equals ("R")) {
-                string castleRightsString = currentBoardSetup[2];
+            if (movingPawn.PawnName.ToUpper ().Equals ("R")) {
+                string castleRightsString = currentBoardSetup[GameConstants.CASTLING_INDEX];
                 string kingName = "K";
                 string queenName = "Q";
-                if (!s.IsWhitePawn) {
+                if (!movingPawn.IsWhitePawn) {
                     kingName = "k";
                     queenName = "q";
                 }
@@ -317,15 +315,15 @@ public class BoardUtils {
                     castleRightsString = "-";
                 }
 
-                currentBoardSetup[2] = castleRightsString;
+                currentBoardSetup[GameConstants.CASTLING_INDEX] = castleRightsString;
 
                 // If one twin could reach the target, the result is a file, or a rank when they
                 // share the file. If a second twin could also reach it, the full start square is
                 // used, e.g. "Qd1xd4" style with "d1".
                 foreach (SinglePawn twinPawn in twinPawns) {
-                    // notSq is passed as the square to ignore, so the moving piece's old square
+                    // startSq is passed as the square to ignore, so the moving piece's old square
                     // does not block the twin's line.
-                    if (canRookAttackSquare (twinPawn, endSq, notSq)) {
+                    if (canRookAttackSquare (twinPawn, endSq, startSq)) {
                         if (notationConflictResolver.Length > 0) {
                             notationConflictResolver = startSquareColumnName.ToLower () + startSquareRow;
                             break;
@@ -334,9 +332,9 @@ public class BoardUtils {
                         }
                     }
                 }
-            } else if (s.PawnName.ToUpper ().Equals ("B")) {
+            } else if (movingPawn.PawnName.ToUpper ().Equals ("B")) {
                 foreach (SinglePawn twinPawn in twinPawns) {
-                    if (canBishopAttackSquare (twinPawn, endSq, notSq)) {
+                    if (canBishopAttackSquare (twinPawn, endSq, startSq)) {
                         if (notationConflictResolver.Length > 0) {
                             notationConflictResolver = startSquareColumnName.ToLower () + startSquareRow;
                             break;
@@ -345,7 +343,7 @@ public class BoardUtils {
                         }
                     }
                 }
-            } else if (s.PawnName.ToUpper ().Equals ("N")) {
+            } else if (movingPawn.PawnName.ToUpper ().Equals ("N")) {
                 foreach (SinglePawn twinPawn in twinPawns) {
                     if (canKnightAttackSquare (twinPawn, endSq)) {
                         if (notationConflictResolver.Length > 0) {
@@ -356,9 +354,9 @@ public class BoardUtils {
                         }
                     }
                 }
-            } else if (s.PawnName.ToUpper ().Equals ("Q")) {
+            } else if (movingPawn.PawnName.ToUpper ().Equals ("Q")) {
                 foreach (SinglePawn twinPawn in twinPawns) {
-                    if (canQueenAttackSquare (twinPawn, endSq, notSq)) {
+                    if (canQueenAttackSquare (twinPawn, endSq, startSq)) {
                         if (notationConflictResolver.Length > 0) {
                             notationConflictResolver = startSquareColumnName.ToLower () + startSquareRow;
                             break;
@@ -370,19 +368,19 @@ public class BoardUtils {
             }
         }
 
-        s = null;
+        movingPawn = null;
 
         // The halfmove count is stored only after both the capture and pawn branches have had
         // their say.
-        currentBoardSetup[4] = noOfMovesWOCaptureOrPawnAdvance + string.Empty;
+        currentBoardSetup[GameConstants.HALF_MOVE_INDEX] = noOfMovesWOCaptureOrPawnAdvance + string.Empty;
 
         // identify opponent's next move
         bool opponentCanMove = OpponentHasMove (currentBoardSetup);
 
 
-        List<SinglePawn> attackingPawns = HasCheck(currentBoardSetup[1]);
+        List<SinglePawn> attackingPawns = HasCheck(currentBoardSetup[GameConstants.MOVE_COLOR_INDEX]);
         if (attackingPawns.Count > 0) {
-            string kingName = currentBoardSetup[1].Equals ("w") ? "k" : "K";
+            string kingName = currentBoardSetup[GameConstants.MOVE_COLOR_INDEX].Equals ("w") ? "k" : "K";
             Square kingSquare = GetPawnByName(kingName).MySquare;
             kingSquare.HighlightCheck ();
         }
@@ -396,8 +394,8 @@ public class BoardUtils {
         }
 
         string currentMoveNotation = notation + notationConflictResolver + (notationIsCapturedPiece ? "x" : string.Empty) + notationMove + mate;
-        currentBoardSetup[6] = currentMoveNotation;
-        currentBoardSetup[7] = moveName;
+        currentBoardSetup[GameConstants.MOVE_NOTATION_INDEX] = currentMoveNotation;
+        currentBoardSetup[GameConstants.MOVE_VALUE_INDEX] = moveName;
 
         // The stored string is the new placement plus fields 1..7. Field 1 here is still the
         // colour that just moved, because it is flipped only below.
@@ -407,10 +405,10 @@ public class BoardUtils {
         }
 
         // store fen to the movelist array
-        if (currentBoardSetup[1].Equals ("b")) {
-            int moveCount = int.Parse (currentBoardSetup[5]);
-            currentBoardSetup[5] = (moveCount + 1) + string.Empty;
-            currentBoardSetup[1] = "w";
+        if (currentBoardSetup[GameConstants.MOVE_COLOR_INDEX].Equals ("b")) {
+            int moveCount = int.Parse (currentBoardSetup[GameConstants.MOVE_COUNT_INDEX]);
+            currentBoardSetup[GameConstants.MOVE_COUNT_INDEX] = (moveCount + 1) + string.Empty;
+            currentBoardSetup[GameConstants.MOVE_COLOR_INDEX] = "w";
 
             // If black moves first and the list is empty, a "..." placeholder stands in for
             // white's half of the pair.
@@ -425,7 +423,7 @@ public class BoardUtils {
             moveList[moveList.Count - 1][1] = currentMove;
         } else {
             moveList.Add (new string[] { currentMove, null });
-            currentBoardSetup[1] = "b";
+            currentBoardSetup[GameConstants.MOVE_COLOR_INDEX] = "b";
         }
 
         updateMoveNotation (moveList);
@@ -438,7 +436,7 @@ public class BoardUtils {
     /// driven in live play, not while recording, replaying or analysing.
     /// </summary>
     public void setForNextMove (string[] currentBoardSetup) {
-        Board.Instance.MoveColor = currentBoardSetup[1];
+        Board.Instance.MoveColor = currentBoardSetup[GameConstants.MOVE_COLOR_INDEX];
 
         Board.Instance.EnableBoardAccess = true; // enable move only after previous animations are over
 
@@ -453,7 +451,7 @@ public class BoardUtils {
     /// different table calls.
     /// </summary>
     private void updateMoveNotation (List<string[]> moveList) {
-        // C# : Update move notation table in Games Table screen
+        // Update move notation table in Games Table screen
         if (!Board.Instance.IsPlayingMove && !Board.Instance.IsAnalysis) {
             if (Board.Instance.IsRecording) {
                 GameTableController.Instance.RecordMove (moveList);
@@ -471,10 +469,9 @@ public class BoardUtils {
     /// </summary>
     public string GetCurrentBoardSetup () {
         string currentMove = string.Empty;
-        for (int row = GameConstants.TOTAL_ROWS - 1, rowCount = 0; row >= 0; row--, rowCount++) {
+        for (int row = GameConstants.TOTAL_ROWS - 1; row >= 0; row--) {
             int noPawnsCount = 0;
             int count = 0;
-            int colCount = 0;
 
             while (count < GameConstants.TOTAL_COLUMNS) {
                 SinglePawn tempPawn = Board.Instance.SquaresList[row * GameConstants.TOTAL_COLUMNS + count].CurrentPawn;
@@ -489,7 +486,6 @@ public class BoardUtils {
                     currentMove += tempPawn.PawnName;
                 }
                 count++;
-                colCount++;
             }
             if (noPawnsCount > 0) {
                 currentMove += noPawnsCount;
@@ -502,7 +498,7 @@ public class BoardUtils {
         return currentMove;
     }
 
-    //  C#: Remove pawns/queens/rooks/knights/bishops/kings that may be generated at run time while the game is played
+    // Remove pawns/queens/rooks/knights/bishops/kings that may be generated at run time while the game is played
 
     public void clearAllPawns (List<SinglePawn> pawnsList) {
         // The count is taken once, so this walk assumes remove() does not shrink pawnsList during
@@ -649,7 +645,7 @@ public class BoardUtils {
         }
 
         // highlight adjacent squares as well if pawn is available to get killed
-        string enpassantSq = boardSetup[3];
+        string enpassantSq = boardSetup[GameConstants.EN_PASSANT_INDEX];
         // Diagonal targets are offered only for a capture or for the current en passant square.
         // Own pieces are filtered out later by validateSquareAndHighlight.
         if (currentColIndex > 0) {
@@ -719,10 +715,10 @@ public class BoardUtils {
         string currentColName = selectedPawn.MySquare.SquareName.Substring (0, 1);
         int currentColIndex = GetColumnIndex (currentColName);
 
-        // The position array holds column and row offsets, one pair per row. The 8 is the number
-        // of rows that are read.
+        // The position array holds column and row offsets, one pair per row, and all of its rows
+        // are read.
         highlightWithPositionArray (moveColor, currentColIndex, currentRow
-            , GameConstants.POSSIBLE_KNIGHT_SQUARES, 8, kingSquare, selectedPawn.MySquare);
+            , GameConstants.POSSIBLE_KNIGHT_SQUARES, GameConstants.TOTAL_POSSIBLE_KNIGHT_SQUARES, kingSquare, selectedPawn.MySquare);
     }
 
     private void checkBishopMove(SinglePawn selectedPawn, string[] boardSetup, string moveColor, Square kingSquare) {
@@ -788,19 +784,19 @@ public class BoardUtils {
         // The king's own square is passed as the king square. highlightWithPositionArray swaps in
         // each target square, so the test is whether the king would be attacked there.
         highlightWithPositionArray (moveColor, currentColIndex, currentRow
-            , GameConstants.POSSIBLE_KING_SQUARES, 8, selectedPawn.MySquare, selectedPawn.MySquare);
+            , GameConstants.POSSIBLE_KING_SQUARES, GameConstants.TOTAL_POSSIBLE_KING_SQUARES, selectedPawn.MySquare, selectedPawn.MySquare);
 
         // castling conditions
         string currentColor = moveColor.Equals ("w") ? "b" : "w";
 
         if (HasCheck (currentColor, selectedPawn.MySquare).Count == 0) {
-            string castleRightsString = boardSetup[2];
+            string castleRightsString = boardSetup[GameConstants.CASTLING_INDEX];
             bool kingSideCastleAvailable = castleRightsString.Contains ("K");
             bool queenSideCastleAvailable = castleRightsString.Contains ("Q");
             string rookName = "R";
             string kingName = "K";
 
-            int initialKingSquareRow = 1;
+            int initialKingSquareRow = GameConstants.WHITE_ROW;
 
             if (moveColor.Equals ("b")) {
                 kingSideCastleAvailable = castleRightsString.Contains ("k");
@@ -815,7 +811,7 @@ public class BoardUtils {
             if (kingSideCastleAvailable) {
                 // check for kingside castling
 
-                Square pawnSquare = GetSquareByName (GameConstants.COLUMN_NAMES[6] + currentRow);
+                Square pawnSquare = GetSquareByName (GameConstants.COLUMN_NAMES[GameConstants.KING_SIDE_CASTLE_COL_INDEX] + currentRow);
                 Square emptySquare = GetSquareByName (GameConstants.COLUMN_NAMES[5] + currentRow);
 
                 int initialRookSquareColumn = GetColumnIndex (emptySquare.SquareName[0] + string.Empty);
@@ -838,16 +834,16 @@ public class BoardUtils {
                 }
 
                 if (rookSq != null) {
-                    int rookStartRow = GetColumnIndex (rookSq.SquareName[0] + string.Empty);
-                    int rookEndRow = 5;
-                    if (rookStartRow > rookEndRow) {
-                        rookStartRow = 4;
-                        rookEndRow = GetColumnIndex (rookSq.SquareName[0] + string.Empty) - 1;
+                    int rookStartColumn = GetColumnIndex (rookSq.SquareName[0] + string.Empty);
+                    int rookEndColumn = 5;
+                    if (rookStartColumn > rookEndColumn) {
+                        rookStartColumn = 4;
+                        rookEndColumn = GetColumnIndex (rookSq.SquareName[0] + string.Empty) - 1;
                     }
 
                     bool castleReachable = true;
 
-                    for (int i = rookStartRow + 1; i < rookEndRow; i++) {
+                    for (int i = rookStartColumn + 1; i < rookEndColumn; i++) {
                         SinglePawn pawn = tempSqList[(currentRow - 1) * GameConstants.TOTAL_COLUMNS + i].CurrentPawn;
                         // Only the king may sit between the rook and its castling file.
                         if (pawn != null && !pawn.PawnName.Equals (kingName)) {
@@ -858,12 +854,12 @@ public class BoardUtils {
                     }
 
                     if (castleReachable) {
-                        int kingStartRow = currentColIndex;
-                        int kingEndRow = 6;
+                        int kingStartColumn = currentColIndex;
+                        int kingEndColumn = GameConstants.KING_SIDE_CASTLE_COL_INDEX;
 
-                        if (kingStartRow > kingEndRow) {
-                            kingStartRow = 5;
-                            kingEndRow = currentColIndex - 1;
+                        if (kingStartColumn > kingEndColumn) {
+                            kingStartColumn = 5;
+                            kingEndColumn = currentColIndex - 1;
                         }
 
                         bool underCheck = true;
@@ -871,7 +867,7 @@ public class BoardUtils {
                         // Every file the king crosses up to its target must be empty of other
                         // pieces and not attacked. The variable underCheck ends up true when the
                         // path is usable.
-                        for (int i = kingStartRow + 1; i <= kingEndRow; i++) {
+                        for (int i = kingStartColumn + 1; i <= kingEndColumn; i++) {
                             Square tempSq = GetSquareByName (GameConstants.COLUMN_NAMES[i] + currentRow);
 
                             if (tempSq.CurrentPawn != null
@@ -893,7 +889,7 @@ public class BoardUtils {
 
             if (queenSideCastleAvailable) {
                 // check for queenside castling
-                Square pawnSquare = GetSquareByName (GameConstants.COLUMN_NAMES[2] + currentRow);
+                Square pawnSquare = GetSquareByName (GameConstants.COLUMN_NAMES[GameConstants.QUEEN_SIDE_CASTLE_COL_INDEX] + currentRow);
                 Square emptySquare = GetSquareByName (GameConstants.COLUMN_NAMES[3] + currentRow);
 
                 int initialRookSquareColumn = GetColumnIndex (emptySquare.SquareName[0] + string.Empty);
@@ -914,16 +910,16 @@ public class BoardUtils {
                 }
 
                 if (rookSq != null) {
-                    int rookStartRow = GetColumnIndex (rookSq.SquareName[0] + string.Empty);
-                    int rookEndRow = 3;
-                    if (rookStartRow > rookEndRow) {
-                        rookStartRow = 2;
-                        rookEndRow = GetColumnIndex (rookSq.SquareName[0] + string.Empty) - 1;
+                    int rookStartColumn = GetColumnIndex (rookSq.SquareName[0] + string.Empty);
+                    int rookEndColumn = 3;
+                    if (rookStartColumn > rookEndColumn) {
+                        rookStartColumn = 2;
+                        rookEndColumn = GetColumnIndex (rookSq.SquareName[0] + string.Empty) - 1;
                     }
 
                     bool castleReachable = true;
 
-                    for (int i = rookStartRow + 1; i <= rookEndRow; i++) {
+                    for (int i = rookStartColumn + 1; i <= rookEndColumn; i++) {
                         SinglePawn pawn = tempSqList[(currentRow - 1) * GameConstants.TOTAL_COLUMNS + i].CurrentPawn;
                         if (pawn != null && !pawn.PawnName.Equals (kingName)) {
                             // unallowed pawn is between source and dest baord squares
@@ -933,17 +929,17 @@ public class BoardUtils {
                     }
 
                     if (castleReachable) {
-                        int kingStartRow = currentColIndex;
-                        int kingEndRow = 2;
+                        int kingStartColumn = currentColIndex;
+                        int kingEndColumn = GameConstants.QUEEN_SIDE_CASTLE_COL_INDEX;
 
-                        if (kingStartRow > kingEndRow) {
-                            kingStartRow = 1;
-                            kingEndRow = currentColIndex - 1;
+                        if (kingStartColumn > kingEndColumn) {
+                            kingStartColumn = 1;
+                            kingEndColumn = currentColIndex - 1;
                         }
 
                         bool underCheck = true;
 
-                        for (int i = kingStartRow + 1; i <= kingEndRow; i++) {
+                        for (int i = kingStartColumn + 1; i <= kingEndColumn; i++) {
                             Square tempSq = GetSquareByName (GameConstants.COLUMN_NAMES[i] + currentRow);
 
                             if (tempSq.CurrentPawn != null
@@ -1067,7 +1063,7 @@ public class BoardUtils {
     public bool OpponentHasMove (string[] currentBoardSetup) {
         bool hasMove = false;
 
-        string moveColor = "w".Equals (currentBoardSetup[1]) ? "b" : "w";
+        string moveColor = "w".Equals (currentBoardSetup[GameConstants.MOVE_COLOR_INDEX]) ? "b" : "w";
         List<SinglePawn> pawnsList = Board.Instance.ActivePawnsList;
         int pawnsListCount = pawnsList.Count;
         for (int i = 0; i < pawnsListCount; i++) {
@@ -1331,13 +1327,13 @@ public class BoardUtils {
         } else {
             // The start position has eight fields, the two extra "-" being notation and move name,
             // so indexes match currentBoardSetup.
-            fen = "rnbqkbnr/pppppppp/8/8/8/8/PPPPPPPP/RNBQKBNR w KQkq - 0 1 - -".Split (' ');
+            fen = GameConstants.INITIAL_BOARD.Split (' ');
         }
 
         string[] moves = moveNames.Split (' ');
         string[] moveNotationsArray = moveNotations.Split (' ');
         string[, ] boardSetup = new string[GameConstants.TOTAL_ROWS, GameConstants.TOTAL_COLUMNS];
-        string[] initialBoardSetup = fen[0].Split ('/');
+        string[] initialBoardSetup = fen[GameConstants.BOARD_SETUP_INDEX].Split ('/');
 
         for (int row = GameConstants.TOTAL_ROWS - 1, rowCount = 0; row >= 0; row--, rowCount++) {
             char[] columns = initialBoardSetup[rowCount].ToCharArray ();
@@ -1370,9 +1366,9 @@ public class BoardUtils {
         // The move number resumes from the stored value; the start position's value is already the
         // first move's. A stored "w" in an existing list means black's half comes first, so the
         // first pair opens with "..." and keeps the same number.
-        int moveCount = int.Parse (fen[5]) + (appendFromExisting && moveList.Count > 0 ? 1 : 0);
+        int moveCount = int.Parse (fen[GameConstants.MOVE_COUNT_INDEX]) + (appendFromExisting && moveList.Count > 0 ? 1 : 0);
 
-        if (appendFromExisting && moveList.Count > 0 && "w".Equals (fen[1])) {
+        if (appendFromExisting && moveList.Count > 0 && "w".Equals (fen[GameConstants.MOVE_COLOR_INDEX])) {
             moveColor = "b";
             moveCount--;
         }
@@ -1488,10 +1484,9 @@ public class BoardUtils {
             }
         }
 
-        for (int row = GameConstants.TOTAL_ROWS - 1, rowCount = 0; row >= 0; row--, rowCount++) {
+        for (int row = GameConstants.TOTAL_ROWS - 1; row >= 0; row--) {
             int noPawnsCount = 0;
             int count = 0;
-            int colCount = 0;
 
             while (count < GameConstants.TOTAL_COLUMNS) {
                 string currentPawn = boardSetup[row, count];
@@ -1506,7 +1501,6 @@ public class BoardUtils {
                     currentFen += currentPawn;
                 }
                 count++;
-                colCount++;
             }
             if (noPawnsCount > 0) {
                 currentFen += noPawnsCount;
@@ -1518,15 +1512,15 @@ public class BoardUtils {
 
         // The field count is taken from the start position (8), so the layout stays the same as
         // the strings built in movePawn.
-        int fenLength = "rnbqkbnr/pppppppp/8/8/8/8/PPPPPPPP/RNBQKBNR w KQkq - 0 1 - -".Split (' ').Length;
+        int fenLength = GameConstants.INITIAL_BOARD.Split (' ').Length;
         string[] remainingFenTokens = new string[fenLength];
-        remainingFenTokens[1] = moveColor;
-        remainingFenTokens[5] = moveCount + string.Empty;
-        remainingFenTokens[6] = moveNotation;
-        remainingFenTokens[7] = moveName;
-        remainingFenTokens[2] = "-";
-        remainingFenTokens[3] = "-";
-        remainingFenTokens[4] = "0";
+        remainingFenTokens[GameConstants.MOVE_COLOR_INDEX] = moveColor;
+        remainingFenTokens[GameConstants.MOVE_COUNT_INDEX] = moveCount + string.Empty;
+        remainingFenTokens[GameConstants.MOVE_NOTATION_INDEX] = moveNotation;
+        remainingFenTokens[GameConstants.MOVE_VALUE_INDEX] = moveName;
+        remainingFenTokens[GameConstants.CASTLING_INDEX] = "-";
+        remainingFenTokens[GameConstants.EN_PASSANT_INDEX] = "-";
+        remainingFenTokens[GameConstants.HALF_MOVE_INDEX] = "0";
 
         for (int i = 1; i < fenLength; i++) {
             currentFen = currentFen + " " + remainingFenTokens[i];

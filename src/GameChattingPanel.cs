@@ -44,7 +44,7 @@ public class GameChattingPanel : BasePopup
                 GameTableController.Instance.OnSendGameChat(chatMessage + string.Empty);
                 predefinedChat.hidePopup();
             });
-            predefinedChat.SlidePopup(3);
+            predefinedChat.SlidePopup(SLIDE_FROM_BOTTOM);
             predefinedChat.showPopup();
         }
     }
@@ -124,9 +124,8 @@ public class GameChattingPanel : BasePopup
             }
         }
 
-        bool isFromMyTeam = (isChatOwnerFromWhiteTeam && GameTableController.Instance.MyTeamID == playerList.whiteTeamId) ||
+        return (isChatOwnerFromWhiteTeam && GameTableController.Instance.MyTeamID == playerList.whiteTeamId) ||
             !isChatOwnerFromWhiteTeam && GameTableController.Instance.MyTeamID == playerList.blackTeamId;
-        return isFromMyTeam;
     }
 
     private void addMyChatView(GameChat singleChat)

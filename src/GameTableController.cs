@@ -54,7 +54,7 @@ public class GameTableController : BaseController
 		{
 			topBG.Rotate(0, 0, 90);
 
-			ViewUtils.SetSize(topBG, new Vector2(GameConstants.TOTAL_SCREEN_HEIGHT, 1550));
+			ViewUtils.SetSize(topBG, new Vector2(GameConstants.TOTAL_SCREEN_HEIGHT, GameConstants.LANDSCAPE_TOP_BG_WIDTH));
 			ViewUtils.SetPosition(topBG, new Vector2(GameConstants.LEFT_END + topBG.sizeDelta.y * 0.5f, 0));
 
 			ViewUtils.SetSize(bottomBG, new Vector2(GameConstants.TOTAL_SCREEN_WIDTH - topBG.sizeDelta.y, GameConstants.TOTAL_SCREEN_HEIGHT));
@@ -64,7 +64,7 @@ public class GameTableController : BaseController
 		{
 			// In portrait the top panel is 844 units tall and docked at the top edge, and the
 			// bottom panel fills the rest of the height.
-			ViewUtils.SetSize(topBG, new Vector2(GameConstants.TOTAL_SCREEN_WIDTH, 844));
+			ViewUtils.SetSize(topBG, new Vector2(GameConstants.TOTAL_SCREEN_WIDTH, GameConstants.PORTRAIT_TOP_BG_WIDTH));
 			ViewUtils.SetPosition(topBG, new Vector2(0, GameConstants.TOP_END - topBG.sizeDelta.y * 0.5f));
 
 			ViewUtils.SetSize(bottomBG, new Vector2(GameConstants.TOTAL_SCREEN_WIDTH, GameConstants.TOTAL_SCREEN_HEIGHT - topBG.sizeDelta.y));
@@ -262,13 +262,13 @@ public class GameTableController : BaseController
 	//////////////////////////////////////
 	public void ShowGameMasker()
 	{
-		GameMasker gameMasker = PrefabHandler.Instance.getNewPrefab<GameMasker>(layer3.transform, true);
+		PrefabHandler.Instance.getNewPrefab<GameMasker>(layer3.transform, true);
 	}
 
 	public void ShowGameMenu()
 	{
 		gameMenuPopup = PrefabHandler.Instance.getSingleTonPrefabs<GameMenuPopup>(PopupLayer.Instance.Layer1, true);
-		gameMenuPopup.SlidePopup(3);
+		gameMenuPopup.SlidePopup(BasePopup.SLIDE_FROM_BOTTOM);
 		gameMenuPopup.showPopup();
 	}
 
@@ -535,7 +535,7 @@ public class GameTableController : BaseController
 	public void ShowOpponentsChatWindow()
 	{
 		GameChattingPanel chatWindow = PrefabHandler.Instance.getSingleTonPrefabs<GameChattingPanel>(PopupLayer.Instance.Layer2, true);
-		chatWindow.SlidePopup(3);
+		chatWindow.SlidePopup(BasePopup.SLIDE_FROM_BOTTOM);
 		chatWindow.showPopup();
 	}
 
@@ -593,7 +593,7 @@ public class GameTableController : BaseController
 				{
 					Dictionary<string, object> sceneLoadData = new Dictionary<string, object>();
 					sceneLoadData.Add("PuzzlePopup", MessageDataConstants.PuzzleListType.MyPuzzles);
-					Scene0Controller.SwitchScene(3, sceneLoadData);
+					Scene0Controller.SwitchScene((int)GlobalData.ScenesIndex.MAIN_MENU_SCENE, sceneLoadData);
 				};
 				information.SetMessage(title, message, "Okay");
 				information.showPopup();
@@ -602,7 +602,7 @@ public class GameTableController : BaseController
 			{
 				Dictionary<string, object> sceneLoadData = new Dictionary<string, object>();
 				sceneLoadData.Add("PuzzlePopup", MessageDataConstants.PuzzleListType.MyPuzzles);
-				Scene0Controller.SwitchScene(3, sceneLoadData);
+				Scene0Controller.SwitchScene((int)GlobalData.ScenesIndex.MAIN_MENU_SCENE, sceneLoadData);
 			}
 		}
 	}

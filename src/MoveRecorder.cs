@@ -46,9 +46,9 @@ public class MoveRecorder : MonoBehaviour
         moveList = recordList;
 
         // Index 0 holds move names and index 1 holds notations.
-        List<List<string>> both_notations = Utilities.GetMoveNameNotations(moveList);
+        List<List<string>> moveNameNotations = Utilities.GetMoveNameNotations(moveList);
 
-        ViewUtils.SetWhiteAndBlackMoves(both_notations[1], whiteNotationText, blackNotationText);
+        ViewUtils.SetWhiteAndBlackMoves(moveNameNotations[Utilities.MOVE_NOTATION_INDEX], whiteNotationText, blackNotationText);
     }
 
     /// <summary>
@@ -73,9 +73,9 @@ public class MoveRecorder : MonoBehaviour
                 whiteNotationText.text = string.Empty;
                 blackNotationText.text = string.Empty;
 
-                List<List<string>> both_notations = Utilities.GetMoveNameNotations(moveList);
+                List<List<string>> moveNameNotations = Utilities.GetMoveNameNotations(moveList);
 
-                Board.Instance.PlayMoveList(both_notations[0], both_notations[1], (string whiteNotation, string blackNotation) =>
+                Board.Instance.PlayMoveList(moveNameNotations[Utilities.MOVE_NAME_INDEX], moveNameNotations[Utilities.MOVE_NOTATION_INDEX], (string whiteNotation, string blackNotation) =>
                 {
                     whiteNotationText.text += whiteNotation;
                     blackNotationText.text += blackNotation;
@@ -103,9 +103,9 @@ public class MoveRecorder : MonoBehaviour
 
         OnPlayClick(false);
 
-        List<List<string>> both_notations = Utilities.GetMoveNameNotations(moveList);
+        List<List<string>> moveNameNotations = Utilities.GetMoveNameNotations(moveList);
 
-        ViewUtils.SetWhiteAndBlackMoves(both_notations[1], whiteNotationText, blackNotationText);
+        ViewUtils.SetWhiteAndBlackMoves(moveNameNotations[Utilities.MOVE_NOTATION_INDEX], whiteNotationText, blackNotationText);
 
         Board.Instance.StopMoveList();
 
@@ -113,7 +113,7 @@ public class MoveRecorder : MonoBehaviour
         Board.Instance.setupBoard(new string[0]);
         Board.Instance.IsRecording = true;
 
-        List<string> moveNames = both_notations[0];
+        List<string> moveNames = moveNameNotations[Utilities.MOVE_NAME_INDEX];
 
         int count = moveNames.Count;
         for (int i = 0; i < count; i++)
@@ -190,12 +190,12 @@ public class MoveRecorder : MonoBehaviour
 
     public void OnPostClick()
     {
-        string whiteMoves = string.Empty;
-        string blackMoves = string.Empty;
+        string moveNames = string.Empty;
+        string moveNotations = string.Empty;
         int count = moveList.Count;
         string nextMove = string.Empty;
-        // Each board string is split on spaces; field 7 goes into the white list and field 6 into
-        // the black list.
+        // Each board string is split on spaces; field 7 goes into the move names and field 6 into
+        // the notations.
         for (int i = 0; i < count; i++)
         {
             if (i > 0 || !"...".Equals(moveList[0][0]))
@@ -203,8 +203,8 @@ public class MoveRecorder : MonoBehaviour
                 nextMove = moveList[i][0];
                 string[] moveParts = nextMove.Split(' ');
 
-                whiteMoves += moveParts[7] + " ";
-                blackMoves += moveParts[6] + " ";
+                moveNames += moveParts[GameConstants.MOVE_VALUE_INDEX] + " ";
+                moveNotations += moveParts[GameConstants.MOVE_NOTATION_INDEX] + " ";
             }
             // The final entry's black half is skipped while it is null.
             if (i < count - 1 || moveList[i][1] != null)
@@ -212,18 +212,18 @@ public class MoveRecorder : MonoBehaviour
                 nextMove = moveList[i][1];
                 string[] moveParts = nextMove.Split(' ');
 
-                whiteMoves += moveParts[7] + " ";
-                blackMoves += moveParts[6] + " ";
+                moveNames += moveParts[GameConstants.MOVE_VALUE_INDEX] + " ";
+                moveNotations += moveParts[GameConstants.MOVE_NOTATION_INDEX] + " ";
             }
         }
         // This drops the trailing space, and it fails if no move was added.
-        whiteMoves = whiteMoves.Substring(0, whiteMoves.Length - 1);
-        blackMoves = blackMoves.Substring(0, blackMoves.Length - 1);
+        moveNames = moveNames.Substring(0, moveNames.Length - 1);
+        moveNotations = moveNotations.Substring(0, moveNotations.Length - 1);
 
         bool isWhite = "w".Equals(Board.Instance.NextMoveColor);
         int moveCount = Board.Instance.MoveCount;
 
-        GameTableController.Instance.SendMoveSuggestion(0, whiteMoves, blackMoves, moveCount, isWhite);
+        GameTableController.Instance.SendMoveSuggestion(0, moveNames, moveNotations, moveCount, isWhite);
         OnCloseClick();
     }
 }

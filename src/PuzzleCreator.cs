@@ -76,12 +76,11 @@ public class PuzzleCreator : MonoBehaviour
         // change flips it.
         whomToPlay.SetData(new List<string>() { "White", "Black" }, (string selectedItem, int selectedIndex) =>
         {
-            string data = selectedItem;
-            if (!whomToPlayText.Equals(data))
+            if (!whomToPlayText.Equals(selectedItem))
             {
                 GameTableController.Instance.OnFlipBoardClick();
             }
-            whomToPlayText = data;
+            whomToPlayText = selectedItem;
             createDisplayText();
         });
 
@@ -105,18 +104,18 @@ public class PuzzleCreator : MonoBehaviour
 
         // Spreads the four scrollers with five equal gaps across the bar. Example: bar 1000 wide,
         // widths summing to 800, gives gap 40 and the first centre at -500 + 40 + half its width.
-        float whitBlacktWidth = whomToPlay.MaxWidth;
+        float whomToPlayWidth = whomToPlay.MaxWidth;
         float resultWidth = result.MaxWidth;
         float moveWidth = moveNumber.MaxWidth;
         float difficultyWidth = difficulty.MaxWidth;
-        float maxWidth = whitBlacktWidth + resultWidth + moveWidth + difficultyWidth;
+        float maxWidth = whomToPlayWidth + resultWidth + moveWidth + difficultyWidth;
 
         float popupWidth = transform.GetComponent<RectTransform>().sizeDelta.x;
         float gap = (popupWidth - maxWidth) / 5f;
         float startPosition = -popupWidth * 0.5f + gap;
 
-        ViewUtils.SetXPos(whomToPlay.transform, startPosition + (whitBlacktWidth * 0.5f));
-        startPosition += whitBlacktWidth + gap;
+        ViewUtils.SetXPos(whomToPlay.transform, startPosition + (whomToPlayWidth * 0.5f));
+        startPosition += whomToPlayWidth + gap;
         ViewUtils.SetXPos(result.transform, startPosition + (resultWidth * 0.5f));
         startPosition += resultWidth + gap;
         ViewUtils.SetXPos(moveNumber.transform, startPosition + (moveWidth * 0.5f));
@@ -143,24 +142,24 @@ public class PuzzleCreator : MonoBehaviour
         bool amIWhite = whomToPlayText.Equals("White");
         string fenStr = Board.Instance.GetCurrentBoardSetup();
 
-        string CastlingString = string.Empty;
+        string castlingString = string.Empty;
         // FEN ranks run from rank 8 down, so index 7 is White's back rank and index 0 is Black's.
-        string[] sArr = fenStr.Split('/');
+        string[] ranks = fenStr.Split('/');
 
-        CastlingString += getCastlingString(sArr[7], "K", "Q", "R");
-        CastlingString += getCastlingString(sArr[0], "k", "q", "r");
+        castlingString += getCastlingString(ranks[7], "K", "Q", "R");
+        castlingString += getCastlingString(ranks[0], "k", "q", "r");
 
-        if (CastlingString.Length == 0)
+        if (castlingString.Length == 0)
         {
-            CastlingString = "-";
+            castlingString = "-";
         }
 
         // Template for the six FEN fields; only placement, side and castling are replaced, the
         // rest keep the starting values.
-        string[] fen = "rnbqkbnr/pppppppp/8/8/8/8/PPPPPPPP/RNBQKBNR w KQkq - 0 1 - -".Split(' ');
-        fen[0] = fenStr;
-        fen[1] = amIWhite ? "w" : "b";
-        fen[2] = CastlingString;
+        string[] fen = GameConstants.INITIAL_BOARD.Split(' ');
+        fen[GameConstants.BOARD_SETUP_INDEX] = fenStr;
+        fen[GameConstants.MOVE_COLOR_INDEX] = amIWhite ? "w" : "b";
+        fen[GameConstants.CASTLING_INDEX] = castlingString;
 
         string error = Board.Instance.GetPuzzleError(fen);
 
@@ -168,7 +167,7 @@ public class PuzzleCreator : MonoBehaviour
         {
             if (uploadSolutionCallback != null)
             {
-                string updatedFenString = fen[0];
+                string updatedFenString = fen[GameConstants.BOARD_SETUP_INDEX];
                 // Joins the first six fields only, dropping the two trailing "-" fields of the
                 // template.
                 for (int i = 1; i < 6; i++)
@@ -194,10 +193,10 @@ public class PuzzleCreator : MonoBehaviour
         }
         else
         {
-            InformationPopup ePopup = PrefabHandler.Instance.getSingleTonPrefabs<InformationPopup>(PopupLayer.Instance.Layer1);
-            ePopup.SetMessage("Improper Puzzle", error, "Okay");
-            ePopup.SetCallback(new CommonLib.CommonUtils.GenericCallback(ePopup.hidePopup), null);
-            ePopup.showPopup();
+            InformationPopup errorPopup = PrefabHandler.Instance.getSingleTonPrefabs<InformationPopup>(PopupLayer.Instance.Layer1);
+            errorPopup.SetMessage("Improper Puzzle", error, "Okay");
+            errorPopup.SetCallback(errorPopup.hidePopup, null);
+            errorPopup.showPopup();
         }
     }
 
@@ -214,7 +213,7 @@ public class PuzzleCreator : MonoBehaviour
         {
             int length = row.Length;
 
-            bool nonAvailability = false;
+            bool kingOnStartSquare = false;
             int tileCount = 0;
             for (int i = 0; i < length; i++)
             {
@@ -222,7 +221,7 @@ public class PuzzleCreator : MonoBehaviour
                 {
                     if (tileCount == 4 && king.Equals(row[i] + string.Empty))
                     {
-                        nonAvailability = true;
+                        kingOnStartSquare = true;
                         break;
                     }
                     tileCount++;
@@ -232,7 +231,7 @@ public class PuzzleCreator : MonoBehaviour
                     tileCount += int.Parse(row[i] + string.Empty);
                 }
             }
-            if (nonAvailability)
+            if (kingOnStartSquare)
             {
                 if (rook.Equals(row[row.Length - 1] + string.Empty))
                 {

@@ -73,7 +73,7 @@ public class PuzzleVariationPanel : MonoBehaviour
 
         moveList = recordList;
         List<List<string>> moveNameNotations = Utilities.GetMoveNameNotations(moveList);
-        ViewUtils.SetWhiteAndBlackMoves(moveNameNotations[1], whiteNotationText, blackNotationText);
+        ViewUtils.SetWhiteAndBlackMoves(moveNameNotations[Utilities.MOVE_NOTATION_INDEX], whiteNotationText, blackNotationText);
         resizePanel();
     }
 
@@ -189,7 +189,7 @@ public class PuzzleVariationPanel : MonoBehaviour
                 whiteNotationText.text = string.Empty;
                 blackNotationText.text = string.Empty;
                 List<List<string>> moveNameNotations = Utilities.GetMoveNameNotations(moveList);
-                Board.Instance.PlayMoveList(moveNameNotations[0], moveNameNotations[1],
+                Board.Instance.PlayMoveList(moveNameNotations[Utilities.MOVE_NAME_INDEX], moveNameNotations[Utilities.MOVE_NOTATION_INDEX],
                     delegate(string whiteNotation, string blackNotation)
                     {
                         whiteNotationText.text += whiteNotation;
@@ -212,13 +212,13 @@ public class PuzzleVariationPanel : MonoBehaviour
         playImage.gameObject.SetActive(true);
         pauseImage.gameObject.SetActive(false);
         List<List<string>> moveNameNotations = Utilities.GetMoveNameNotations(moveList);
-        ViewUtils.SetWhiteAndBlackMoves(moveNameNotations[1], whiteNotationText, blackNotationText);
+        ViewUtils.SetWhiteAndBlackMoves(moveNameNotations[Utilities.MOVE_NOTATION_INDEX], whiteNotationText, blackNotationText);
         Board.Instance.StopMoveList();
 
         // Only the variation being edited restores the board to its own moves after stopping.
         if (Equals(PuzzleSolver.Instance.CurrentVariation))
         {
-            resetMoveNotations(moveNameNotations[0]);
+            resetMoveNotations(moveNameNotations[Utilities.MOVE_NAME_INDEX]);
         }
     }
 
@@ -346,15 +346,15 @@ public class PuzzleVariationPanel : MonoBehaviour
             if (i > 0 || !"...".Equals(moveList[0][0]))
             {
                 moveValue = moveList[i][0];
-                moveNameList += moveValue.Split(' ')[7] + " ";
-                moveNotationList += moveValue.Split(' ')[6] + " ";
+                moveNameList += moveValue.Split(' ')[GameConstants.MOVE_VALUE_INDEX] + " ";
+                moveNotationList += moveValue.Split(' ')[GameConstants.MOVE_NOTATION_INDEX] + " ";
             }
 
             if (i < moveListCount - 1 || moveList[i][1] != null)
             {
                 moveValue = moveList[i][1];
-                moveNameList += moveValue.Split(' ')[7] + " ";
-                moveNotationList += moveValue.Split(' ')[6] + " ";
+                moveNameList += moveValue.Split(' ')[GameConstants.MOVE_VALUE_INDEX] + " ";
+                moveNotationList += moveValue.Split(' ')[GameConstants.MOVE_NOTATION_INDEX] + " ";
             }
         }
 
@@ -417,7 +417,7 @@ public class PuzzleVariationPanel : MonoBehaviour
 
         if (puzzle.result == 2)
         {
-            if (!lastPly[6].Contains("#")) //should be a checkmate
+            if (!lastPly[GameConstants.MOVE_NOTATION_INDEX].Contains("#")) //should be a checkmate
             {
                 return "A solution should end with Checkmate";
             }
@@ -433,7 +433,7 @@ public class PuzzleVariationPanel : MonoBehaviour
 
             // A checkmate ends the check, so the material sign is ignored. A positive value
             // favours White and a negative one favours Black.
-            if (!lastPly[6].Contains("#")) //dont check 'WinLoose score' when checkmate
+            if (!lastPly[GameConstants.MOVE_NOTATION_INDEX].Contains("#")) //dont check 'WinLoose score' when checkmate
             {
                 if (puzzle.result == 1) //white WIN
                 {
