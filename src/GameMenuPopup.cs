@@ -26,7 +26,6 @@ public class GameMenuPopup : BasePopup {
 
 	public override void SlidePopup(int slidePlace)
 	{
-		Messages.BoardSetup boardSetup = GlobalData.Instance.GetStoredSocketMessage<Messages.BoardSetup>();
 		// Counts rows to size the popup. It starts at 1 for the row that is always there, and each
 		// row that gets turned on adds 1.
 		int rowCount = 1;

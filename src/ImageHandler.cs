@@ -322,7 +322,6 @@ public class ImageHandler : MonoBehaviour {
 		WWW www = new WWW (imageURL);
 		yield return www;
 
-		byte[] imgBytes = www.bytes;
 		bool isImgDownloaded = true;
 		if (www.error != null) {
 			isImgDownloaded = false;
