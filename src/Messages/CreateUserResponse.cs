@@ -3,7 +3,7 @@ namespace Messages
     public class CreateUserResponse : BaseMessage
     {
         /// <summary>
-        /// Returns the created profile, presumably including server-assigned values.
+        /// Returns the created profile.
         /// </summary>
         public CreateUserResponse() : base(-1, 1, string.Empty, MessageIDConstants.CREATEUSERRESPONSE)
         {

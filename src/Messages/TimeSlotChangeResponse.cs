@@ -14,7 +14,7 @@ namespace Messages
         public int slotID {get;set;}
         public long respondedPlayerID {get;set;}
         /// <summary>
-        /// false declines the change. Presumably the earlier selected slot then stays.
+        /// false declines the change.
         /// </summary>
         public bool accept {get;set;}
     }
