@@ -111,10 +111,10 @@ namespace GameServer
                 boardId = Id, gameType = Template.gameType, computerLevel = ComputerLevel, name = Template.name,
                 maxPlayersInMyTeam = Math.Max(1, (black ? BlackPlayers : WhitePlayers).Count)
             });
-            Server.After(500, () => sendSetupTo(playerId, to));
+            Server.After(500, () => SendSetupTo(playerId, to));
         }
 
-        private void sendSetupTo(long playerId, List<Session> to)
+        private void SendSetupTo(long playerId, List<Session> to)
         {
             Action<BaseMessage> send = m => { foreach (Session s in to.Where(Server.Sessions.Contains)) Server.Send(s, m); };
             bool black = BlackPlayers.Contains(playerId), player = IsPlayer(playerId);
